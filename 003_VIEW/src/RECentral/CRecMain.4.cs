@@ -1,0 +1,127 @@
+using AverCommPlatform;
+using AVSharedMemory;
+using condition;
+using DbUsers;
+using HIDCommunication;
+using HIDConfig;
+using HIDSharedMemory;
+using log;
+using MediaManage;
+using MediaPlayControllayer;
+using MediaServer;
+using MgrControllayer;
+using MgrMakerControllayer;
+using MgrMakerControllayer.enumType;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using OBSLauncher;
+using OBSUploadingController;
+using Operation;
+using RECentral.Properties;
+using RECentral.VIEWMODELS.VIEWMODEL;
+using SharedControllayer;
+using System;
+using System.Resources;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using ADC_MODE = DbUsers.ADC_MODE;
+using Application = System.Windows.Application;
+using MessageBoxButton = System.Windows.MessageBoxButton;
+using MessageBoxImage = System.Windows.MessageBoxImage;
+using MessageBoxResult = System.Windows.MessageBoxResult;
+using TASK_LIST_EVENT = MgrControllayer.SharedSDKParam.TASK_LIST_EVENT;
+using GARVIDEX_SHARED_WEB = MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB;
+using FILE_UPLOAD_STATE = MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE;
+using GARVIDEX_FILE_UPLOAD_ERROR = MgrControllayer.SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR;
+
+namespace RECentral
+{
+    #region CRecMain
+
+    internal sealed partial class CRecMain
+    {
+        public bool bIsExtendFullScreen
+        {
+            get
+            {
+                try
+                {
+                    string extendMode = REGISTRY.CRegistryConfig.Singleton.Read<string>(REGISTRY.REG_CONFIG.FULL_SCREEN_MODE);
+                    return extendMode == "EXTEND" ? true : false;
+                }
+                catch (Exception ex)
+                {
+                    return false;
+                }
+            }
+            set
+            {
+                try
+                {
+                    REGISTRY.CRegistryConfig.Singleton.Write(REGISTRY.REG_CONFIG.FULL_SCREEN_MODE, value ? "EXTEND" : "RATIO");
+                }
+                catch (Exception ex)
+                {
+                }
+            }
+        }
+
+        public void OnTaskListStatus(TASK_LIST_EVENT _event, GARVIDEX_SHARED_WEB _platform, string _filename, FILE_UPLOAD_STATE _nState, GARVIDEX_FILE_UPLOAD_ERROR emError = GARVIDEX_FILE_UPLOAD_ERROR.CANCELED)
+        {
+            object _mediaInfo = null;
+            if (!CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.MediaInfo_Object, ref _mediaInfo, _filename) || _mediaInfo == null)
+            {
+                if (_nState == FILE_UPLOAD_STATE.Fail_File_Exist)
+                {
+                    Singleton.InvokeIfNecessary(true, () =>
+                    {
+                        var MSG = new VIEW.WINDOW.MessageWindow(VIEW.WINDOW.MessageWindow.MessageType.WARNING);
+                        MSG.SetTitle(Application.Current.TryFindResource("LAB_UPLOAD_FAILURE") as string);
+                        MSG.SetMessageContent(Application.Current.TryFindResource("LAB_FILEEXIST_FAILURE") as string, "");
+                        MSG.SetBtn(VIEW.WINDOW.MessageWindow.ButtonNum.ONE, Application.Current.TryFindResource("LAB_OK") as string, "", "");
+                        MSG.Owner = Application.Current.MainWindow;
+                        MSG.ShowDialogEx();
+                    });
+                }
+                return;
+            }
+
+            switch (_event)
+            {
+                case TASK_LIST_EVENT.Add:
+                    vmFileUploadManagment.AddUploadTask(_platform, _filename, (_mediaInfo as DorteRo.Database.DbFile).FileSize, _nState, emError);
+                    break;
+                case TASK_LIST_EVENT.Update:
+                    vmFileUploadManagment.UpdateUploadTaskState(_platform, _filename, _nState, emError);
+                    if (_nState == FILE_UPLOAD_STATE.Complete)
+                    {
+                        switch (_platform)
+                        {
+                            case GARVIDEX_SHARED_WEB.YOUTUBE:
+                                (_mediaInfo as DorteRo.Database.DbFile).SharedPlatform |= 1;      break;
+                            case GARVIDEX_SHARED_WEB.FACEBOOK:
+                                (_mediaInfo as DorteRo.Database.DbFile).SharedPlatform |= 2;       break;
+                            case GARVIDEX_SHARED_WEB.VIMEO:
+                                (_mediaInfo as DorteRo.Database.DbFile).SharedPlatform |= 4;          break;
+                            default:                                                                                                                                                                                        return;
+                        }
+
+                        m_vmFileUploadManagment.NetworkError = false;
+                        UpdateAuthStatus(_platform, true);
+                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MediaInfo_UpdateDB, _mediaInfo as DorteRo.Database.DbFile);
+
+                        if (aky != null)
+                        {
+                            aky(_filename);
+                        }
+                    }
+                    else if (_nState == FILE_UPLOAD_STATE.Network_Error)
+                    {
+                        Singleton.InvokeIfNecessary(true, () => { UpdateDeviceStatusBarTips(2, Application.Current.TryFindResource("MSG_NETWORK_PLEASE_CHECK_NETWORK_CONNECTION") as string); });
+                    }
+                    break;
+            }
+        }
+    }
+    #endregion CRecMain
+}

@@ -1,0 +1,11 @@
+namespace RECentral
+{
+    public enum UI_MODE
+    {
+        NONE = -1,
+        STANDARD,
+        SIMPLE,
+        FULLSCREEN,
+        REAL_SIMPLE
+    }
+}

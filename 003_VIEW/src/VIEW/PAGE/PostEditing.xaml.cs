@@ -1,0 +1,13 @@
+namespace VIEW.PAGE
+{
+    using System.Windows;
+    using System.Windows.Controls;
+
+    public partial class PostEditing : Page
+    {
+		public PostEditing()
+		{
+			InitializeComponent();
+		}
+    }
+}
