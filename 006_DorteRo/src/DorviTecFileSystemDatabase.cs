@@ -106,12 +106,6 @@ namespace DorteRo
                     }
                 }
 
-                // Limit the number of results
-                if (nLimit > 0)
-                {
-                    fileList = fileList.Take(nLimit);
-                }
-
                 // Order Files By ...
                 switch (order)
                 {
@@ -199,6 +193,12 @@ namespace DorteRo
                                        select f;
                         }
                         break;
+                }
+
+                // Limit the number of results
+                if (nLimit > 0)
+                {
+                    fileList = fileList.Take(nLimit);
                 }
 
                 // Convert to a list
@@ -1122,7 +1122,8 @@ namespace DorteRo
                 }
 
                 // Send the file to the recycle bin.
-                FileSystem.DeleteFile(strPath, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+                if (File.Exists(strPath))
+                    FileSystem.DeleteFile(strPath, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
                 // Remove database record
                 using (FileSystemInfoDatabase dbfileSystemDb = DbSchema.CreateInstance(m_strDbPath))
                 {

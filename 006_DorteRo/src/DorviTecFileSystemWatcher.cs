@@ -92,8 +92,24 @@ namespace DorteRo
                     m_FileWatcher.Renamed += new RenamedEventHandler(File_Renamed);
                 }
 
+                if (m_DirectoryWatcher == null)
+                {
+                    m_DirectoryWatcher = new FileSystemWatcher();
+                    m_DirectoryWatcher.NotifyFilter = NotifyFilters.DirectoryName;
+                    m_DirectoryWatcher.IncludeSubdirectories = false;
+
+                    m_DirectoryWatcher.Changed += new FileSystemEventHandler(Directory_Changed);
+                    m_DirectoryWatcher.Created += new FileSystemEventHandler(Directory_Created);
+                    m_DirectoryWatcher.Deleted += new FileSystemEventHandler(Directory_Deleted);
+                    m_DirectoryWatcher.Error += new ErrorEventHandler(Directory_Error);
+                    m_DirectoryWatcher.Renamed += new RenamedEventHandler(Directory_Renamed);
+                }
+
                 m_FileWatcher.Path = value;
                 m_FileWatcher.EnableRaisingEvents = true;
+
+                m_DirectoryWatcher.Path = value;
+                m_DirectoryWatcher.EnableRaisingEvents = true;
             }
         }
 
