@@ -29,6 +29,12 @@ namespace VIEWMODELS.VIEWMODEL
             get=> m_strFileUpdater; 
             set=>m_strFileUpdater = value; 
         }
+        string m_strDirectoryPath;
+        public string strDirectoryPath
+        {
+            get => m_strDirectoryPath;
+            set { m_strDirectoryPath = value; OnPropertyChanged("strDirectoryPath"); }
+        }
         public bool SearchItem(ref FileInfoViewModel vm, string strFullPath)
         {
             bool bRet = false;

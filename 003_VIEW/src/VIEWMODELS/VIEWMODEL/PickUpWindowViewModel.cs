@@ -8,7 +8,8 @@ namespace VIEWMODELS.VIEWMODEL
         {
             FullScreen,
             WindowsControl,
-            ScreenRegion
+            ScreenRegion,
+            SingleScreen
         };
         private int m_nLeft = 0, m_nTop = 0;
         private PickUpModes _pickUpMode = PickUpModes.ScreenRegion;
