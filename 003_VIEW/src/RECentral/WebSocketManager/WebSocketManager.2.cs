@@ -14,6 +14,7 @@ namespace RECentral.WebSocketManager
         public const string strWebsocketApiVersion = "1.0.1";
     }
 
+#if false // built once: WebSocketManager.cs numbers it as its SendWebSocketCommand switch does (SceneChange = 1, SingleMultiChange = 2)
     public enum WebSoctetCommandType
     {
         DeviceStateChange = 0,
@@ -22,4 +23,5 @@ namespace RECentral.WebSocketManager
         Snapshot,
         SceneNameChange
     }
+#endif
 }

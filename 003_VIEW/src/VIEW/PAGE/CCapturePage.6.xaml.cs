@@ -29,7 +29,7 @@ using Controllayer.REGISTRY;
 using Controllayer.REGISTRY.CONSTANCES;
 using Controllayer.STORAGE;
 using Controllayer.ENCODER_PARAM;
-using Controllayer.CDeviceFeatureParser;
+using static Controllayer.CDeviceFeatureParser;
 using VIEW.WINDOW;
 using HCControlLibrary;
 using VIEWMODELS.VIEWMODEL;

@@ -14,7 +14,7 @@ using Newtonsoft.Json;
 using System.Windows.Interop;
 using Microsoft.CSharp.RuntimeBinder;
 using PciInfoLibrary;
-using VideoSettingWindow;
+using static VIEW.WINDOW.VideoSettingWindow;
 using VIEWMODELS.VIEWMODEL;
 
 namespace VIEW.WINDOW

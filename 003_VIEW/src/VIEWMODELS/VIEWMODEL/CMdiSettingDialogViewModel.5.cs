@@ -5,13 +5,9 @@ using System.Linq;
 
 namespace VIEWMODELS.VIEWMODEL
 {
-    public class CMdiSettingDialogViewModel : ViewModel, IDisposable
+    public partial class CMdiSettingDialogViewModel : ViewModel, IDisposable
     {
         public string DisplayName { get; set; }
-        public System.Collections.ObjectModel.ObservableCollection<VIEWMODELS.VMPARAMETER.ComboBoxItemData> obcDecoder { get; set; }
-        public VIEWMODELS.VMPARAMETER.ComboBoxItemData cbbxDecoder { get; set; }
-        private DeviceInfoViewModel m_vmDevInfo = null;
-        private bool m_bInitDecoderList = false;
 
         /// <summary>
         /// 是否為HDR裝置

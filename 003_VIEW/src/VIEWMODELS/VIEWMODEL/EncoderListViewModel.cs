@@ -15,7 +15,7 @@ using System.Linq;
 using System.Windows;
 using VIEW.WINDOW;
 using VIEW.WINDOW.SETUPWINDOW;
-using VIEW.WINDOW.VideoSettingWindow;
+using static VIEW.WINDOW.VideoSettingWindow;
 using VIEWMODELS.VIEW_RELATED;
 using static RECentral.HID.ModelSpecEntryProvider;
 using static VIEW.MODULE.PageProfileSettingEdit;

@@ -13,8 +13,6 @@ namespace VIEWMODELS.VIEWMODEL
 {
     public partial class ProfileInfoViewModel : ViewModel
     {
-        public VMPARAMETER.ComboBoxItemData cbbxPreResolution;
-
         public bool SetStreamQualityProfileWindow(CREG_USER_PROFILE userPro)
         {
             bool bRet = false;
