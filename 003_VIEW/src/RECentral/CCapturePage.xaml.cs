@@ -13,42 +13,17 @@ using System.Windows.Interop;
 using Controllayer;
 using InfoTracker;
 using Microsoft.Win32;
-using RECentral.Element;
-using RECentral.MiscClass;
-using RECentral.QualityOfService;
+using RECentral;
 using RECentral.REGISTRY;
-using RECentral.UDPLog;
-using RECentral.UserControlMsgBox;
-using RECentral.VIEW.MISC;
-using RECentral.VIEW.USER_CONTROL;
-using RECentral.VIEW.USER_CONTROL.IGTVUSER;
-using RECentral.VIEW.WINDOW;
-using RECentral.VIEWMODELS.VIEWMODEL;
-using RECentral.VIEW.MDI;
-using RECentral.VIEWMODELS.PROFILE;
-using RECentral.VIEWMODELS.ADVANCED_SHARES;
-using RECentral.VIEWMODELS.SCENE;
-using RECentral.VIEWMODELS.IGTV;
-using RECentral.VIEWMODELS.VIDEO_SOURCE;
-using RES;
+using VIEW.USER_CONTROL;
+using VIEW.WINDOW;
+using VIEWMODELS.VIEWMODEL;
+using VIEW.MDI;
 using AverSystemInformation;
-using AverDyncTabb;
-using RECentral.VIEW.TRAY;
-using RECentral.VIEW.DASH_BOARD;
-using RECentral.PLUG;
-using YouTubeOauth;
-using RECentral.VIEW.CAPTURE_HDMI_HDCP;
-using HDMICAP_HDCP;
 using System.Windows.Resources;
-using RECentral.VIEW.LOADING;
-using RECentral.VIEW.ELGATO;
 using CefSharp;
-using RECentral.VIEW.TWITCH;
 using RECentral.WebSocketManager;
-using RECentral.VIEW.MISC.CALERTBOXWindowMgr;
 
-namespace RECentral
-{
     namespace VIEW
     {
         namespace PAGE
@@ -745,4 +720,3 @@ namespace RECentral
             }
         }
     }
-}

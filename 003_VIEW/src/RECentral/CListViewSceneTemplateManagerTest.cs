@@ -7,7 +7,7 @@ using DorteRo;
 using Microsoft.Win32;
 using Controllayer;
 using RECentral.REGISTRY;
-using RECentral.MODEL;
+using MODEL;
 using VIEW.USER_CONTROL;
 using VIEWMODELS.VIEWMODEL;
 using DorteRo.UTIL;

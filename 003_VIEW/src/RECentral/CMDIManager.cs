@@ -1,9 +1,6 @@
-using AverSliderBar;
-using DorteRo.UTIL.INTERFACE;
 using CefSharp;
-using RECentral.MDI;
-using RECentral.VIEW;
-using RECentral.VIEW.MDI;
+using VIEW;
+using VIEW.MDI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +9,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using VIEWMODELS.VIEWMODEL;
-using static Controllayer.CUSBDeviceInfo;
 
 
 namespace RECentral

@@ -14,17 +14,16 @@ using Controllayer.REGISTRY.CONSTANCES;
 
 using InfoTracker;
 
-using RECentral.MDI;
-using RECentral.MODEL;
+using MODEL;
 using RECentral.REGISTRY;
-using RECentral.VIEW;
-using RECentral.VIEW.MDI;
-using RECentral.VIEW.PAGE;
-using RECentral.VIEW.USER_CONTROL;
-using RECentral.VIEW.WINDOW;
-using RECentral.VIEWMODELS.VIEWMODEL;
+using VIEW;
+using VIEW.MDI;
+using VIEW.PAGE;
+using VIEW.USER_CONTROL;
+using VIEW.WINDOW;
+using VIEWMODELS.VIEWMODEL;
 
-using static RECentral.VIEW.USER_CONTROL.ScenesTemplateREC4;
+using static VIEW.USER_CONTROL.ScenesTemplateREC4;
 using RECentral.WebSocketManager;
 using static RECentral.CListViewSceneTemplateManagerTest;
 

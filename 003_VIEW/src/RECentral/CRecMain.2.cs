@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Controllayer;
-using CenterLib;
 using MgrControllayer;
 using System.Windows;
 
@@ -20,9 +19,7 @@ using VIEWMODELS.VIEWMODEL;
 using System.ComponentModel;
 
 using VIEW.WINDOW;
-using VIEW.Style;
 using RECentral.REGISTRY;
-using RECentral.StreamServer;
 using System.Windows.Media.Imaging;
 
 using System.Windows.Resources;
@@ -32,11 +29,8 @@ using System.Windows.Interop;
 
 using System.Collections.Generic;
 using System.Windows.Media.Animation;
-using VIEW.UserCtrl;
 
-using NewMessageEventArgs = DorteRo.MyNewMessageEventArgs;
 
-using VIEW.WINDOW.Message;
 using System.Security;
 using RECentral.WebSocketManager;
 

@@ -5,31 +5,17 @@ using System.Xml.Serialization;
 using System.Media;
 using Microsoft.Win32;
 
-using DorteRo.CR.GenericModel;
 using InfoTracker;
 using HCControlLibrary;
 using AverSystemInformation;
 using Controllayer;
 
-using VIEW.CONTROL.DEVICECONTROL;
 using VIEW.WINDOW;
 using VIEW.MESSAGE;
-using VIEW.WINDOW.SUBWINDOW;
-using AverFileManager;
-using VIEW.TEMPLATES;
-using VIEW.CONTROL.SLIDERBAR;
-using CefSharp.Wpf;
-using RECentral.SerDev.Service;
 
 using VIEWMODELS.VIEWMODEL;
-using RECentral.BussinessComponent.AudioComponent.EQNonlinearControlSetting;
 using VIEWMODELS.VIEWMODEL.EndingTail;
 using RECentral.REGISTRY;
-using RECentral.SerDev.Service.USBDevController;
-using RECentral.BussinessComponent.AudioComponent.AriseControlSetting;
-using RECentral.BussinessComponent.AudioComponent.BaseChannelControlSetting;
-using RECentral.BussinessComponent.AudioComponent.AnalogAudioControlSetting;
-using RECentral.BussinessComponent.AudioComponent.NativeAPI;
 using RECentral;
 
 namespace RECentral

@@ -13,23 +13,14 @@ using DorteRo.UTIL;
 using RECentral;
 using VIEWMODELS.VIEWMODEL;
 using MODEL;
-using VIEW.UTIL;
 using RECentral.REGISTRY;
-using RECentral.Project.Template;
-using RECentral.UTIL.Project;
 using System.Windows.Interop;
-using VIEW.UTIL.Project;
 using VIEW.MESSAGE;
-using RECentral.Project;
 using HCControlLibrary;
 using InfoTracker;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System.Windows.Automation.Peers;
-using VIEWMODELS.VIEW.DEVPACK.HANDLER;
 using VIEW.WINDOW;
-using VIEW.UTIL.Models;
 using System.Xml.Linq;
-using VIEWMODELS.VIEWMODEL.DEVPACK;
 
 namespace RECentral
 {

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Windows;
 using Controllayer;
 using InfoTracker;
-using RECentral.VIEW.WINDOW;
+using VIEW.WINDOW;
 
 namespace RECentral
 {

@@ -5,19 +5,14 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using DeviceStatus;
 using System.Linq;
-using RECentral.VIEW.WINDOW;
-using DorteRo.CLI;
+using VIEW.WINDOW;
 using System.Runtime.InteropServices;
 using AverSystemInformation;
 using InfoTracker;
 using Controllayer;
-using RECentral.CLASS;
 using RECentral.REGISTRY;
-using RECentral.DeviceControl;
-using RECentral.ACTION;
 using Microsoft.Win32;
 using System.Windows.Threading;
-using RECentral.CLASS.Language;
 
 namespace RECentral
 {

@@ -3,9 +3,9 @@ namespace RECentral
     using DorteRo.UTIL;
     using Controllayer.REGISTRY.CONSTANCES;
     using RECentral.REGISTRY;
-    using RECentral.VIEW.MESSAGE;
-    using RECentral.VIEW.USER_CONTROL;
-    using RECentral.VIEW.WINDOW;
+    using VIEW.MESSAGE;
+    using VIEW.USER_CONTROL;
+    using VIEW.WINDOW;
     using System;
     using System.Drawing;
     using System.Threading;
@@ -317,7 +317,7 @@ namespace RECentral
             Window nWindow;
             nWindow = Application.Current.MainWindow;
 
-            RECentral.VIEW.WINDOW.CEVRWindow nEVRWindow = CRecMain.Singleton.vmCapturePage.EVRWindow;
+            VIEW.WINDOW.CEVRWindow nEVRWindow = CRecMain.Singleton.vmCapturePage.EVRWindow;
 
             if (nEVRWindow == null)
             {

@@ -1,7 +1,6 @@
-using DorviTecSliderBar;
 using Controllayer;
 using System.Windows;
-using RECentral.VIEW.MDI;
+using VIEW.MDI;
 
 namespace RECentral
 {

@@ -6,8 +6,6 @@ using Controllayer.REGISTRY.STRUCTURE;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using RECentral;
-using DShowNET.Lib;
-using RECentral.UISTATUS;
 
 namespace RECentral.REGISTRY 
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Microsoft.Win32;
-using AverExtensions;
 
 namespace RECentral.REGISTRY
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Win32;
 using InfoTracker;
 using System.Windows;
-using RECentral.WHS;
 using Controllayer;
 using System.Globalization;
 

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Win32;
-using AverExtensions;
 using System.ComponentModel;
 
 namespace RECentral.REGISTRY

@@ -1,17 +1,14 @@
 using Controllayer;
 using InfoTracker;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RECentral;
 using RECentral.REGISTRY;
-using REC4;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using VIEW.DIALOG;
 using VIEW.USER_CONTROL;
 using VIEW.WINDOW;
 using VIEWMODELS;

@@ -12,7 +12,6 @@ using System.Threading;
 using System.ComponentModel;
 
 using RECentral;
-using RECentral.MDI;
 using RECentral.REGISTRY;
 using InfoTracker;
 using Controllayer;

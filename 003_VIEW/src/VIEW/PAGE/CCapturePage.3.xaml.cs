@@ -1,6 +1,3 @@
-using AverSliderBar;
-using BLL;
-using CaptionDrawer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,35 +11,13 @@ using HCControlLibrary;
 using InfoTracker;
 using System.Windows.Interop;
 using RECentral;
-using WPFLocalizeExtension.Engine;
 using RECorder;
-using TFS.WINDOW;
-using REFILE.IMPLEMENT;
-using RECONTROLS.CONTROLER;
 using Microsoft.Win32;
 using System.Windows.Documents;
-using RECONTROLS.CONTROLER.INTERFACE;
-using FILEMANAGEIMPLEMENT;
 using System.Windows.Controls.Primitives;
-using RECentral.MANAGE.DEVICE;
-using JsonConfigFilesReader.Captions;
-using RECentral.LoginTrunk;
-using RECentral.PLATFORM;
-using RECorder.Capture;
-using VIEW.FEEDBACK;
-using RECOVERTIMER;
-using RECentral.MANAGE.SDI.Extron;
 using System.Runtime.CompilerServices;
 
-using RECentral.REGISTRY.STRUCTURE;
-using ControlResource = RecPlatformResx.RESOURCE.ControlResource;
-using InfoResource = RecPlatformResx.RESOURCE.InfoResource;
 using CONSTANCES = Controllayer.REGISTRY.CONSTANCES;
-using RECentral.PLATFORM.AppCommand;
-using RECentral.PLATFORM.DeviceCommand;
-using DORTERO.Recorder4.Resources.COLOR;
-using RECentral.DEVICE.GAME;
-using RECentral.PLATFORM.DEVICES.COMMANDS;
 
 namespace VIEW.PAGE
 {

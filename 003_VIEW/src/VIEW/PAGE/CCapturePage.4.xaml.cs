@@ -1,5 +1,4 @@
 using CefSharp;
-using CefSharp.Wpf;
 using Controllayer;
 using Controllayer.REGISTRY;
 using Controllayer.REGISTRY.CONSTANCES;

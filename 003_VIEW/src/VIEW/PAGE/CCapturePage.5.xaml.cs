@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using HCControlLibrary;
 using Controllayer;
-using System.ServiceProcess;
 
 using WindowsHook;
 
@@ -17,8 +16,6 @@ using RECentral;
 using RECentral.REGISTRY;
 using VIEWMODELS.VIEWMODEL;
 using VIEW.WINDOW;
-using VIEW.SLoadingIcon;
-using Logic;
 using AVerSliderBar;
 
 namespace VIEW.PAGE

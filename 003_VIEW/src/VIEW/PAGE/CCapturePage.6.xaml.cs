@@ -6,36 +6,22 @@ using System.Windows.Media.Animation;
 using System.Windows.Input;
 
 using VIEW.USER_CONTROL;
-using VIEW.USER_CONTROL.TRIM;
 
 using System.Windows.Threading;
 using System.Windows.Interop;
 
 using CefSharp;
-using CefSharp.Wpf;
 
 using InfoTracker;
 using RECentral;
-using RECentral.RESOLUTION;
 using RECentral.REGISTRY;
-using RECentral.CONVERT_OUTPUT;
-using RECentral.MULTI_STREAMING;
-using RECentral.INTERFACE;
-using RECentral.LANGUAGEMANAGE;
-using RECentral.TIMER;
-using VIEW.PAGE.PAGE_COMONENET;
 using Controllayer;
 using Controllayer.REGISTRY;
 using Controllayer.REGISTRY.CONSTANCES;
-using Controllayer.STORAGE;
-using Controllayer.ENCODER_PARAM;
 using static Controllayer.CDeviceFeatureParser;
 using VIEW.WINDOW;
 using HCControlLibrary;
 using VIEWMODELS.VIEWMODEL;
-using Controllayer.POST_PRODUCTION;
-using VIEW.USER_CONTROL.Subtitle;
-using RECentral.PostProduction.DataMode;
 using System.Runtime.CompilerServices;
 
 namespace VIEW.PAGE

@@ -7,40 +7,24 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.Windows.Input;
-using MdiContainer = RECentral.MDI.MdiContainer;
+using MdiContainer = VIEW.MDI.MdiContainer;
 using System.Threading;
 using System.Windows.Threading;
 using System.IO;
 using System.Windows.Forms;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using DorteRo;
-using ExceptionCenter;
 using RECentral;
 using HCControlLibrary;
-using AVerLoginApi;
-using AVerLoginApi.Model;
 
 using VIEWMODELS.VIEWMODEL;
 using VIEW.USER_CONTROL;
 using VIEW.WINDOW;
 using InfoTracker;
 using AVerFileManager;
-using DeviceStatus;
 using System.Net.NetworkInformation;
-using IniManager;
 using Microsoft.Win32;
-using TouchUtility_namespace;
-using ParameterHelper;
-using TouchSettingViewModel_namespace;
-using DorteRoList_namespace;
-using AVer3DViewer;
-using AVerEventHttpListener;
-using static RECentral.SettingDefine;
 
-using static AVerUsbStorageEventHelper.CAVerUsbStorageEventHelper.StorageEvent;
 using Controllayer;
-using static HCControlLibrary.HCRadioButton;
-using static AVerSystemInformation.Usbaudio;
 #endregion
 namespace VIEW.PAGE
 {

@@ -6,10 +6,6 @@ using System.Windows.Automation;
 
 using RECentral;
 using RECentral.REGISTRY;
-using VIEW.DEVICE;
-using VIEW.PAGE.PREVIEW;
-using VIEW.UTILITY;
-using CONTROLLAYER;
 using MgrControllayer;
 using MgrControllayer.SharedSDKParam;
 using VIEW.WINDOW;

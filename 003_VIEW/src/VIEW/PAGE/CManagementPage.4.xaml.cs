@@ -1,14 +1,11 @@
 #region Namespace
 
 using DorteRo.UTIL;
-using HCUploadVideoAPI;
 using InfoTracker;
-using LibPackage;
 using MgrControllayer;
 using Newtonsoft.Json;
 using RECentral;
 using RECentral.REGISTRY;
-using Regulus.Remoting;
 using Shell32;
 using System;
 using System.Collections.Generic;

@@ -12,7 +12,7 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using UTILITY;
+using REGISTRY = RECentral.REGISTRY;
 using VIEW.PAGE.GROUP;
 using VIEWMODELS;
 using VIEWMODELS.VIEWMODEL;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Controls;
-using UR = UIRes.RES.RESUI_Properties;
 using MgrControllayer;
 using RECentral.REGISTRY;
 using VIEWMODELS.VIEWMODEL;

@@ -1,5 +1,4 @@
 using DorteRo.Database;
-using Microsoft.CSharp.RuntimeBinder;
 using MgrControllayer;
 using MgrControllayer.CapService;
 using RECentral;
@@ -19,6 +18,7 @@ using VIEW.HELPER.SubControl;
 using VIEW.MANAGER;
 using VIEW.OBSERVER;
 using VIEW.PAGE.GROUP;
+using GroupDescription = VIEW.PAGE.GROUP.GroupDescription;
 using VIEW.USERCONTROL;
 using VIEW.WINDOW;
 using VIEWMODELS;

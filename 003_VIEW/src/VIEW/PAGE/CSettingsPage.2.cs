@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Navigation;
 
-using SETTINGPAGE;
 using SETTINGPAGE.SELFDEFINE.ITEMS;
 
 using RECentral;
@@ -21,22 +20,13 @@ using VIEWMODELS.VIEWMODEL;
 
 using Controllayer;
 
-using System.ServiceProcess;
 
 using AverSystemInformation;
 using InfoTracker;
-using PciInfoLibrary;
-using VIEWMODEL;
 using System.Collections.Generic;
 using System.Threading;
-using AverUpdater.Utilities;
 using DorteRo;
-using SERVICE_TASK;
-using UploadLib;
-using static VIEWMODELS.VIEWMODEL.CLiveStreamViewModel;
 using Controllayer.USER_COLLECT_API;
-using WebAPI_Server.Objects;
-using Ans.Events;
 using static Controllayer.CDeviceFeatureParser;
 
 namespace VIEW.PAGE

@@ -3,33 +3,19 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using DeviceStatus;
-using LOG;
-using PCIInfo;
 using MgrControllayer;
 using RECentral;
 using RECentral.REGISTRY;
-using RECentral.RESOURCE_STRING;
 using VIEWMODELS.VIEWMODEL;
 using VIEW.WINDOW;
 using MgrControllayer.SharedSDKParam;
-using MgrControllayer.YoutubeSDK.ParamType;
-using MgrControllayer.YoutubeSDK.Service;
-using MgrControllayer.Executor;
-using RECentral.CENTRALBOARD;
 using System.Net.Sockets;
 using System.Media;
-using System.ServiceProcess;
 using System.Windows.Interop;
 using AverSystemInformation;
-using USB_Info;
-using USBDeviceInfo;
 using System.Management;
-using MgrControllayer.FileTransferSDK.Task;
-using MgrControllayer.FileTransferSDK.Task.FacebookTask;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MgrControllayer.FileTransferSDK;
 
 namespace VIEW.PAGE
 {

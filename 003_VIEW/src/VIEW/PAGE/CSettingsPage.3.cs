@@ -7,12 +7,9 @@ namespace VIEW.PAGE
     using RECentral.REGISTRY;
     using System;
     using System.IO.Ports;
-    using System.ServiceProcess;
     using System.Windows;
     using System.Windows.Controls;
-    using VIEW.UC;
     using VIEW.WINDOW;
-    using VIEW.LAYER;
 
     public partial class CSettingsPage : Page
     {

@@ -14,14 +14,12 @@ using InfoTracker;
 using Newtonsoft.Json;
 using RECentral;
 using RECentral.REGISTRY;
-using VIEW.DIALOG;
 using VIEW.USER_CONTROL;
 using VIEW.WINDOW;
 using VIEWMODELS;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
 using WindowsHook;
-using YouTubeOauth;
 
 namespace VIEW.PAGE
 {

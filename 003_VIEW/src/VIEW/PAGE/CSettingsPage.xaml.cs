@@ -1,4 +1,3 @@
-using RECentral.ADAPTERS.RecEngineApi;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,10 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Threading;
 using System.Windows.Input;
-using VIEW.DIALOG;
 using RECentral.CONFIG.MANAGER;
 using RECentral;
-using RECentral.MODELS.DATAINFO;
 using RECentral.REGISTRY;
 using VIEW.WINDOW;
 using System.Windows.Forms;

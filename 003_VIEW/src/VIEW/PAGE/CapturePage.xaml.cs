@@ -1,6 +1,5 @@
 namespace VIEW.PAGE {
     using HCControlLibrary;
-    using RECentral.PIP;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -16,12 +15,9 @@ namespace VIEW.PAGE {
     using VIEWMODELS.VIEWMODEL;
     using VIEW.WINDOW;
     using AVerSystemInformation;
-    using RECentral.LiveEditing;
 using System.Drawing;
     using InfoTracker;
     using System.Windows.Interop;
-    using RECentral.StreamSpeed;
-    using VIEW.PAGE.SCENESOURCE;
     using System.Management;
     using Microsoft.Win32;
     using Controllayer;

@@ -1,4 +1,3 @@
-using HCUpdateWindowProgress;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,39 +7,21 @@ using System.Windows.Threading;
 using Controllayer;
 using HCControlLibrary;
 using RECentral;
-using RECentral.MDI;
+using VIEW.MDI;
 using VIEW.WINDOW;
 using MgrControllayer;
-using CommonLib;
-using WPFMediaKit.DirectShow.Controls;
-using VIEW.WINDOW.STREAMING;
 using CefSharp;
 using VIEW.USER_CONTROL;
-using VIEW.USER_CONTROL.AudioCtrl;
-using VIEW.USER_CONTROL.LiveStreaming;
-using AVerSliderBar;
-using VIEW.USER_CONTROL.VideoCtrl;
 using System.Windows.Media.Effects;
 using AVerFileManager;
-using MgrControllayer.Module_API;
-using HCStreamingMgr;
 using Brushes = System.Windows.Media.Brushes;
 using Point = System.Windows.Point;
-using RECentral.Multi_Air_Profile_Setting;
 using System.IO.Compression;
 using System.Management;
-using System.ServiceProcess;
 using System.Windows.Media.Media3D;
-using AVerDevicePackageInfo;
-using DorteRoGdiPlusLib;
-using AVerYouTubeApi;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Shell;
-using MgrControllayer.Device_Collection;
 using Newtonsoft.Json;
-using VIEW.USER_CONTROL.DpiConverter;
 using WebSocketSharp;
-using DeviceOperateObj = MgrControllayer.DeviceOperateObj;
 
 namespace VIEW.PAGE
 {

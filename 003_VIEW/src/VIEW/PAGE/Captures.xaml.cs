@@ -17,15 +17,10 @@ using Controllayer;
 using RECentral.REGISTRY;
 using InfoTracker;
 using AverSystemInformation;
-using ControlRolling1;
-using RECentral.PAGE_MAIN.Pannel.CCaptureManager;
 using VIEWMODELS.VIEWMODEL;
 using VIEW.WINDOW;
 using Microsoft.Win32;
 
-using RECentral.PAGE_MAIN.Pannel.CCaptureManager.DeviceInformation;
-using RECentral.PAGE_MAIN.Pannel.CCaptureManager.Control;
-using VIEW.VALUE_FORMAT_CONVERT;
 
 namespace VIEW.PAGE
 {

@@ -1,14 +1,9 @@
 using DorteRo;
-using DorteRo.Config;
 using DorteRo.Database;
-using DorteRo.Global;
 using DorteRo.UTIL;
-using HCUIFramework.Controls;
-using HCUIFramework.ControlsHelper;
 using MgrControllayer;
 using RECentral;
 using RECentral.REGISTRY;
-using RECentral.WINDOW;
 using System;
 using System.IO;
 using System.Linq;

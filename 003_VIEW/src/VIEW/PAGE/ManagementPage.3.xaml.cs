@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
-using AnalyticsSystem;
-using AVerDialog;
 using DorteRo;
 using DorteRo.Database;
 using VIEWMODELS.VIEWMODEL;

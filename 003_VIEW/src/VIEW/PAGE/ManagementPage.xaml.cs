@@ -1,9 +1,8 @@
 using DorteRo;
 using DorteRo.Database;
-using DorteRo.Database.Hub;
 using MgrControllayer;
-using MgrControllayer.Command_Parameter;
 using MgrControllayer.SharedSDKParam;
+using SharedSDKParam = MgrControllayer.SharedSDKParam;
 using RECentral;
 using RECentral.REGISTRY;
 using System;
@@ -16,8 +15,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using VIEW.PREVIEW;
-using VIEW.VIEWMODEL;
 using VIEW.WINDOW;
 using Visibility = System.Windows.Visibility;
 

@@ -10,18 +10,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using Microsoft.Win32;
-using YouTubeOauth;
 using System.IO.Compression;
-using System.ServiceProcess;
 using System.Diagnostics;
 using System.Reflection;
-using RECentral.openGOP;
-using RECentral.openUVC;
 using VIEW.WINDOW;
 using System.Threading;
 using VIEWMODELS.VMPARAMETER;
 using VIEWMODELS.VIEWMODEL;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Controllayer;
 using SETTINGPAGE.SELFDEFINE.ITEMS;
 

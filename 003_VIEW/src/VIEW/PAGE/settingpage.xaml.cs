@@ -3,11 +3,8 @@ namespace VIEW.PAGE {
     using HCControlLibrary;
     using InfoTracker;
     using MgrControllayer;
-    using Microsoft.CSharp.RuntimeBinder;
     using Microsoft.Win32;
-    using Microsoft.WindowsAPICodePack.Dialogs;
     using RECentral;
-    using RECentral.CONFIG;
     using RECentral.CONFIG.LANGUAGE;
     using RECentral.REGISTRY;
     using SETTINGPAGE.SELFDEFINE.ITEMS;
@@ -25,7 +22,6 @@ namespace VIEW.PAGE {
     using System.Windows.Media;
     using VIEW.USER_CONTROL;
     using VIEWMODELS.VIEWMODEL;
-    using VIEWMODELS.VMMAP;
     using VIEWMODELS.VMPARAMETER;
 
     public partial class CSettingsPage : Page, IComponentConnector {

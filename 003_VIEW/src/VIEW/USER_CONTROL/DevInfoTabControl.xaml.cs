@@ -23,25 +23,21 @@ using Controllayer.REGISTRY;
 using RECentral.REGISTRY;
 using RECentral.INTERFACE;
 using DorteRo.UTIL;
-using RECentral.DEBUG;
 using System.IO;
 using System.Windows.Media.Effects;
 using System.Threading;
 using System.Windows.Threading;
 using System.Management;
 using VIEWMODELS.VMPARAMETER;
-using System.ServiceProcess;
 using System.Runtime.Remoting.Contexts;
 using AVerFileManager;
 using AverSystemInformation;
 using System.Drawing;
 using static Controllayer.USER_COLLECT_API;
-using AVerAPI;
 using static VIEWMODELS.VIEWMODEL.DevInfoTabCtrlViewModel;
 using static VIEWMODELS.VIEWMODEL.CMdiSettingDialogViewModel;
 using Microsoft.Win32;
 using System.Linq;
-using YouTubeOauth;
 
 namespace VIEW.USER_CONTROL
 {

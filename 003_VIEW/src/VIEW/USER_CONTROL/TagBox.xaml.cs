@@ -1,4 +1,3 @@
-using HCControlLibrary.Behavior;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;

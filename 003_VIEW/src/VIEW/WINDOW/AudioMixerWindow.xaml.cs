@@ -12,7 +12,6 @@ using VIEW.USER_CONTROL;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
 using CDF = Controllayer.CDeviceFeatureParser.DeviceFeature;
-using SYS_REG = RECentral.REGISTRY.REG_SYSTEMINFO_ATTRIBUTE;
 
 namespace VIEW.WINDOW
 {

@@ -12,8 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using System.Windows.Interop;
-using Microsoft.CSharp.RuntimeBinder;
-using PciInfoLibrary;
 using static VIEW.WINDOW.VideoSettingWindow;
 using VIEWMODELS.VIEWMODEL;
 

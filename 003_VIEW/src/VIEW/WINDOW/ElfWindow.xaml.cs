@@ -1,4 +1,3 @@
-using AVerFileManagerAPI;
 using HCControlLibrary;
 using InfoTracker;
 using System;
@@ -12,19 +11,13 @@ using System.Windows.Navigation;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
 using CefSharp;
-using CefSharp.Wpf;
 using System.Web;
 using System.IO;
 using RECentral;
-using RECentral3_MgrControllayer_DLL;
-using RecCentralBiz.Domain.Events;
 using VIEW.USER_CONTROL;
-using VIEW.UTILITY;
 using System.Globalization;
 using RECentral.REGISTRY;
 using Controllayer;
-using VIEWMODELS.MVVMPARAMETER;
-using static AverSliderBar.MediaSlider;
 
 namespace VIEW.WINDOW
 {

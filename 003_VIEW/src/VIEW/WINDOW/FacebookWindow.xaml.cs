@@ -1,11 +1,7 @@
-using HCUtil;
 using MgrControllayer;
 using MgrControllayer.SharedSDKParam;
 using RECentral;
 using RECentral.REGISTRY;
-using RECentralUSBMonitor;
-using REClip;
-using REModeController.REINTERFACE;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,4 +1,3 @@
-using DorteRo.Extensions;
 using DorteRo.UTIL;
 using Controllayer;
 using CefSharp;
@@ -6,9 +5,7 @@ using CefSharp.Wpf;
 
 using System;
 using System.Windows;
-using WebDllLibrary;
 using RECentral;
-using RECentral.PopWindowCenter;
 using System.Windows.Controls;
 using System.Globalization;
 using System.Web;

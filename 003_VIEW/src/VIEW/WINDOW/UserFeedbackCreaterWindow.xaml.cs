@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using VIEWMODELS.VIEWMODEL;
-using static relive.CAverDebug;
 using System.Runtime.Serialization.Json;
 using Controllayer.USER_COLLECT_API;
 using Microsoft.Win32;

@@ -15,7 +15,6 @@ using System.Xml.XPath;
 using VIEWMODELS.VIEWMODEL;
 using System.Windows.Interop;
 using Controllayer;
-using VIEW.PAGE.CONTROL;
 
 namespace VIEW.WINDOW
 {

@@ -7,10 +7,8 @@ using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
 using RECentral;
 using System.ComponentModel;
-using HCUpdateModule;
-using HCVideoConstant;
 using Controllayer;
-using RECentral.VIEWMODELS.VIEWMODEL;
+using VIEWMODELS.VIEWMODEL;
 
 namespace VIEW.WINDOW
 {

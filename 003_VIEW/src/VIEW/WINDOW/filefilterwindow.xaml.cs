@@ -1,5 +1,4 @@
 using RECentral;
-using RECentral.UTIL;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -2,7 +2,6 @@ using InfoTracker;
 using MgrControllayer;
 using RECentral;
 using RECentral.REGISTRY;
-using RECentral.UTIL;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

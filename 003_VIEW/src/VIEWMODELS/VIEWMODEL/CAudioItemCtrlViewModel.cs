@@ -5,9 +5,7 @@ using System.Windows;
 
 using VIEWMODELS.VMPARAMETER;
 using VIEWMODELS.VIEWMODEL;
-using VIEWMODELS.VALIDATIONRULE;
 
-using STREAMER.UPLOAD.UploadProfile.YoutubeAudio;
 
 namespace VIEWMODELS.VIEWMODEL
 {

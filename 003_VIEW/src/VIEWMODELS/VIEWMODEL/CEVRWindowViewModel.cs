@@ -1,6 +1,5 @@
 using DorteRo;
 using Controllayer;
-using OWLDataLayer;
 using RECentral;
 using System;
 using System.Collections.ObjectModel;
@@ -9,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media;
 using VIEWMODELS.VMPARAMETER;
-using static VIEWMODELS.VMPARAMETER.CGlobalParameter;
 
 namespace VIEWMODELS.VIEWMODEL
 {

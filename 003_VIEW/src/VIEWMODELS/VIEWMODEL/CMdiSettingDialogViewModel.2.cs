@@ -1,6 +1,7 @@
 using InfoTracker;
 using RECentral;
 using RECentral.REGISTRY;
+using REGISTRY = RECentral.REGISTRY;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

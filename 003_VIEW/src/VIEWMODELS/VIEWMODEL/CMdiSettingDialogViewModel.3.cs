@@ -1,16 +1,13 @@
-using RalvoMex.Utility;
 using Controllayer;
 using Controllayer.GraphManagerParam;
 using HCControlLibrary;
 using InfoTracker;
 using RECentral;
 using RECentral.REGISTRY;
-using RECentralControl;
 using System;
 using System.Windows.Media;
 using VIEW.WINDOW;
 using System.Windows;
-using VIEW.WINDOW.VIEW;
 using System.Windows.Controls;
 using VIEW.MDI;
 using VIEWMODELS.VMPARAMETER;

@@ -3,24 +3,15 @@ using System.Linq;
 using Controllayer;
 using REGISTRY = RECentral.REGISTRY;
 using RECentral;
-using MODEL = RECentral.MODEL;
-using DEVICEMGR = RECentral.DEVICEMGR;
 using System.Windows.Media.TextFormatting;
-using VIEW = DorviTec.UI.VIEWS;
-using DORVITEC_CONTROLLAYER_API;
 using VIEWMODELS.VMPARAMETER;
 using System.Windows;
-using VMDEVICE = RECentral.VMDEVICE;
 using System.Windows.Controls;
 using System.Windows.Media;
-using VMDevice = RECentral.VMDEVICE;
 using System.Drawing;
 using Image = System.Drawing.Image;
-using VIEWMODELS.SFDCWSInfo;
 using System.ComponentModel;
 using System.Windows.Threading;
-using RECentral.UI.Symbol;
-using RECentral.UI.Symbol.ControllayerEnum;
 using static Controllayer.CProfileConfig;
 
 

@@ -1,12 +1,10 @@
 using System;
 
 using Controllayer;
-using Controllayer.NTKERNELS;
 
 using RECentral;
 using RECentral.INTERFACE;
 
-using RECommon;
 using VIEWMODELS.VMPARAMETER;
 
 namespace VIEWMODELS.VIEWMODEL

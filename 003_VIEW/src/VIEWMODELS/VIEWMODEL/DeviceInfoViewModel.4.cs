@@ -6,7 +6,6 @@ using InfoTracker;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using System.ServiceProcess;
 using System.Windows;
 using System.Linq;
 
@@ -14,7 +13,6 @@ using System.Linq;
 using WinForms = System.Windows.Forms;
 using Microsoft.Win32;
 using System.Windows.Interop;
-using CefSharp.Handler;
 using RECentral.UTIL;
 using Controllayer;
 using RECentral;

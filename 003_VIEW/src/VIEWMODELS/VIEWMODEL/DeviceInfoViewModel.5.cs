@@ -8,12 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using InfoTracker;
 using RECentral.REGISTRY;
-using VIEWMODELS.LIVEEDIT.VIEWMODEL;
-using VIEWMODELS.LOCAL;
-using VIEWMODELS.SHOTGUNPRO.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
-using VIEWMODELS.YTBSTREAM;
-using VIEWMODELS.YTBSTREAM.VIEWMODELL;
 using MessageBox = InfoTracker.MessageBox;
 
 namespace VIEWMODELS.VIEWMODEL

@@ -7,7 +7,6 @@ using Controllayer.REGISTRY.STRUCTURE;
 using InfoTracker;
 using RECentral;
 using RECentral.REGISTRY;
-using RECentral.UTIL;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
 

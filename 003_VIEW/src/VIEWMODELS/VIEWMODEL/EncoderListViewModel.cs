@@ -1,10 +1,4 @@
-using AVerDID3PublicAPI;
-using AverPlugin;
 using Microsoft.Win32;
-using RECentral.COMMON;
-using RECentral.COMMON.Encoder;
-using RECentral.COMMON.Multistream;
-using RECentral.COMMON.NetWork;
 using RECentral.REGISTRY;
 using System;
 using System.Collections.Generic;
@@ -14,13 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using VIEW.WINDOW;
-using VIEW.WINDOW.SETUPWINDOW;
 using static VIEW.WINDOW.VideoSettingWindow;
-using VIEWMODELS.VIEW_RELATED;
-using static RECentral.HID.ModelSpecEntryProvider;
-using static VIEW.MODULE.PageProfileSettingEdit;
-using static VIEW.WINDOW.VideoSettingWindow.PageProfileSetting;
-using static VIEWMODELS.VIEW_RELATED.GUIDisplayInfoManager;
 namespace VIEWMODELS.VIEWMODEL
 {
     /// <summary>for EncoderItem Profile Management Window</summary>

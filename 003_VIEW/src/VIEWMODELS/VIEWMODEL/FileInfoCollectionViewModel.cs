@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using VIEW.PAGE.GROUP;
-using VIEW.PAGE.Sub;
 
 namespace VIEWMODELS.VIEWMODEL
 {

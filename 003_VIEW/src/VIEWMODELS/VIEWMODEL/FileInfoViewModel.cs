@@ -1,6 +1,4 @@
 using DorteRo.Database;
-using DorteRo.DATABASE;
-using DorteRo.API;
 using MgrControllayer;
 using Microsoft.WindowsAPICodePack.Shell;
 using Shell32;
@@ -10,6 +8,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using VIEW.PAGE.GROUP;
+using Type = System.Type;
 
 namespace VIEWMODELS.VIEWMODEL
 {

@@ -8,6 +8,7 @@ using System.Windows.Documents;
 using System.Collections.ObjectModel;
 using System.Windows.Controls.Primitives;
 using MgrControllayer;
+using SharedSDKParam = MgrControllayer.SharedSDKParam;
 using RECentral;
 #endregion
 

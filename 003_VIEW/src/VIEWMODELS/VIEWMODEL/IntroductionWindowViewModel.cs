@@ -1,4 +1,3 @@
-using EX_INFO_TRACKER;
 using System.Windows;
 
 namespace VIEWMODELS.VIEWMODEL

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
 using VIEWMODELS.VMPARAMETER;
-using VIEWMODELS.VMSTRUCTURE;
 
 namespace VIEWMODELS.VIEWMODEL
 {
