@@ -250,7 +250,7 @@ namespace RECentral
         /// <summary>
         /// Post Event
         /// </summary>
-        public void PostEvent(AP_EVENT_ID eEID, object objParam)
+        public void PostEvent(AP_EVENT_ID eEID, object objParam = null)
         {
 
             System.Threading.Thread thrd = new System.Threading.Thread(delegate (object o)
@@ -262,7 +262,7 @@ namespace RECentral
                     case AP_EVENT_ID.SAMPLE:
                         if (OnSampleEvent == null) break;
                         {
-                            var args = new SampleArgs((UInt16)objParam);
+                            var args = new MgrControllayer.SampleArgs((UInt16)objParam);
                             OnSampleEvent(this, args);
                         }
                         break;

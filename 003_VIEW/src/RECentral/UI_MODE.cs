@@ -6,6 +6,7 @@ namespace RECentral
         STANDARD,
         SIMPLE,
         FULLSCREEN,
-        REAL_SIMPLE
+        REAL_SIMPLE,
+        Capture = STANDARD
     }
 }

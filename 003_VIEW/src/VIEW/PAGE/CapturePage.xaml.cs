@@ -564,7 +564,7 @@ using System.Drawing;
             // get hanle
             System.Windows.Interop.WindowInteropHelper wih = new System.Windows.Interop.WindowInteropHelper(m_wndTracker);
             IntPtr hwnd = System.Windows.Win32Helper.WindowFromPoint(wih.Handle, pt);
-            if (Win32Api.NULL == (int)hwnd) return;
+            if (Win32Api.NULL == hwnd) return;
 
             IntPtr hwndRoot = System.Windows.Win32Api.GetAncestor(hwnd, Win32Api.Ancestors.GaRoot);
             if (GetWindowText(hwndRoot) == "Program Manager")

@@ -1,0 +1,34 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+
+namespace InfoTracker
+{
+    /// <summary>
+    /// Text of an enum value: its [Description] when it has one, else its name.
+    /// Registry value names and resource keys are kept this way.
+    /// </summary>
+    public static class EnumHelper
+    {
+        public static string GetDescription(this Enum eValue)
+        {
+            if (eValue == null)
+                return string.Empty;
+
+            string strName = eValue.ToString();
+            FieldInfo field = eValue.GetType().GetField(strName);
+            if (field != null)
+            {
+                DescriptionAttribute attr = Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
+                if (attr != null)
+                    return attr.Description;
+            }
+            return strName;
+        }
+
+        public static string GetEnumDescription(Enum eValue)
+        {
+            return GetDescription(eValue);
+        }
+    }
+}
