@@ -1,0 +1,58 @@
+// Stand-in for CefSharp.Wpf's ChromiumWebBrowser, the Chromium browser control that 003's sign-in window
+// (StreamOauthWebbroser) hosts. Chromium is a renderer and is not here: the control draws nothing and sends no
+// request. It keeps the address it is given and, as a browser does when it navigates, reports the new address
+// to its display handler and then the finished load of its main frame to its load handler.
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+namespace CefSharp.Wpf
+{
+    public class ChromiumWebBrowser : Control, IWebBrowser
+    {
+        private readonly StandInBrowser m_browser = new StandInBrowser();
+        private string m_strAddress;
+
+        public ILoadHandler LoadHandler { get; set; }
+        public IDisplayHandler DisplayHandler { get; set; }
+        public ILifeSpanHandler LifeSpanHandler { get; set; }
+
+        public string Title { get; private set; }
+
+        public string Address
+        {
+            get { return m_strAddress; }
+            set
+            {
+                if (m_strAddress == value)
+                    return;
+                m_strAddress = value;
+                Dispatcher.BeginInvoke(DispatcherPriority.Background, new System.Action(() => OnNavigated(value)));
+            }
+        }
+
+        public IBrowser GetBrowser()
+        {
+            return m_browser;
+        }
+
+        private void OnNavigated(string strAddress)
+        {
+            DisplayHandler?.OnAddressChanged(this, new AddressChangedEventArgs(m_browser, strAddress));
+            // no request is made, so the load carries no HTTP status
+            LoadHandler?.OnFrameLoadEnd(this, new FrameLoadEndEventArgs(m_browser, new MainFrame(strAddress), 0));
+        }
+
+        private class StandInBrowser : IBrowser { }
+
+        private class MainFrame : IFrame
+        {
+            public MainFrame(string strUrl)
+            {
+                Url = strUrl;
+            }
+
+            public string Url { get; private set; }
+            public bool IsMain { get { return true; } }
+        }
+    }
+}
