@@ -22,7 +22,7 @@ using Controllayer.REGISTRY.STRUCTURE;
 
 namespace VIEWMODELS.VIEWMODEL
 {
-    public partial class DeviceInfoViewModel : VIEWMODELS.ViewModel, IDisposable
+    public partial class DeviceInfoViewModel : ViewModel, IDisposable
     {
         public void StartStreamPreview(bool bForceRebuild = false)
         {
