@@ -6,6 +6,7 @@ using InfoTracker;
 using MgrControllayer;
 using MgrControllayer.SharedSDKParam;
 using Microsoft.Win32;
+using PciInfoLibrary;
 using RECentral.CONFIG.LANGUAGE;
 using RECentral.MANAGER;
 using RECentral.REGISTRY;
