@@ -5,6 +5,7 @@ using Controllayer.EMBWEB.CefSharp;
 using InfoTracker;
 using MgrControllayer;
 using MgrControllayer.SharedSDKParam;
+using PciInfoLibrary;
 using Microsoft.Win32;
 using RECentral.CONFIG.LANGUAGE;
 using RECentral.MANAGER;

@@ -275,6 +275,8 @@ namespace RECentral.WebSocketManager
 
             private Thread m_StatusUpdateThread = null;
             private Thread m_ReceiveCommandThread = null;
+            // the state of this session's WebSocket, which websocket-sharp's behaviour names State
+            private WebSocketState ConnectionState { get { return State; } }
             #endregion
             #region Protected Method (Override)
 

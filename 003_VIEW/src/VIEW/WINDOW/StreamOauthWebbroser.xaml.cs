@@ -5,6 +5,7 @@ using CefSharp.Wpf;
 
 using System;
 using System.Windows;
+using WebDllLibrary;
 using RECentral;
 using System.Windows.Controls;
 using System.Globalization;

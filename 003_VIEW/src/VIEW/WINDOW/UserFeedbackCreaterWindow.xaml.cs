@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using VIEWMODELS.VIEWMODEL;
+using Debug = relive.CAverDebug.Debug;
 using System.Runtime.Serialization.Json;
 using Controllayer.USER_COLLECT_API;
 using Microsoft.Win32;

@@ -81,7 +81,7 @@ namespace VIEW.WINDOW
                 TitleConverter x_converter = new TitleConverter();
 
                 string strStatus = "";
-                if (Convert.ToBoolean((int)AVerFileManager.FileStatus.Shared & info.nStatus))
+                if (Convert.ToBoolean((int)DorteRo.Database.EnumStatusFlags.SHARED & info.nStatus))
                 {
                     //is Shared
                     strStatus = TryFindResource("LAB_STATUS_SHARED") as string;
@@ -93,7 +93,7 @@ namespace VIEW.WINDOW
                 }
 
                 string strEditStatus = "";
-                if (Convert.ToBoolean((int)AVerFileManager.FileStatus.Edited & info.nStatus))
+                if (Convert.ToBoolean((int)DorteRo.Database.EnumStatusFlags.EDITED & info.nStatus))
                 {
                     //is Edited
                     strEditStatus = TryFindResource("LAB_STATUS_EDITED") as string;
