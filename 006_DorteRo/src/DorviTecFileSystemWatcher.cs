@@ -371,7 +371,9 @@ namespace DorteRo
         {
             DorviTecDebug.Log("bSuppressFinalize={0}", bSuppressFinalize);
 
-            this.strDirectory = null;
+            // from the finalizer the inner watchers may be finalized already: they stop on their own
+            if (bSuppressFinalize)
+                this.strDirectory = null;
             StopAutoSync();
 
             if (bSuppressFinalize)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using InfoTracker;
-using AVerFileManager;
 using DorteRo.Database;
 
 namespace MgrControllayer

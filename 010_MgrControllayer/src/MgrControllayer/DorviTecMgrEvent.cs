@@ -1,5 +1,6 @@
 using InfoTracker;
 using DorteRo;
+using DorteRo.Database;
 using System;
 
 namespace MgrControllayer

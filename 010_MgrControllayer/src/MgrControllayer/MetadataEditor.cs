@@ -1,6 +1,6 @@
 using TagLib;
 using TagLib.Mpeg4;
-using CMgrControllayer;
+using static MgrControllayer.CMgrControllayer;
 
 namespace MgrControllayer
 {

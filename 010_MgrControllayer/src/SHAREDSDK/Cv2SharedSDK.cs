@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using MgrControllayer;
+using SharedSDKParam = MgrControllayer.SharedSDKParam;
 using System.Threading;
 using System.Windows;
 using System.Security.AccessControl;

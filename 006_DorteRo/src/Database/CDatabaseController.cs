@@ -1,0 +1,393 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+
+namespace DorteRo.Database
+{
+    /// <summary>
+    /// The library databases as the manager layer (010's CMgrControllayer) sees them: one library database
+    /// (RECentral3.db) in each library folder, the last one made being the default; the live-editing thumbnails
+    /// database; and the watcher that keeps the default folder and its database in step.
+    /// </summary>
+    public sealed class CDatabaseController
+    {
+        public const String DB_FILE_NAME = "RECentral3.db";
+
+        private static volatile CDatabaseController m_objInstance = null;
+        private static object m_objInstanceLock = new object();
+
+        public static CDatabaseController Singleton
+        {
+            get
+            {
+                if (m_objInstance == null)
+                {
+                    lock (m_objInstanceLock)
+                    {
+                        if (m_objInstance == null)
+                            m_objInstance = new CDatabaseController();
+                    }
+                }
+                return m_objInstance;
+            }
+        }
+
+        /// <summary>library folder -> its database</summary>
+        private readonly Dictionary<String, DorviTecFileSystemDatabase> m_dicDatabases = new Dictionary<String, DorviTecFileSystemDatabase>();
+        private readonly object m_lockDatabases = new object();
+        private DorviTecThumbnailDatabase m_thumbnailDatabase = null;
+        private String m_strThumbnailDbPath = null;
+        private List<String> m_listFileFilters = null;
+
+        public DorviTecFileSystemWatcher Watcher { get; } = new DorviTecFileSystemWatcher();
+
+        /// <summary>The default library folder: the one the watcher keeps in step.</summary>
+        public String DefaultDirectory { get; private set; }
+
+        #region Library databases
+        /// <summary>Makes (or brings up to date) the library database of a folder and makes it the default.</summary>
+        public bool CreateDatabase(String strDirectory)
+        {
+            try
+            {
+                var database = AddDatabase(strDirectory);
+                DefaultDirectory = Path.GetFullPath(strDirectory);
+                Watcher.StopAutoSync();
+                Watcher.Database = database;
+                Watcher.strDirectory = DefaultDirectory;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                DorviTecDebug.Log("error:{0}", ex);
+                return false;
+            }
+        }
+
+        private DorviTecFileSystemDatabase AddDatabase(String strDirectory)
+        {
+            strDirectory = Path.GetFullPath(strDirectory);
+            Directory.CreateDirectory(strDirectory);
+            String strDbPath = Path.Combine(strDirectory, DB_FILE_NAME);
+            DbSchema.AdjustDb(strDbPath);
+
+            var database = new DorviTecFileSystemDatabase(strDbPath);
+            lock (m_lockDatabases)
+                m_dicDatabases[strDirectory] = database;
+            return database;
+        }
+
+        /// <summary>Forgets a folder's library database; bDeleteDbFile also deletes its database file.</summary>
+        public bool RemoveDatabase(String strDirectory, bool bDeleteDbFile)
+        {
+            strDirectory = Path.GetFullPath(strDirectory);
+            lock (m_lockDatabases)
+            {
+                if (!m_dicDatabases.Remove(strDirectory))
+                    return false;
+            }
+
+            if (strDirectory == DefaultDirectory)
+            {
+                Watcher.StopAutoSync();
+                Watcher.strDirectory = null;
+                Watcher.Database = null;
+                DefaultDirectory = null;
+            }
+
+            try
+            {
+                String strDbPath = Path.Combine(strDirectory, DB_FILE_NAME);
+                if (bDeleteDbFile && File.Exists(strDbPath))
+                    File.Delete(strDbPath);
+            }
+            catch (Exception ex)
+            {
+                DorviTecDebug.Log("error:{0}", ex);
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>Copies a library folder (its files and database) to another and adds the copy's database.</summary>
+        public bool CopyDatabase(String strSrcDirectory, String strDestDirectory)
+        {
+            var database = DatabaseOf(strSrcDirectory);
+            if (database == null || !database.CopyDirectory(strSrcDirectory, strDestDirectory))
+                return false;
+
+            AddDatabase(strDestDirectory);
+            return true;
+        }
+
+        /// <summary>Moves a library folder (its files and database) to another place.</summary>
+        public bool MoveDatabase(String strSrcDirectory, String strDestDirectory)
+        {
+            var database = DatabaseOf(strSrcDirectory);
+            if (database == null)
+                return false;
+
+            bool bDefault = Path.GetFullPath(strSrcDirectory) == DefaultDirectory;
+            if (bDefault)
+                Watcher.strDirectory = null;
+
+            var directory = new DbDirectory() { DirectoryPath = Path.GetFullPath(strSrcDirectory) };
+            if (!database.Move(directory, strDestDirectory))
+            {
+                if (bDefault)
+                    Watcher.strDirectory = DefaultDirectory;
+                return false;
+            }
+
+            RemoveDatabase(strSrcDirectory, false);
+            if (bDefault)
+                return CreateDatabase(strDestDirectory);
+            AddDatabase(strDestDirectory);
+            return true;
+        }
+
+        /// <summary>The library folders that have a database.</summary>
+        public List<String> GetDatabaseDirectories()
+        {
+            lock (m_lockDatabases)
+                return m_dicDatabases.Keys.ToList();
+        }
+
+        /// <summary>The file types the watcher reports and the searches return, e.g. ["mp4", "avi"].</summary>
+        public void SetFileFilters(List<String> listFilters)
+        {
+            m_listFileFilters = listFilters;
+            Watcher.strFileFilters = listFilters;
+        }
+
+        /// <summary>Syncs the default folder into its database (on another thread; Watcher.WaitSyncFinish waits for it).</summary>
+        public bool AutoSync()
+        {
+            return Watcher.StartAutoSync();
+        }
+
+        /// <summary>The database of the library folder that holds strPath, else the default one.</summary>
+        private DorviTecFileSystemDatabase DatabaseOf(String strPath)
+        {
+            lock (m_lockDatabases)
+            {
+                DorviTecFileSystemDatabase database = null;
+                if (strPath != null)
+                {
+                    String strFullPath = Path.GetFullPath(strPath);
+                    String strFolder = m_dicDatabases.Keys
+                        .Where(d => strFullPath == d || strFullPath.StartsWith(d.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+                        .OrderByDescending(d => d.Length).FirstOrDefault();
+                    if (strFolder != null)
+                        database = m_dicDatabases[strFolder];
+                }
+                if (database == null && DefaultDirectory != null)
+                    m_dicDatabases.TryGetValue(DefaultDirectory, out database);
+                return database;
+            }
+        }
+        #endregion
+
+        #region Files and folders
+        public DbFile GetDbFile(String strPath)
+        {
+            var database = DatabaseOf(strPath);
+            return database == null ? null : database.GetDbFile(strPath);
+        }
+
+        public DbDirectory GetDbDirectory(String strPath)
+        {
+            var database = DatabaseOf(strPath);
+            return database == null ? null : database.GetDbDirectory(strPath);
+        }
+
+        public List<DbDirectory> GetSubDirectories(String strPath)
+        {
+            var database = DatabaseOf(strPath);
+            return database == null ? null : database.GetSubDirectories(strPath);
+        }
+
+        public List<DbFile> GetDatabaseFiles(String strDirectory)
+        {
+            var database = DatabaseOf(strDirectory);
+            return database == null ? new List<DbFile>() : database.GetFiles(strDirectory);
+        }
+
+        public List<DbFile> SearchFiles(String strDirectory, String strKeyword, String strGameTag = null, String strSubTag = null,
+            EnumSearchOrder order = EnumSearchOrder.CreatedDate, bool bAscendant = true)
+        {
+            var database = DatabaseOf(strDirectory);
+            if (database == null)
+                return new List<DbFile>();
+
+            DbDirectory directory = String.IsNullOrEmpty(strDirectory) ? null : database.GetDbDirectory(strDirectory);
+            return database.Search(directory, strKeyword ?? "", strGameTag, strSubTag, order, bAscendant, 0, m_listFileFilters);
+        }
+
+        public bool UpdateDbFile(DbFile file)
+        {
+            var database = DatabaseOf(null);
+            return database != null && database.UpdateFileInfo(file);
+        }
+
+        public bool DeleteFile(String strPath)
+        {
+            var database = DatabaseOf(strPath);
+            return database != null && database.DeleteFile(strPath);
+        }
+
+        public bool DeleteDirectory(String strPath)
+        {
+            var database = DatabaseOf(strPath);
+            return database != null && database.DeleteDirectory(strPath);
+        }
+
+        /// <summary>
+        /// Fills in a file's thumbnail: the one its database holds, else, for a picture, one made from it and saved.
+        /// </summary>
+        public bool GetUpdateThumbnail(DbFile file, String strFilePath)
+        {
+            var database = DatabaseOf(strFilePath);
+            DbFile dbFile = database == null ? null : database.GetDbFile(strFilePath);
+            if (dbFile == null)
+                return false;
+
+            if (dbFile.Thumbnail == null || dbFile.Thumbnail.Length == 0)
+            {
+                try
+                {
+                    using (Image image = Image.FromFile(strFilePath))
+                    using (Image thumbnail = image.GetThumbnailImage(160, Math.Max(1, 160 * image.Height / image.Width), null, IntPtr.Zero))
+                    using (var stream = new MemoryStream())
+                    {
+                        thumbnail.Save(stream, ImageFormat.Jpeg);
+                        dbFile.Thumbnail = stream.ToArray();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    DorviTecDebug.Log("no thumbnail for {0}: {1}", strFilePath, ex.Message);
+                    return false;
+                }
+                database.SaveFileThumbnail(dbFile, dbFile.Thumbnail);
+            }
+
+            file.Thumbnail = dbFile.Thumbnail;
+            return true;
+        }
+        #endregion
+
+        #region Game tags and upload tasks (default database)
+        public List<String> GetGameTagList()
+        {
+            var database = DatabaseOf(null);
+            return database == null ? new List<String>() : database.GetGameTagList();
+        }
+
+        public int GetGameTagID(String strGameTagName)
+        {
+            var database = DatabaseOf(null);
+            return database == null ? 0 : database.GetGameTagID(strGameTagName);
+        }
+
+        public String GetGameTagName(int nGameTagID)
+        {
+            var database = DatabaseOf(null);
+            return database == null ? null : database.GetGameTagName(nGameTagID);
+        }
+
+        public bool UpdateGameTagInfo(String strSrcGameTagName, String strDestGameTagName)
+        {
+            var database = DatabaseOf(null);
+            return database != null && database.UpdateGameTagInfo(strSrcGameTagName, strDestGameTagName);
+        }
+
+        public List<UploadTask> GetPreUploadTaskListFromDB()
+        {
+            var database = DatabaseOf(null);
+            return database == null ? new List<UploadTask>() : database.GetPreUploadTaskListFromDB();
+        }
+
+        public void AddUploadTaskListToDB(UploadTask task)
+        {
+            var database = DatabaseOf(null);
+            if (database != null)
+                database.AddUploadTaskListToDB(task);
+        }
+
+        public void ClearUploadTaskListInDB()
+        {
+            var database = DatabaseOf(null);
+            if (database != null)
+                database.ClearUploadTaskListInDB();
+        }
+
+        public void DeleteUploadTaskListInDB(UploadTask task)
+        {
+            var database = DatabaseOf(null);
+            if (database != null)
+                database.DeleteUploadTaskListInDB(task);
+        }
+        #endregion
+
+        #region Live-editing thumbnails
+        /// <summary>Makes (or brings up to date) the live-editing thumbnails database at strDbPath.</summary>
+        public bool CreateThumbnailDatabase(String strDbPath)
+        {
+            try
+            {
+                strDbPath = Path.GetFullPath(strDbPath);
+                ThumbnailDBSchema.AdjustDb(strDbPath);
+                m_strThumbnailDbPath = strDbPath;
+                m_thumbnailDatabase = new DorviTecThumbnailDatabase(strDbPath);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                DorviTecDebug.Log("error:{0}", ex);
+                return false;
+            }
+        }
+
+        public bool RemoveThumbnailDatabase(String strDbPath)
+        {
+            try
+            {
+                strDbPath = Path.GetFullPath(strDbPath);
+                if (strDbPath == m_strThumbnailDbPath)
+                {
+                    m_thumbnailDatabase = null;
+                    m_strThumbnailDbPath = null;
+                }
+                if (File.Exists(strDbPath))
+                    File.Delete(strDbPath);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                DorviTecDebug.Log("error:{0}", ex);
+                return false;
+            }
+        }
+
+        public bool SaveLiveEditingThumbnail(byte[] imgBuffer)
+        {
+            return m_thumbnailDatabase != null && m_thumbnailDatabase.SaveLiveEditingThumbnail(imgBuffer);
+        }
+
+        public LiveEditingThumbnail GetLiveEditingThumbnail(DateTime tSavingTime)
+        {
+            return m_thumbnailDatabase == null ? null : m_thumbnailDatabase.GetLiveEditingThumbnail(tSavingTime);
+        }
+
+        public void DeleteLiveEditingThumbnails(DateTime tSavingTime)
+        {
+            if (m_thumbnailDatabase != null)
+                m_thumbnailDatabase.DeleteLiveEditingThumbnails(tSavingTime);
+        }
+        #endregion
+    }
+}
