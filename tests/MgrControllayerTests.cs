@@ -148,6 +148,22 @@ namespace Tests
         }
 
         [Fact]
+        public void UploadQueue_StoppingAYoutubeTaskGivesItAFreshUploader()
+        {
+            string strFile = Path.Combine(m_strFolder, "stop.mp4");
+            File.WriteAllBytes(strFile, new byte[10]);
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_YOUTUBE_UPLOAD_VIDEO, new Dictionary<string, string> {
+                { "FileName", strFile }, { "Title", "t" }, { "Description", "d" }, { "CategoryId", "20" }, { "Tags", "x" }, { "Privacy", "unlisted" } }));
+            Func<UploadFileInfo> task = () => UploadTasks().Single(t => t.YoutubeFileInfo != null && t.YoutubeFileInfo.FileName == strFile);
+            IntPtr pFirst = task().Uploader;
+
+            m_mgr.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, Task(strFile, GARVIDEX_SHARED_WEB.YOUTUBE, FILE_UPLOAD_STATE.STOP));
+
+            Assert.Equal(FILE_UPLOAD_STATE.STOP, task().FileState);
+            Assert.NotEqual(pFirst, task().Uploader);
+        }
+
+        [Fact]
         public void SignIn_SavedTokensAreTakenBackAndClearedPerSite()
         {
             var twitter = new TwitterOauthInfo { strAccessToken = "at", strAccessTokenSecret = "ats", strOauthToken = "ot",

@@ -617,7 +617,7 @@ namespace SHAREDSDK
                     {
                         //重新建立上傳物件
                         pUploader = IntPtr.Zero;
-                        Boolean bIsSuc = InitFileUploder(m_dicUploadFiles[_Task].FacebookFileInfo.FileName, SharedSDKParam.GARVIDEX_SHARED_WEB.FACEBOOK, ref pUploader);
+                        Boolean bIsSuc = InitFileUploder(_Task.Item1, _Task.Item2, ref pUploader);
                         if (bIsSuc)
                         {
                             listMutex.WaitOne();
