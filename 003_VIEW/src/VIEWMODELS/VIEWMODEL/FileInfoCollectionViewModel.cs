@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using VIEW.PAGE.GROUP;
-using VIEW.PAGE.Sub;
 
 namespace VIEWMODELS.VIEWMODEL
 {
@@ -28,6 +27,12 @@ namespace VIEWMODELS.VIEWMODEL
         { 
             get=> m_strFileUpdater; 
             set=>m_strFileUpdater = value; 
+        }
+        string m_strDirectoryPath;
+        public string strDirectoryPath
+        {
+            get => m_strDirectoryPath;
+            set { m_strDirectoryPath = value; OnPropertyChanged("strDirectoryPath"); }
         }
         public bool SearchItem(ref FileInfoViewModel vm, string strFullPath)
         {
