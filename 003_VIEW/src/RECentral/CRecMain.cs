@@ -7,6 +7,7 @@ using MgrControllayer;
 using MgrControllayer.SharedSDKParam;
 using PciInfoLibrary;
 using Microsoft.Win32;
+using PciInfoLibrary;
 using RECentral.CONFIG.LANGUAGE;
 using RECentral.MANAGER;
 using RECentral.REGISTRY;
