@@ -6,7 +6,6 @@ using InfoTracker;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using System.ServiceProcess;
 using System.Windows;
 using System.Linq;
 
@@ -14,7 +13,6 @@ using System.Linq;
 using WinForms = System.Windows.Forms;
 using Microsoft.Win32;
 using System.Windows.Interop;
-using CefSharp.Handler;
 using RECentral.UTIL;
 using Controllayer;
 using RECentral;
@@ -24,7 +22,7 @@ using Controllayer.REGISTRY.STRUCTURE;
 
 namespace VIEWMODELS.VIEWMODEL
 {
-    public partial class DeviceInfoViewModel : VIEWMODELS.ViewModel, IDisposable
+    public partial class DeviceInfoViewModel : ViewModel, IDisposable
     {
         public void StartStreamPreview(bool bForceRebuild = false)
         {

@@ -7,7 +7,6 @@ using Controllayer.REGISTRY.STRUCTURE;
 using InfoTracker;
 using RECentral;
 using RECentral.REGISTRY;
-using RECentral.UTIL;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
 
@@ -16,6 +15,7 @@ namespace VIEWMODELS.VIEWMODEL
     //Device面板的ViewModel
     public partial class DeviceInfoViewModel : ViewModel, IDisposable
     {
+#if false // built once: DeviceInfoViewModel.4.cs holds the fuller StartPreview (posted to oCustomDispatcher_Preview)
         public void StartPreview(bool bIsFirstToFroceInSingle = false, bool bForceRebuild = false)
         {
 
@@ -248,6 +248,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
 
         }
+#endif
 
         public struct DecoderInfo
         {
