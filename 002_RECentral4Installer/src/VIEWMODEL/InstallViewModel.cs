@@ -414,7 +414,7 @@ namespace RECentral4_Installer.VIEWMODEL
 
                 String strOK = Singleton.View.TryFindResource("LAB_OK") as string;
                 MessageWindow winMsg = new MessageWindow(MessageWindow.MessageType.WARNING);
-                winMsg.SetBtn(MessageWindow.ButtonNum.ONE, title, strOK, "");
+                winMsg.SetBtn(MessageWindow.ButtonNum.ONE, strOK);
                 winMsg.SetTitle(title);
                 winMsg.SetMessageContent(Enum.GetName(typeof(ErrorType), args.ErrorType) + " : " + args.ErrorMessage + "\r\nErrorCode :" + args.ErrorCode);
 
@@ -503,7 +503,7 @@ namespace RECentral4_Installer.VIEWMODEL
             {
                 this.nPresent = (int)(args.OverallPercentage * 0.6 * 2) + 40;
             }
-            else if (Singleton.eState == RECentralState.InstallDown)
+            else if (Singleton.eState == RECentralState.Install)
             {
                 this.nPresent = (int)(args.OverallPercentage * 0.6) + 40;
             }

@@ -16,7 +16,7 @@ namespace RECentral4_Installer.View
     using System.Text;
     using RECentral4_Installer.VIEWMODEL;
     using RECentral4_Installer.View.WINDOWS;
-    using RECentral4_Installer.Properties;
+    using Tools.LanguageHelp;
     using Microsoft.Win32;
     using System.Windows.Navigation;
     using System.Reflection;
@@ -350,7 +350,7 @@ namespace RECentral4_Installer.View
                             {
                                 MessageWindow.Button result = Tool.InstallWarningMassage_SystemIsNotWin10();
 
-                                if (result == MessageWindow.Button.NO || result == MessageWindow.Button.NONE)
+                                if (result == MessageWindow.Button.CENTER || result == MessageWindow.Button.NONE)
                                 {
                                     Tool.CancelInstaller();
                                 }
@@ -418,7 +418,7 @@ namespace RECentral4_Installer.View
                                 {
                                     MessageWindow.Button result = Tool.InstallWarningMassage_SystemIsNotWin10();
 
-                                    if (result == MessageWindow.Button.NO || result == MessageWindow.Button.NONE)
+                                    if (result == MessageWindow.Button.CENTER || result == MessageWindow.Button.NONE)
                                     {
                                         Tool.CancelInstaller();
                                     }
@@ -452,7 +452,7 @@ namespace RECentral4_Installer.View
                         {
                             MessageWindow.Button result = Tool.InstallWarningMassage_SystemIsNotWin10();
 
-                            if (result == MessageWindow.Button.NO || result == MessageWindow.Button.NONE)
+                            if (result == MessageWindow.Button.CENTER || result == MessageWindow.Button.NONE)
                             {
                                 Tool.CancelInstaller();
                             }
