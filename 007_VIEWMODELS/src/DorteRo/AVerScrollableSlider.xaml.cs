@@ -40,20 +40,20 @@ namespace DorteRo
         public AVerScrollableSlider()
         {
             InitializeComponent();
-            DataContext = new AVerScrollableSliderBarViewModel();
+            DataContext = new DorviTecScrollableSliderBarViewModel();
         }
 
         ~AVerScrollableSlider()
         {
         }
 
-        public AVerScrollableSliderBarViewModel ViewModel
+        public DorviTecScrollableSliderBarViewModel ViewModel
         {
             get
             {
                 if (DataContext != null)
                 {
-                    return DataContext as AVerScrollableSliderBarViewModel;
+                    return DataContext as DorviTecScrollableSliderBarViewModel;
                 }
                 return null;
             }
@@ -209,20 +209,20 @@ namespace DorteRo
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            AVerDebug.Log("+");
+            DorviTecDebug.Log("+");
             StartCheckThumbnailDisplayThread();
             ViewModel.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ViewModel_PropertyChanged);
             FiredUpdateThumbWndContentTimer(true);
-            AVerDebug.Log("-");
+            DorviTecDebug.Log("-");
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            AVerDebug.Log("+");
+            DorviTecDebug.Log("+");
             StopCheckThumbnailDisplayThread();
             ViewModel.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ViewModel_PropertyChanged);
             FiredUpdateThumbWndContentTimer(false);
-            AVerDebug.Log("-");
+            DorviTecDebug.Log("-");
 
         }
 
@@ -246,11 +246,11 @@ namespace DorteRo
 
             if (m_bAnimationVisible)
             {
-                ViewModel.GradientBrush = AVerSliderBarViewModel.BRUSH_RECORDING;
+                ViewModel.GradientBrush = TelreNorViewModel.BRUSH_RECORDING;
             }
             else
             {
-                ViewModel.GradientBrush = AVerSliderBarViewModel.BRUSH_TIMESHIFT;
+                ViewModel.GradientBrush = TelreNorViewModel.BRUSH_TIMESHIFT;
             }
         }
 
@@ -305,7 +305,7 @@ namespace DorteRo
 
         private void ThumbPanel_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            AVerDebug.Log("MouseDown, ButtonState={0}, ChangedButton={1}, ClickCount={2}", e.ButtonState, e.ChangedButton, e.ClickCount);
+            DorviTecDebug.Log("MouseDown, ButtonState={0}, ChangedButton={1}, ClickCount={2}", e.ButtonState, e.ChangedButton, e.ClickCount);
             if (e.ButtonState == MouseButtonState.Pressed)
             {
                 if (e.ChangedButton == MouseButton.Left)
@@ -315,7 +315,7 @@ namespace DorteRo
                     Mouse.Capture(sender as UIElement);
                     bDraging = true;
 
-                    ViewModel.ThumbImage = AVerScrollableSliderBarViewModel.THUMB_IMAGE_PRESS;
+                    ViewModel.ThumbImage = DorviTecScrollableSliderBarViewModel.THUMB_IMAGE_PRESS;
                     e.Handled = true;
                 }
                 else
@@ -366,7 +366,7 @@ namespace DorteRo
             {
                 FireValueChanged(GetValue(newMousePoint));
                 bDraging = true;
-                ViewModel.ThumbImage = AVerScrollableSliderBarViewModel.THUMB_IMAGE_PRESS;
+                ViewModel.ThumbImage = DorviTecScrollableSliderBarViewModel.THUMB_IMAGE_PRESS;
                 e.Handled = true;
             }
             m_mouseMoveEvent.Set();
@@ -487,7 +487,7 @@ namespace DorteRo
         {
             if (bDraging)
                 return;
-            ViewModel.ThumbImage = AVerScrollableSliderBarViewModel.THUMB_IMAGE_MOUSEOVER;
+            ViewModel.ThumbImage = DorviTecScrollableSliderBarViewModel.THUMB_IMAGE_MOUSEOVER;
         }
 
         /// <summary>
@@ -499,7 +499,7 @@ namespace DorteRo
         {
             if (bDraging)
                 return;
-            ViewModel.ThumbImage = AVerScrollableSliderBarViewModel.THUMB_IMAGE_NORMAL;
+            ViewModel.ThumbImage = DorviTecScrollableSliderBarViewModel.THUMB_IMAGE_NORMAL;
         }
 
         private void Thumb_MouseDown(object sender, MouseButtonEventArgs e)
@@ -537,7 +537,7 @@ namespace DorteRo
                             {
                                 this.Dispatcher.BeginInvoke(new Action(() =>
                                 {
-                                    AVerDebug.Log("Stay more then 1 second. Show thumbnail.");
+                                    DorviTecDebug.Log("Stay more then 1 second. Show thumbnail.");
                                     ViewModel.ThumbnailVisibility = Visibility.Visible;
                                     try
                                     {
@@ -589,18 +589,18 @@ namespace DorteRo
         private void RefreshThumbImage(MouseEventArgs e)
         {
             Point relatedThumb = e.GetPosition(Thumb);
-            AVerDebug.Log("relatedThumb={0}", relatedThumb);
+            DorviTecDebug.Log("relatedThumb={0}", relatedThumb);
 
             if (relatedThumb.X >= 0 && relatedThumb.X < Thumb.ActualWidth && relatedThumb.Y >= 0 && relatedThumb.Y < Thumb.ActualHeight)
             {
-                AVerDebug.Log("MouseOver Thumb!");
-                ViewModel.ThumbImage = AVerScrollableSliderBarViewModel.THUMB_IMAGE_MOUSEOVER;
+                DorviTecDebug.Log("MouseOver Thumb!");
+                ViewModel.ThumbImage = DorviTecScrollableSliderBarViewModel.THUMB_IMAGE_MOUSEOVER;
 
             }
             else
             {
-                AVerDebug.Log("MouseLeave Thumb!");
-                ViewModel.ThumbImage = AVerScrollableSliderBarViewModel.THUMB_IMAGE_NORMAL;
+                DorviTecDebug.Log("MouseLeave Thumb!");
+                ViewModel.ThumbImage = DorviTecScrollableSliderBarViewModel.THUMB_IMAGE_NORMAL;
             }
         }
 

@@ -58,11 +58,11 @@ namespace DorteRo
             }
             catch (DorteRo.ThreadStoppingException)
             {
-                AVerDebug.Log("Thread Stopped.");
+                DorviTecDebug.Log("Thread Stopped.");
             }
             catch (Exception e)
             { 
-                AVerDebug.Log("error:" + e);
+                DorviTecDebug.Log("error:" + e);
             }
         }
 
@@ -79,31 +79,6 @@ namespace DorteRo
             s.Start(false, ApartmentState.MTA);
             return s;
 
-        }
-    }
-
-    internal class ThreadStoppingException : Exception
-    {
-        public ThreadStoppingException(string msg)
-            :
-            base(msg)
-        {
-        }
-    }
-
-    internal class ReceiveOuterWaitHandleException : Exception
-    {
-        public int nEventIndex;
-        public ReceiveOuterWaitHandleException(string msg, int nEventIndex)
-            :
-            base(msg)
-        {
-            this.nEventIndex = nEventIndex;
-        }
-
-        public override string ToString()
-        {
-            return base.ToString() + ", index=" + nEventIndex;
         }
     }
 }
