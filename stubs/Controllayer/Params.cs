@@ -1,0 +1,383 @@
+// Stand-in for the parameter classes of the capture-device control layer (assembly Controllayer):
+// what RECentral hands CControllayer with a command and what the layer fills in or raises.
+using System;
+using System.Collections.Generic;
+using InfoTracker;
+using Controllayer.REGISTRY.STRUCTURE;
+
+namespace Controllayer
+{
+    /// <summary>A capture device the layer knows.</summary>
+    public class AVER_DEVICE_INFO
+    {
+        public string strDisplayName = string.Empty;
+        public string strDeviceName = string.Empty;
+        public string strDriverName = string.Empty;
+        public string strPnpID = string.Empty;
+        public uint unHWInfo;
+        public bool bIsAVerCapDevice;
+        public bool bIsAudioCapDevice;
+        public bool bIsInListWebcam;
+        public bool bIsScreenCapture;
+        public bool bNotSupportSingle;
+    }
+
+    /// <summary>Arguments of the events CGraphEventManager raises.</summary>
+    public class CtrlArgs : EventArgs
+    {
+        public object CtrlCode;
+
+        public CtrlArgs(object _objCtrlCode)
+        {
+            CtrlCode = _objCtrlCode;
+        }
+    }
+
+    /// <summary>A device's state change (CTRL_EVENT_GRAPH_READY).</summary>
+    public class STATE_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public DeviceState ePreState;
+        public DeviceState eNowState;
+    }
+
+    public class TIMESHIFT_EVENT_INFO
+    {
+        public string strDisplayName = string.Empty;
+        public bool bIsTimeShiftMode;
+        public long lDuration;
+        public long lCurrentPos;
+    }
+
+    public class SBE_NOTIFY_EVENT_INFO
+    {
+        public string strDisplayName = string.Empty;
+        public int nEvent;
+        public bool bIsMP4;
+    }
+
+    /// <summary>A process whose window the screen capture takes.</summary>
+    public class DTVCAP_PRCSINFO
+    {
+        public string strProcessName;
+        public uint unProcessId;
+        public uint unProcessType;
+        public int nWindowHandle;
+    }
+
+    public class EVR_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public IntPtr pVideoWnd;
+    }
+
+    public class PREVIEW_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public string strPath = string.Empty;
+        public CREG_USER_PROFILE objUserProfile;
+        public EVR_PARAM objEvrParam;
+        public DTVCAP_PRCSINFO objPrcInfo;
+        public RECT objScreenCapRect;
+        public bool bIsStreamPreviewMode;
+        public bool bIsVideoOnly;
+        public bool bIsScreenCapture;
+        public bool bIsPIPCapture;
+        public bool bIsPIPMode;
+        public bool IsKeepAspectRatio;
+        public bool bDesktopAudio;
+        public bool bForceRebuild;
+        public bool bHasScaler;
+        public bool bAutoModify;
+        public bool bIsHdrOn;
+        public bool bIsHdrPreview;
+        public bool bIsCreateInstantHighLight;
+        public int nStreamProfileCount;
+    }
+
+    public class LIVE_EDIT_PARAM
+    {
+        public int nCommandMode;
+        public long lStartTime;
+        public long lStopTime;
+        public List<string> listExport = new List<string>();
+        public IntPtr pCallBackWnd;
+    }
+
+    public class RECORD_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public string strPath = string.Empty;
+        public string strFileName = string.Empty;
+        public string strTagName = string.Empty;
+        public string strMicName = string.Empty;
+        public CREG_USER_PROFILE objUserProfile;
+        public LIVE_EDIT_PARAM objLiveEditParam;
+        public DTVCAP_PRCSINFO objPrcInfo;
+        public RECT objScreenCapRect;
+        public bool bIsScreenCapture;
+        public bool bIsPIPCapture;
+        public bool IsKeepAspectRatio;
+        public bool bDesktopAudio;
+        public bool bIsRecordMP3;
+        public bool bNeedAudioResampler;
+        public bool bIsHdrOn;
+    }
+
+    public class STREAM_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public string strPath = string.Empty;
+        public string strFileName = string.Empty;
+        public string strTagName = string.Empty;
+        public string strMicName = string.Empty;
+        public string strStreamKey = string.Empty;
+        public string strStreamURL = string.Empty;
+        public CREG_USER_PROFILE objUserProfile;
+        public CREG_USER_PROFILE objBackupProfile;
+        public List<CREG_USER_PROFILE> objMultiStreamProfileList = new List<CREG_USER_PROFILE>();
+        public DTVCAP_PRCSINFO objPrcInfo;
+        public RECT objScreenCapRect;
+        public bool bIsMultiStream;
+        public bool bIsDump;
+        public bool bIsTestMode;
+        public bool bIsScreenCapture;
+        public bool bIsPIPCapture;
+        public bool IsKeepAspectRatio;
+        public bool bDesktopAudio;
+        public bool bIsRecordMP3;
+        public bool bNeedAudioResampler;
+        public bool bIsHdrOn;
+    }
+
+    public class SNAPSHOT_PARAM
+    {
+        public string strFileName = string.Empty;
+        public string strTagName = string.Empty;
+    }
+
+    /// <summary>A resolution and the frame rates a device supports at it.</summary>
+    public class sResolutionFps
+    {
+        public string strResolution = string.Empty;
+        public string strResolution_Oppsite = string.Empty;
+        public uint unWidth;
+        public uint unHeight;
+        public uint nResolutionSize;
+        public List<int> nFpsList = new List<int>();
+    }
+
+    /// <summary>What a device supports (GET_SUPPORT_PARAM and the GetXxxSupport calls).</summary>
+    public class SUPPORT_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public bool bIsFullRangeFrameRate;
+        public List<sResolutionFps> ResolutionFpsSupportList = new List<sResolutionFps>();
+        public List<sResolutionFps> ProfileResolutionFpsSupportList = new List<sResolutionFps>();
+        public Dictionary<string, int> dicFormatSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicVideoBitRateSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicAudioBitRateSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicAudioChannelSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicAudioFormatSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicAudioInputSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicVideoInputSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicGOPSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicH264LevelSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicH264Quality = new Dictionary<string, int>();
+        public Dictionary<string, int> dicNvidiaQuality = new Dictionary<string, int>();
+        public Dictionary<string, int> dicCodecSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicBitDepthSupport = new Dictionary<string, int>();
+        public Dictionary<string, uint> dicHwEncodeSupport = new Dictionary<string, uint>();
+    }
+
+    /// <summary>What a device supports for a streaming service.</summary>
+    public class STREAM_SUPPORT_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public STREAM_SERVICE eServiceName;
+        public STREAM_QUALITY eReqLv;
+        public List<sResolutionFps> ResolutionFpsSupportList = new List<sResolutionFps>();
+        public Dictionary<string, int> dicVideoBitRateSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicAudioBitRateSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicAudioChannelSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicAudioFormatSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicGOPSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicH264Support = new Dictionary<string, int>();
+        public Dictionary<string, int> dicH264LvSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicH264Quality = new Dictionary<string, int>();
+        public Dictionary<string, int> dicNvidiaQuality = new Dictionary<string, int>();
+        public Dictionary<string, uint> dicHwEncodeSupport = new Dictionary<string, uint>();
+        public Dictionary<string, int> dicHwEncodeCodecSupport = new Dictionary<string, int>();
+        public Dictionary<string, int> dicHwEncodeBitDepthSupport = new Dictionary<string, int>();
+    }
+
+    /// <summary>The recommended record profiles of a device.</summary>
+    public class QUALITY_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public bool bIsScreenCapture;
+        public CREG_USER_PROFILE objHighQuality;
+        public CREG_USER_PROFILE objMidQuality;
+        public CREG_USER_PROFILE objLowQuality;
+    }
+
+    /// <summary>The recommended stream profile of a device for a service.</summary>
+    public class STREAM_QUALITY_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public STREAM_SERVICE eServiceName;
+        public STREAM_QUALITY eReqLv;
+        public bool bIsScreenCapture;
+        public CREG_USER_PROFILE objRetQuality;
+    }
+
+    public class YOUTUBE_PARAM
+    {
+        public string strTitle = string.Empty;
+        public string strDescription = string.Empty;
+        public int nPrivacy;
+    }
+
+    public class FACEBOOK_PARAM
+    {
+        public string strTitle = string.Empty;
+        public string strDescription = string.Empty;
+        public string strStreamId = string.Empty;
+        public int nPrivacy;
+        public int nTargetType;
+        public int nLevelUp;
+    }
+
+    /// <summary>A streaming service's sign-in and the streams it offers.</summary>
+    public class STREAM_OAUTH_PARAM
+    {
+        public STREAM_SERVICE eServiceName;
+        public string strUserName = string.Empty;
+        public string strUserPassword = string.Empty;
+        public string strAccessToken = string.Empty;
+        public string strRefreshToken = string.Empty;
+        public string strTitle = string.Empty;
+        public string strFilePath = string.Empty;
+        public bool bIsNewVersionStream;
+        public YOUTUBE_PARAM objYoutubeParam;
+        public FACEBOOK_PARAM objFacebookParam;
+        public List<StreamPlug.STREAM_LIB_STREAM_INFO> listUstreamInfo = new List<StreamPlug.STREAM_LIB_STREAM_INFO>();
+    }
+
+    public class VIDEO_INFO
+    {
+        public int lWidth;
+        public int lHeight;
+        public int lFrameRate;
+        public int lSignalStatus;
+        public bool bProgressive;
+        public bool bHdr;
+        public bool bVrr;
+    }
+
+    public class AUDIO_INFO
+    {
+        public int nChannels;
+        public bool bIsDolbyAudio;
+    }
+
+    public class INPUTE_INFO
+    {
+        public VIDEO_INFO videoInfo;
+        public AUDIO_INFO audioInfo;
+    }
+
+    public class AV_AUDIO_VOLUME_RANGE
+    {
+        public string strDisplayName = string.Empty;
+        public int lMin;
+        public int lMax;
+    }
+
+    /// <summary>Range and value of one colour control.</summary>
+    public class COLOR_CTRL
+    {
+        public int lMin;
+        public int lMax;
+        public int lDefault;
+        public int lValue;
+    }
+
+    public enum VideoColorCtrl
+    {
+        Brightness,
+        Contrast,
+        Hue,
+        Saturation,
+        Sharpness,
+    }
+
+    public class COLOR_CTRL_PARAM
+    {
+        public string strDisplayName = string.Empty;
+        public VideoColorCtrl eVideoColorCtrl;
+        public COLOR_CTRL objColorCtrl;
+    }
+
+    public class PIP_SLAVE_INFO : ICloneable
+    {
+        public string strDisplayName = string.Empty;
+        public uint unStreamID;
+        public RECT rcRect;
+        public uint unTransparency;
+        public bool bEnableMix;
+        public bool bIsImage;
+        public bool bEnableFaceBeauty;
+        public uint unSmoothLevel;
+        public uint unWhitenLevel;
+        public TEXT_MARQUEE_INFO stTextMarqueeInfo;
+        public VIDEO_MIRROR_STATUS stVideoMirrorStatus;
+
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
+    }
+
+    public struct TEXT_MARQUEE_INFO
+    {
+        public string bstrMarquee;
+        public int lphFont;
+        public RECT rcDisplayRect;
+        public uint dwXPos;
+        public uint dwYPos;
+        public uint dwDirection;
+        public uint dwMoveDirection;
+        public uint dwHorizontalAlign;
+        public uint dwVerticalAlign;
+        public uint dwSpeedByPixels;
+        public uint dwDuration;
+        public uint dwEdgeWeight;
+        public uint dwFontTransparency;
+    }
+
+    public struct VIDEO_MIRROR_STATUS
+    {
+        public uint unMirrorStatus;
+        public int nClipLeft;
+        public int nClipTop;
+        public int nClipRight;
+        public int nClipBottom;
+    }
+}
+
+namespace Controllayer
+{
+    public static class StreamPlug
+    {
+        /// <summary>A stream (channel, URL and key) a streaming service offers.</summary>
+        public class STREAM_LIB_STREAM_INFO
+        {
+            public string strChannelID = string.Empty;
+            public string strChannelName = string.Empty;
+            public string strUrl = string.Empty;
+            public string strLiveUrl = string.Empty;
+            public string strStreamKey = string.Empty;
+        }
+    }
+}
