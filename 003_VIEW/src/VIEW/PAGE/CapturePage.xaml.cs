@@ -1,6 +1,5 @@
 namespace VIEW.PAGE {
     using HCControlLibrary;
-    using RECentral.PIP;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -16,12 +15,9 @@ namespace VIEW.PAGE {
     using VIEWMODELS.VIEWMODEL;
     using VIEW.WINDOW;
     using AVerSystemInformation;
-    using RECentral.LiveEditing;
 using System.Drawing;
     using InfoTracker;
     using System.Windows.Interop;
-    using RECentral.StreamSpeed;
-    using VIEW.PAGE.SCENESOURCE;
     using System.Management;
     using Microsoft.Win32;
     using Controllayer;
@@ -564,7 +560,7 @@ using System.Drawing;
             // get hanle
             System.Windows.Interop.WindowInteropHelper wih = new System.Windows.Interop.WindowInteropHelper(m_wndTracker);
             IntPtr hwnd = System.Windows.Win32Helper.WindowFromPoint(wih.Handle, pt);
-            if (Win32Api.NULL == (int)hwnd) return;
+            if (Win32Api.NULL == hwnd) return;
 
             IntPtr hwndRoot = System.Windows.Win32Api.GetAncestor(hwnd, Win32Api.Ancestors.GaRoot);
             if (GetWindowText(hwndRoot) == "Program Manager")

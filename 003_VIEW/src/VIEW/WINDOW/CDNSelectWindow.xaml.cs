@@ -12,9 +12,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using System.Windows.Interop;
-using Microsoft.CSharp.RuntimeBinder;
-using PciInfoLibrary;
-using VideoSettingWindow;
+using static VIEW.WINDOW.VideoSettingWindow;
 using VIEWMODELS.VIEWMODEL;
 
 namespace VIEW.WINDOW
