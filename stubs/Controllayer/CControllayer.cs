@@ -65,7 +65,6 @@ namespace Controllayer
         private readonly Dictionary<string, CDevice> m_dicDevice = new Dictionary<string, CDevice>();
         private readonly object m_objLock = new object();
         private readonly Dictionary<uint, uint> m_dicStreamPriority = new Dictionary<uint, uint>();
-        private List<PIP_SLAVE_INFO> m_listPIPMerge = new List<PIP_SLAVE_INFO>();
 
         public CDeviceFeatureParser FeatureParser;
         public Ga4Sender Ga4Controller = new Ga4Sender();
@@ -186,9 +185,16 @@ namespace Controllayer
             return device == null ? null : device.objInfo;
         }
 
-        public List<AVER_DEVICE_INFO> GetAudioDevice()
+        /// <summary>Device names of the audio devices.</summary>
+        public List<string> GetAudioDevice()
         {
-            return GetDeviceInfoList().Where(x => x.bIsAudioCapDevice).ToList();
+            return GetDeviceInfoList().Where(x => x.bIsAudioCapDevice).Select(x => x.strDeviceName).ToList();
+        }
+
+        /// <summary>Whether an audio device (by device name) is one the audio mixer may take.</summary>
+        public bool IsListInAudioMixer(string _strDeviceName)
+        {
+            return GetDeviceInfoList().Any(x => x.bIsAudioCapDevice && x.strDeviceName == _strDeviceName);
         }
 
         public string GetAudioDisplayName(string _strDeviceName)
@@ -544,7 +550,7 @@ namespace Controllayer
                 case CTRL_CMD.QUERY_GARVIDEX_DEVICE_LIST:
                     return FillList(_objParam as List<AVER_DEVICE_INFO>, GetDeviceInfoList().Where(x => !x.bIsAudioCapDevice));
                 case CTRL_CMD.GET_AUDIO_DEVICE_LIST:
-                    return FillList(_objParam as List<AVER_DEVICE_INFO>, GetAudioDevice());
+                    return FillList(_objParam as List<AVER_DEVICE_INFO>, GetDeviceInfoList().Where(x => x.bIsAudioCapDevice));
                 case CTRL_CMD.GET_SYSTEM_MEM_DEV_LIST:
                     return FillList(_objParam as List<string>, GetDeviceInfoList().Select(x => x.strDisplayName));
                 case CTRL_CMD.CMD_GET_CAP_APP_INFO:
@@ -814,15 +820,15 @@ namespace Controllayer
             return true;
         }
 
-        public bool GetDeviceGraphParamer(string _strDisplayName, ref int _nWidth, ref int _nHeight, ref int _nFps)
+        public bool GetDeviceGraphParamer(string _strDisplayName, ref uint _unWidth, ref uint _unHeight, ref uint _unFps)
         {
             CDevice device = GetDevice(_strDisplayName);
             VIDEO_INFO info = device == null ? null : GetVideoInfo(device);
             if (info == null)
                 return false;
-            _nWidth = info.lWidth;
-            _nHeight = info.lHeight;
-            _nFps = info.lFrameRate;
+            _unWidth = (uint)info.lWidth;
+            _unHeight = (uint)info.lHeight;
+            _unFps = (uint)info.lFrameRate;
             return true;
         }
 
@@ -855,6 +861,118 @@ namespace Controllayer
                 device.dicAudioVol[_unAudioType] = _unVol;
             }
             return true;
+        }
+
+        #endregion
+
+        #region Audio settings
+
+        // The audio graph's settings: accepted for a device the layer knows.
+        public bool SetAudioCallbackVol(string _strDisplayName, int _nVolume) { return GetDevice(_strDisplayName) != null; }
+
+        public bool SetAudioDelayTime(string _strDisplayName, uint _unDelay) { return GetDevice(_strDisplayName) != null; }
+
+        public bool SetAudioPlaybackVolume(string _strDisplayName, int _nVolume) { return GetDevice(_strDisplayName) != null; }
+
+        public bool SetAudioSaveMp3(string _strDisplayName, bool _bSaveMp3) { return GetDevice(_strDisplayName) != null; }
+
+        public bool SetWaveEffectMute(string _strDisplayName, bool _bMute) { return GetDevice(_strDisplayName) != null; }
+
+        public bool SetWaveEffectVolume(string _strDisplayName, int _nVolume) { return GetDevice(_strDisplayName) != null; }
+
+        public bool EnableOutputToMixer(string _strDisplayName, MIXEROUTPUTTYPE _eType, bool _bEnable) { return GetDevice(_strDisplayName) != null; }
+
+        public bool EnableFaceBeautyFilter(string _strDisplayName, bool _bEnable, int _nFilter, uint _unLevel) { return GetDevice(_strDisplayName) != null; }
+
+        public void SetPIPAudioCallback(bool _bEnable) { }
+
+        public bool EnableUvcPooling(bool _bEnable) { return true; }
+
+        public bool SetMediaLastSavingTime(string _strDisplayName, TimeSpan _tsTime) { return GetDevice(_strDisplayName) != null; }
+
+        #endregion
+
+        #region What only the hardware, its driver or a remote service could tell
+
+        // The stand-in has no card, driver, encoder or streaming service behind it: these answer false
+        // and leave their arguments as they were.
+        public bool GetDeviceLinkMode(string _strDisplayName, ref bool _bLinkMode) { return false; }
+
+        public bool GetSupportVideoFormat(string _strDisplayName, ref uint _unFormats) { return false; }
+
+        public bool GetVideoInputSupport(ref SUPPORT_PARAM _param) { return false; }
+
+        public bool GetAudioInputSupport(ref SUPPORT_PARAM _param, bool _bHasUVCAudio) { return false; }
+
+        public bool GetHwEncodeSupport(ref SUPPORT_PARAM _param) { return false; }
+
+        public bool GetHwEncodeCodecSupport(int _nEncoder, ref SUPPORT_PARAM _param) { return false; }
+
+        public bool GetHwEncodeBitDepthSupport(int _nEncoder, int _nCodec, ref SUPPORT_PARAM _param) { return false; }
+
+        public bool GetHwEncodeSupportMaxResolution(string _strDisplayName, int _nEncoder, int _nCodec, ref int _nWidth, ref int _nHeight) { return false; }
+
+        public bool GetStreamHwEncodeCodecSupport(int _nEncoder, STREAM_SERVICE _eService, ref STREAM_SUPPORT_PARAM _param) { return false; }
+
+        public bool GetStreamHwEncodeBitDepthSupport(int _nEncoder, int _nCodec, STREAM_SERVICE _eService, ref STREAM_SUPPORT_PARAM _param) { return false; }
+
+        public bool GetDeviceAudioVolRange(string _strDisplayName, uint _unAudioType, ref object _objRange) { return false; }
+
+        public bool GetColorDepth(string _strDisplayName, ref uint _unColorDepth) { return false; }
+
+        public bool GetHwTemperature(string _strDisplayName, ref int _nTemperature) { return false; }
+
+        public bool GetMacroVisionLevel(string _strDisplayName, ref uint _unLevel) { return false; }
+
+        public bool GetIsDeviceSupportVRR(string _strDisplayName, ref bool _bSupport) { return false; }
+
+        public bool GetIsVrrSource(string _strDisplayName) { return false; }
+
+        public bool IsHdrSrc(string _strDisplayName, ref bool _bIsHdr) { return false; }
+
+        public bool GetIsDolbyAudioSource(string _strDisplayName) { return false; }
+
+        public bool GetIfHasAc3Decode(string _strDisplayName) { return false; }
+
+        public bool HasIndividualAudio(string _strDisplayName) { return false; }
+
+        public bool CheckIfNeedAudioResampler(string _strDisplayName) { return false; }
+
+        public bool IsDiskBufferFullWhenRecording(string _strDisplayName, ref bool _bIsFull) { return false; }
+
+        public bool GetErrorAudioDevice(bool _bSupportPIP, string _strDisplayName, ref string _strErrorDevice, ref bool _bExternal) { return false; }
+
+        public bool GetOccupiedErrorCode(string _strDisplayName, ref long _lErrorCode) { return false; }
+
+        public bool GetOccupiedProcessName(string _strDisplayName, ref CAVerREC_DeviceService.OCCUPIED_STATE _eState, ref string _strProcessName) { return false; }
+
+        public string GetWebcamHostPath(string _strDisplayName) { return string.Empty; }
+
+        public bool GetPipAudioMixrInstance(ref IntPtr _pMixer) { return false; }
+
+        public bool UpdatePipAudioMixrInstance(IntPtr _pMixer) { return false; }
+
+        public bool ChangeYoutubeState(string _strToken, string _strBroadcastID, string _strStreamID, DeviceState _eState) { return false; }
+
+        /// <summary>Size of a marquee text in the given GDI font.</summary>
+        public bool GetTextFontSize(int _hFont, string _strText, ref uint _unWidth, ref uint _unHeight)
+        {
+            try
+            {
+                using (System.Drawing.Font font = System.Drawing.Font.FromHfont(new IntPtr(_hFont)))
+                using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(1, 1))
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    System.Drawing.SizeF size = graphics.MeasureString(_strText ?? string.Empty, font);
+                    _unWidth = (uint)Math.Ceiling(size.Width);
+                    _unHeight = (uint)Math.Ceiling(size.Height);
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         #endregion
@@ -998,66 +1116,18 @@ namespace Controllayer
 
         #region PIP
 
-        public bool SetPIPMergeList(List<PIP_SLAVE_INFO> _listPIPInfo, bool _bClear = false)
-        {
-            lock (m_objLock)
-            {
-                if (_bClear || _listPIPInfo == null)
-                    m_listPIPMerge = new List<PIP_SLAVE_INFO>();
-                else
-                    m_listPIPMerge = new List<PIP_SLAVE_INFO>(_listPIPInfo);
-            }
-            return true;
-        }
+        // The PIP scene is composed by the layer's renderer, which is not here: the merge calls are accepted.
+        public bool SetPIPMergeList(List<PIP_SLAVE_INFO> _listPIPInfo, bool _bClear = false) { return true; }
 
-        public bool UpdatePIPMergeList(List<PIP_SLAVE_INFO> _listPIPInfo)
-        {
-            return SetPIPMergeList(_listPIPInfo);
-        }
+        public bool UpdatePIPMergeList(List<PIP_SLAVE_INFO> _listPIPInfo) { return true; }
 
-        public bool MergePIPDevice(PIP_SLAVE_INFO _info, bool _bUpdate = false)
-        {
-            return MergePIP(_info);
-        }
+        public bool MergePIPDevice(PIP_SLAVE_INFO _info, bool _bUpdate = false) { return _info != null; }
 
-        public bool MergePIPImage(PIP_SLAVE_INFO _info, bool _bUpdate)
-        {
-            return MergePIP(_info);
-        }
+        public bool MergePIPImage(PIP_SLAVE_INFO _info, bool _bUpdate) { return _info != null; }
 
-        public bool MergePIPTextMarquee(PIP_SLAVE_INFO _info, bool _bUpdate, bool _bSaveGlobalData, uint _unUpdateType = COMMON_DEFINE.UPDATE_UG_INFO)
-        {
-            return MergePIP(_info);
-        }
+        public bool MergePIPTextMarquee(PIP_SLAVE_INFO _info, bool _bUpdate, bool _bSaveGlobalData, uint _unUpdateType = COMMON_DEFINE.UPDATE_UG_INFO) { return _info != null; }
 
-        private bool MergePIP(PIP_SLAVE_INFO _info)
-        {
-            if (_info == null)
-                return false;
-            lock (m_objLock)
-            {
-                int nIndex = m_listPIPMerge.FindIndex(x => x.unStreamID == _info.unStreamID);
-                if (!_info.bEnableMix)
-                {
-                    if (nIndex >= 0)
-                        m_listPIPMerge.RemoveAt(nIndex);
-                }
-                else if (nIndex >= 0)
-                {
-                    m_listPIPMerge[nIndex] = _info;
-                }
-                else
-                {
-                    m_listPIPMerge.Add(_info);
-                }
-            }
-            return true;
-        }
-
-        public bool UpdatePIPOrderList()
-        {
-            return true;
-        }
+        public bool UpdatePIPOrderList() { return true; }
 
         public bool GetVideoStreamPriority(uint _unStreamID, ref uint _unPriority)
         {

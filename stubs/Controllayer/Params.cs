@@ -65,10 +65,13 @@ namespace Controllayer
         public int nWindowHandle;
     }
 
+    /// <summary>The windows a graph's video renderer draws into.</summary>
     public class EVR_PARAM
     {
         public string strDisplayName = string.Empty;
         public IntPtr pVideoWnd;
+        public IntPtr pSrcVideoWnd;
+        public bool bKeepAspectRatio;
     }
 
     public class PREVIEW_PARAM
@@ -76,7 +79,7 @@ namespace Controllayer
         public string strDisplayName = string.Empty;
         public string strPath = string.Empty;
         public CREG_USER_PROFILE objUserProfile;
-        public EVR_PARAM objEvrParam;
+        public EVR_PARAM objEvrParam = new EVR_PARAM();
         public DTVCAP_PRCSINFO objPrcInfo;
         public RECT objScreenCapRect;
         public bool bIsStreamPreviewMode;
@@ -100,7 +103,7 @@ namespace Controllayer
         public int nCommandMode;
         public long lStartTime;
         public long lStopTime;
-        public List<string> listExport = new List<string>();
+        public List<KeyValuePair<TimeSpan, TimeSpan>> listExport = new List<KeyValuePair<TimeSpan, TimeSpan>>();
         public IntPtr pCallBackWnd;
     }
 
@@ -209,6 +212,11 @@ namespace Controllayer
         public Dictionary<string, uint> dicHwEncodeSupport = new Dictionary<string, uint>();
         public Dictionary<string, int> dicHwEncodeCodecSupport = new Dictionary<string, int>();
         public Dictionary<string, int> dicHwEncodeBitDepthSupport = new Dictionary<string, int>();
+
+        public STREAM_SUPPORT_PARAM ShallowCopy()
+        {
+            return (STREAM_SUPPORT_PARAM)MemberwiseClone();
+        }
     }
 
     /// <summary>The recommended record profiles of a device.</summary>
@@ -231,11 +239,51 @@ namespace Controllayer
         public CREG_USER_PROFILE objRetQuality;
     }
 
+    /// <summary>A YouTube sign-in and the broadcast, stream and video it sets up.</summary>
     public class YOUTUBE_PARAM
     {
-        public string strTitle = string.Empty;
-        public string strDescription = string.Empty;
-        public int nPrivacy;
+        public string strAccessToken = string.Empty;
+        public string strRefreshToken = string.Empty;
+        public string strUserEmail = string.Empty;
+        public string strUserCulture = string.Empty;
+        public YOUTUBE_BROADCAST_INFO objBroadcastInfo = new YOUTUBE_BROADCAST_INFO();
+        public YOUTUBE_STREAM_INFO objStreamInfo = new YOUTUBE_STREAM_INFO();
+        public YOUTUBE_VIDEO_INFO objVideoInfo = new YOUTUBE_VIDEO_INFO();
+    }
+
+    // The broadcast, stream and video YouTube would create; without the service the layer creates none,
+    // so only what is set is read back.
+    public class YOUTUBE_BROADCAST_INFO
+    {
+        private string m_strPrivacy = string.Empty;
+
+        public string GetBroadcastId() { return string.Empty; }
+        public string GetStreamId() { return string.Empty; }
+        public string GetPrivacy() { return m_strPrivacy; }
+        public void SetPrivacy(string _strPrivacy) { m_strPrivacy = _strPrivacy; }
+        public void SetTitle(string _strTitle) { }
+        public void SetDescription(string _strDescription) { }
+        public void SetEnableDvr(int? _nEnable) { }
+        public void SetEnableEmbed(int? _nEnable) { }
+        public void SetEnableLowLatency(int? _nEnable) { }
+        public void SetRecordFromStart(int? _nEnable) { }
+        public void SetUpdateTitleDes(int _nUpdate) { }
+    }
+
+    public class YOUTUBE_STREAM_INFO
+    {
+        public void SetType(string _strType) { }
+        public void SetResolution(string _strResolution) { }
+        public void SetFrameRate(string _strFrameRate) { }
+        public string GetStream() { return string.Empty; }
+        public string GetUrl() { return string.Empty; }
+    }
+
+    public class YOUTUBE_VIDEO_INFO
+    {
+        public void SetTitle(string _strTitle) { }
+        public void SetCategoryId(string _strCategoryId) { }
+        public void SetTag(string _strTag) { }
     }
 
     public class FACEBOOK_PARAM
@@ -295,7 +343,7 @@ namespace Controllayer
     }
 
     /// <summary>Range and value of one colour control.</summary>
-    public class COLOR_CTRL
+    public struct COLOR_CTRL
     {
         public int lMin;
         public int lMax;
@@ -305,11 +353,11 @@ namespace Controllayer
 
     public enum VideoColorCtrl
     {
-        Brightness,
-        Contrast,
-        Hue,
-        Saturation,
-        Sharpness,
+        VideoColorCtrl_Brightness,
+        VideoColorCtrl_Contrast_Control,
+        VideoColorCtrl_Hue,
+        VideoColorCtrl_Satuation,
+        VideoColorCtrl_Sharpness,
     }
 
     public class COLOR_CTRL_PARAM

@@ -7,17 +7,6 @@ using System.Linq;
 
 namespace Controllayer
 {
-    public enum WindowsVersion
-    {
-        ERROR,
-        WindowsVista,
-        Windows7,
-        Windows8,
-        Windows81,
-        Windows10,
-        WindowsInsider,
-    }
-
     /// <summary>Features of the devices the layer knows (the real layer reads them from its device database).</summary>
     public class CDeviceFeatureParser
     {
@@ -283,5 +272,30 @@ namespace Controllayer.DTV_LIB
         public string strWindowsTitleName;
         public string strWIndowsProcessName;
         public string strFileName;
+    }
+}
+
+namespace Controllayer.EMBWEB.CefSharp
+{
+    /// <summary>Settings of the embedded browser that renders web sources (a renderer: not rebuilt).</summary>
+    public static class CefSharpControl
+    {
+        public static void InitSetting(int _nTimeout, System.Globalization.CultureInfo _objCulture) { }
+    }
+}
+
+namespace Controllayer
+{
+    // Types RECentral imports (using static / using alias) but takes no member of.
+    public static class CProfileConfig
+    {
+    }
+
+    public static class CUSBDeviceInfo
+    {
+    }
+
+    public static class LIVE_MEDIA_SOUGHT
+    {
     }
 }

@@ -3,6 +3,7 @@
 // the maker's servers, which can't be had here: the sender is not in use (Ga4Sender.bIsAccesstoUse is
 // false) and sends nothing, and a feedback report is refused (SendInBackground answers false).
 using System;
+using AverSystemInformation;
 
 namespace Controllayer.USER_COLLECT_API
 {
@@ -74,46 +75,23 @@ namespace Controllayer.USER_COLLECT_API
 
         public DeviceState eDeviceState;
 
-        private string m_strClientID = string.Empty;
-        private string m_strAppVersion = string.Empty;
-        private string m_strCulture = string.Empty;
-        private string m_strCountry = string.Empty;
-        private bool m_bAgree;
+        // Setting up and sending report to the analytics service; with no service they do nothing.
+        public void GoogleAnalyzeHeaderInit(string _strClientID, string _strAppVersion, string _strCulture, string _strCountry, bool _bAgree) { }
 
-        public void GoogleAnalyzeHeaderInit(string _strClientID, string _strAppVersion, string _strCulture, string _strCountry, bool _bAgree)
-        {
-            m_strClientID = _strClientID;
-            m_strAppVersion = _strAppVersion;
-            m_strCulture = _strCulture;
-            m_strCountry = _strCountry;
-            m_bAgree = _bAgree;
-        }
-
+        /// <summary>The running Windows: its major and minor version joined (6.1 -> 61, 10.0 -> 100).</summary>
         public WindowsVersion GetWindowsVersion()
         {
-            Version osVersion = Environment.OSVersion.Version;
             if (Environment.OSVersion.Platform != PlatformID.Win32NT)
                 return WindowsVersion.ERROR;
-            if (osVersion.Major >= 10)
-                return WindowsVersion.Windows10;
-            if (osVersion.Major == 6)
-            {
-                switch (osVersion.Minor)
-                {
-                    case 0: return WindowsVersion.WindowsVista;
-                    case 1: return WindowsVersion.Windows7;
-                    case 2: return WindowsVersion.Windows8;
-                    case 3: return WindowsVersion.Windows81;
-                }
-            }
-            return WindowsVersion.ERROR;
+            Version osVersion = Environment.OSVersion.Version;
+            int nVersion = osVersion.Major * 10 + osVersion.Minor;
+            return Enum.IsDefined(typeof(WindowsVersion), nVersion) ? (WindowsVersion)nVersion : WindowsVersion.ERROR;
         }
 
-        // The Send calls report to the analytics service; with no service they send nothing.
         public void SendGaUserInfoEvent(string _strCulture) { }
 
-        public void SendGaFunction(GA_FUNCTION_ACTION _eAction, GA_FUNCTION_DETIAL _eDetail, int _nValue1, int _nValue2,
-            string _strValue1, string _strValue2, int _nMode, bool _bForce = false) { }
+        public void SendGaFunction(GA_FUNCTION_ACTION _eAction, GA_FUNCTION_DETIAL _eDetail, int _nValue1 = -1, int _nValue2 = -1,
+            string _strValue1 = "", string _strValue2 = "", int _nMode = -1, bool _bForce = false) { }
 
         public void SendRecordInfo(int _nMode, bool _bIsPIP, ref RECORD_PARAM _param) { }
 
@@ -148,23 +126,9 @@ namespace Controllayer.USER_COLLECT_API
             public bool bCanSendSystemInfo;
         }
 
-        private UserInfo m_userInfo;
-        private string m_strPcieInfo = string.Empty;
-        private string m_strUsbInfo = string.Empty;
+        public void Init() { }
 
-        public void Init()
-        {
-            m_userInfo = null;
-            m_strPcieInfo = string.Empty;
-            m_strUsbInfo = string.Empty;
-        }
-
-        public void SetUserInfo(UserInfo _userInfo, string _strPcieInfo, string _strUsbInfo)
-        {
-            m_userInfo = _userInfo;
-            m_strPcieInfo = _strPcieInfo;
-            m_strUsbInfo = _strUsbInfo;
-        }
+        public void SetUserInfo(UserInfo _userInfo, string _strPcieInfo, string _strUsbInfo) { }
 
         /// <summary>Sends the report; the report server can't be had here, so it is refused.</summary>
         public bool SendInBackground()
@@ -176,20 +140,15 @@ namespace Controllayer.USER_COLLECT_API
 
 namespace Controllayer.USER_COLLECT_API.GALibrary
 {
-    /// <summary>Header fields sent with every analytics hit.</summary>
+    /// <summary>Header fields of the analytics hits (none is sent here).</summary>
     public static class GAHeader
     {
-        public static string cDocumentPath = string.Empty;
-        public static string cScreenName = string.Empty;
-        public static string strResolution = string.Empty;
-        public static string strCustomDimensions = string.Empty;
+        public static void SetcDocumentPath(string _strPath) { }
 
-        public static void SetcDocumentPath(string _strPath) { cDocumentPath = _strPath; }
+        public static void SetcScreenName(string _strName) { }
 
-        public static void SetcScreenName(string _strName) { cScreenName = _strName; }
+        public static void SetResolution(string _strResolution) { }
 
-        public static void SetResolution(string _strResolution) { strResolution = _strResolution; }
-
-        public static void SetCustomDimensions(string _strDimensions) { strCustomDimensions = _strDimensions; }
+        public static void SetCustomDimensions(string[] _arrDimensions) { }
     }
 }

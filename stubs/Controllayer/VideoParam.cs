@@ -40,7 +40,7 @@ namespace Controllayer.VideoParam
 
     public enum VIDEO_INFO_CODEC { CODEC_AVC = 0, CODEC_HEVC = 1 }
 
-    public enum VIDEO_INFO_BIT_DEPTH { BIT_DEPTH_8 = 8, BIT_DEPTH_10 = 10 }
+    public enum VIDEO_INFO_BIT_DEPTH { BIT_DEPTH_10 = 10 }
 
     [System.Flags]
     public enum GARVIDEX_TRANSCODE_MODE

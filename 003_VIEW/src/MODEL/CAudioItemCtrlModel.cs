@@ -13,6 +13,7 @@ using VIEW.WINDOW;
 using VIEWMODELS.VMPARAMETER;
 using RECentral;
 using MODEL.MDI;
+using CONSTANCES = Controllayer.REGISTRY.CONSTANCES;
 
 namespace MODEL
 {

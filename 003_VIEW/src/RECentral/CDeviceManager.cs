@@ -5,6 +5,7 @@ using VIEWMODELS.VIEWMODEL;
 using System.Windows.Controls;
 using Controllayer;
 using InfoTracker;
+using GraphManagerParam = Controllayer.GraphManagerParam;
 
 namespace RECentral
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
+using GraphManagerParam = Controllayer.GraphManagerParam;
 
 namespace RECentral
 {

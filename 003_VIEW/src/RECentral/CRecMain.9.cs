@@ -5,6 +5,7 @@ using System.Windows;
 using Controllayer;
 using InfoTracker;
 using VIEW.WINDOW;
+using GraphManagerParam = Controllayer.GraphManagerParam;
 
 namespace RECentral
 {

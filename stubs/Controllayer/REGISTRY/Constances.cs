@@ -15,9 +15,6 @@ namespace Controllayer.REGISTRY.CONSTANCES
 
     public enum GARVIDEX_DEVICE_BACKUP_QUALITY
     {
-        Low_Quality = 0,
-        Medium_Quality = 1,
-        High_Quality = 2,
     }
 
     public enum GARVIDEX_DEVICE_PICTURE_BACK
@@ -140,6 +137,10 @@ namespace Controllayer.REGISTRY.CONSTANCES
         GC550_2C_SF_LINE1 = 6,
         GC550_2C_UB_LR_MIX = 7,
         GC550_2C_UB_LINE1 = 8,
+        GC550_STEREO_L1 = 9,
+        GC550_Mono_L1 = 10,
+        GC550_STEREO_L2 = 11,
+        GC550_Mono_L2 = 12,
     }
 
     public enum GARVIDEX_PROFILE_VIDEO_INPUT

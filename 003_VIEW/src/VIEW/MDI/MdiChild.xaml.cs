@@ -22,6 +22,7 @@ using VIEWMODELS.VIEWMODEL;
 using HCControlLibrary;
 using DorteRo.UTIL;
 using System.Windows.Markup;
+using EMBWEB = Controllayer.EMBWEB;
 
 namespace VIEW.MDI
 {

@@ -23,6 +23,8 @@ using VIEW.WINDOW;
 using HCControlLibrary;
 using VIEWMODELS.VIEWMODEL;
 using System.Runtime.CompilerServices;
+using GraphManagerParam = Controllayer.GraphManagerParam;
+using USER_COLLECT_API = Controllayer.USER_COLLECT_API;
 
 namespace VIEW.PAGE
 {

@@ -20,6 +20,7 @@ using VIEWMODELS;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
 using WindowsHook;
+using USER_COLLECT_API = Controllayer.USER_COLLECT_API;
 
 namespace VIEW.PAGE
 {

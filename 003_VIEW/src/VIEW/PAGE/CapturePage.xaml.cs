@@ -22,6 +22,7 @@ using System.Drawing;
     using Microsoft.Win32;
     using Controllayer;
     using DorteRo;
+    using USER_COLLECT_API = Controllayer.USER_COLLECT_API;
 
     /// <summary>
     /// CapturePage.xaml 的互動邏輯

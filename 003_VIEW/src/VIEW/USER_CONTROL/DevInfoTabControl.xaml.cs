@@ -33,11 +33,12 @@ using System.Runtime.Remoting.Contexts;
 using AVerFileManager;
 using AverSystemInformation;
 using System.Drawing;
-using static Controllayer.USER_COLLECT_API;
+using Controllayer.USER_COLLECT_API;
 using static VIEWMODELS.VIEWMODEL.DevInfoTabCtrlViewModel;
 using static VIEWMODELS.VIEWMODEL.CMdiSettingDialogViewModel;
 using Microsoft.Win32;
 using System.Linq;
+using CONSTANCES = Controllayer.REGISTRY.CONSTANCES;
 
 namespace VIEW.USER_CONTROL
 {
@@ -1332,7 +1333,7 @@ namespace VIEW.USER_CONTROL
                 }
 
                 UInt32 nAudioInCurSel = 0;
-                CControllayer.Singleton.CheckAudioInDevice(DisplayName, ref nAudioInCurSel);
+                CControllayer.Singleton.CheckAudioInDevice(DisplayName, out nAudioInCurSel);
 
                 Dictionary<string, uint> oContent = new Dictionary<string, uint>();
                 oContent.Add(DisplayName, nAudioInCurSel);

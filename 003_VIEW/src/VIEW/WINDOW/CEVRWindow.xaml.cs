@@ -23,6 +23,7 @@ using VIEW.MESSAGE;
 using VIEW.USER_CONTROL;
 using VIEWMODELS.VIEWMODEL;
 using RECentral;
+using USER_COLLECT_API = Controllayer.USER_COLLECT_API;
 
 namespace VIEW.WINDOW
 {

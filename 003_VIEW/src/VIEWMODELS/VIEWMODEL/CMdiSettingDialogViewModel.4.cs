@@ -13,6 +13,7 @@ using Image = System.Drawing.Image;
 using System.ComponentModel;
 using System.Windows.Threading;
 using static Controllayer.CProfileConfig;
+using GraphManagerParam = Controllayer.GraphManagerParam;
 
 
 namespace VIEWMODELS.VIEWMODEL

@@ -16,6 +16,7 @@ using VIEWMODELS.WPFCUSTOMCLASSES;
 using MgrControllayer;
 using MgrControllayer.MgrDataObject;
 using static MgrControllayer.MgrDataObject.MgrConst;
+using Controllayer;
 
 namespace VIEWMODELS.VIEWMODEL
 {

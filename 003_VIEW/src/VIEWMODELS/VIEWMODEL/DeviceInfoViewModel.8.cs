@@ -9,6 +9,7 @@ using RECentral;
 using RECentral.REGISTRY;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS.VMPARAMETER;
+using GraphManagerParam = Controllayer.GraphManagerParam;
 
 namespace VIEWMODELS.VIEWMODEL
 {

@@ -14,6 +14,7 @@ using RECentral;
 using VIEWMODELS.VMPARAMETER;
 using EnumHelper = InfoTracker.EnumHelper;
 using System.IO;
+using CONSTANCES = Controllayer.REGISTRY.CONSTANCES;
 
 namespace VIEWMODELS.VIEWMODEL
 {

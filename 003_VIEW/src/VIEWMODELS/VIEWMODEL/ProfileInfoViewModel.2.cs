@@ -7,6 +7,7 @@ using Controllayer.REGISTRY;
 using Controllayer.REGISTRY.STRUCTURE;
 using System.Windows;
 using InfoTracker;
+using CONSTANCES = Controllayer.REGISTRY.CONSTANCES;
 
 namespace VIEWMODELS.VIEWMODEL
 {

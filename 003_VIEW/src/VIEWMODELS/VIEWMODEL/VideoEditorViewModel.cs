@@ -15,7 +15,7 @@ namespace VIEWMODELS.VIEWMODEL
     using Microsoft.Win32;
     using RECentral.REGISTRY;
     using VIEWMODELS.VMPARAMETER;
-    using static Controllayer.REGISTRY.CONSTANCES;
+    using Controllayer.REGISTRY.CONSTANCES;
     #endregion Using Directives
 
     /// <summary>
