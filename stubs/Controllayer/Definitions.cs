@@ -476,22 +476,19 @@ namespace Controllayer
         EVR_SWITCH_SHOW_VIDEO,
     }
 
+    /// <summary>Plug state of a device; RECentral reads PLUG_IN as true.</summary>
     public enum PLUG_STATE
     {
-        UNTEST,
-        PLUG_IN,
-        IN = PLUG_IN,
-        PLUG_OUT,
+        PLUG_OUT = 0,
         OUT = PLUG_OUT,
+        PLUG_IN = 1,
+        IN = PLUG_IN,
+        UNTEST = 2,
     }
 
     public enum MIXEROUTPUTTYPE { preview, record }
 
-    public enum RECORD_AIR { RECORD = 0, AIR = 1, MULTI_AIR = 2 }
-
     public enum REC_AIR_MULTIAIR { VIDEO_DIRECTOR_MODE = 0, INSTANT_HIGHLIGHT_MODE = 1 }
-
-    public enum RecAirMultiAirMode { RECMODE = 0 }
 
     public enum AVER_CLIP_DIRECTION
     {
