@@ -266,7 +266,10 @@ namespace Controllayer
             FileStream fs = null;
             if (!string.IsNullOrEmpty(_strFileName))
             {
+                // RECentral names the file without its container; the layer records MP4.
                 string strFile = string.IsNullOrEmpty(_strPath) ? _strFileName : Path.Combine(_strPath, _strFileName);
+                if (string.IsNullOrEmpty(Path.GetExtension(strFile)))
+                    strFile += ".mp4";
                 try
                 {
                     string strDir = Path.GetDirectoryName(Path.GetFullPath(strFile));
@@ -492,12 +495,20 @@ namespace Controllayer
                         return true;
                     }
                 case CTRL_CMD.COMMAND_TIMESHIFT:
+                case CTRL_CMD.COMMAND_LIVEEDIT:
                     {
                         CDevice device = GetDevice(_objParam as string);
                         if (device == null)
                             return false;
-                        SetState(device, DeviceState.TIMESHIFTING);
+                        SetState(device, _eCmd == CTRL_CMD.COMMAND_TIMESHIFT ? DeviceState.TIMESHIFTING : DeviceState.LIVE_EDITING);
                         return true;
+                    }
+                case CTRL_CMD.SETEVRWINDOW:
+                case CTRL_CMD.CTRL_CMD_TANSWER_AUD_AND_VID:
+                    {
+                        // The renderer window and the audio/video hand-over of a graph: nothing is rendered here.
+                        PREVIEW_PARAM param = _objParam as PREVIEW_PARAM;
+                        return param != null && GetDevice(param.strDisplayName) != null;
                     }
                 case CTRL_CMD.CTRL_CMD_CAPTURE_IMAGE:
                     return Snapshot(_objParam as SNAPSHOT_PARAM);

@@ -1,7 +1,9 @@
 // Stand-in for the graph event manager of the capture-device control layer (assembly Controllayer):
 // RECentral registers handlers per CTRL_EVENT_ID; the layer (and RECentral itself) posts events,
-// which reach every handler registered for the id with a CtrlArgs holding the event's object.
+// which reach every handler registered for the id with a CtrlArgs holding the event's object,
+// on the manager's event thread and in the order they were posted.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 
@@ -14,6 +16,20 @@ namespace Controllayer
 
         private readonly Dictionary<CTRL_EVENT_ID, EventHandler> m_dicHandler = new Dictionary<CTRL_EVENT_ID, EventHandler>();
         private readonly object m_objLock = new object();
+        private readonly BlockingCollection<Action> m_queEvent = new BlockingCollection<Action>();
+
+        private CGraphEventManager()
+        {
+            Thread thrd = new Thread(delegate ()
+            {
+                foreach (Action actRaise in m_queEvent.GetConsumingEnumerable())
+                {
+                    actRaise();
+                }
+            });
+            thrd.IsBackground = true;
+            thrd.Start();
+        }
 
         public static CGraphEventManager Singleton
         {
@@ -57,7 +73,7 @@ namespace Controllayer
             }
         }
 
-        /// <summary>Raises the event on a worker thread, as the layer's graph threads do.</summary>
+        /// <summary>Raises the event on the event thread, as the layer's graph threads do.</summary>
         public void PostEvent(CTRL_EVENT_ID eEID, object objParam = null)
         {
             EventHandler handler;
@@ -68,12 +84,10 @@ namespace Controllayer
             if (handler == null)
                 return;
 
-            Thread thrd = new Thread(delegate ()
+            m_queEvent.Add(delegate ()
             {
                 handler(this, new CtrlArgs(objParam));
             });
-            thrd.IsBackground = true;
-            thrd.Start();
         }
     }
 }

@@ -153,6 +153,11 @@ namespace Controllayer
         public bool bIsHdrOn;
     }
 
+    /// <summary>A device's LED settings (COMMAND_SET_LED_INFO); the stand-in device has no LED.</summary>
+    public class LED_STATUS_PARAM
+    {
+    }
+
     public class SNAPSHOT_PARAM
     {
         public string strFileName = string.Empty;
