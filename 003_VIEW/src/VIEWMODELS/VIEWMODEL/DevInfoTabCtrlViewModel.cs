@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using Microsoft.Win32;
 using Controllayer;
 using Controllayer.REGISTRY;
+using CONSTANCES = Controllayer.REGISTRY.CONSTANCES;
 using RECentral;
 using RECentral.REGISTRY;
 using VIEWMODELS.VMPARAMETER;
