@@ -15,6 +15,14 @@ namespace RECentral.REGISTRY
             get { return m_config; }
 		}
 
+        /// <summary>
+        /// The node (RecVersion) that holds the configuration: RECentral 3.
+        /// </summary>
+        public int CONFIG
+        {
+            get { return 3; }
+        }
+
         public T Read<T>(REG_CONFIG eKeyName, int RecVersion = 3)
         {
             if (RecVersion == 4)
