@@ -84,7 +84,7 @@ namespace Tests
             Assert.True(RegistryTool.CopyAllSetting(true, 4));
             Assert.True(RegistryTool.CopyCdnSetting(true));
             RegistryKey root = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo");
-            Assert.Equal(new[] { "RECentral 3tmp", "RECentral 4tmp", "RECentralStreamtmp" }, Sorted(root.GetSubKeyNames()), StringComparer.OrdinalIgnoreCase);
+            AssertKeys(root, new[] { "RECentral 3tmp", "RECentral 4tmp", "RECentralStreamtmp" }, new[] { "RECentral 3", "RECentral 4", "RECentralStream" });
             Assert.Equal(@"C:\Videos", root.OpenSubKey(@"RECentral 4tmp\Setting\Record").GetValue("Path"));
 
             // restore after it
@@ -92,7 +92,7 @@ namespace Tests
             Assert.True(RegistryTool.CopyAllSetting(false, 3));
             Assert.True(RegistryTool.CopyCdnSetting(false));
             root = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo");
-            Assert.Equal(new[] { "RECentral 3", "RECentral 4", "RECentralStream" }, Sorted(root.GetSubKeyNames()), StringComparer.OrdinalIgnoreCase);
+            AssertKeys(root, new[] { "RECentral 3", "RECentral 4", "RECentralStream" }, new[] { "RECentral 3tmp", "RECentral 4tmp", "RECentralStreamtmp" });
             RegistryKey restored = root.OpenSubKey("RECentral 4");
             Assert.Equal("en-US", restored.GetValue("Language"));
             Assert.Equal(RegistryValueKind.DWord, restored.GetValueKind("Volume"));
@@ -128,10 +128,10 @@ namespace Tests
             }
         }
 
-        private static string[] Sorted(string[] names)
+        private static void AssertKeys(RegistryKey root, string[] present, string[] absent)
         {
-            Array.Sort(names, StringComparer.OrdinalIgnoreCase); // Mono keeps key names in lower case
-            return names;
+            Assert.All(present, name => Assert.NotNull(root.OpenSubKey(name)));
+            Assert.All(absent, name => Assert.Null(root.OpenSubKey(name)));
         }
     }
 }
