@@ -16,7 +16,7 @@ using RECentral;
 using RECentral.REGISTRY;
 using VIEWMODELS.VIEWMODEL;
 using VIEW.WINDOW;
-using AVerSliderBar;
+using DorteRo;
 
 namespace VIEW.PAGE
 {

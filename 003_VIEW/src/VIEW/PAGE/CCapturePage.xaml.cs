@@ -91,8 +91,8 @@ namespace VIEW.PAGE
             CRecMain.Singleton.vmLiveEditing = LiveEditingBar.ViewModel;
 
             ((TimeShiftSliderBarViewModel)CRecMain.Singleton.vmLiveEditing).MaximumTime = LiveEditingMaxTime;
-            ((AVerScrollableSliderBarViewModel)CRecMain.Singleton.vmLiveEditing).Duration = new TimeSpan(0, 0, 1);
-            ((AVerScrollableSliderBarViewModel)CRecMain.Singleton.vmLiveEditing).CurrentTimePosition = new TimeSpan(0);
+            ((DorviTecScrollableSliderBarViewModel)CRecMain.Singleton.vmLiveEditing).Duration = new TimeSpan(0, 0, 1);
+            ((DorviTecScrollableSliderBarViewModel)CRecMain.Singleton.vmLiveEditing).CurrentTimePosition = new TimeSpan(0);
             CRecMain.Singleton.vmLiveEditing.RemoveAllMarks();
 
             LiveEditingBar.OnValueChanged += OnTimeShiftBarValueChanged;

@@ -1,4 +1,3 @@
-using AVerSliderBar;
 using HCControlLibrary;
 using InfoTracker;
 using System;
@@ -1217,7 +1216,7 @@ namespace VIEW.WINDOW
         private void OnTimeShiftBarMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             CAVerDebug.Log("+");
-            AVerSliderBar.TimeShiftSliderBar bar = (AVerSliderBar.TimeShiftSliderBar)sender;
+            DorteRo.TimeShiftSliderBar bar = (DorteRo.TimeShiftSliderBar)sender;
             CAVerDebug.Log("CurrentPos = {0}", bar.ViewModel.CurrentTimePosition.Ticks.ToString());
             CAVerDebug.Log("-");
         }

@@ -786,7 +786,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                 if (vmVideoSlider != null)
                 {
-                    ((AVerScrollableSliderBarViewModel)vmVideoSlider).CurrentTimePosition = TimeSpan.FromSeconds((int)m_dSliderMediaPos);
+                    ((DorviTecScrollableSliderBarViewModel)vmVideoSlider).CurrentTimePosition = TimeSpan.FromSeconds((int)m_dSliderMediaPos);
                 }
 
                 OnPropertyChanged("MediaPosition");
