@@ -38,7 +38,7 @@ namespace DesktopWindowCapture
 
         public int FrameRate = 3000;
 
-        public byte[] EmptyWindow = new byte[1920 * 1080];
+        public byte[] EmptyWindow = new byte[emptySizeWidth * emptySizeHeight * 4];
         public IntPtr EmptyWindowPoint = IntPtr.Zero;
 
         public DesktopWindowCapture()

@@ -304,30 +304,6 @@ namespace DesktopWindowCapture
                                         OnCallBackEvent(process, strMainTitle, hSource, nWindowWidth, nWindowHeight, false);
                                         bIsBitmapA = !bIsBitmapA;
                                     }
-                                    if (bIsBitmapA)
-                                    {
-                                        try
-                                        {
-                                            Marshal.Release(hSource);
-                                            GDI32.DeleteObject(BitmapA);
-                                            GDI32.DeleteObject(hSource);
-                                        }
-                                        catch
-                                        {
-                                        }
-                                    }
-                                    else
-                                    {
-                                        try
-                                        {
-                                            Marshal.Release(hSource);
-                                            GDI32.DeleteObject(BitmapB);
-                                            GDI32.DeleteObject(hSource);
-                                        }
-                                        catch
-                                        {
-                                        }
-                                    }
                                     Kernal32.QueryPerformanceCounter(ref nEndTime);
                                     var nOut = (double)(nEndTime - nStartTime) / (double)lpFrequency * 1000;
                                     if (nOut < (nFrameRate / 1000000))

@@ -1,0 +1,7 @@
+namespace DesktopWindowCapture
+{
+    enum TernaryRasterOperations : uint
+    {
+        SRCCOPY = 0x00CC0020,
+    }
+}
