@@ -795,7 +795,7 @@ namespace VIEWMODELS.VIEWMODEL
 
         public bool m_bReloadVideoFile = false;
 
-        private PLAYBACK_END_STREAM m_ePlayModeEndStream;
+        private VideoEditorViewModel.PLAYBACK_END_STREAM m_ePlayModeEndStream;
 
         private int m_nPlaybackVol;
 

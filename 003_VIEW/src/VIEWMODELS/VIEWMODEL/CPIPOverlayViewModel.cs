@@ -701,6 +701,22 @@ namespace VIEWMODELS.VIEWMODEL
             strWarningMessage = strKey == null ? string.Empty : Application.Current.TryFindResource(strKey) as string;
         }
 
+        /// <summary>
+        /// the speed test of a UVC capture device: the device runs at the test's size (the format UvcSpeedTestInit set)
+        /// </summary>
+        public void StartUvcTest(UvcSpeedTestSetting setting)
+        {
+            InputSrcWidth = setting.nWidth;
+            InputSrcHeight = setting.nHeight;
+            MergeVideo = true;
+            StartPreview();
+        }
+
+        public void StartSpeedTestBlank()
+        {
+            StartBlank();
+        }
+
         #endregion
 
         #region Size

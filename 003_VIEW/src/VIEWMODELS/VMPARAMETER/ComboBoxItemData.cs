@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace VIEWMODELS.VMPARAMETER
 {
-    public class ComboBoxItemData : VIEWMODELS.VIEWMODEL.ViewModel
+    public partial class ComboBoxItemData : VIEWMODELS.VIEWMODEL.ViewModel
     {
         public object Content
         {
