@@ -1,4 +1,3 @@
-using AVerSliderBar;
 using HCControlLibrary;
 using InfoTracker;
 using System;
@@ -23,6 +22,7 @@ using VIEW.MESSAGE;
 using VIEW.USER_CONTROL;
 using VIEWMODELS.VIEWMODEL;
 using RECentral;
+using USER_COLLECT_API = Controllayer.USER_COLLECT_API;
 
 namespace VIEW.WINDOW
 {
@@ -1216,7 +1216,7 @@ namespace VIEW.WINDOW
         private void OnTimeShiftBarMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             CAVerDebug.Log("+");
-            AVerSliderBar.TimeShiftSliderBar bar = (AVerSliderBar.TimeShiftSliderBar)sender;
+            DorteRo.TimeShiftSliderBar bar = (DorteRo.TimeShiftSliderBar)sender;
             CAVerDebug.Log("CurrentPos = {0}", bar.ViewModel.CurrentTimePosition.Ticks.ToString());
             CAVerDebug.Log("-");
         }

@@ -16,6 +16,7 @@ using VIEWMODELS.WPFCUSTOMCLASSES;
 using MgrControllayer;
 using MgrControllayer.MgrDataObject;
 using static MgrControllayer.MgrDataObject.MgrConst;
+using Controllayer;
 
 namespace VIEWMODELS.VIEWMODEL
 {
@@ -794,7 +795,7 @@ namespace VIEWMODELS.VIEWMODEL
 
         public bool m_bReloadVideoFile = false;
 
-        private PLAYBACK_END_STREAM m_ePlayModeEndStream;
+        private VideoEditorViewModel.PLAYBACK_END_STREAM m_ePlayModeEndStream;
 
         private int m_nPlaybackVol;
 

@@ -15,7 +15,7 @@ namespace VIEWMODELS.VIEWMODEL
     using Microsoft.Win32;
     using RECentral.REGISTRY;
     using VIEWMODELS.VMPARAMETER;
-    using static Controllayer.REGISTRY.CONSTANCES;
+    using Controllayer.REGISTRY.CONSTANCES;
     #endregion Using Directives
 
     /// <summary>
@@ -786,7 +786,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                 if (vmVideoSlider != null)
                 {
-                    ((AVerScrollableSliderBarViewModel)vmVideoSlider).CurrentTimePosition = TimeSpan.FromSeconds((int)m_dSliderMediaPos);
+                    ((DorviTecScrollableSliderBarViewModel)vmVideoSlider).CurrentTimePosition = TimeSpan.FromSeconds((int)m_dSliderMediaPos);
                 }
 
                 OnPropertyChanged("MediaPosition");
