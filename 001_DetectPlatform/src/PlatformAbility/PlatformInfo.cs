@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Management;
 
 namespace PlatformAbility
 {
@@ -41,6 +42,21 @@ namespace PlatformAbility
 
                 DisplayCardInfo.Collect();
                 HwEncodeInfo.Collect(DisplayCardInfo.oResultList);
+
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                {
+                    //Windows: WMI describes the physical memory (bytes) and the batteries
+                    using (ManagementObjectSearcher oSearcher = new ManagementObjectSearcher("SELECT TotalPhysicalMemory FROM Win32_ComputerSystem"))
+                    {
+                        foreach (ManagementBaseObject oSystem in oSearcher.Get())
+                            MemorySize = (long)((ulong)oSystem["TotalPhysicalMemory"] / (1024 * 1024));
+                    }
+                    using (ManagementObjectSearcher oSearcher = new ManagementObjectSearcher("SELECT DeviceID FROM Win32_Battery"))
+                    {
+                        bIsNotBook = oSearcher.Get().Count > 0;
+                    }
+                    return;
+                }
 
                 //Mono's counter of the machine's physical memory, in bytes
                 using (PerformanceCounter oCounter = new PerformanceCounter("Mono Memory", "Total Physical Memory"))
