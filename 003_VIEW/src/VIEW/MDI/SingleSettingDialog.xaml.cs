@@ -10,7 +10,6 @@ using HCControlLibrary;
 using RECentral;
 using MODEL;
 using MODEL.MDI;
-using MODEL.Common;
 using VIEW.WINDOW;
 
 namespace VIEW.MDI

@@ -14,7 +14,6 @@ namespace VIEW.PAGE {
     using RECentral;
     using VIEWMODELS.VIEWMODEL;
     using VIEW.WINDOW;
-    using AVerSystemInformation;
 using System.Drawing;
     using InfoTracker;
     using System.Windows.Interop;

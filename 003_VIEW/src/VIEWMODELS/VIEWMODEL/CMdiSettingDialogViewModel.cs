@@ -1,5 +1,6 @@
 using MODEL.MDI;
 using RECentral;
+using RECentral.MDI;
 using RECentral.REGISTRY;
 using System;
 using System.Collections.Generic;
@@ -14,8 +15,6 @@ using VIEW.WINDOW;
 using VIEWMODELS.VMPARAMETER;
 using VIEWMODELS.WPFCUSTOMCLASSES;
 using MgrControllayer;
-using MgrControllayer.MgrDataObject;
-using static MgrControllayer.MgrDataObject.MgrConst;
 using Controllayer;
 
 namespace VIEWMODELS.VIEWMODEL

@@ -13,7 +13,6 @@ using System.Linq;
 using WinForms = System.Windows.Forms;
 using Microsoft.Win32;
 using System.Windows.Interop;
-using RECentral.UTIL;
 using Controllayer;
 using RECentral;
 

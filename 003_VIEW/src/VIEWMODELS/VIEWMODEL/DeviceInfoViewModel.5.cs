@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using InfoTracker;
 using RECentral.REGISTRY;
 using VIEWMODELS.VMPARAMETER;
-using MessageBox = InfoTracker.MessageBox;
 
 namespace VIEWMODELS.VIEWMODEL
 {

@@ -7,11 +7,9 @@ using HCControlLibrary;
 using InfoTracker;
 using MediaInfoLib;
 using Microsoft.Win32;
-using MODELS.DEVICE;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RECentral;
-using RECentral.UTIL;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -32,8 +30,6 @@ using static Controllayer.CDeviceFeatureParser;
 using static RECentral.CRecMain;
 using DeviceInfoModel = MODEL.CDeviceInfoModel;
 using LiveMediaSought = Controllayer.LIVE_MEDIA_SOUGHT;
-using MATRIX = InfoTracker.CAVerDebug.MATRIX;
-using MultiStreamItemCellModel = MODELS.DEVICE.CDeviceMultiStreamItemModel;
 
 namespace VIEWMODELS.VIEWMODEL
 {
