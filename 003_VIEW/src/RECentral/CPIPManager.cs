@@ -77,7 +77,7 @@ namespace RECentral
 
         public bool m_bFirstTimeEnableScene = true;
         object m_lockChangeSceneThread = new object();
-        DorteRo.UTIL.CThread m_tChangeSceneThread = null;
+        DorteRo.CThread m_tChangeSceneThread = null;
         Guid m_ChangeSceneGuidKey = Guid.Empty;
         AutoResetEvent m_changeSceneEvent = new AutoResetEvent(false);
         bool m_bCanChangeScene = true;

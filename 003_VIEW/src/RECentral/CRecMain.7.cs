@@ -1,4 +1,5 @@
 using DorteRo.UTIL;
+using DorteRo;
 using Controllayer;
 using InfoTracker;
 using RECentral.REGISTRY;
