@@ -359,7 +359,7 @@ namespace RECentral
                 MgrControllayer.SharedSDKParam.UploadFileInfo _storageTaskInfo;
                 CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLOAD_FILE_LIST, ref m_dTaskList);
 
-                if (m_dTaskList.Count == 0 && !Singleton.vmManagementPage.bIsManagementPage)
+                if (((System.Collections.ICollection)m_dTaskList).Count == 0 && !Singleton.vmManagementPage.bIsManagementPage)
                 {
                     StartUploadFileThread = false;
                 }
@@ -368,7 +368,7 @@ namespace RECentral
                     m_nTaskIndex = 0;
 
                     bool bEnableToDoTask = false;
-                    foreach (MgrControllayer.SharedSDKParam.UploadFileInfo item in m_dTaskList)
+                    foreach (MgrControllayer.SharedSDKParam.UploadFileInfo item in (System.Collections.IEnumerable)m_dTaskList)
                     {
                         CurrentTaskInfo = item;
                         if (CurrentTaskInfo.FileState == MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_UPLOADING)
@@ -379,7 +379,7 @@ namespace RECentral
                     }
 
 
-                    foreach (MgrControllayer.SharedSDKParam.UploadFileInfo item in m_dTaskList)
+                    foreach (MgrControllayer.SharedSDKParam.UploadFileInfo item in (System.Collections.IEnumerable)m_dTaskList)
                     {
                         _storageTaskInfo = item;
                         if (!_storageTaskInfo.Ingore)

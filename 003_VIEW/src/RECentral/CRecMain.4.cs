@@ -91,9 +91,9 @@ namespace RECentral
                         UpdateAuthStatus(_platform, true);
                         CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MediaInfo_UpdateDB, _mediaInfo as DorteRo.Database.DbFile);
 
-                        if (aky != null)
+                        if (OnUpdateFileInfo != null)
                         {
-                            aky(_filename);
+                            OnUpdateFileInfo(_filename);
                         }
                     }
                     else if (_nState == FILE_UPLOAD_STATE.Network_Error)

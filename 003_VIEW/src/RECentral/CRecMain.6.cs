@@ -114,7 +114,7 @@ namespace RECentral
         public LiveEditingSliderBarViewModel vmLiveEditing
         {//>> Live edit
             get { return m_vmLiveEditing; }
-            set { if (m_vmLiveEditing == value) return; m_vmLiveEditing = value; }
+            set { if (m_vmLiveEditing == value) return; m_vmLiveEditing = value; m_vmTimeshiftViewModel = value; }
         }
         public LiveEditProgressBarViewModel vmLiveEditExportProgressBar { get { return m_vmLiveEditExportProgressBar; } set { if (m_vmLiveEditExportProgressBar == value) return; m_vmLiveEditExportProgressBar = value; } }
 

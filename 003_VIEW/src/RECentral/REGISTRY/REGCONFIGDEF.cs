@@ -87,6 +87,11 @@ namespace RECentral.REGISTRY
         public const int HKCU_CAVDS = 3;
     }
 
+    public static class RegLocation
+    {
+        public const int INDIVIDUAL = 3;
+    }
+
     public static class EM_REG_TYPE
     {
         public const int PATH = 3;
