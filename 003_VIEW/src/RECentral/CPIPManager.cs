@@ -309,7 +309,7 @@ namespace RECentral
 			CRecMain.Singleton.vmCapturePage.CurrentSceneIndex = SelectedSceneTemplateIndex.ToString() + "/" + SceneTemplateTotalNum.ToString();
         }
 
-        public int AddSceneTemplate(VIEW.USER_CONTROL.SCENE_TYPE SceneType, PIPInputFormat oPIPInput)
+        public int AddSceneTemplate(VIEW.USER_CONTROL.SCENE_TYPE SceneType, PIPInputFormat oPIPInput = default(PIPInputFormat))
         {
             //Stop other operator
             if (!m_bEnabledSceneTemplate)
@@ -1573,6 +1573,14 @@ namespace RECentral
 				return;
 
 			m_MDIManager.MDIContainer.ForceUpdateContainerSize();
+		}
+
+		/// <summary>
+		/// The folder of the media photos: the save folder, where snapshots are kept.
+		/// </summary>
+		public string GetMediaPhotoFolder()
+		{
+			return CRegistryConfig.Singleton.Read<string>(REG_CONFIG.SAVE_FOLDER);
 		}
 
 		public System.Windows.Size getMdiContainerCurrentActualSize()

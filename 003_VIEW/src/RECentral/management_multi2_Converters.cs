@@ -11,6 +11,24 @@ namespace RECentral
     [ValueConversion(typeof(string), typeof(string))]
     public class TitleConverter : IValueConverter
     {
+        /// <summary>The converter parameter: which title goes before the value.</summary>
+        public enum ConverterType
+        {
+            Type,
+            FileFormat,
+            Title,
+            Description,
+            Game,
+            Category,
+            FileSize,
+            Length,
+            EditStatus,
+            ShareStatus,
+            CreateDate,
+            ModifyDate,
+            EquipmentInfoShare
+        }
+
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             if (targetType != typeof(System.String)) { return null; }

@@ -96,7 +96,7 @@ namespace VIEW.PAGE
             string curMepKey = $"HKEY_CURRENT_USER\\{m_strDeviceProfilePath}{CRecMain.Singleton.DeviceManager.CurDevDisplayName.Replace("\\", "")}";
             if (string.IsNullOrWhiteSpace(CRecMain.Singleton.DeviceManager.CurDevDisplayName))
             {
-                int nDeviceCount = CRecMain.Singleton.DeviceManager.GetDevInfoContainDorviTecWebcamCount();
+                int nDeviceCount = CRecMain.Singleton.DeviceManager.GetDevInfoContainAVerWebcamCount();
                 if (nDeviceCount > 0)
                 {
                     DeviceInfoViewModel devInfo = CRecMain.Singleton.DeviceManager.GetListDevInfoViewModel().FirstOrDefault();

@@ -32,7 +32,7 @@ namespace VIEW.WINDOW
             if (null == SourceList || SourceList.SelectedIndex < 0)
                 return;
 
-            CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
             Manager.DeleteSceneTemplateChild(SourceList.SelectedIndex);
         }
 
@@ -45,7 +45,7 @@ namespace VIEW.WINDOW
         private void OnScenesDeleteClick(object sender, RoutedEventArgs e)
         {
             int nIndex = ScenesList.SelectedIndex;
-            CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
             Manager.DeleteSceneTemplate(nIndex);
         }
 
@@ -72,7 +72,7 @@ namespace VIEW.WINDOW
                 {
                     case SELECTION_TYPE.TYPE_SCENE:
                         {
-                            CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+                            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
                             Manager.AddSceneTemplate((SCENE_TYPE)e.nSelectedIndex);
                             break;
                         }
@@ -135,7 +135,7 @@ namespace VIEW.WINDOW
                 {
                     string strPath = m_OFD.FileName;
 
-                    CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+                    CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
                     Manager.AddSceneTemplateChild(PIP_TYPE.MEDIA_PHOTO, strPath, "Image");
                 }
             }
@@ -145,13 +145,13 @@ namespace VIEW.WINDOW
         private void CreateWebSource()
         {
             string strPath = "https://www.vendor.example/";
-            CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
             Manager.AddSceneTemplateChild(PIP_TYPE.WEB_BROSWER, strPath, "Web Browser");
         }
         
         private void CreateDtvSource()
         {
-            CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
             Manager.AddSceneTemplateChild(PIP_TYPE.DTV_CAPTURE, "DTV_OBJ" + "(" + Guid.NewGuid() + ")", "Desktop Capture");
         }
 
@@ -168,7 +168,7 @@ namespace VIEW.WINDOW
             {
                 CRecMain.Singleton.DeviceManager.ChangeActiveWebCam(name);
 
-                CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+                CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
                 Manager.AddSceneTemplateChild(PIP_TYPE.WEBCAM, CRecMain.Singleton.DeviceManager.CurWebCamDisplayName, "WebCam");
             }
         }
@@ -178,7 +178,7 @@ namespace VIEW.WINDOW
             string name = CRecMain.Singleton.DeviceManager.CurDevDisplayName;
             if (!string.IsNullOrEmpty(name))
             {
-                CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+                CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
                 Manager.AddSceneTemplateChild(PIP_TYPE.AVER_DEVICE, name, "Device");
             }
         }
@@ -195,7 +195,7 @@ namespace VIEW.WINDOW
                 {
                     string strPath = m_OFD.FileName;
 
-                    CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+                    CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
                     Manager.AddSceneTemplateChild(PIP_TYPE.MEDIA_VIDEO, strPath, "Video");
                 }
             }
@@ -204,7 +204,7 @@ namespace VIEW.WINDOW
 
         private void CreateTextSource()
         {
-            CListViewSceneTemplateManagerTest Manager = CRecMain.Singleton.ManagerPIP as CListViewSceneTemplateManagerTest;
+            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
             Manager.AddSceneTemplateChild(PIP_TYPE.TEXT_MARQUEE, Guid.NewGuid().ToString(), "Text");
         }
     }

@@ -104,20 +104,20 @@ namespace VIEW.WINDOW
                     strEditStatus = TryFindResource("LAB_STATUS_NOT_EDITED") as string;
                 }
 
-                vmMediaProfileWindow.strDetailInfo =  x_converter.Convert(info.strExtension, typeof(string), (int)TitleConverter.Type.Format, null) as string
+                vmMediaProfileWindow.strDetailInfo =  x_converter.Convert(info.strExtension, typeof(string), (int)TitleConverter.ConverterType.FileFormat, null) as string
                                                        + "\r\n"
-                                                       + x_converter.Convert((info.nFileSize / 1024), typeof(string), (int)TitleConverter.Type.FileSize, null)
+                                                       + x_converter.Convert((info.nFileSize / 1024), typeof(string), (int)TitleConverter.ConverterType.FileSize, null)
                                                        + "KB"
                                                        + "\r\n"
-                                                       + x_converter.Convert(info.strDuration, typeof(string), (int)TitleConverter.Type.Duration, null)
+                                                       + x_converter.Convert(info.strDuration, typeof(string), (int)TitleConverter.ConverterType.Length, null)
                                                        + "\r\n"
-                                                       + x_converter.Convert(strEditStatus, typeof(string), (int)TitleConverter.Type.Status, null)
+                                                       + x_converter.Convert(strEditStatus, typeof(string), (int)TitleConverter.ConverterType.EditStatus, null)
                                                        + "\r\n"
-                                                       + x_converter.Convert(strStatus, typeof(string), (int)TitleConverter.Type.Categories, null)
+                                                       + x_converter.Convert(strStatus, typeof(string), (int)TitleConverter.ConverterType.Category, null)
                                                        + "\r\n"
-                                                       + x_converter.Convert(info.dtFileCreatedTime, typeof(string), (int)TitleConverter.Type.CreateTime, null)
+                                                       + x_converter.Convert(info.dtFileCreatedTime, typeof(string), (int)TitleConverter.ConverterType.CreateDate, null)
                                                        + "\r\n"
-                                                       + x_converter.Convert(info.dtFileLastModifyTime, typeof(string), (int)TitleConverter.Type.ModifiedTime, null);
+                                                       + x_converter.Convert(info.dtFileLastModifyTime, typeof(string), (int)TitleConverter.ConverterType.ModifyDate, null);
             }
         }
 
