@@ -1,4 +1,5 @@
 using DorteRo.UTIL;
+using DorteRo;
 using Controllayer;
 using InfoTracker;
 using RECentral.REGISTRY;
@@ -8,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
+using GraphManagerParam = Controllayer.GraphManagerParam;
 
 namespace RECentral
 {

@@ -14,7 +14,6 @@ namespace VIEW.PAGE {
     using RECentral;
     using VIEWMODELS.VIEWMODEL;
     using VIEW.WINDOW;
-    using AVerSystemInformation;
 using System.Drawing;
     using InfoTracker;
     using System.Windows.Interop;
@@ -22,6 +21,7 @@ using System.Drawing;
     using Microsoft.Win32;
     using Controllayer;
     using DorteRo;
+    using USER_COLLECT_API = Controllayer.USER_COLLECT_API;
 
     /// <summary>
     /// CapturePage.xaml 的互動邏輯

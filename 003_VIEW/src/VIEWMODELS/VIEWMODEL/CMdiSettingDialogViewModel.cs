@@ -1,5 +1,6 @@
 using MODEL.MDI;
 using RECentral;
+using RECentral.MDI;
 using RECentral.REGISTRY;
 using System;
 using System.Collections.Generic;
@@ -14,8 +15,7 @@ using VIEW.WINDOW;
 using VIEWMODELS.VMPARAMETER;
 using VIEWMODELS.WPFCUSTOMCLASSES;
 using MgrControllayer;
-using MgrControllayer.MgrDataObject;
-using static MgrControllayer.MgrDataObject.MgrConst;
+using Controllayer;
 
 namespace VIEWMODELS.VIEWMODEL
 {
@@ -794,7 +794,7 @@ namespace VIEWMODELS.VIEWMODEL
 
         public bool m_bReloadVideoFile = false;
 
-        private PLAYBACK_END_STREAM m_ePlayModeEndStream;
+        private VideoEditorViewModel.PLAYBACK_END_STREAM m_ePlayModeEndStream;
 
         private int m_nPlaybackVol;
 
