@@ -8,10 +8,9 @@ namespace VIEW.USER_CONTROL
     /// </summary>
     public partial class AudioMixerItemControl : UserControl
     {
-        public AudioMixerItemControl(CAudioItemCtrlViewModel _ViewModel)
+        public AudioMixerItemControl()
         {
             InitializeComponent();
-            this.ViewModel = _ViewModel;
         }
 
         public CAudioItemCtrlViewModel ViewModel

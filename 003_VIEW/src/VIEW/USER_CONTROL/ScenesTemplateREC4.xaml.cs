@@ -288,6 +288,14 @@ namespace VIEW.USER_CONTROL
         }
         #endregion
 
+        /// <summary>
+        /// Marks the scene as the active one of the list.
+        /// </summary>
+        public void SelectedItemUI(bool _bSelected)
+        {
+            bdSelected.BorderBrush = _bSelected ? System.Windows.Media.Brushes.Orange : new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(0x80, 0x80, 0x80));
+        }
+
         public void SetDeleteBtnEnable(bool _bEnable)
         {
             m_bDeleteBtnEnable = _bEnable;
