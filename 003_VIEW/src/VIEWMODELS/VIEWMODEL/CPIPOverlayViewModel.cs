@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Controllayer;
+using Controllayer.REGISTRY.STRUCTURE;
 using InfoTracker;
 using MODEL.MDI;
 using RECentral;
@@ -499,8 +500,13 @@ namespace VIEWMODELS.VIEWMODEL
             return rect;
         }
 
+        private bool IsCaptureDevice
+        {
+            get { return PIPType == PIP_TYPE.AVER_DEVICE || PIPType == PIP_TYPE.OTHER_DEVICE || PIPType == PIP_TYPE.WEBCAM; }
+        }
+
         /// <summary>
-        /// hands the source to the capture layer (the device's graph is built there) and mixes it
+        /// a capture device's graph runs as a PIP slave (CRecMain.SetPIPGraphAction PIP_PLAY), then the source is mixed
         /// </summary>
         public void StartPreview()
         {
@@ -516,17 +522,36 @@ namespace VIEWMODELS.VIEWMODEL
                     CAVerDebug.Log("[PIP] photo size: {0}", ex.Message);
                 }
             }
+            if (IsCaptureDevice && !IsDeviceNotExist && !IsDeviceOccupy)
+            {
+                CRecMain.Singleton.SetPIPGraphAction(CTRL_CMD.PIP_PLAY, DeviceDisplayName, GetPreviewParam(null));
+            }
             MergeToPip(GetMdiChildInfo(), false);
         }
 
         /// <summary>
-        /// keeps the source in the capture layer but out of the output
+        /// a capture device's graph shows blank (PIP_PLAY_BLANK) and the source is out of the output
         /// </summary>
         public void StartBlank()
         {
+            if (IsCaptureDevice)
+            {
+                CRecMain.Singleton.SetPIPGraphAction(CTRL_CMD.PIP_PLAY_BLANK, DeviceDisplayName, DeviceDisplayName);
+            }
             PIP_SLAVE_INFO info = GetMdiChildInfo();
             info.bEnableMix = false;
             MergeToPip(info, true);
+        }
+
+        private PREVIEW_PARAM GetPreviewParam(CREG_USER_PROFILE oProfile)
+        {
+            PREVIEW_PARAM param = new PREVIEW_PARAM();
+            param.strDisplayName = DeviceDisplayName;
+            param.objUserProfile = oProfile;
+            param.bIsPIPCapture = true;
+            param.bIsPIPMode = CRecMain.Singleton.SupportPIP;
+            param.IsKeepAspectRatio = KeepRatio;
+            return param;
         }
 
         private void MergeToPip(PIP_SLAVE_INFO info, bool bUpdate)
@@ -702,14 +727,17 @@ namespace VIEWMODELS.VIEWMODEL
         }
 
         /// <summary>
-        /// the speed test of a UVC capture device: the device runs at the test's size (the format UvcSpeedTestInit set)
+        /// the speed test of a UVC capture device: its graph runs at the test's size and frame rate (START_UVC_TEST_PREVIEW)
         /// </summary>
         public void StartUvcTest(UvcSpeedTestSetting setting)
         {
             InputSrcWidth = setting.nWidth;
             InputSrcHeight = setting.nHeight;
-            MergeVideo = true;
-            StartPreview();
+            CREG_USER_PROFILE oProfile = new CREG_USER_PROFILE(false);
+            oProfile.strResolution = string.Format("{0}x{1}", setting.nWidth, setting.nHeight);
+            oProfile.nFPS = setting.nFps;
+            oProfile.nBitDepth = setting.nBitSize;
+            CRecMain.Singleton.SetPIPGraphAction(CTRL_CMD.START_UVC_TEST_PREVIEW, DeviceDisplayName, GetPreviewParam(oProfile));
         }
 
         public void StartSpeedTestBlank()
