@@ -112,6 +112,7 @@ namespace VIEWMODELS.VIEWMODEL
                 this.bNotHdrMode = (m_vmDevInfo.bIsAutoRecordHdrCheck == true) ? false : true;
 
                 m_vmDevInfo.OnSourceChanged += OnSourceChanged;
+                m_vmDevInfo.MdiViewModel = this;
 
                 this.bIsHdr = m_vmDevInfo.bIsHdr;
                 this.nColorDepth = m_vmDevInfo.nColorDepth;
@@ -140,6 +141,7 @@ namespace VIEWMODELS.VIEWMODEL
                 this.bNotHdrMode = (m_vmDevInfo.bIsAutoRecordHdrCheck == true) ? false : true;
 
                 m_vmDevInfo.OnSourceChanged += OnSourceChanged;
+                m_vmDevInfo.MdiViewModel = this;
             }
             OnPropertyChanged("IsSourceInfoManual");
         }

@@ -14,10 +14,20 @@ namespace VIEWMODELS.VIEWMODEL
             set { m_obcResolution = value; OnPropertyChanged("obcResolution"); }
         }
 
+        /// <summary>the resolution picked; picking another one lists its frame rates</summary>
         public ComboBoxItemData cbbxResolution
         {
             get { return m_cbbxResolution; }
-            set { m_cbbxResolution = value; OnPropertyChanged("cbbxResolution"); }
+            set
+            {
+                bool bChanged = m_cbbxResolution != value;
+                m_cbbxResolution = value;
+                OnPropertyChanged("cbbxResolution");
+                if (bChanged && value != null && value.Content != null)
+                {
+                    InitFrameRateList(GetFrameRatesOf(value.Content.ToString()));
+                }
+            }
         }
 
         public ObservableCollection<ComboBoxItemData> obcFrameRate
@@ -26,10 +36,23 @@ namespace VIEWMODELS.VIEWMODEL
             set { m_obcFrameRate = value; OnPropertyChanged("obcFrameRate"); }
         }
 
+        /// <summary>the frame rate picked; picking one applies the resolution and frame rate to the device</summary>
         public ComboBoxItemData cbbxFrameRate
         {
             get { return m_cbbxFrameRate; }
-            set { m_cbbxFrameRate = value; OnPropertyChanged("cbbxFrameRate"); }
+            set
+            {
+                if (m_cbbxFrameRate == value)
+                {
+                    return;
+                }
+                m_cbbxFrameRate = value;
+                OnPropertyChanged("cbbxFrameRate");
+                if (value != null)
+                {
+                    ApplyResolutionFrameRate();
+                }
+            }
         }
 
         public ObservableCollection<ComboBoxItemData> obcTestFrameRate
