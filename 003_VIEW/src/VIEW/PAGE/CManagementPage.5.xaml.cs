@@ -42,37 +42,37 @@ namespace VIEW.PAGE
 			{
 				case "Sort.Name":
 				{
-					searchOrder = DorteRo.EnumSearchOrder.FILE_NAME;
+					searchOrder = DorteRo.EnumSearchOrder.Name;
 				}
 				break;
 				case "Sort.Date":
 				{
-					searchOrder = DorteRo.EnumSearchOrder.DATE_RECORDED;
+					searchOrder = DorteRo.EnumSearchOrder.CreatedDate;
 				}
 				break;
 				case "Sort.Size":
 				{
-					searchOrder = DorteRo.EnumSearchOrder.FILE_SIZE;
+					searchOrder = DorteRo.EnumSearchOrder.Size;
 				}
 				break;
 				case "Sort.Type":
 				{
-					searchOrder = DorteRo.EnumSearchOrder.FILE_EXTENSION;
+					searchOrder = DorteRo.EnumSearchOrder.Extension;
 				}
 				break;
 				case "Sort.Length":
 				{
-					searchOrder = DorteRo.EnumSearchOrder.DURATION;
+					searchOrder = DorteRo.EnumSearchOrder.Duration;
 				}
 				break;
 				case "Sort.LastModifyTime":
 				{
-					searchOrder = DorteRo.EnumSearchOrder.LAST_MODIFY_TIME;
+					searchOrder = DorteRo.EnumSearchOrder.FileLastModifyTime;
 				}
 				break;
 				default:
 				{
-					searchOrder = DorteRo.EnumSearchOrder.FILE_NAME;
+					searchOrder = DorteRo.EnumSearchOrder.Name;
 				}
 				break;
 			}

@@ -110,7 +110,7 @@ using System.Drawing;
             }
             catch (Exception ex)
             {
-                AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
 
             CRecMain.Singleton.vmEVRWindow.UpdateEvrRootBackground();
@@ -133,7 +133,7 @@ using System.Drawing;
             }
             catch (Exception ex)
             {
-                AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
 
             CRecMain.Singleton.vmEVRWindow.UpdateEvrRootBackground();
@@ -249,7 +249,7 @@ using System.Drawing;
             }
             catch (Exception ex)
             {
-                AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
 
         }

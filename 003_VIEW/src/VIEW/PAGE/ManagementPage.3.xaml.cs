@@ -71,7 +71,7 @@ namespace VIEW.PAGE
                 switch (RECentral.CRecMain.Singleton.vmManagementPage.strSortType)
                 {
                     case "Sort.Date":
-                        sortType = EnumSearchOrder.Date;
+                        sortType = EnumSearchOrder.CreatedDate;
                         break;
                     case "Sort.Name":
                         sortType = EnumSearchOrder.Name;
@@ -80,10 +80,10 @@ namespace VIEW.PAGE
                         sortType = EnumSearchOrder.Size;
                         break;
                     case "Sort.Type":
-                        sortType = EnumSearchOrder.Type;
+                        sortType = EnumSearchOrder.Extension;
                         break;
                     case "Sort.Length":
-                        sortType = EnumSearchOrder.Length;
+                        sortType = EnumSearchOrder.Duration;
                         break;
                     default:
                         sortType = EnumSearchOrder.Name;
@@ -307,7 +307,7 @@ namespace VIEW.PAGE
                     try
                         {
                             Controllayer.CControllayer.Singleton.Ga4Controller.SendGaFunction(Controllayer.USER_COLLECT_API.GA_FUNCTION_ACTION.STORAGE, Controllayer.USER_COLLECT_API.GA_FUNCTION_DETIAL.STORAGE_TAG_EDIT, -1, -1, "", "", -1, true);
-                        }catch (Exception ex) { AVerDebug.Log(ex.Message); }
+                        }catch (Exception ex) { DorviTecDebug.Log(ex.Message); }
                 }
             }
         }

@@ -1676,7 +1676,7 @@ namespace VIEW.WINDOW
             }
             catch(Exception E)
             {
-                AVerDebug.Log(E.Message);
+                DorviTecDebug.Log(E.Message);
             }
         }
         #endregion
