@@ -65,7 +65,7 @@ namespace MODEL
                     }
                 }catch(Exception ex)
                 {
-                    DorteRo.AVerDebug.Log(ex.Message);
+                    DorteRo.DorviTecDebug.Log(ex.Message);
                 }
                 RECentral.REGISTRY.CRegistryManager.Singleton.RegSceneTemplate.SaveSceneTemplateInfo(STIndex, RECentral.REGISTRY.SCENETEMPLATEATTRIBUTE.SCENETEMPLETEHOTKEY, m_strHotKey);
             }

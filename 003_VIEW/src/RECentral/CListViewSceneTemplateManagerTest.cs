@@ -1039,7 +1039,7 @@ namespace RECentral
                 }
                 catch (Exception ex)
                 {
-                    AVerDebug.Log(ex.Message);
+                    DorviTecDebug.Log(ex.Message);
                 }
 
                 m_obScenesTemplateTestTask.Add(newSceneTemplate);

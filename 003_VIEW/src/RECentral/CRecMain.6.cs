@@ -165,7 +165,7 @@ namespace RECentral
             }
             catch (Exception ex)
             {
-                DorteRo.AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
             #region [Sync mosaic in Engine]
             if (Singleton.vmEVRWindow.eUiMode == UI_MODE.FULLSCREEN && Singleton.bIsExtendFullScreen == true)

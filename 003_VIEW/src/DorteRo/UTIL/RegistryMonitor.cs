@@ -18,7 +18,7 @@ namespace DorteRo.UTIL
 
         public RegistryMonitor(RegistryKey rootCategory, string subKey, NotifyRegChangeFunction notifyFunction)
         {
-            AVerDebug.Log("+, rootCategory={0}, subKey={1}", rootCategory, subKey);
+            DorviTecDebug.Log("+, rootCategory={0}, subKey={1}", rootCategory, subKey);
             m_subKey = subKey;
             m_notifyFunction = notifyFunction;
 
@@ -29,7 +29,7 @@ namespace DorteRo.UTIL
             }
             catch (Exception ex)
             {
-                AVerDebug.Log("error: " + ex);
+                DorviTecDebug.Log("error: " + ex);
             }
 
             eventHandle = SafeNativeMethods.CreateEvent(IntPtr.Zero, false, false, null);
@@ -43,7 +43,7 @@ namespace DorteRo.UTIL
             m_monitorThread = new Thread(WaitForChanges);
             m_monitorThread.IsBackground = true;
             m_monitorThread.Start();
-            AVerDebug.Log("-");
+            DorviTecDebug.Log("-");
         }
 
         ~RegistryMonitor()
@@ -53,16 +53,16 @@ namespace DorteRo.UTIL
 
         private void WaitForChanges(object thread)
         {
-            AVerDebug.Log("Start to monitor registry");
+            DorviTecDebug.Log("Start to monitor registry");
             while (!isDisposed)
             {
                 if (SafeNativeMethods.RegNotifyChangeKeyValue(keyHandle, true, 4, eventHandle, true) != 0)
                 {
-                    AVerDebug.Log("error: key is not exist");
+                    DorviTecDebug.Log("error: key is not exist");
                     break;
                 }
 
-                AVerDebug.Log("wait for key change");
+                DorviTecDebug.Log("wait for key change");
                 SafeNativeMethods.WaitForSingleObject(eventHandle, -1);
                 if (isDisposed)
                     break;
@@ -86,7 +86,7 @@ namespace DorteRo.UTIL
             }
             catch (Exception ex)
             {
-                AVerDebug.Log(ex);
+                DorviTecDebug.Log(ex);
             }
 
             if (eventHandle != IntPtr.Zero)

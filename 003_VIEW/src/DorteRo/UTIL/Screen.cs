@@ -28,7 +28,7 @@ namespace DorteRo.UTIL
                 {
                     var bRet = Win32Api.GetMonitorInfo(_handle, ref info);
 
-                    AVerDebug.Log("bRet {0}, _handle: {1}, deviceName:{2}", bRet, _handle, info.szDevice);
+                    DorviTecDebug.Log("bRet {0}, _handle: {1}, deviceName:{2}", bRet, _handle, info.szDevice);
 
                     MonitorInfo = info;
                 }
@@ -53,13 +53,13 @@ namespace DorteRo.UTIL
         {
             get
             {
-                AVerDebug.Log("+");
+                DorviTecDebug.Log("+");
 
                 if (!_allScreens.Any())
                 {
                     RefreshAllScreens();
                 }
-                AVerDebug.Log("-");
+                DorviTecDebug.Log("-");
 
                 return _allScreens;
             }
@@ -73,14 +73,14 @@ namespace DorteRo.UTIL
 
         private static bool MonitorEnumProc(IntPtr hMonitor, IntPtr hdcMonitor, ref Win32Api.RECT lprcMonitor, IntPtr dwData)
         {
-            AVerDebug.Log("+");
-            AVerDebug.Log("hMonitor: {0}, hdcMonitor: {1}, lprcMonitor.Left: {2}, lprcMonitor.Top: {3}, lprcMonitor.Right: {4}, lprcMonitor.Bottom: {5}, dwData: {6}",
+            DorviTecDebug.Log("+");
+            DorviTecDebug.Log("hMonitor: {0}, hdcMonitor: {1}, lprcMonitor.Left: {2}, lprcMonitor.Top: {3}, lprcMonitor.Right: {4}, lprcMonitor.Bottom: {5}, dwData: {6}",
                                                  hMonitor, hdcMonitor, lprcMonitor.Left, lprcMonitor.Top, lprcMonitor.Right, lprcMonitor.Bottom, dwData);
 
             Screen newScreen = new Screen() { Handle = hMonitor };
             _allScreens.Add(newScreen);
 
-            AVerDebug.Log("-");
+            DorviTecDebug.Log("-");
 
             return true;
         }

@@ -11,7 +11,6 @@ using HCControlLibrary;
 using InfoTracker;
 using System.Windows.Interop;
 using RECentral;
-using RECorder;
 using Microsoft.Win32;
 using System.Windows.Documents;
 using System.Windows.Controls.Primitives;
@@ -32,7 +31,7 @@ namespace VIEW.PAGE
         /// <param name="bShow"></param>
         public void UpdateUIStatus(bool bShow)
         {
-            if (CRecMain.Singleton.nPageMode == (int)RECorder.CAP_PAGE_MODE.CAPTURE)//捕獲模式
+            if (CRecMain.Singleton.nPageMode == (int)FeatureMode.Capture)//捕獲模式
             {
                 if (bShow)//如果有現實Scene與Source
                 {
@@ -150,7 +149,7 @@ namespace VIEW.PAGE
                     }
 
 
-                    if (vmDevInfo != null && vmDevInfo.IsAVerDevice && (cnt == 1) && (CRecMain.Singleton.nPageMode == (int)RECorder.CAP_PAGE_MODE.CAPTURE))
+                    if (vmDevInfo != null && vmDevInfo.IsAVerDevice && (cnt == 1) && (CRecMain.Singleton.nPageMode == (int)FeatureMode.Capture))
                     {
                         Controllayer.REGISTRY.STRUCTURE.CREG_DEVICE_INFO Info = RECentral.REGISTRY.CRegistryManager.Singleton.RegDeviceInfo.GetRegDeviceInfo(CRecMain.Singleton.DeviceManager.GetMainDeviceDisplayName());
 
@@ -178,7 +177,7 @@ namespace VIEW.PAGE
 
                         });
                     }
-                    else if (vmDevInfo != null && vmDevInfo.IsAVerDevice && (cnt == 1) && (CRecMain.Singleton.nPageMode != (int)RECorder.CAP_PAGE_MODE.CAPTURE))
+                    else if (vmDevInfo != null && vmDevInfo.IsAVerDevice && (cnt == 1) && (CRecMain.Singleton.nPageMode != (int)FeatureMode.Capture))
                     {
                         CRecMain.Singleton.InvokeIfNecessary(true, () =>
                         {

@@ -600,7 +600,7 @@ namespace VIEW.PAGE
             }
             catch (Exception ex)
             {
-                DorteRo.AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
         }
         private void OnbtnMultiStreamEditClick(object sender, RoutedEventArgs e)
@@ -620,7 +620,7 @@ namespace VIEW.PAGE
             }
             catch (Exception ex)
             {
-                DorteRo.AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
         }
         private void OnbtnMultiStreamDeleteClick(object sender, RoutedEventArgs e)
@@ -640,7 +640,7 @@ namespace VIEW.PAGE
             }
             catch (Exception ex)
             {
-                DorteRo.AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
         }
 

@@ -106,7 +106,7 @@ namespace VIEW.PAGE
                         }
                         catch (Exception ex)
                         {
-                            AVerDebug.Log(ex.Message);
+                            DorviTecDebug.Log(ex.Message);
                         }
                     }
                     return;
@@ -471,7 +471,7 @@ namespace VIEW.PAGE
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    AVerDebug.Log(ex.Message);
+                                                    DorviTecDebug.Log(ex.Message);
                                                 }
                                                 break;
                                             default:
@@ -533,7 +533,7 @@ namespace VIEW.PAGE
                                     }
                                     catch (Exception ex)
                                     {
-                                        AVerDebug.Log(ex.Message);
+                                        DorviTecDebug.Log(ex.Message);
                                     }
                                 }
                                 
@@ -721,7 +721,7 @@ namespace VIEW.PAGE
                         }
                         catch (Exception ex)
                         {
-                            AVerDebug.Log(ex.Message);
+                            DorviTecDebug.Log(ex.Message);
                         }
                         break;
                     case "Facebook":

@@ -784,7 +784,7 @@ namespace VIEW.PAGE
             }
             catch (Exception exSystem)
             {
-                AVerDebug.Log(exSystem.Message);
+                DorviTecDebug.Log(exSystem.Message);
             }
         }
 

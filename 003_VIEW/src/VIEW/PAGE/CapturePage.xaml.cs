@@ -109,7 +109,7 @@ using System.Drawing;
             }
             catch (Exception ex)
             {
-                AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
 
             CRecMain.Singleton.vmEVRWindow.UpdateEvrRootBackground();
@@ -132,7 +132,7 @@ using System.Drawing;
             }
             catch (Exception ex)
             {
-                AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
 
             CRecMain.Singleton.vmEVRWindow.UpdateEvrRootBackground();
@@ -248,7 +248,7 @@ using System.Drawing;
             }
             catch (Exception ex)
             {
-                AVerDebug.Log(ex.Message);
+                DorteRo.DorviTecDebug.Log(ex.Message);
             }
 
         }

@@ -307,7 +307,7 @@ namespace VIEW.PAGE
                     try
                         {
                             Controllayer.CControllayer.Singleton.Ga4Controller.SendGaFunction(Controllayer.USER_COLLECT_API.GA_FUNCTION_ACTION.STORAGE, Controllayer.USER_COLLECT_API.GA_FUNCTION_DETIAL.STORAGE_TAG_EDIT, -1, -1, "", "", -1, true);
-                        }catch (Exception ex) { AVerDebug.Log(ex.Message); }
+                        }catch (Exception ex) { DorviTecDebug.Log(ex.Message); }
                 }
             }
         }

@@ -296,7 +296,7 @@ namespace VIEW.USER_CONTROL
                 }
                 catch (System.Exception ex)
                 {
-                    AVerDebug.Log("GetDeviceIcon error : " + ex.Message);
+                    DorviTecDebug.Log("GetDeviceIcon error : " + ex.Message);
                 }
             }
         }
@@ -333,7 +333,7 @@ namespace VIEW.USER_CONTROL
                 }
                 catch (System.Exception ex)
                 {
-                    AVerDebug.Log("GetDeviceIcon error : " + ex.Message);
+                    DorviTecDebug.Log("GetDeviceIcon error : " + ex.Message);
                 }
             }
         }

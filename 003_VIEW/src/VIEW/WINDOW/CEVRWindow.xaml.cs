@@ -1676,7 +1676,7 @@ namespace VIEW.WINDOW
             }
             catch(Exception E)
             {
-                AVerDebug.Log(E.Message);
+                DorviTecDebug.Log(E.Message);
             }
         }
         #endregion
@@ -1756,7 +1756,7 @@ namespace VIEW.WINDOW
         {
             try
             {
-                gdControlBar.Resources = ((CApp)Application.Current).Resources;
+                gdControlBar.Resources = ((App)Application.Current).Resources;
 
                 CRecMain.Singleton.SetMessageManagerPanel(WarningMessagePanel);
             }

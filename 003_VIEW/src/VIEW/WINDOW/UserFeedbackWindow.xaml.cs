@@ -192,7 +192,7 @@ namespace VIEW.WINDOW
                     }
                 }
             }
-            catch(Exception ex) { DorteRo.AVerDebug.Log(ex.Message); }
+            catch(Exception ex) { DorteRo.DorviTecDebug.Log(ex.Message); }
 
             Thread thread = new Thread(new ParameterizedThreadStart((o) =>
             {

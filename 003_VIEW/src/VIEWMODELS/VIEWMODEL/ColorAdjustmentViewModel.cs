@@ -286,7 +286,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                 m_nBrightness = value;
 
-                DorteRo.AVerDebug.Log("Set nBrightness={0}", value);
+                DorteRo.DorviTecDebug.Log("Set nBrightness={0}", value);
 
                 if (this.ColorSetting != null)
                 {

@@ -362,7 +362,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
             catch (Exception e)
             {
-                DorteRo.AVerDebug.Log(e.Message);
+                DorteRo.DorviTecDebug.Log(e.Message);
             }
 
             return isSucceed;
@@ -419,7 +419,7 @@ namespace VIEWMODELS.VIEWMODEL
             catch (Exception e)
             {
                 isSucceed = false;
-                DorteRo.AVerDebug.Log(e.Message);
+                DorteRo.DorviTecDebug.Log(e.Message);
             }
 
             return isSucceed;
@@ -487,7 +487,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
             catch (Exception e)
             {
-                DorteRo.AVerDebug.Log(e.Message);
+                DorteRo.DorviTecDebug.Log(e.Message);
             }
 
             return isSucceed;
@@ -728,7 +728,7 @@ namespace VIEWMODELS.VIEWMODEL
                 }
                 catch (Exception e)
                 {
-                    DorteRo.AVerDebug.Log(e.Message);
+                    DorteRo.DorviTecDebug.Log(e.Message);
                 }
             }
 

@@ -207,7 +207,7 @@ namespace VIEWMODELS.VIEWMODEL
                             }
                             catch (Exception ex)
                             {
-                                DorteRo.AVerDebug.Log("error: {0}", ex);
+                                DorteRo.DorviTecDebug.Log("error: {0}", ex);
                                 videoLong = 0;
                             }
                         }
