@@ -443,7 +443,7 @@ namespace RECentral
 
             CRecMain.Singleton.strAudioExternalDeviceDisplayNameList = new List<string>();
 
-            CRecMain.Singleton.ReloadAudioMixerItems(true);
+            CRecMain.Singleton.vmAudioMixer.ReloadAudioMixerItems();
 
             CAVerDebug.Log("- bRet = {0}", bRet);
             return bRet;

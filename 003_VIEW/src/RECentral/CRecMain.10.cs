@@ -41,6 +41,13 @@ namespace RECentral
             }
         }
 
+        /// <summary>A string of the language dictionary; the key itself when there is none.</summary>
+        public static string _GetResString(string strKey)
+        {
+            string strValue = Application.Current != null ? Application.Current.TryFindResource(strKey) as string : null;
+            return strValue ?? strKey;
+        }
+
         #endregion
 
         #region ----- state the pieces share -----

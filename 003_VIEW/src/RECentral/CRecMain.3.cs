@@ -422,7 +422,7 @@ namespace RECentral
                                 case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_UPLOADING:
                                     {
                                         CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLOAD_FINISH, ref m_dIsUploadFinish);
-                                        if (m_dIsUploadFinish)
+                                        if ((bool)m_dIsUploadFinish)
                                         {
                                             MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FILE_UPLOAD_STATE, MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_SUCCESS);
                                             MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FILE_INGORE_BY_INDEX, m_nTaskIndex);

@@ -130,7 +130,7 @@ namespace RECentral.MANAGER
 
 
                 string strRetMsg = "";
-                oAPI_POST.GetReturnDetialInfo(oFilter, ref oRetList, ref strRetMsg);
+                oAPI_POST.GetReturnDetialInfo(oFilter, out oRetList, out strRetMsg);
                 Version oNewestVersion = oRetList.Max(x => new Version(x.version));
                 if (oNewestVersion != null)
                 {
@@ -209,7 +209,7 @@ namespace RECentral.MANAGER
 
 
                 string strRetMsg = "";
-                oAPI_POST.GetReturnDetialInfo(oFilter, ref oRetList, ref strRetMsg);
+                oAPI_POST.GetReturnDetialInfo(oFilter, out oRetList, out strRetMsg);
 
                 if (oRetList != null && oRetList.Count > 0)
                 {
@@ -473,7 +473,7 @@ namespace RECentral.MANAGER
 
 
                 string strRetMsg = "";
-                oAPI_POST.GetReturnDetialInfo(oFilter, ref oRetList, ref strRetMsg);
+                oAPI_POST.GetReturnDetialInfo(oFilter, out oRetList, out strRetMsg);
 
                 if (oRetList != null && oRetList.Count > 0)
                 {

@@ -65,11 +65,11 @@ namespace VIEWMODELS.VIEWMODEL
                         }
                         if ((this.m_ePreWinState == WindowState.Maximized) && (value == WindowState.Normal))
                         {
-                            RECentral.NativeFunctions.SetWindowPos(RECentral.CRecMain.Singleton, this.nPreNormalLeft, this.nPreNormalTop, this.nPreNormalWidth, this.nPreNormalHeight);
+                            RECentral.NativeFunctions.SetWindowPos(System.Windows.Application.Current.MainWindow, this.nPreNormalLeft, this.nPreNormalTop, this.nPreNormalWidth, this.nPreNormalHeight);
                         }
                         else if ((value == WindowState.Normal) && (this.m_ePreWinState != WindowState.Minimized))
                         {
-                            WindowInteropHelper helper = new WindowInteropHelper(RECentral.CRecMain.Singleton);
+                            WindowInteropHelper helper = new WindowInteropHelper(System.Windows.Application.Current.MainWindow);
                             if (helper.Handle != IntPtr.Zero)
                             {
                                 IntPtr handle = helper.Handle;
@@ -84,8 +84,8 @@ namespace VIEWMODELS.VIEWMODEL
                     }
                     else
                     {
-                        Screen screen = Screen.FromWindow(RECentral.CRecMain.Singleton);
-                        WindowInteropHelper helper2 = new WindowInteropHelper(RECentral.CRecMain.Singleton);
+                        Screen screen = Screen.FromWindow(System.Windows.Application.Current.MainWindow);
+                        WindowInteropHelper helper2 = new WindowInteropHelper(System.Windows.Application.Current.MainWindow);
                         if (helper2.Handle != IntPtr.Zero)
                         {
                             IntPtr handle2 = helper2.Handle;
@@ -105,7 +105,7 @@ namespace VIEWMODELS.VIEWMODEL
                             CAVerDebug.Log("[TestScreen] GetDpiForMonitor EffectiveDpi dpix = {0} dpiY = {1}", new object[] { dpiX, dpiY });
                         }
                         CAVerDebug.Log("[TestScreen2] screen.WorkingArea.X = {0} screen.WorkingArea.Y = {1} screen.WorkingArea.Width = {2} screen.WorkingArea.Height = {3}", new object[] { screen.WorkingArea.X, screen.WorkingArea.Y, screen.WorkingArea.Width, screen.WorkingArea.Height });
-                        RECentral.NativeFunctions.SetWindowPos(RECentral.CRecMain.Singleton, screen.WorkingArea.X, screen.WorkingArea.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
+                        RECentral.NativeFunctions.SetWindowPos(System.Windows.Application.Current.MainWindow, screen.WorkingArea.X, screen.WorkingArea.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
                     }
                     base.OnPropertyChanged("IsCanResize");
                 }

@@ -1,22 +1,21 @@
+using VIEWMODELS.VMPARAMETER;
+
 namespace SETTINGPAGE.SELFDEFINE.ITEMS
 {
     /// <summary>
-    /// A language in the settings page's language list: the name shown and the culture code.
+    /// A language in the settings page's language list: the name shown (Content) and the culture code (Tag).
     /// </summary>
-    public class LanguageItem
+    public class LanguageItem : ComboBoxItemData
     {
         public LanguageItem(string _strLangName, string _strLangCode)
         {
-            strLangName = _strLangName;
-            strLangCode = _strLangCode;
+            Content = _strLangName;
+            Tag = _strLangCode;
         }
 
-        public string strLangName { get; set; }
-        public string strLangCode { get; set; }
-
-        public override string ToString()
+        public string strLangCode
         {
-            return strLangName;
+            get { return Tag as string; }
         }
     }
 }
