@@ -113,6 +113,14 @@ namespace VIEWMODELS.VIEWMODEL
             set { m_bNetWorkUp = value; OnPropertyChanged("bNetWorkUp"); }
         }
 
+        /// <summary>the sign-in window shows its back button (not when the setup guide opens it)</summary>
+        private bool m_bShowBackButton = true;
+        public bool bShowBackButton
+        {
+            get { return m_bShowBackButton; }
+            set { m_bShowBackButton = value; OnPropertyChanged("bShowBackButton"); }
+        }
+
         private bool m_bIsChangeResolution;
         public bool bIsChangeResolution
         {

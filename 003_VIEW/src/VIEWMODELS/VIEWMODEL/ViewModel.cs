@@ -7,5 +7,14 @@ namespace VIEWMODELS.VIEWMODEL
     /// </summary>
     public class ViewModel : BaseViewModel
     {
+        /// <summary>
+        /// the audio format of a record profile (the Tag of its audio-format item): AAC, or PCM (the capture page
+        /// warns about a Dolby source recorded in PCM)
+        /// </summary>
+        public enum AudioFormatDesign
+        {
+            AAC = Controllayer.REGISTRY.CONSTANCES.GARVIDEX_ENCODE_AUDIO_CODEC.GARVIDEX_AUDIO_CODEC_AAC,
+            PCM = Controllayer.REGISTRY.CONSTANCES.GARVIDEX_ENCODE_AUDIO_CODEC.GARVIDEX_AUDIO_CODEC_PCM,
+        }
     }
 }
