@@ -25,6 +25,7 @@ using AVerFileManager;
 using System.Web;
 using System.Diagnostics.CodeAnalysis;
 using static InterfaceControl.CInterfaceControlClass;
+using RECentral;
 using RECentral.REGISTRY;
 using DorteRo.Database;
 using Controllayer;

@@ -7,6 +7,7 @@ using System.Text;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS;
 using MgrControllayer;
+using DorteRo.Database;
 using HCControlLibrary;
 using System.Collections.Generic;
 using Microsoft.Win32;

@@ -1,6 +1,5 @@
 using MODEL.MDI;
 using RECentral;
-using RECentral.MDI;
 using RECentral.REGISTRY;
 using System;
 using System.Collections.Generic;
