@@ -8,7 +8,6 @@ using InfoTracker;
 using Controllayer;
 using Controllayer.REGISTRY.STRUCTURE;
 using RECentral;
-using VIEW.BAR;
 using VIEW.WINDOW;
 using VIEWMODELS.VMPARAMETER;
 using RECentral.REGISTRY;

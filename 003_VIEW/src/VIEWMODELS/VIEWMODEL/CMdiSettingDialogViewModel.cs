@@ -12,7 +12,6 @@ using System.Windows.Media;
 using VIEW.MDI;
 using VIEW.WINDOW;
 using VIEWMODELS.VMPARAMETER;
-using VIEWMODELS.WPFCUSTOMCLASSES;
 using MgrControllayer;
 using Controllayer;
 

@@ -11,8 +11,6 @@ using System.Threading;
 using RECentral.REGISTRY;
 using Controllayer.REGISTRY.STRUCTURE;
 using Controllayer.StreamAP.Models;
-using CaptureCardVideo;
-using VIEW.WINDOW.MainWindow;
 using RECentral;
 using Controllayer.DeviceInfo.Models;
 using Controllayer.REGISTRY;
