@@ -18,20 +18,19 @@ namespace VIEWMODELS.VIEWMODEL
     /// </summary>
     public partial class DeviceInfoViewModel
     {
-        private const string PIP_DEVICE_ID = "680D5FEE-EA3B-4D5C-A668-4180FCBB510A";
-
         #region graphs
 
-        /// <summary>stops the device's graph and shows a blank picture; bAsync lets the PIP graph do it on its own thread</summary>
+        /// <summary>stops the device's graph and shows a blank picture: queued on the device's graph queue (bAsync),
+        /// else at once (a device view model being disposed)</summary>
         public void StartBlank(bool bAsync)
         {
             CAVerDebug.Log("StartBlank({0}) {1}", bAsync, DeviceDisplayName);
             StartRecStreamTimer(false);
             try
             {
-                if (CRecMain.Singleton.SupportPIP || DeviceDisplayName.Contains(PIP_DEVICE_ID))
+                if (bAsync)
                 {
-                    CRecMain.Singleton.SetPIPGraphAction(CTRL_CMD.PIP_PLAY_BLANK, DeviceDisplayName, null, !bAsync);
+                    CRecMain.Singleton.SetPIPGraphAction(CTRL_CMD.PIP_PLAY_BLANK, DeviceDisplayName, DeviceDisplayName);
                 }
                 else
                 {
