@@ -20,7 +20,7 @@ namespace VIEWMODELS.VIEWMODEL
             {
                 #region ResolutionFps Part
                 strProfileName = userPro.strProfileName;
-                CRegistryProfile.SQSTRUCTURE sq = CRegistryManager.Singleton.RegProfileInfo.GetQualityType(DeviceDisplayName, StreamProfileName);
+                CREG_USER_PROFILE sq = CRegistryManager.Singleton.RegProfileInfo.GetQualityType(DeviceDisplayName, StreamProfileName);
 
                 STREAM_SUPPORT_PARAM param = new STREAM_SUPPORT_PARAM() { strDisplayName = DeviceDisplayName, eServiceName = sq.eStreamService, eReqLv = sq.eStreamQuality };
                 object o_param = param;
