@@ -213,8 +213,8 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>the resolution and frame rate picked are saved for the device and its graph rebuilt with them
-        /// (not while the lists are filled, nor for the speed test)</summary>
+        /// <summary>the resolution and frame rate picked, when they are not the saved ones (or the device asks for a rebuild),
+        /// are saved for the device and its graph rebuilt with them (not while the lists are filled, nor for the speed test)</summary>
         private void ApplyResolutionFrameRate()
         {
             if (m_bSkipRebuildGraph || !bIsNeedUpdateResolution || bIsTestMode || cbbxResolution == null || cbbxFrameRate == null)
@@ -228,6 +228,14 @@ namespace VIEWMODELS.VIEWMODEL
             }
             string strResolution = cbbxResolution.Content.ToString();
             int nFps = Convert.ToInt32(cbbxFrameRate.Tag);
+            object objSavedResolution = REGISTRY.CRegistryManager.Singleton.RegDeviceInfo.GetRegDeviceInfo(strName, REGISTRY.REG_DEVICEINFO_ATTRIBUTE.VIDEO_RESOLUTION);
+            object objSavedFps = REGISTRY.CRegistryManager.Singleton.RegDeviceInfo.GetRegDeviceInfo(strName, REGISTRY.REG_DEVICEINFO_ATTRIBUTE.VIDEO_FPS);
+            bool bSame = objSavedResolution != null && objSavedFps != null
+                && strResolution.Equals(objSavedResolution.ToString(), StringComparison.InvariantCultureIgnoreCase) && nFps == Convert.ToInt32(objSavedFps);
+            if (bSame && (m_vmDevInfo == null || !m_vmDevInfo.bForceRebuild))
+            {
+                return;
+            }
             REGISTRY.CRegistryManager.Singleton.RegDeviceInfo.SaveRegDeviceInfo(strName, REGISTRY.REG_DEVICEINFO_ATTRIBUTE.VIDEO_RESOLUTION, strResolution);
             REGISTRY.CRegistryManager.Singleton.RegDeviceInfo.SaveRegDeviceInfo(strName, REGISTRY.REG_DEVICEINFO_ATTRIBUTE.VIDEO_FPS, nFps);
             if (m_vmDevInfo == null)
