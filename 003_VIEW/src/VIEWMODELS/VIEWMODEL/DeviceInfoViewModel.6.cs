@@ -11,8 +11,6 @@ using System.Threading;
 using RECentral.REGISTRY;
 using Controllayer.REGISTRY.STRUCTURE;
 using Controllayer.StreamAP.Models;
-using CaptureCardVideo;
-using VIEW.WINDOW.MainWindow;
 using RECentral;
 using Controllayer.DeviceInfo.Models;
 using Controllayer.REGISTRY;
@@ -362,7 +360,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
             catch (Exception e)
             {
-                DorteRo.AVerDebug.Log(e.Message);
+                DorteRo.DorviTecDebug.Log(e.Message);
             }
 
             return isSucceed;
@@ -419,7 +417,7 @@ namespace VIEWMODELS.VIEWMODEL
             catch (Exception e)
             {
                 isSucceed = false;
-                DorteRo.AVerDebug.Log(e.Message);
+                DorteRo.DorviTecDebug.Log(e.Message);
             }
 
             return isSucceed;
@@ -487,7 +485,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
             catch (Exception e)
             {
-                DorteRo.AVerDebug.Log(e.Message);
+                DorteRo.DorviTecDebug.Log(e.Message);
             }
 
             return isSucceed;
@@ -728,7 +726,7 @@ namespace VIEWMODELS.VIEWMODEL
                 }
                 catch (Exception e)
                 {
-                    DorteRo.AVerDebug.Log(e.Message);
+                    DorteRo.DorviTecDebug.Log(e.Message);
                 }
             }
 
