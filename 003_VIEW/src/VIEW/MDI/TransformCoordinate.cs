@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace RECentral.MDI
+namespace VIEW.MDI
 {
     /// <summary>
     /// Scales between the MDI container's UI coordinates and the coordinates of the target (the output
