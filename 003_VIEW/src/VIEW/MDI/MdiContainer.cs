@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Input;
 
 namespace VIEW.MDI
 {
@@ -73,11 +72,12 @@ namespace VIEW.MDI
         }
 
         /// <summary>
-        /// Cropping a source is done while the Alt key is held.
+        /// Cropping a source is done while the Alt key is held in the window of the sources (CMDIWindow.IsSetClip).
         /// </summary>
         public bool GetIsSetClip()
         {
-            return ModifierKeys.Alt == Keyboard.Modifiers;
+            VIEW.WINDOW.CMDIWindow wndMDI = Window.GetWindow(this) as VIEW.WINDOW.CMDIWindow;
+            return null != wndMDI && wndMDI.IsSetClip;
         }
 
         public Size GetContainerSize()

@@ -144,7 +144,7 @@ namespace VIEW.PAGE
 			if (vmFile == null)
 			{
 				bIsForeceToCancelUpdateThumbnail = false;
-				m_tdUpdateInfo = new Thread(ThreadUpdateInfo);
+				m_tdUpdateInfo = new Thread(GenerateMissingThumbnails);
 				m_tdUpdateInfo.IsBackground = true;
 				m_tdUpdateInfo.Start();
 			}
