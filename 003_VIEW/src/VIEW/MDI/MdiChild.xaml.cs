@@ -666,7 +666,7 @@ namespace VIEW.MDI
         }
         #region MdiChild constructors
         string m_strSelectedDeviceName = "";
-        public MdiChild(PIP_TYPE _ePIPType, string _strChildName, bool _bCanResize, CPIPOverlayViewModel PipOverlayViewModel = null, string strDeviceName = "")
+        public MdiChild(PIP_TYPE _ePIPType, string _strChildName, bool _bCanResize = true, CPIPOverlayViewModel PipOverlayViewModel = null, string strDeviceName = "")
             : base()
         {
             

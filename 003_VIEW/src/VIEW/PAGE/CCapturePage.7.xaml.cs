@@ -290,6 +290,16 @@ namespace VIEW.PAGE
         #endregion
 
         #region Screen capture
+        /// <summary>
+        /// The pick-up choices of the screen capture (monitor, region, window) are shown and usable
+        /// (true, true when one is chosen) or not (false, false when no device is left).
+        /// </summary>
+        private void CaptureTypeChange(bool _bVisible, bool _bEnable)
+        {
+            SpScreenSelection.Visibility = _bVisible ? Visibility.Visible : Visibility.Collapsed;
+            SpScreenSelection.IsEnabled = _bEnable;
+        }
+
         private void PreviewScreenCapture(DTVCAP_PRCSINFO _info, InfoTracker.RECT _rect)
         {
             DeviceInfoViewModel vmDeviceInfo = CRecMain.Singleton.DeviceManager.GetMainDevInfoViewModel();

@@ -221,7 +221,7 @@ namespace VIEW.PAGE
             }
             
         }
-        void UpdateSelectedGameTag(string strGameTag, string strSubTag)
+        void UpdateSelectedGameTag(string strGameTag, string strSubTag = null)
         {
             try
             {
