@@ -55,13 +55,13 @@ namespace VIEW.PAGE
 
         private void InitializeFileManagementDb()
         {
-            bool bIsToViewType = (bool)CRegistryConfig.Singleton.Read<bool>(REG_CONFIG.VIEW_TYPE, RegistryKey.HKEY_CURRENT_USER);
+            bool bIsToViewType = (bool)CRegistryConfig.Singleton.Read<bool>(REG_CONFIG.VIEW_TYPE, REG_ROOT.USER);
             CRecMain.Singleton.vmManagementPage.bIsGridViewType = bIsToViewType;
             SetViewType(bIsToViewType);
             ThumbEventHandler = new System.Windows.Controls.Primitives.DragDeltaEventHandler(this.Thumb_DragDelta);
             this.FileListView.AddHandler(System.Windows.Controls.Primitives.Thumb.DragDeltaEvent, ThumbEventHandler, true);
 
-            dynamic strPath = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.DIRECTORY, RegistryKey.HKEY_CURRENT_USER);
+            dynamic strPath = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.DIRECTORY, REG_ROOT.USER);
             if (strPath == null || !System.IO.Directory.Exists(strPath))
             {
                 MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.SYSTEM_THIRD_DUMPFILES, ref strPath);
