@@ -1,4 +1,5 @@
 using MgrControllayer;
+using SharedSDKParam = MgrControllayer.SharedSDKParam;
 
 namespace VIEWMODELS.VIEWMODEL
 {
