@@ -17,6 +17,7 @@ namespace VIEW.WINDOW
             NONE = -1,
             DELETE = 0,
             CANCEL = 1,
+            LEFT = DELETE,
         }
 
         private DeleteFileConfirmWindowViewModel m_DelFileConfirmMsgWinVM = new DeleteFileConfirmWindowViewModel();

@@ -40,7 +40,8 @@ namespace VIEW.WINDOW
             NONE = -1,
             CLOSE = 0,
             SHARE,
-            LOGOUT
+            LOGOUT,
+            CANCEL = CLOSE
         }
         private Button                  m_btnClick = Button.NONE;
 

@@ -18,6 +18,7 @@ namespace VIEW.WINDOW {
             CLOSE,
             SHARE,
             LOGOUT,
+            CANCEL = CLOSE,
         }
 
         // 紀錄共用檔案的檔名與路徑

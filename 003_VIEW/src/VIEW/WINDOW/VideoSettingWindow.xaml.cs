@@ -20,6 +20,7 @@ namespace VIEW.WINDOW
             Create,
             Edit,
             Delete,
+            None = Unknow,
         }
 
         public ProfileInfoViewModel ViewModel { get { return m_vmProfileInfo; } }
