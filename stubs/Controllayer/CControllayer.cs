@@ -7,8 +7,8 @@
 //   raised as CTRL_EVENT_GRAPH_READY (STATE_PARAM) and its video as CTRL_EVENT_UPDATEINFO.
 // - Media: a recording (and a stream's dump) writes a file with the bytes the device is handed
 //   (PushSample); a snapshot writes the last bytes handed; a cut export copies the source file.
-// - Settings (video format, HDCP, volumes, mute, colour, HDR luminance, playback, ...) are kept per device
-//   and read back. What only the hardware could tell (temperature, signal, supported formats, encoders)
+// - Settings (video format, HDCP, volumes, mute, colour, HDR luminance, renderer mode, PTZ, LED, playback, ...) are kept per device
+//   and read back. What only the hardware could tell (temperature, signal, supported formats, encoders, USB port)
 //   is not known here: those queries answer false or leave their arguments as they were.
 using System;
 using System.Collections.Generic;
@@ -43,6 +43,9 @@ namespace Controllayer
             public bool? bEnable4kp144;
             public uint? unHdrMaxLuminance;
             public uint? unDeviceHdrMaxLuminance;
+            public EVR_SWITCH_MODE eEvrMode;
+            public int[] arrPtz;
+            public bool bLedLoading;
             // playback of a video file
             public StateParam.DeviceAction ePlaybackAction = StateParam.DeviceAction.STATE_PAUSE;
             public double dPosition;
@@ -510,6 +513,25 @@ namespace Controllayer
                         PREVIEW_PARAM param = _objParam as PREVIEW_PARAM;
                         return param != null && GetDevice(param.strDisplayName) != null;
                     }
+                case CTRL_CMD.SWITCH_EVR_WINDOW:
+                    return SetEach(_objParam as Dictionary<string, EVR_SWITCH_MODE>, (device, value) => device.eEvrMode = value);
+                case CTRL_CMD.REPAINT_EVR_VIDEO:
+                    // nothing is rendered here: a known device has nothing to repaint
+                    return GetDevice(_objParam as string) != null;
+                case CTRL_CMD.SET_PTZ_PARAMETER:
+                    return SetEach(_objParam as Dictionary<string, int[]>, (device, value) => device.arrPtz = value);
+                case CTRL_CMD.COMMAND_SET_LED_INFO:
+                    {
+                        LED_STATUS_PARAM param = _objParam as LED_STATUS_PARAM;
+                        CDevice device = param == null ? null : GetDevice(param.strDisplayName);
+                        if (device == null)
+                            return false;
+                        lock (m_objLock)
+                        {
+                            device.bLedLoading = param.bLoading;
+                        }
+                        return true;
+                    }
                 case CTRL_CMD.CTRL_CMD_CAPTURE_IMAGE:
                     return Snapshot(_objParam as SNAPSHOT_PARAM);
                 case CTRL_CMD.COMMAND_MUTE:
@@ -609,6 +631,9 @@ namespace Controllayer
                             return device.dicColor.TryGetValue(param.eVideoColorCtrl, out param.objColorCtrl);
                         }
                     }
+                case CTRL_CMD.GET_IS_CONNECT_USB3:
+                    // the port a device is plugged into is known only to the hardware
+                    return false;
                 case CTRL_CMD.COMMAND_GET_EXPORT_COMPLETE:
                     {
                         // The stand-in's stream buffers raise no events: none is pending.

@@ -35,6 +35,11 @@ namespace Controllayer
         PIP_PLAY,
         PIP_PLAY_BLANK,
         PIP_PAUSE,
+        // renderer window of a device: Dictionary<display name, EVR_SWITCH_MODE>; a repaint names the device
+        SWITCH_EVR_WINDOW,
+        REPAINT_EVR_VIDEO,
+        // pan, tilt and zoom of a camera: Dictionary<display name, int[] { pan, tilt, zoom }>
+        SET_PTZ_PARAMETER,
         // device lists and device information
         CAPTURE_LIST,
         CMD_GET_ALL_DEVICES,
@@ -54,6 +59,8 @@ namespace Controllayer
         CONTROLLAYER_CMD_GET_FIRMWARE_VERSION,
         CTRL_CMD_GET_VIDEO_INFO,
         VIDEO_INFO,
+        // Dictionary<display name, bool>: whether the device is on a USB 3 port
+        GET_IS_CONNECT_USB3,
         // supported values
         CMD_GET_DECODE_SUPPORT,
         CMD_GET_QUALITY,
@@ -490,13 +497,17 @@ namespace Controllayer
 
     public enum REC_AIR_MULTIAIR { VIDEO_DIRECTOR_MODE = 0, INSTANT_HIGHLIGHT_MODE = 1 }
 
+    /// <summary>
+    /// A side (or corner) of a PIP source's clip. The four sides index the [mirror status, side] tables of
+    /// RECentral's MdiChild in the order top (the base), bottom, left, right.
+    /// </summary>
     public enum AVER_CLIP_DIRECTION
     {
         CLIP_DIRECTION_BASE = 0,
-        CLIP_LEFT,
-        CLIP_TOP,
-        CLIP_RIGHT,
-        CLIP_BOTTOM,
+        CLIP_TOP = CLIP_DIRECTION_BASE,
+        CLIP_BOTTOM = 1,
+        CLIP_LEFT = 2,
+        CLIP_RIGHT = 3,
         CLIP_LEFTTOP,
         CLIP_TOPRIGHT,
         CLIP_BOTTOMRIGHT,

@@ -153,9 +153,11 @@ namespace Controllayer
         public bool bIsHdrOn;
     }
 
-    /// <summary>A device's LED settings (COMMAND_SET_LED_INFO); the stand-in device has no LED.</summary>
+    /// <summary>A device's LED state (COMMAND_SET_LED_INFO): loading while the device is set up, else its normal state.</summary>
     public class LED_STATUS_PARAM
     {
+        public string strDisplayName = string.Empty;
+        public bool bLoading;
     }
 
     public class SNAPSHOT_PARAM

@@ -26,7 +26,7 @@ namespace Controllayer
             ShowCapsuleDeviceFriendlyName, SLOT_POSITION, SPEED_TEST_MIN_HEIGHT, SPEED_TEST_PREFER_ORDER, STABLE_SCALER_DECODER,
             STREAMING_AUDIO_DEVICE, STREAMING_CAMERA_DEVICE, SUPPORT_AUTO, SUPPORT_COMPONENT, SUPPORT_DEV_LED,
             SUPPORT_HDMI_RGB_LIMIT, SUPPORT_INPUT_WEBCAM, SUPPORT_LED, SUPPORT_OVERLAY, SUPPORT_PIP,
-            SUPPORT_SCALER_RESOLUTION_SETTING, SupportAICamDMCLite, TYPENAME, UAC_AUDIO_DEVICE, UpdateDeviceNameFromIni,
+            SUPPORT_SCALER_RESOLUTION_SETTING, SupportAICamDMCLite, TYPENAME, UAC_AUDIO_DEVICE, UI_SETTING, UpdateDeviceNameFromIni,
             UVC_AUDIO_DEVICE, UVC_XU_GET_SUPPORT_AUTO_MODE,
         }
 
@@ -222,7 +222,8 @@ namespace Controllayer.EMBWEB
 
         public void SendKeyBoardEvent(uint _unStreamID, object _objArgs, WebKeyInType _eType) { }
 
-        public void SendMouseEvent(uint _unStreamID, int _nX, int _nY, int _nButton, int _nAction, object _objArgs) { }
+        /// <summary>A mouse event at (_dX, _dY), given as parts of the page's width and height.</summary>
+        public void SendMouseEvent(uint _unStreamID, double _dX, double _dY, int _nButton, int _nAction, object _objArgs) { }
 
         /// <summary>Size of a page; no page is rendered, so none is known.</summary>
         public bool GetCurrentSizeByID(uint _unStreamID, ref int _nWidth, ref int _nHeight)

@@ -40,6 +40,7 @@ namespace Controllayer.REGISTRY.CONSTANCES
         [Description("AMD APP")] AMDAPP = 5,
         [Description("AVer AV1")] GARVIDEX_ENCODE_AV1_AVER = 6,
         [Description("Stream In")] STREAM_IN = 7,
+        [Description("Intel QSV")] QSV = 8,
     }
 
     public enum GARVIDEX_ENCODE_CODEC_TYPE

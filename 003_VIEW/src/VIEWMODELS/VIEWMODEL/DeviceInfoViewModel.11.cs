@@ -206,14 +206,13 @@ namespace VIEWMODELS.VIEWMODEL
             oCustomDispatcher.PostTask(() => CRecMain.Singleton.SetApCommand(eCmd, objParam));
         }
 
-        /// <summary>the device's LED shows loading (bLoading) or its normal state (sent once the device is set up);
-        /// LED_STATUS_PARAM has no fields yet to name the device and the state (issue 11's)</summary>
+        /// <summary>the device's LED shows loading (bLoading) or its normal state (sent once the device is set up)</summary>
         public void SetApLoadSetStatus(bool bLoading)
         {
             try
             {
                 CAVerDebug.Log("SetApLoadSetStatus {0} loading = {1}", DeviceDisplayName, bLoading);
-                CRecMain.Singleton.SetApCommand(AP_CMD.SET_DEVICE_LED_STATUS, new LED_STATUS_PARAM());
+                CRecMain.Singleton.SetApCommand(AP_CMD.SET_DEVICE_LED_STATUS, new LED_STATUS_PARAM() { strDisplayName = DeviceDisplayName, bLoading = bLoading });
             }
             catch (Exception ex)
             {
