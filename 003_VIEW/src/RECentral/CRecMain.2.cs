@@ -578,7 +578,7 @@ namespace RECentral
 						string strMessage = Application.Current.TryFindResource("LAB_QUIT_AP_REMIND_MSG") as string;
 
                         object objData = 0;
-                        MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.COMMAND_GET_UPLOADSTATE, ref objData);
+                        MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLOAD_TASKS_NUM, ref objData);
 
                         if ((dynamic)objData > 0)
                         {

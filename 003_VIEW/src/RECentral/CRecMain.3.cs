@@ -357,7 +357,8 @@ namespace RECentral
             {
                 MgrControllayer.SharedSDKParam.UploadFileInfo CurrentTaskInfo = null;
                 MgrControllayer.SharedSDKParam.UploadFileInfo _storageTaskInfo;
-                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLOAD_FILE_LIST, ref m_dTaskList);
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLOAD_TASK_LIST, ref m_dTaskList);
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.RELEASE_UPLOAD_TASK_LIST, ref m_dTaskList);
 
                 if (((System.Collections.ICollection)m_dTaskList).Count == 0 && !Singleton.vmManagementPage.bIsManagementPage)
                 {
@@ -371,7 +372,7 @@ namespace RECentral
                     foreach (MgrControllayer.SharedSDKParam.UploadFileInfo item in (System.Collections.IEnumerable)m_dTaskList)
                     {
                         CurrentTaskInfo = item;
-                        if (CurrentTaskInfo.FileState == MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_UPLOADING)
+                        if (CurrentTaskInfo.FileState == MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING)
                         {
                             bEnableToDoTask = true;
                             break;
@@ -386,53 +387,51 @@ namespace RECentral
                         {
                             switch (_storageTaskInfo.FileState)
                             {
-                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_WATTING:
+                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.PREPARE:
                                     {
                                         if (bEnableToDoTask)
                                             break;
                                         bEnableToDoTask = true;
-                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FILE_UPLOAD_STATE,
-                                            MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_UPLOADING);
-                                        if (_storageTaskInfo.Web == MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.SHARED_YOUTUBE)
+                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FIRST_UPLOAD_TASK_FILE_STATE,
+                                            (int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING);
+                                        if (_storageTaskInfo.Web == MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE)
                                         {
                                             var profile = CRegistryManager.Singleton.RegUploadFileProfileInfo.GetYoutubeProfile();
                                             if (!string.IsNullOrEmpty(profile.strAccessToken))
                                             {
-                                                MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_YOUTUBE_ACCESS_TOKEN, profile.strRefreshToken);
+                                                MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_YOUTUBE_OAUTH, profile.strRefreshToken);
                                             }
                                         }
                                         TaskQueue taskQueue = new TaskQueue(false);
                                         taskQueue.AddTask((o) =>
                                         {
-                                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.START_UPLOAD_FILE, null);
+                                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_START_UPLOAD, null);
                                         });
                                         break;
                                     }
-                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_FAILED:
-                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_FAILED_AUTH:
+                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADFAIL:
                                     {
-                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FILE_INGORE_BY_INDEX, m_nTaskIndex);
+                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_THIS_TASK_INGORE, m_nTaskIndex);
                                         break;
                                     }
-                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_CANCEL:
+                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.REMOVE:
                                     {
-                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FILE_DELETE_BY_INDEX, m_nTaskIndex);
+                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_UPLOAD_TASK_UNINITUPLOADER, m_nTaskIndex);
                                         break;
                                     }
-                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_UPLOADING:
+                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING:
                                     {
-                                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLOAD_FINISH, ref m_dIsUploadFinish);
+                                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_CHECK_FIRST_UPLOAD_TASK_FINISH, ref m_dIsUploadFinish);
                                         if (m_dIsUploadFinish)
                                         {
-                                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FILE_UPLOAD_STATE, MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_SUCCESS);
-                                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FILE_INGORE_BY_INDEX, m_nTaskIndex);
+                                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FIRST_UPLOAD_TASK_FILE_STATE, (int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.FINISHUPLOAD);
+                                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_THIS_TASK_INGORE, m_nTaskIndex);
                                         }
                                         break;
                                     }
-                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_SUCCESS:
-                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STATE_FILENOTEXIST:
+                                case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.FINISHUPLOAD:
                                     {
-                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FILE_DELETE_BY_INDEX, m_nTaskIndex);
+                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_UPLOAD_TASK_UNINITUPLOADER, m_nTaskIndex);
                                         break;
                                     }
                                 default:
@@ -443,7 +442,8 @@ namespace RECentral
                     }
                 }
 
-                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_NOT_INGORE_FILE_LIST, ref m_dTaskList);
+                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLOAD_TASK_LIST, ref m_dTaskList);
+                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.RELEASE_UPLOAD_TASK_LIST, ref m_dTaskList);
             }
         }
 
@@ -451,13 +451,13 @@ namespace RECentral
         {
             switch (_platform)
             {
-                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.SHARED_FACEBOOK:
+                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.FACEBOOK:
                     m_vmFileUploadManagment.FacebookAuthError = !_bOk;
                     break;
-                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.SHARED_TWITTER:
+                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER:
                     m_vmFileUploadManagment.TwitterAuthError = !_bOk;
                     break;
-                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.SHARED_YOUTUBE:
+                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE:
                     m_vmFileUploadManagment.YoutubeAuthError = !_bOk;
                     break;
             }

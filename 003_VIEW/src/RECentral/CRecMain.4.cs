@@ -47,12 +47,12 @@ namespace RECentral
             }
         }
 
-        public void OnTaskListStatus(TASK_LIST_EVENT _event, GARVIDEX_SHARED_WEB _platform, string _filename, FILE_UPLOAD_STATE _nState, GARVIDEX_FILE_UPLOAD_ERROR emError = GARVIDEX_FILE_UPLOAD_ERROR.CANCELED)
+        public void OnTaskListStatus(TASK_LIST_EVENT _event, GARVIDEX_SHARED_WEB _platform, string _filename, FILE_UPLOAD_STATE _nState, GARVIDEX_FILE_UPLOAD_ERROR emError = GARVIDEX_FILE_UPLOAD_ERROR.GARVIDEX_FILE_UPLOAD_ERROR_FILE_UPLOAD_CANCEL)
         {
             object _mediaInfo = null;
-            if (!CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.MediaInfo_Object, ref _mediaInfo, _filename) || _mediaInfo == null)
+            if (!CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref _mediaInfo, _filename) || _mediaInfo == null)
             {
-                if (_nState == FILE_UPLOAD_STATE.Fail_File_Exist)
+                if (_nState == FILE_UPLOAD_STATE.UPLOADFAIL && emError == GARVIDEX_FILE_UPLOAD_ERROR.GARVIDEX_FILE_UPLOAD_ERROR_FILE_EXIST)
                 {
                     Singleton.InvokeIfNecessary(true, () =>
                     {
@@ -69,34 +69,34 @@ namespace RECentral
 
             switch (_event)
             {
-                case TASK_LIST_EVENT.Add:
+                case TASK_LIST_EVENT.TASK_LIST_ADD:
                     vmFileUploadManagment.AddUploadTask(_platform, _filename, (_mediaInfo as DorteRo.Database.DbFile).FileSize, _nState, emError);
                     break;
-                case TASK_LIST_EVENT.Update:
+                case TASK_LIST_EVENT.TASK_STATE_CHANGE:
                     vmFileUploadManagment.UpdateUploadTaskState(_platform, _filename, _nState, emError);
-                    if (_nState == FILE_UPLOAD_STATE.Complete)
+                    if (_nState == FILE_UPLOAD_STATE.FINISHUPLOAD)
                     {
                         switch (_platform)
                         {
-                            case GARVIDEX_SHARED_WEB.YOUTUBE:
-                                (_mediaInfo as DorteRo.Database.DbFile).SharedPlatform |= 1;      break;
                             case GARVIDEX_SHARED_WEB.FACEBOOK:
+                                (_mediaInfo as DorteRo.Database.DbFile).SharedPlatform |= 1;      break;
+                            case GARVIDEX_SHARED_WEB.YOUTUBE:
                                 (_mediaInfo as DorteRo.Database.DbFile).SharedPlatform |= 2;       break;
-                            case GARVIDEX_SHARED_WEB.VIMEO:
+                            case GARVIDEX_SHARED_WEB.TWITTER:
                                 (_mediaInfo as DorteRo.Database.DbFile).SharedPlatform |= 4;          break;
                             default:                                                                                                                                                                                        return;
                         }
 
                         m_vmFileUploadManagment.NetworkError = false;
                         UpdateAuthStatus(_platform, true);
-                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MediaInfo_UpdateDB, _mediaInfo as DorteRo.Database.DbFile);
+                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, _mediaInfo as DorteRo.Database.DbFile);
 
                         if (OnUpdateFileInfo != null)
                         {
                             OnUpdateFileInfo(_filename);
                         }
                     }
-                    else if (_nState == FILE_UPLOAD_STATE.Network_Error)
+                    else if (_nState == FILE_UPLOAD_STATE.UPLOADFAIL && emError == GARVIDEX_FILE_UPLOAD_ERROR.GARVIDEX_FILE_UPLOAD_ERROR_CONNECT_FAIL)
                     {
                         Singleton.InvokeIfNecessary(true, () => { UpdateDeviceStatusBarTips(2, Application.Current.TryFindResource("MSG_NETWORK_PLEASE_CHECK_NETWORK_CONNECTION") as string); });
                     }

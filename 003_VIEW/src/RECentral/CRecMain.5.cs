@@ -14,17 +14,17 @@ namespace RECentral
 
             switch (_emWeb)
             {
-                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.ACC_FACEBOOK:
+                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.FACEBOOK:
                     {
                         //Facebook
                         dynamic strAccessToken = "";
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GetFacebookToken, ref strAccessToken);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FACEBOOK_OAUTH, ref strAccessToken);
                         if (!string.IsNullOrEmpty(strAccessToken))
                         {
                             RECentral.REGISTRY.CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Facebook", "AccessToken", strAccessToken);
 
                             dynamic strScreenName = "";
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GetFacebookScreenName, ref strScreenName);
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FACEBOOK_USERINFO, ref strScreenName);
                             RECentral.REGISTRY.CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Facebook", "ScreenName", strScreenName);
 
                             ret = true;
@@ -32,7 +32,7 @@ namespace RECentral
                     }
                     break;
 
-                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.ACC_YOUTUBE:
+                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE:
                     {
                         //Youtube
                         dynamic strAccessToken = "";
@@ -56,8 +56,8 @@ namespace RECentral
                                 }
                             });
 
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GetYoutubeAccessToken, ref strAccessToken);
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GetYoutubeRefreshToken, ref strRefreshToken);
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_OAUTH, ref strAccessToken);
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_REFRESH_TOKEN, ref strRefreshToken);
 
                             Singleton.InvokeIfNecessary(true, () =>
                             {
@@ -75,7 +75,7 @@ namespace RECentral
                             RECentral.REGISTRY.CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Youtube", "RefreshToken", strRefreshToken);
 
                             dynamic strScreenName = "";
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GetYoutubeUserName, ref strScreenName);
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_USERINFO, ref strScreenName);
                             RECentral.REGISTRY.CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Youtube", "ScreenName", strScreenName);
 
                             ret = true;
@@ -83,11 +83,11 @@ namespace RECentral
                     }
                     break;
 
-                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.ACC_TWITTER:
+                case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER:
                     {
                         //Twitter
                         dynamic kOauthInfo = new MgrControllayer.SharedSDKParam.TwitterOauthInfo();
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GetTwitterToken, ref kOauthInfo);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_TWITTER_OAUTH, ref kOauthInfo);
 
                         if (kOauthInfo != null)
                         {

@@ -43,7 +43,7 @@ namespace RECentral
         private string m_strUpdateUri = string.Empty;
         private object m_dNumOfTask = 0;
         private object m_dTaskList = new List<UploadFileInfo>();
-        private object m_dIsUploadFinish = false;
+        private dynamic m_dIsUploadFinish = false;
         private TimeSpan m_liveEditingLimitTime = TimeSpan.FromMinutes(0d);
         private TimeSpan m_finalLiveEditingLimitTime = TimeSpan.FromMinutes(60d);
         public CStreamIDManager objCStreamIdManager = new CStreamIDManager();
@@ -108,7 +108,7 @@ namespace RECentral
             object oRead = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.SAVE_FOLDER);
             if (oRead == null || String.IsNullOrEmpty(oRead.ToString()))
             {
-                bool bRet = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.PROPERTY_STR_SYS_BASE_PATH, ref oRead);
+                bool bRet = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_DEFAULT_DIR, ref oRead);
                 if (bRet && "" != (oRead as string))
                 {
                     CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, oRead as string);
@@ -136,7 +136,7 @@ namespace RECentral
 
 
             TASK_LIST_STATUS_CALLBACK_FUNC tTaskListStatusCallback = new TASK_LIST_STATUS_CALLBACK_FUNC(OnTaskListStatus);
-            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.ENABLE_TASK_LIST_STATUS_REPORT, tTaskListStatusCallback);
+            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_LIST_STATUS_CALLBACK, tTaskListStatusCallback);
 
             try
             {

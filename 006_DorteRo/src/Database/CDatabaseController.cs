@@ -198,6 +198,13 @@ namespace DorteRo.Database
             return database == null ? null : database.GetDbFile(strPath);
         }
 
+        /// <summary>Syncs a folder of a library (its new files and folders) into that library's database.</summary>
+        public bool RefreshDirectory(String strPath)
+        {
+            var database = DatabaseOf(strPath);
+            return database != null && database.RefreshDirectory(strPath);
+        }
+
         public DbDirectory GetDbDirectory(String strPath)
         {
             var database = DatabaseOf(strPath);

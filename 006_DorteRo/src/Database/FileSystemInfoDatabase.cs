@@ -30,6 +30,7 @@ namespace DorteRo.Database
         {
             var directories = DbDirectory.Rows.ToDictionary(d => d.DirectoryIndex);
             var files = DbFile.Rows.ToLookup(f => f.DirectoryIndex);
+            var gameTags = GameTag.Rows.ToDictionary(t => t.GameTagIndex);
 
             foreach (DbDirectory directory in directories.Values)
                 directory.DbFile = files[directory.DirectoryIndex].ToList();
@@ -39,6 +40,10 @@ namespace DorteRo.Database
                 DbDirectory directory;
                 directories.TryGetValue(file.DirectoryIndex, out directory);
                 file.DbDirectory = directory;
+
+                GameTag gameTag;
+                gameTags.TryGetValue(file.GameTagIndex, out gameTag);
+                file.GameTag = gameTag;
             }
         }
     }
@@ -101,6 +106,9 @@ namespace DorteRo.Database
 
         [JsonIgnore]
         public DbDirectory DbDirectory { get; set; }
+
+        [JsonIgnore]
+        public GameTag GameTag { get; set; }
     }
 
     public class DbDirectory

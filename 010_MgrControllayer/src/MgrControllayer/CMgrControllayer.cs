@@ -45,7 +45,7 @@ namespace MgrControllayer
             }
         }
 
-        public Boolean SetCommand(MGR_CTRL_CMD eCmd, dynamic objParam, params dynamic[] args)
+        public Boolean SetCommand(MGR_CTRL_CMD eCmd, dynamic objParam = null, params dynamic[] args)
         {
             CAVerDebug.Log("+ SetCommand {0}", eCmd);
 
@@ -503,6 +503,11 @@ namespace MgrControllayer
                     {
                     }
                     break;
+                case MGR_CTRL_CMD.GET_SUPPORT_FORMAT:
+                    {
+                        bRtn = CDatabaseController.Singleton.Watcher.strFileFilters != null;
+                    }
+                    break;
 
                 default:
                     {
@@ -852,6 +857,37 @@ namespace MgrControllayer
                     }
                     break;
 					
+                case MGR_CTRL_CMD.FORMAT_COMPARED:
+                    {
+                        foreach (var objArg in args)
+                        {
+                            if (objArg is String)
+                            {
+                                if (CDatabaseController.Singleton.Watcher.IsTargetFile(System.IO.Path.GetFileName(objArg)))
+                                {
+                                    CDatabaseController.Singleton.RefreshDirectory(System.IO.Path.GetDirectoryName(objArg));
+                                    objReturn = CDatabaseController.Singleton.GetDbFile(objArg);
+                                    bRtn = objReturn != null;
+                                }
+                                break;
+                            }
+                        }
+                    }
+                    break;
+                case MGR_CTRL_CMD.UPDATE_DIRTREE:
+                    {
+                        foreach (var objArg in args)
+                        {
+                            if (objArg is String)
+                            {
+                                CDatabaseController.Singleton.RefreshDirectory(objArg);
+                                objReturn = CDatabaseController.Singleton.GetDbDirectory(objArg);
+                                bRtn = objReturn != null;
+                                break;
+                            }
+                        }
+                    }
+                    break;
                 case MGR_CTRL_CMD.RELEASE_UPLOAD_TASK_LIST:
                     {
                         if (objReturn is List<MgrControllayer.SharedSDKParam.UploadFileInfo>)

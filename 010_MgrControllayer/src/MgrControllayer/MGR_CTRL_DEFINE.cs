@@ -83,6 +83,11 @@ namespace MgrControllayer
         GET_TASK_UPLOAD_PROGRESS,
         GET_UPLOAD_TASK_LIST,
 
+        //Folder watcher events of the management page
+        GET_SUPPORT_FORMAT, /*Set: true when the library's file types are set*/
+        FORMAT_COMPARED, /*Get: a file of those types, synced into its library: DbFile*/
+        UPDATE_DIRTREE, /*Get: a new folder, synced into its library: DbDirectory*/
+
         //Sample
 
         SAMPLE = 255,

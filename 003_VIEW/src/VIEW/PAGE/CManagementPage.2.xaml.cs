@@ -25,12 +25,12 @@ namespace VIEW.PAGE
                 case GARVIDEX_SHARED_WEB.FACEBOOK:
                     {
                         dynamic FBToken = "";
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FB_OAUTH_ACCESSTOKEN, ref FBToken);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FACEBOOK_OAUTH, ref FBToken);
                         if (!string.IsNullOrEmpty(FBToken))
                         {
                             CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Facebook", "AccessToken", FBToken);
                             dynamic FBScreenName = "";
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FB_OAUTH_SCREENNAME, ref FBScreenName);
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FACEBOOK_USERINFO, ref FBScreenName);
                             CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Facebook", "ScreenName", FBScreenName);
                             retFlag = true;
                         }
@@ -57,8 +57,8 @@ namespace VIEW.PAGE
                             {
                             }
                         }));
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YT_OAUTH_ACCESSTOKEN, ref strAccessToken);
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YT_OAUTH_REFRESHTOKEN, ref YtRefToken);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_OAUTH, ref strAccessToken);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_REFRESH_TOKEN, ref YtRefToken);
                         CRecMain.Singleton.InvokeIfNecessary(true, new Action(() =>
                         {
                             try
@@ -74,7 +74,7 @@ namespace VIEW.PAGE
                             CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Youtube", "AccessToken", strAccessToken);
                             CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Youtube", "RefreshToken", YtRefToken);
                             dynamic YtScreenName = "";
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YT_OAUTH_SCREENNAME, ref YtScreenName);
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_USERINFO, ref YtScreenName);
                             CRegistryManager.Singleton.RegConfig.Write("\\UploadFileProfile\\Youtube", "ScreenName", YtScreenName);
                             retFlag = true;
                         }

@@ -187,7 +187,7 @@ namespace VIEW.PAGE
                             {
                                 if (null != item)
                                 {
-                                    bool outBool = GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.E_FACEBOOK);
+                                    bool outBool = GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.FACEBOOK);
                                     if (outBool == false)
                                     {
                                         MessageWindow MsgWnd = new MessageWindow(MessageWindow.MessageType.INFO);
@@ -201,7 +201,7 @@ namespace VIEW.PAGE
                                         MsgWnd.Owner = System.Windows.Application.Current.MainWindow;
                                         MsgWnd.ShowDialogEx();
 
-                                        outBool = GetOauthFromWeb(GARVIDEX_SHARED_WEB.E_FACEBOOK);
+                                        outBool = GetOauthFromWeb(GARVIDEX_SHARED_WEB.FACEBOOK);
                                     }
                                     if (outBool)
                                     {
@@ -292,10 +292,10 @@ namespace VIEW.PAGE
                             if (null != item)
                             {
 
-                                bool outBool = GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.E_TWITTER);
+                                bool outBool = GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.TWITTER);
                                 if (outBool == false)
                                 {
-                                    outBool = GetOauthFromWeb(GARVIDEX_SHARED_WEB.E_TWITTER);
+                                    outBool = GetOauthFromWeb(GARVIDEX_SHARED_WEB.TWITTER);
                                 }
 
                                 if (outBool)
@@ -428,7 +428,7 @@ namespace VIEW.PAGE
                                 if ("" != strName)
                                 {
                                     fileItem.dbFile.FileName = strName + fileItem.dbFile.Extension;
-                                    MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.UPDATE_DB_FILE, fileItem.dbFile);
+                                    MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, fileItem.dbFile);
                                 }
                                 break;
                             }
@@ -516,7 +516,7 @@ namespace VIEW.PAGE
                                     else if (IsOkButton)
                                     {
                                         fileItem.dbFile.GameTagIndex = TempIndex;
-                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.UPDATE_DB_FILE, fileItem.dbFile);
+                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, fileItem.dbFile);
                                         fileItem.strTag = TempTag;
                                     }
                                     
@@ -705,11 +705,11 @@ namespace VIEW.PAGE
                                 {
                                     if (VIEW.PAGE.GROUP.GroupDescription.FileType.Other == fileItem.Group.TypeofFile)
                                     {
-                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.DELETE_FILE, fileItem.strFileFullPath);
+                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_DELETE_FILE, fileItem.strFileFullPath);
                                     }
                                     else
                                     {
-                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.DELETE_PROJECT_THUMBNAIL, fileItem.strFileFullPath);
+                                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_DELETE_FILE, fileItem.strFileFullPath);
                                     }
                                 }
                             }

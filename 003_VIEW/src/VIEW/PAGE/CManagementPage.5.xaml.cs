@@ -81,7 +81,7 @@ namespace VIEW.PAGE
 			//搜尋全部
 			object listDbFiles = new List<DorteRo.Database.DbFile>();
 			SetFilters();
-			var ret = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.GetDbFiles, ref listDbFiles, strDirectory, strKeyword, strGameTag, strSubTag, searchOrder, bIncrease);
+			var ret = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.GET_DB_SEARCH_FILES, ref listDbFiles, strDirectory, strKeyword, strGameTag, strSubTag, searchOrder, bIncrease);
 
 			if (ret && (dynamic)listDbFiles != null && ((dynamic)listDbFiles).Count > 0)
 			{
@@ -134,7 +134,7 @@ namespace VIEW.PAGE
 				 "JPG",
 				 "PNG"
 				};
-			MgrControllayer.CMgrControllayer.Singleton.SetCommand(MgrControllayer.MGR_CTRL_CMD.SetDbFilter, filterlistTemp);
+			MgrControllayer.CMgrControllayer.Singleton.SetCommand(MgrControllayer.MGR_CTRL_CMD.SET_DB_FILTERS, filterlistTemp);
 		}
 		#endregion
 
@@ -207,7 +207,7 @@ namespace VIEW.PAGE
 
 					SetFilters();
 
-					var ret = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.GetDbFiles, ref listDbFiles, strDirectory, strKeyword);
+					var ret = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.GET_DB_SEARCH_FILES, ref listDbFiles, strDirectory, strKeyword);
 
 					if (ret && (dynamic)listDbFiles != null && ((dynamic)listDbFiles).Count > 0)
 					{

@@ -164,7 +164,7 @@ namespace VIEW.PAGE
                             dicKey.Add("State", Convert.ToString(4));//Finish
                             int nWeb = (int)task.SharedWeb;
                             dicKey.Add("Web", nWeb.ToString());
-                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SETTING_SHARE_UPDATE_UPLOADER_STATE, dicKey);
+                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, dicKey);
                             UploadWnd.RemoveUploadTaskStatus(task.SharedWeb, task.FileName);
                             break;
                         }
@@ -267,7 +267,7 @@ namespace VIEW.PAGE
             try
             {
                 object obGameTags = new List<string>();
-                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_GAME_LIST, ref obGameTags);
+                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_GAMETAG_LIST, ref obGameTags);
                 object obDBFileInfo = new List<DorteRo.Database.DbFile>();
                 string strDir = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.DIRECTORY, (int)FILE_TYPE.FILE_UNCATEGORIZE);
                 string strTag = "";
@@ -276,7 +276,7 @@ namespace VIEW.PAGE
                 SetFilters();
 
                 
-                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_IMPORT_RESULT, ref obDBFileInfo, new object[]{
+                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_SEARCH_FILES, ref obDBFileInfo, new object[]{
                         strDir,
                         strTag,
                         null,
@@ -306,7 +306,7 @@ namespace VIEW.PAGE
                         lsGameTagList[0].Items.Add(new GameTagItem() { Name = strGame, Parent = strAllFiles, Level = 1 });
                         // 遊戲標記的ID
                         object obGameTagIndex = 0;
-                        MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_GAMETAG_INDEX, ref obGameTagIndex, strGame);
+                        MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_GAMETAG_ID, ref obGameTagIndex, strGame);
                         if (0 != (int)obGameTagIndex)
                         {
                             List<string> lsSubTag = GetSubTag((int)obGameTagIndex, (obDBFileInfo as List<DorteRo.Database.DbFile>));

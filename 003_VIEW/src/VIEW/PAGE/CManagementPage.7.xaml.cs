@@ -1,6 +1,5 @@
 using DorteRo.Database;
 using MgrControllayer;
-using MgrControllayer.CapService;
 using RECentral;
 using RECentral.REGISTRY;
 using System;
@@ -106,7 +105,7 @@ namespace VIEW.PAGE
                         if (flag2)
                         {
                             dynamic dbFile = vmFile.dbFile;
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.CMD_GENERATE_THUMBNAIL_FROM_FILE, ref dbFile, new object[]
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_THUMBNAIL, ref dbFile, new object[]
                             {
                                 vmFile.strFileFullPath
                             });
@@ -136,14 +135,14 @@ namespace VIEW.PAGE
         private void OnInitlize(object sender, RoutedEventArgs e)
         {
             dynamic strPath = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.DATABASE);
-            CustomAction customAction = delegate (object o)
+            WaitCallback customAction = delegate (object o)
             {
                 DbSchema.AdjustDb(strPath + "\\RECentral3.db");
-                if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.CMD_SET_DATABASE_PATH, strPath))
+                if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strPath))
                 {
                     CRegistryConfig.Singleton.Write(REG_CONFIG.DATABASE, strPath);
-                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.EVT_NOTIFY_FILE_SYSTEM_CHANGE, new EventHandler(this.OnFileSystemChanged));
-                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.EVT_NOTIFY_FILE_SYSTEM_RENAMED, new EventHandler(this.OnFileSystemRenamed));
+                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, new EventHandler(this.OnFileSystemChanged));
+                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, new EventHandler(this.OnFileSystemRenamed));
                 }
                 this.UpdateGameTagList();
                 this.ResumeUploadTask();

@@ -64,7 +64,7 @@ namespace VIEW.PAGE
             dynamic strPath = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.DIRECTORY, RegistryKey.HKEY_CURRENT_USER);
             if (strPath == null || !System.IO.Directory.Exists(strPath))
             {
-                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.SYSTEM_THIRD_DUMPFILES, ref strPath);
+                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_DEFAULT_DIR, ref strPath);
                 CRegistryConfig.Singleton.Write(REG_CONFIG.DIRECTORY, strPath);
             }
 
@@ -72,12 +72,12 @@ namespace VIEW.PAGE
             {
                 DbSchema.AdjustDb(strPath + "\\RECentral3.db");
 
-                if (MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.ADJUST_DATABASE, strPath))
+                if (MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strPath))
                 {
                     CRegistryConfig.Singleton.Write(REG_CONFIG.DATABASE, strPath);
 
-                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.EVENT_FILE_SYSTEM_CHANGED, OnFileSystemChanged);
-                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.EVENT_FILE_SYSTEM_RENAME, OnFileSystemRenamed);
+                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
+                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);
                 }
                 UpdateGameTagList();
                 ResumeUploadTask();
@@ -98,9 +98,9 @@ namespace VIEW.PAGE
             {
                 switch ((GARVIDEX_SHARED_WEB)item.UploadWeb)
                 {
-                    case GARVIDEX_SHARED_WEB.YOUTUBE:
+                    case GARVIDEX_SHARED_WEB.FACEBOOK:
 
-                        GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.YOUTUBE);
+                        GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.FACEBOOK);
 
                         Dictionary<string, string> optionsYT = new Dictionary<string, string>();
 
@@ -142,15 +142,15 @@ namespace VIEW.PAGE
                         optionsYT.Add("ErrorCode", item.ErrorCode.ToString());
                         if (1 == item.ShareType)
                         {
-                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SHARED_YOUTUBE_LIVE, optionsYT);
+                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_UPLOAD_PHOTO, optionsYT);
                         }
                         else
                         {
-                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SHARED_YOUTUBE, optionsYT);
+                            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_UPLOAD_VIDEO, optionsYT);
                         }
                         break;
-                    case GARVIDEX_SHARED_WEB.VIMEO:
-                        GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.VIMEO);
+                    case GARVIDEX_SHARED_WEB.YOUTUBE:
+                        GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.YOUTUBE);
 
                         Dictionary<string, string> optionsVM = new Dictionary<string, string>();
 
@@ -184,10 +184,10 @@ namespace VIEW.PAGE
                         optionsVM.Add("Ingore", item.Ingore.ToString());
                         optionsVM.Add("ErrorCode", item.ErrorCode.ToString());
 
-                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SHARED_VIMEO, optionsVM);
+                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_YOUTUBE_UPLOAD_VIDEO, optionsVM);
                         break;
-                    case GARVIDEX_SHARED_WEB.FACEBOOK:
-                        GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.FACEBOOK);
+                    case GARVIDEX_SHARED_WEB.TWITTER:
+                        GetOauthFromRegAndSetToSdk(GARVIDEX_SHARED_WEB.TWITTER);
 
                         Dictionary<string, string> optionsFB = new Dictionary<string, string>();
 
@@ -207,7 +207,7 @@ namespace VIEW.PAGE
                         optionsFB.Add("Ingore", item.Ingore.ToString());
                         optionsFB.Add("ErrorCode", item.ErrorCode.ToString());
 
-                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SHARED_FACEBOOK, optionsFB);
+                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TWITTER_UPLOAD_PHOTO, optionsFB);
                         break;
                 }
             }

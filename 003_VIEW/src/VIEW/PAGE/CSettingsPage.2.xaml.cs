@@ -43,7 +43,7 @@ namespace VIEW.PAGE
                     break;
                 case GARVIDEX_WEB_ACTION.FACEBOOKLOGOUT:
                     object cmdGetValue = 0;
-                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_SHARED_GET_CONNECTION, ref cmdGetValue, (int)GARVIDEX_SHARED_WEB.FACEBOOK);
+                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_WED_UNFINISHED_UPLOAD_TASKS_NUM, ref cmdGetValue, (int)GARVIDEX_SHARED_WEB.FACEBOOK);
                     if ((dynamic)cmdGetValue > 0)
                     {
                         MessageWindow mWin2 = new MessageWindow(MessageWindow.MessageType.WARNING);
@@ -58,7 +58,7 @@ namespace VIEW.PAGE
                             case MessageWindow.Button.CENTER:
                                 {
                                     RemoveUploadingFile(GARVIDEX_SHARED_WEB.FACEBOOK);
-                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_FACEBOOK_OAUTH_LOGOUT);
+                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_OAUTH_CLEAR);
                                     CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(UPLOADWEB.FACEBOOK);
                                     bStatus = true;
                                 }
@@ -78,7 +78,7 @@ namespace VIEW.PAGE
                         {
                             case MessageWindow.Button.CENTER:
                                 {
-                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_FACEBOOK_OAUTH_LOGOUT);
+                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_OAUTH_CLEAR);
                                     CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(UPLOADWEB.FACEBOOK);
                                     bStatus = true;
                                 }
@@ -93,7 +93,7 @@ namespace VIEW.PAGE
                     break;
                 case GARVIDEX_WEB_ACTION.YOUTUBELOGOUT:
                     object cmdGetValue2 = 0;
-                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_SHARED_GET_CONNECTION, ref cmdGetValue2, (int)GARVIDEX_SHARED_WEB.YOUTUBE);
+                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_WED_UNFINISHED_UPLOAD_TASKS_NUM, ref cmdGetValue2, (int)GARVIDEX_SHARED_WEB.YOUTUBE);
                     if ((dynamic)cmdGetValue2 > 0)
                     {
                         MessageWindow mWin2 = new MessageWindow(MessageWindow.MessageType.WARNING);
@@ -108,7 +108,7 @@ namespace VIEW.PAGE
                             case MessageWindow.Button.CENTER:
                                 {
                                     RemoveUploadingFile(GARVIDEX_SHARED_WEB.YOUTUBE);
-                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_YOUTUBE_OAUTH_LOGOUT);
+                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_YOUTUBE_OAUTH_CLEAR);
                                     CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(UPLOADWEB.YOUTUBE);
                                     bStatus = true;
                                 }
@@ -128,7 +128,7 @@ namespace VIEW.PAGE
                         {
                             case MessageWindow.Button.CENTER:
                                 {
-                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_YOUTUBE_OAUTH_LOGOUT);
+                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_YOUTUBE_OAUTH_CLEAR);
                                     CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(UPLOADWEB.YOUTUBE);
                                     bStatus = true;
                                 }
@@ -143,7 +143,7 @@ namespace VIEW.PAGE
                     break;
                 case GARVIDEX_WEB_ACTION.TWITTERLOGOUT:
                     object cmdGetValue3 = 0;
-                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_SHARED_GET_CONNECTION, ref cmdGetValue3, (int)GARVIDEX_SHARED_WEB.TWITTER);
+                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_WED_UNFINISHED_UPLOAD_TASKS_NUM, ref cmdGetValue3, (int)GARVIDEX_SHARED_WEB.TWITTER);
                     if ((dynamic)cmdGetValue3 > 0)
                     {
                         MessageWindow mWin2 = new MessageWindow(MessageWindow.MessageType.WARNING);
@@ -158,7 +158,7 @@ namespace VIEW.PAGE
                             case MessageWindow.Button.CENTER:
                                 {
                                     RemoveUploadingFile(GARVIDEX_SHARED_WEB.TWITTER);
-                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_TWITTER_OAUTH_LOGOUT);
+                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TWITTER_OAUTH_CLEAR);
                                     CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(UPLOADWEB.TWITTER);
                                     bStatus = true;
                                 }
@@ -178,7 +178,7 @@ namespace VIEW.PAGE
                         {
                             case MessageWindow.Button.CENTER:
                                 {
-                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_TWITTER_OAUTH_LOGOUT);
+                                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TWITTER_OAUTH_CLEAR);
                                     CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(UPLOADWEB.TWITTER);
                                     bStatus = true;
                                 }

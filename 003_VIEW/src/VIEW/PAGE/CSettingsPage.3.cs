@@ -22,13 +22,13 @@ namespace VIEW.PAGE
                     {
                         dynamic accessTkn = "";
 
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.FACEBOOK_TOKEN, ref accessTkn);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FACEBOOK_OAUTH, ref accessTkn);
                         if (!string.IsNullOrEmpty(accessTkn))
                         {
                             CRegistryManager.Singleton.RegConfig.Write(@"\UploadFileProfile\Facebook", "AccessToken", accessTkn);
 
                             dynamic screenName = "";
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.FACEBOOK_SCREEN_NAME, ref screenName);
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FACEBOOK_USERINFO, ref screenName);
                             CRegistryManager.Singleton.RegConfig.Write(@"\UploadFileProfile\Facebook", "ScreenName", screenName);
                             result = true;
                         }
@@ -59,8 +59,8 @@ namespace VIEW.PAGE
                         dynamic accessTkn = "";
                         dynamic refreshTkn = "";
 
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.YOUTUBE_TOKEN, ref accessTkn);
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.YOUTUBE_REFRESH_TOKEN, ref refreshTkn);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_OAUTH, ref accessTkn);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_REFRESH_TOKEN, ref refreshTkn);
 
                         CRecMain.Singleton.InvokeIfNecessary(true, () =>
                         {
@@ -80,7 +80,7 @@ namespace VIEW.PAGE
                             CRegistryManager.Singleton.RegConfig.Write(@"\UploadFileProfile\Youtube", "RefreshToken", refreshTkn);
 
                             dynamic screenName = "";
-                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.YOUTUBE_SCREEN_NAME, ref screenName);
+                            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_YOUTUBE_USERINFO, ref screenName);
                             CRegistryManager.Singleton.RegConfig.Write(@"\UploadFileProfile\Youtube", "ScreenName", screenName);
                             result = true;
                         }
@@ -89,7 +89,7 @@ namespace VIEW.PAGE
                 case GARVIDEX_SHARED_WEB.TWITTER:
                     {
                         dynamic objOauthInfo = new TwitterOauthInfo();
-                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.TWITTER_OAUTH, ref objOauthInfo);
+                        CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_TWITTER_OAUTH, ref objOauthInfo);
                         if (null != objOauthInfo && !string.IsNullOrEmpty(objOauthInfo.strOauthToken))
                         {
                             CRegistryManager.Singleton.RegConfig.Write(

@@ -34,8 +34,8 @@ namespace VIEW.PAGE
 
             CRecMain.Singleton.vmRecMainWindow.eUploadTaskWindowVisibility = Visibility.Collapsed;
 
-            CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_CHANGED, OnFileSystemChanged);
-            CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_RENAMED, OnFileSystemRenamed);
+            CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
+            CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);
 
             CRegistryConfig.Singleton.Write(REG_CONFIG.GROUP_TYPE, CRecMain.Singleton.vmManagementPage.strSortType, REG_TYPE.DATABASE);
             CRegistryConfig.Singleton.Write(REG_CONFIG.VIEW_TYPE, CRecMain.Singleton.vmManagementPage.bIsGridViewType, REG_TYPE.DATABASE);
@@ -104,17 +104,17 @@ namespace VIEW.PAGE
         {
             if (e != null)
             {
-                CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_CHANGED, OnFileSystemChanged);
-                CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_RENAMED, OnFileSystemRenamed);
+                CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
+                CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);
 
                 string strPath = e.Info.FullName;
 
-                if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.CHANGE_DATABASE, strPath))
+                if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strPath))
                 {
                     CRegistryConfig.Singleton.Write(REG_CONFIG.DATABASE, strPath, REG_TYPE.DATABASE);
 
-                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_CHANGED, OnFileSystemChanged);
-                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_RENAMED, OnFileSystemRenamed);
+                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
+                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);
 
                 }
             }
@@ -127,19 +127,19 @@ namespace VIEW.PAGE
         {
             if (e != null)
             {
-                switch ((e as AVerFileSystemEventArgs).ChangeType)
+                switch ((e as DorviTecFileSystemEventArgs).ChangeType)
                 {
                     case WatcherChangeTypes.Created:
 
-                        if ((e as AVerFileSystemEventArgs).bFile == true)
+                        if ((e as DorviTecFileSystemEventArgs).bFile == true)
                         {
                             if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.GET_SUPPORT_FORMAT, null))
                             {
                                 object objExtension = null;
 
-                                if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.FORMAT_COMPARED, ref objExtension, (e as AVerFileSystemEventArgs).FullPath) == true && objExtension != null)
+                                if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.FORMAT_COMPARED, ref objExtension, (e as DorviTecFileSystemEventArgs).FullPath) == true && objExtension != null)
                                 {
-                                    FileInfoViewModel vmFileInfo = vmFileInfoCollections.AddItem((e as AVerFileSystemEventArgs).FullPath, objExtension as DbDirectory);//20180306 don't use null
+                                    FileInfoViewModel vmFileInfo = vmFileInfoCollections.AddItem((e as DorviTecFileSystemEventArgs).FullPath, objExtension as DbFile);//20180306 don't use null
 
                                     if (vmFileInfo != null)
                                     {
@@ -157,9 +157,9 @@ namespace VIEW.PAGE
                             {
                                 dynamic objResult = new DbDirectory();
 
-                                if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.UPDATE_DIRTREE, ref objResult, (e as AVerFileSystemEventArgs).FullPath) == true && objResult != null)
+                                if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.UPDATE_DIRTREE, ref objResult, (e as DorviTecFileSystemEventArgs).FullPath) == true && objResult != null)
                                 {
-                                    FileInfoViewModel vmFileInfo = vmFileInfoCollections.AddItem((e as AVerFileSystemEventArgs).FullPath, objResult); //20180306 don't use null
+                                    FileInfoViewModel vmFileInfo = vmFileInfoCollections.AddItem((e as DorviTecFileSystemEventArgs).FullPath, objResult); //20180306 don't use null
 
                                 }
 
@@ -175,7 +175,7 @@ namespace VIEW.PAGE
 
                     case WatcherChangeTypes.Deleted:
 
-                        vmFileInfoCollections.DeleteItem((e as AVerFileSystemEventArgs).FullPath);
+                        vmFileInfoCollections.DeleteItem((e as DorviTecFileSystemEventArgs).FullPath);
 
                         UpdateGameTagList();
                         break;
@@ -187,19 +187,19 @@ namespace VIEW.PAGE
         {
             if (e != null)
             {
-                switch ((e as AVerFileSystemRenamedEventArgs).ChangeType)
+                switch ((e as DorviTecFileSystemRenamedEventArgs).ChangeType)
                 {
                     case WatcherChangeTypes.Renamed:
 
-                        if ((e as AVerFileSystemRenamedEventArgs).bFile == true)
+                        if ((e as DorviTecFileSystemRenamedEventArgs).bFile == true)
                         {
                             if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.GET_SUPPORT_FORMAT, null))
                             {
                                 object objExtension = null;
 
-                                if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.FORMAT_COMPARED, ref objExtension, (e as AVerFileSystemRenamedEventArgs).FullPath) == true && objExtension != null)
+                                if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.FORMAT_COMPARED, ref objExtension, (e as DorviTecFileSystemRenamedEventArgs).FullPath) == true && objExtension != null)
                                 {
-                                    vmFileInfoCollections.RenameItem((e as AVerFileSystemRenamedEventArgs).OldFullPath, (e as AVerFileSystemRenamedEventArgs).FullPath, objExtension);  //20180306 don't use null
+                                    vmFileInfoCollections.RenameItem((e as DorviTecFileSystemRenamedEventArgs).OldFullPath, (e as DorviTecFileSystemRenamedEventArgs).FullPath, objExtension as DbFile);  //20180306 don't use null
                                 }
                             }
                         }

@@ -92,7 +92,7 @@ namespace VIEW.PAGE
 
                 RECentral.CRecMain.Singleton.vmManagementPage.strGameTag = maintag;
                 RECentral.CRecMain.Singleton.vmManagementPage.strSubTag = sub;
-                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.DBMGR_SEARCH_FILE,
+                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.GET_DB_SEARCH_FILES,
                     ref listDbFile, strDirectory, strDirectoryPath,
                     RECentral.CRecMain.Singleton.vmManagementPage.strGameTag,
                     RECentral.CRecMain.Singleton.vmManagementPage.strSubTag, sortType,
@@ -240,7 +240,7 @@ namespace VIEW.PAGE
         {
             object dbfile = null;
             MgrControllayer.CMgrControllayer.Singleton.GetCommand(
-                MgrControllayer.MGR_CTRL_CMD.DBMGR_SEARCH_FILE_BY_NAME, ref dbfile, _filename);
+                MgrControllayer.MGR_CTRL_CMD.GET_DB_FILE, ref dbfile, _filename);
             if (dbfile != null)
             {
                 FileInfoViewModel vifileinfo = null;

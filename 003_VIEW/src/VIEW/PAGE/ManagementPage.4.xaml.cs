@@ -41,14 +41,14 @@ namespace VIEW.PAGE
             if (vmFile.Group.TypeofFile != GROUP.GroupDescription.FileType.Group)
             {
                 object dbFile = vmFile.dbFile;
-                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.MGR_GET_FILE_PATH, ref dbFile, vmFile.strFileFullPath);
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref dbFile, vmFile.strFileFullPath);
                 vmFile.dbFile = dbFile;
             }
         }
 
         private void GetGameTagDatabaseList()
         {
-            dynamic lsDbFiles = (from file in vmFileInfoCollections.FileInfoCollection select file.dbFile.KeywordTagsList).SelectMany(x => x as List<string>).Where(x => x != null).ToList();
+            dynamic lsDbFiles = (from file in vmFileInfoCollections.FileInfoCollection select file.dbFile).Where(x => x != null).ToList();
             string strAllFiles = FindResource(CUtility.LAB_TEXT_FILE_ALL) as string;
             ObservableCollection<GameTagItem> lsGameTagList = new ObservableCollection<GameTagItem>(new[] { new GameTagItem() { Name = strAllFiles, Parent = "./", Level = 0, IsExpanded = true } });
             string strUncategory = TryFindResource("LAB_FILE_UNCATEGORY") as string;
@@ -78,7 +78,8 @@ namespace VIEW.PAGE
                     CPage.Singleton.Cursor = System.Windows.Input.Cursors.Wait;
                     /* Start background work */
                     string strDirectory = CPage.mainPage.lab_DirectoryPath_Value.Content as string;
-                    dynamic DbFiles = CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.MGR_SEARCH_FILE_BY_DIRNAVPATH, trashItem.NavPath);
+                    dynamic DbFiles = null;
+                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_FILES, ref DbFiles, trashItem.NavPath);
                     ObservableCollection<FileInfoViewModel> listViewModel = new ObservableCollection<FileInfoViewModel>();
                     await Dispatcher.InvokeAsync(() =>
                     {

@@ -28,7 +28,7 @@ namespace VIEW.PAGE
         private void ResumeUploadTask()
         {
             dynamic lstUploadTask = new List<UploadTask>();
-            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLAOD_TASK, ref lstUploadTask);
+            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_UPLOAD_TASK_LIST, ref lstUploadTask);
 
             if (0 != lstUploadTask.Count)
             {
@@ -50,7 +50,7 @@ namespace VIEW.PAGE
                     if (!File.Exists(stUploadTask.FileName))
                     {
                         bUploading = false;
-                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.REMOVE_UPLOAD_TABLE, stUploadTask);
+                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_Delete_UPLOAD_TASK_LIST, stUploadTask);
                     }
                 }
 
@@ -75,7 +75,7 @@ namespace VIEW.PAGE
                     }
                 }
                 //Reset Upload Table
-                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLAOD_TASK, ref lstUploadTask);
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_UPLOAD_TASK_LIST, ref lstUploadTask);
                 AddPreUploadTask(lstUploadTask, bUploadPreTask);
             }
         }
@@ -126,32 +126,32 @@ namespace VIEW.PAGE
         private bool GetOauthFromRegAndSetToSdk(SharedSDKParam.GARVIDEX_SHARED_WEB _emWeb)
         {
             //Set this web uplaod setting
-            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_SHARED_WEB, _emWeb);
+            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_AUTH_PROXY, _emWeb);
 
             bool bResult = false;
 
             //Check token string not empty
             switch (_emWeb)
             {
-                case SharedSDKParam.GARVIDEX_SHARED_WEB.WEB_FB:
+                case SharedSDKParam.GARVIDEX_SHARED_WEB.FACEBOOK:
                     CREG_FACEBOOK_PROFILE stFacebookInfo = CRegistryManager.Singleton.RegUploadFileProfileInfo.GetFacebookProfile();
                     if (!string.IsNullOrEmpty(stFacebookInfo.strAccessToken))
                     {
-                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_OAUTH_FACEBOOK, stFacebookInfo.strAccessToken);
+                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_OAUTH, stFacebookInfo.strAccessToken);
                         bResult = true;
                     }
                     break;
 
-                case SharedSDKParam.GARVIDEX_SHARED_WEB.WEB_YOUTUBE:
+                case SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE:
                     CREG_YOUTUBE_PROFILE stYoutubeInfo = CRegistryManager.Singleton.RegUploadFileProfileInfo.GetYoutubeProfile();
                     if (!string.IsNullOrEmpty(stYoutubeInfo.strAccessToken))
                     {   //Only set refresh token, cross platform reuse
-                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_OAUTH_YOUTUBE, stYoutubeInfo.strRefreshToken);
+                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_YOUTUBE_OAUTH, stYoutubeInfo.strRefreshToken);
                         bResult = true;
                     }
                     break;
 
-                case SharedSDKParam.GARVIDEX_SHARED_WEB.WEB_TWITTER:
+                case SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER:
                     CREG_TWITTER_PROFILE stTwitterInfo = CRegistryManager.Singleton.RegUploadFileProfileInfo.GetTwitterProfile();
                     if (!string.IsNullOrEmpty(stTwitterInfo.strAccessToken))
                     {
@@ -163,7 +163,7 @@ namespace VIEW.PAGE
                         stOauthInfo.strScreenName = stTwitterInfo.strScreenName;
                         stOauthInfo.strUserId = stTwitterInfo.strUserId;
 
-                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_OAUTH_TWITTER, stOauthInfo);
+                        CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TWITTER_OAUTH, stOauthInfo);
                         bResult = true;
                     }
                     break;

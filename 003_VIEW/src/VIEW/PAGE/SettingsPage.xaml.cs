@@ -71,7 +71,7 @@ namespace VIEW.PAGE
             switch (emBtn)
             {
                 case MessageWindow.Button.CENTER:
-                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.REMOVE_DB_FOLDER, strPath,false);
+                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_REMOVE_DATABASE, strPath,false);
 					CRecMain.Singleton.vmSettingPage.obcDatabase.Remove(CRecMain.Singleton.vmSettingPage.lbSelectedDatabase);		
                     MessageWindow win = new MessageWindow(MessageWindow.MessageType.DONE);
                     win.SetTitle(TryFindResource("LAB_DATABASE_REMOVE_COMPLETE_TITLE") as string);
@@ -204,7 +204,7 @@ namespace VIEW.PAGE
         }
         private void HandleDBCopyEvent(string strSrcPath , string strDestPath)
         {
-			bool bSucc = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.COPY_DB_FOLDER_TO, strSrcPath, strDestPath);
+			bool bSucc = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_COPY_DATABASE, strSrcPath, strDestPath);
 			if (bSucc)
 			{
                 var data = new DataBaseItem();
@@ -224,7 +224,7 @@ namespace VIEW.PAGE
         }
         private void HandleDBAddEvent(string strPath)
         {
-            bool bSucc = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.ADD_DB_FOLDER, strPath);
+            bool bSucc = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strPath);
             if (bSucc)
             {
                 var data = new DataBaseItem();
@@ -259,7 +259,7 @@ namespace VIEW.PAGE
             {
                 case MessageWindow.Button.LEFT:
                     MessageBox.Show("MOVE...");
-					bool bMoveS = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MOVE_DB_FOLDER_TO, strSrcePath, strDestPath, false);
+					bool bMoveS = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_MOVE_DATABASE, strSrcePath, strDestPath, false);
                     if (bMoveS)
                     {
                         MessageWindow winTest = new MessageWindow(MessageWindow.MessageType.DONE);
@@ -282,7 +282,7 @@ namespace VIEW.PAGE
                     if (MessageWindow.Button.CENTER == emBtnDel)
                     {
                         MessageBox.Show("DELETE...");
-						bool bMoveS = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MOVE_DB_FOLDER_TO, strSrcePath, strDestPath, true);
+						bool bMoveS = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_MOVE_DATABASE, strSrcePath, strDestPath, true);
                         if (bMoveS)
                         {
                             MessageWindow winTest = new MessageWindow(MessageWindow.MessageType.DONE);
@@ -313,7 +313,7 @@ namespace VIEW.PAGE
         {
             bool bExist = false;
             object listDBPath = new List<string>();
-            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_FOLDER_PATH, ref listDBPath);
+            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_FOLDER_LIST, ref listDBPath);
             foreach (string strCheck in (dynamic)listDBPath)
             {
                 if (String.Compare(strCheck, _strPath, true) == 0)

@@ -132,7 +132,7 @@ namespace VIEW.PAGE {
             DirectoryInfo info;
             string strPath = CRegistryManager.Singleton.RegSettingPage.GetUserNewPath();
             if (string.IsNullOrEmpty(strPath)) {
-                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.CMD_GET_DEFAULT_FILE_PATH, ref this.m_strDefaultDir, new object[0]);
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_DEFAULT_DIR, ref this.m_strDefaultDir, new object[0]);
                 CRecMain.Singleton.vmSettingPage.strSavePath = (string) this.m_strDefaultDir;
                 if (Directory.Exists(CRecMain.Singleton.vmSettingPage.strSavePath)) {
                     try {
@@ -145,7 +145,7 @@ namespace VIEW.PAGE {
             } else {
                 bool flag = Directory.Exists(strPath);
                 if (!flag) {
-                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.CMD_GET_DEFAULT_FILE_PATH, ref this.m_strDefaultDir, new object[0]);
+                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_DEFAULT_DIR, ref this.m_strDefaultDir, new object[0]);
                     CRecMain.Singleton.vmSettingPage.strSavePath = (string) this.m_strDefaultDir;
                     if (Directory.Exists(CRecMain.Singleton.vmSettingPage.strSavePath)) {
                         try {

@@ -200,7 +200,7 @@ namespace VIEW.WINDOW
                     }
                     oParams.Add("Privacy", sPrivacy);
 
-                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.UPLOAD_CTRL_CMD_UPLOAD_FACEBOOK_PHOTO, oParams);
+                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_UPLOAD_PHOTO, oParams);
                     SaveProfileToReg();
 
                     m_btnClick = Button.SHARE;
@@ -221,7 +221,7 @@ namespace VIEW.WINDOW
                     }
                     oParams.Add("Privacy", sPrivacy);
 
-                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.UPLOAD_CTRL_CMD_UPLOAD_FACEBOOK_VIDEO, oParams);
+                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_UPLOAD_VIDEO, oParams);
                     SaveProfileToReg();
 
                     m_btnClick = Button.SHARE;
@@ -231,7 +231,7 @@ namespace VIEW.WINDOW
             else if (string.Compare(strCommand, "btnFacebookLOGOUT") == 0)
             {
                 object objStatus = 0;
-                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FILE_UPLOAD_STATUS, ref objStatus, (int)GARVIDEX_SHARED_WEB.FACEBOOK);
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_WED_UNFINISHED_UPLOAD_TASKS_NUM, ref objStatus, (int)GARVIDEX_SHARED_WEB.FACEBOOK);
                 if ((dynamic)objStatus > 0)
                 {
                     MessageWindow msgError = new MessageWindow(MessageWindow.MessageType.WARNING);
@@ -247,7 +247,7 @@ namespace VIEW.WINDOW
                         case MessageWindow.Button.CENTER://讚定Button
                         {
                             RemoveUploadingFile(GARVIDEX_SHARED_WEB.FACEBOOK);
-                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.REMOVE_FILE_UPLOAD, null);
+                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_OAUTH_CLEAR, null);
 
                             CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(UPLOADWEB.FACEBOOK);
 
@@ -274,7 +274,7 @@ namespace VIEW.WINDOW
                     {
                         case MessageWindow.Button.CENTER://讚定Button
                         {
-                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.REMOVE_FILE_UPLOAD, null);
+                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FACEBOOK_OAUTH_CLEAR, null);
                             CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(UPLOADWEB.FACEBOOK);
 
                             m_btnClick = Button.LOGOUT;

@@ -69,7 +69,7 @@ namespace VIEW.WINDOW
                 garvidex.Add("FileName", dataContext.FileName);
                 garvidex.Add("State", Convert.ToString((int) 5));
                 garvidex.Add("Web", ((int) dataContext.SharedWeb).ToString());
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.CMD_FILE_UPLOAD_TASK_MGNT, garvidex, new object[0]);
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
             }
         }
 
@@ -82,7 +82,7 @@ namespace VIEW.WINDOW
                 garvidex.Add("FileName", dataContext.FileName);
                 garvidex.Add("State", Convert.ToString((int) 1));
                 garvidex.Add("Web", ((int) dataContext.SharedWeb).ToString());
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.CMD_FILE_UPLOAD_TASK_MGNT, garvidex, new object[0]);
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
             }
         }
 
@@ -95,7 +95,7 @@ namespace VIEW.WINDOW
                 garvidex.Add("FileName", dataContext.FileName);
                 garvidex.Add("State", Convert.ToString((int) 4));
                 garvidex.Add("Web", ((int) dataContext.SharedWeb).ToString());
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.CMD_FILE_UPLOAD_TASK_MGNT, garvidex, new object[0]);
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
                 this.m_vmFileUploadManagementViewModel.RemoveUploadTask(dataContext);
             }
         }
@@ -112,7 +112,7 @@ namespace VIEW.WINDOW
                     ((dynamic) obj2).Clear();
                     ((dynamic) obj2).Add("FileName", str);
                     ((dynamic) obj2).Add("Web", ((int) uploading).ToString());
-                    if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.CMD_FILE_UPLOAD_PROGRESS, ref obj2, new object[0]))
+                    if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_TASK_UPLOAD_PROGRESS, ref obj2, new object[0]))
                     {
                         double dNow = Convert.ToDouble(((dynamic) obj2)["dNow"], CultureInfo.InvariantCulture);
                         double dTotal = Convert.ToDouble(((dynamic) obj2)["dTotal"], CultureInfo.InvariantCulture);
@@ -129,7 +129,7 @@ namespace VIEW.WINDOW
             garvidex.Add("FileName", _strFilename);
             garvidex.Add("State", Convert.ToString((int) 5));
             garvidex.Add("Web", ((int) _platform).ToString());
-            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.CMD_FILE_UPLOAD_TASK_MGNT, garvidex, new object[0]);
+            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
         }
 
         public void ReUploadTask(GARVIDEX_SHARED_WEB _platform, string _strFilename)
@@ -138,7 +138,7 @@ namespace VIEW.WINDOW
             garvidex.Add("FileName", _strFilename);
             garvidex.Add("State", Convert.ToString((int) 1));
             garvidex.Add("Web", ((int) _platform).ToString());
-            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.CMD_FILE_UPLOAD_TASK_MGNT, garvidex, new object[0]);
+            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
         }
 
         public void GetUploadTaskStatus(string _strFilename, ref List<UploadTask> _rlistTask)

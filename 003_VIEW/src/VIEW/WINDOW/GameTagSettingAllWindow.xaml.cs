@@ -7,6 +7,7 @@ using System.Text;
 using VIEWMODELS.VIEWMODEL;
 using VIEWMODELS;
 using MgrControllayer;
+using DorteRo.Database;
 using HCControlLibrary;
 using System.Collections.Generic;
 using Microsoft.Win32;
@@ -96,11 +97,11 @@ namespace VIEW.WINDOW
 
             if(this.tcxNewGameName.Text == "")
             {
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_TAG_RENAME, strtagid, "");
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_MODIFY_GAMETAG, strtagid, "");
             }
             else
             {
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.MGR_CTRL_CMD_TAG_RENAME, strtagid, this.tcxNewGameName.Text);
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_MODIFY_GAMETAG, strtagid, this.tcxNewGameName.Text);
             }
             m_strAllTag = this.tcxNewGameName.Text;
             btnClose(null, null);

@@ -40,7 +40,7 @@ namespace VIEW.WINDOW
             }
             //Load當下項目之備註
             Taglist = CDatabaseController.Singleton.GetGameTagList();
-            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.P63_GET_TAGbyTAGID, ref strtagid, vmFileInfo.dbFile.GameTagIndex);
+            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_GAMETAG_NAME, ref strtagid, vmFileInfo.dbFile.GameTagIndex);
             if ((dynamic)strtagid != null && (dynamic)strtagid != "")
             {
                 tcxNewGameName.Text = (dynamic)strtagid;
@@ -128,14 +128,14 @@ namespace VIEW.WINDOW
                     vmFileInfo.dbFile.GameTagIndex = 0;
                     vmFileInfo.strTag = TryFindResource("LAB_FILE_UNCATEGORY") as string;
                     //Database會判斷重複於名稱一致即為同一ID
-                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.P31_EFFIDONLY_SET_FILE_BY_FILEINFO, vmFileInfo.dbFile);
+                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, vmFileInfo.dbFile);
                 }
                 else
                 {
                     Object tagid = 0;
-                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.P62_GET_TAGIDbyTAGTEXT, ref tagid, new Object[] { tcxNewGameName.Text });
+                    CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_GAMETAG_ID, ref tagid, new Object[] { tcxNewGameName.Text });
                     vmFileInfo.dbFile.GameTagIndex = (int)tagid;
-                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.P31_EFFIDONLY_SET_FILE_BY_FILEINFO, vmFileInfo.dbFile);
+                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, vmFileInfo.dbFile);
                     vmFileInfo.strTag = tcxNewGameName.Text;
                 }
                 m_btnClick = Button.OK;

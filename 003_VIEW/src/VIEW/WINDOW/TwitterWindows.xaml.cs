@@ -136,7 +136,7 @@ namespace VIEW.WINDOW {
                 }
 
                 // 設定要分享的目標並帶入必要資訊
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.WEB_UPLOAD, Dic);
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TWITTER_UPLOAD_PHOTO, Dic);
 
                 // 將要上傳的檔案紀錄到註冊機碼
                 SaveProfileToReg();
@@ -148,7 +148,7 @@ namespace VIEW.WINDOW {
             else if (String.Compare(strParameter, "btnTWITTERLOGOUT") == 0)
             {
                 object bIsUploading = 0;
-                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_FILE_UPLOAD_STATUS, ref bIsUploading, MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.Twitter);
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_WED_UNFINISHED_UPLOAD_TASKS_NUM, ref bIsUploading, (int)MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER);
                 if ((dynamic)bIsUploading > 0)
                 {
                     MessageWindow Wnd = new MessageWindow(MessageWindow.MessageType.WARNING);
@@ -162,8 +162,8 @@ namespace VIEW.WINDOW {
                     switch (result)
                     {
                         case MessageWindow.Button.CENTER:
-                            RemoveUploadingFile(MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.Twitter);
-                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.TWITTER_UPLOAD_CLOSE);
+                            RemoveUploadingFile(MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER);
+                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TWITTER_OAUTH_CLEAR);
                             RECentral.REGISTRY.CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(RECentral.REGISTRY.UPLOADWEB.TWITTER);
 
                             m_btnClick = Button.LOGOUT;
@@ -186,7 +186,7 @@ namespace VIEW.WINDOW {
                     switch (result)
                     {
                         case MessageWindow.Button.CENTER:
-                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.TWITTER_UPLOAD_CLOSE);
+                            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TWITTER_OAUTH_CLEAR);
                             RECentral.REGISTRY.CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(RECentral.REGISTRY.UPLOADWEB.TWITTER);
 
                             m_btnClick = Button.LOGOUT;

@@ -227,7 +227,7 @@ namespace VIEW.WINDOW
                         break;
                 }
                 dictionary.Add("Privacy", value);
-                MgrControllayer.CMgrControllayer.Singleton.SetCommand(MgrControllayer.MGR_CTRL_CMD.SHAREFILETOSOCIAL, dictionary, new object[0]);
+                MgrControllayer.CMgrControllayer.Singleton.SetCommand(MgrControllayer.MGR_CTRL_CMD.SET_YOUTUBE_UPLOAD_VIDEO, dictionary, new object[0]);
                 this.SaveProfileToReg();
                 this.m_btnClick = Button.SHARE;
                 this.Close();
@@ -235,7 +235,7 @@ namespace VIEW.WINDOW
             else if (string.Compare(strParam, "btnYOUTUBELOGOUT") == 0)
             {
                 object obj = 0;
-                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.GETSTATEBYSHAREDWEBFROMUPLOADMANAGEMENT, ref obj, new object[]
+                MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.GET_WED_UNFINISHED_UPLOAD_TASKS_NUM, ref obj, new object[]
                 {
                         1
                 });
@@ -251,7 +251,7 @@ namespace VIEW.WINDOW
                     if (button == MessageWindow.Button.CENTER)
                     {
                         this.RemoveUploadingFile(MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE);
-                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MgrControllayer.MGR_CTRL_CMD.LOGOUTYOUTUBE, null, new object[0]);
+                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MgrControllayer.MGR_CTRL_CMD.SET_YOUTUBE_OAUTH_CLEAR, null, new object[0]);
                         RECentral.REGISTRY.CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(RECentral.REGISTRY.UPLOADWEB.YOUTUBE);
                         this.m_btnClick = Button.LOGOUT;
                         this.Close();
@@ -268,7 +268,7 @@ namespace VIEW.WINDOW
                     MessageWindow.Button button = messageWindow.ShowDialogEx();
                     if (button == MessageWindow.Button.CENTER)
                     {
-                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MgrControllayer.MGR_CTRL_CMD.LOGOUTYOUTUBE, null, new object[0]);
+                        MgrControllayer.CMgrControllayer.Singleton.SetCommand(MgrControllayer.MGR_CTRL_CMD.SET_YOUTUBE_OAUTH_CLEAR, null, new object[0]);
                         RECentral.REGISTRY.CRegistryManager.Singleton.RegUploadFileProfileInfo.RemoveRegUploadOauth(RECentral.REGISTRY.UPLOADWEB.YOUTUBE);
                         this.m_btnClick = Button.LOGOUT;
                         this.Close();

@@ -375,7 +375,7 @@ namespace VIEW.WINDOW
                 vmMediaProfileWindow.FileInfo.strHeader = tbTitle.Text;
                 vmMediaProfileWindow.FileInfo.strDescription = tbDes.Text;
 
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_MEDIA_PROFILE, vmMediaProfileWindow.FileInfo.dbFile);
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, vmMediaProfileWindow.FileInfo.dbFile);
             }
             Close();
         }

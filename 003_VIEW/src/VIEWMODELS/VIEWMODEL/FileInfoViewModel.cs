@@ -108,13 +108,13 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        public DorteRo.Database.Category objCategory
+        public DorteRo.Database.GameTag objCategory
         {
             get
             {
                 if(m_dbFile != null )
                 {
-                    return m_dbFile.Category;
+                    return m_dbFile.GameTag;
                 }
                 return null;
             }
@@ -125,7 +125,7 @@ namespace VIEWMODELS.VIEWMODEL
             get {
                 if (m_dbFile != null)
                 {
-                    return m_dbFile.CategoryIndex;
+                    return m_dbFile.GameTagIndex;
                 }
                 return null;
             }

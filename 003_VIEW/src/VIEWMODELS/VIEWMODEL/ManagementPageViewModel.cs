@@ -267,16 +267,16 @@ namespace VIEWMODELS.VIEWMODEL
         public bool SetGameTagbyFileName(string strFileName, string strTagName)
         {
             object objFile = null;
-            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.DBMGR_SEARCH_FILE_BY_NAME, ref objFile, strFileName);
+            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref objFile, strFileName);
             DbFile dbFile = objFile as DbFile;
             if (dbFile == null)
             {
                 return false;
             }
             object objTagId = 0;
-            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.P62_GET_TAGIDbyTAGTEXT, ref objTagId, new object[] { strTagName });
+            CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_GAMETAG_ID, ref objTagId, new object[] { strTagName });
             dbFile.GameTagIndex = Convert.ToInt32(objTagId);
-            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.P31_EFFIDONLY_SET_FILE_BY_FILEINFO, dbFile);
+            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, dbFile);
             return true;
         }
     }

@@ -1,4 +1,4 @@
-using MgrControllayer;
+using SharedSDKParam = MgrControllayer.SharedSDKParam;
 
 namespace VIEWMODELS.VIEWMODEL
 {
