@@ -422,7 +422,7 @@ namespace RECentral
                                 case MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING:
                                     {
                                         CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_CHECK_FIRST_UPLOAD_TASK_FINISH, ref m_dIsUploadFinish);
-                                        if (m_dIsUploadFinish)
+                                        if ((bool)m_dIsUploadFinish)
                                         {
                                             MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_FIRST_UPLOAD_TASK_FILE_STATE, (int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.FINISHUPLOAD);
                                             MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_THIS_TASK_INGORE, m_nTaskIndex);

@@ -34,7 +34,7 @@ namespace VIEW.PAGE
 			}
 			string strDirectory;
 
-			strDirectory = REGISTRY.CRegistryConfig.Singleton.Read<string>(REGISTRY.REG_CONFIG.DIRECTORY, (int)REGISTRY.EM_REG_TYPE.PATH);
+			strDirectory = RECentral.REGISTRY.CRegistryConfig.Singleton.Read<string>(RECentral.REGISTRY.REG_CONFIG.DIRECTORY, (int)RECentral.REGISTRY.EM_REG_TYPE.PATH);
 
 			string strKeyword = "";
 			DorteRo.EnumSearchOrder searchOrder;
@@ -144,7 +144,7 @@ namespace VIEW.PAGE
 			if (vmFile == null)
 			{
 				bIsForeceToCancelUpdateThumbnail = false;
-				m_tdUpdateInfo = new Thread(ThreadUpdateInfo);
+				m_tdUpdateInfo = new Thread(GenerateMissingThumbnails);
 				m_tdUpdateInfo.IsBackground = true;
 				m_tdUpdateInfo.Start();
 			}

@@ -1,6 +1,5 @@
 using MODEL.MDI;
 using RECentral;
-using RECentral.MDI;
 using RECentral.REGISTRY;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.Windows.Media;
 using VIEW.MDI;
 using VIEW.WINDOW;
 using VIEWMODELS.VMPARAMETER;
-using VIEWMODELS.WPFCUSTOMCLASSES;
 using MgrControllayer;
 using Controllayer;
 
