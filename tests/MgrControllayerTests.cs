@@ -216,10 +216,37 @@ namespace Tests
             Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, file));
             Assert.True(m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_SEARCH_FILES, ref found, m_strFolder, "", "Racing", null, EnumSearchOrder.Name, true));
             Assert.Equal(new[] { "a.mp4" }, ((List<DbFile>)found).Select(f => f.FileName));
+            m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref file, Path.Combine(m_strFolder, "a.mp4"));
+            Assert.Equal("Racing", ((DbFile)file).GameTag.GameTagName);
 
             Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_DELETE_FILE, Path.Combine(m_strFolder, "b.txt")));
             m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref file, Path.Combine(m_strFolder, "b.txt"));
             Assert.Null(file);
+        }
+
+        [Fact]
+        public void FolderWatcherQuestions_ANewFileOfTheLibrarysTypesOrANewFolderIsSyncedAndAnswered()
+        {
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, m_strFolder));
+            m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_FILTERS, new List<string> { "mp4" });
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.GET_SUPPORT_FORMAT, null));
+
+            string strFile = Path.Combine(m_strFolder, "new.mp4");
+            File.WriteAllBytes(strFile, new byte[10]);
+            File.WriteAllBytes(Path.Combine(m_strFolder, "notes.txt"), new byte[10]);
+            dynamic file = null;
+            Assert.True(m_mgr.GetCommand(MGR_CTRL_CMD.FORMAT_COMPARED, ref file, strFile));
+            Assert.Equal("new.mp4", ((DbFile)file).FileName);
+            dynamic other = null;
+            Assert.False(m_mgr.GetCommand(MGR_CTRL_CMD.FORMAT_COMPARED, ref other, Path.Combine(m_strFolder, "notes.txt")));
+
+            string strSub = Path.Combine(m_strFolder, "sub");
+            Directory.CreateDirectory(strSub);
+            File.WriteAllBytes(Path.Combine(strSub, "c.mp4"), new byte[10]);
+            dynamic dir = new DbDirectory();
+            Assert.True(m_mgr.GetCommand(MGR_CTRL_CMD.UPDATE_DIRTREE, ref dir, strSub));
+            m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref file, Path.Combine(strSub, "c.mp4"));
+            Assert.Equal(((DbDirectory)dir).DirectoryIndex, ((DbFile)file).DirectoryIndex);
         }
 
         [Fact]

@@ -69,7 +69,7 @@ namespace VIEWMODELS.VIEWMODEL
                     {
                         CRecMain.Singleton.InvokeIfNecessary(true, () =>
                         {
-                            task.UploadState = (Int32)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_DELETED;
+                            task.UploadState = (Int32)SharedSDKParam.FILE_UPLOAD_STATE.REMOVE;
                             m_taskList.Remove(task);
                         });
                         break;
@@ -89,7 +89,7 @@ namespace VIEWMODELS.VIEWMODEL
         {
             lock (lockUploadList)
             {
-                task.UploadState = (Int32)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_DELETED;
+                task.UploadState = (Int32)SharedSDKParam.FILE_UPLOAD_STATE.REMOVE;
                 m_taskList.Remove(task);
                 if (m_taskList.Count == 0)
                 {
@@ -106,24 +106,24 @@ namespace VIEWMODELS.VIEWMODEL
             bool bValid = false;
             switch (_nOldState)
             {
-                case SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_WAIT_TO_UPLOAD:
-                    if (SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_START == _nNewState ||
-                        SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_PAUSE == _nNewState)
+                case SharedSDKParam.FILE_UPLOAD_STATE.PREPARE:
+                    if (SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING == _nNewState ||
+                        SharedSDKParam.FILE_UPLOAD_STATE.STOP == _nNewState)
                     {
                         bValid = true;
                     }
                     break;
-                case SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_START:
-                    if (SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_ERROR == _nNewState ||
-                        SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_COMPLETE == _nNewState ||
-                        SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_PAUSE == _nNewState)
+                case SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING:
+                    if (SharedSDKParam.FILE_UPLOAD_STATE.UPLOADFAIL == _nNewState ||
+                        SharedSDKParam.FILE_UPLOAD_STATE.FINISHUPLOAD == _nNewState ||
+                        SharedSDKParam.FILE_UPLOAD_STATE.STOP == _nNewState)
                     {
                         bValid = true;
                     }
                     break;
-                case SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_PAUSE:
-                case SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_ERROR:
-                    if (SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_WAIT_TO_UPLOAD == _nNewState)
+                case SharedSDKParam.FILE_UPLOAD_STATE.STOP:
+                case SharedSDKParam.FILE_UPLOAD_STATE.UPLOADFAIL:
+                    if (SharedSDKParam.FILE_UPLOAD_STATE.PREPARE == _nNewState)
                     {
                         bValid = true;
                     }
@@ -179,7 +179,7 @@ namespace VIEWMODELS.VIEWMODEL
             {
                 foreach (UploadTask task in m_taskList.ToArray())
                 {
-                    if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_COMPLETE)
+                    if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FINISHUPLOAD)
                     {
                         m_taskList.Remove(task);
                     }
@@ -208,16 +208,16 @@ namespace VIEWMODELS.VIEWMODEL
                     double fTotalSize = 0;
                     foreach (UploadTask task in taskList)
                     {
-                        if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_START) // Start
+                        if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING) // Start
                         {
                             fTotalSize += task.TotalSize;
                             fTotalUploadedSize += task.CurrentUploadSize;
                         }
-                        else if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_WAIT_TO_UPLOAD) // Queue
+                        else if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.PREPARE) // Queue
                         {
                             fTotalSize += task.TotalSize;
                         }
-                        else if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_COMPLETE) // Complete
+                        else if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FINISHUPLOAD) // Complete
                         {
                             fTotalSize += task.TotalSize;
                             fTotalUploadedSize += task.TotalSize;
@@ -243,7 +243,7 @@ namespace VIEWMODELS.VIEWMODEL
             {
                 foreach (UploadTask task in taskList)
                 {
-                    if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_START) // state = Start
+                    if (task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING) // state = Start
                     {
                         refFilename = task.FileName;
                         refPlatform = task.SharedWeb;
@@ -264,7 +264,7 @@ namespace VIEWMODELS.VIEWMODEL
                     if (_filename == task.FileName && _platform == task.SharedWeb)
                     {
                         // Only update the processing bar if state = Processing
-                        if (task.UploadState == (Int32)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_START)
+                        if (task.UploadState == (Int32)SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING)
                         {
                             task.TotalSize = _fTotalSize;
                             task.CurrentUploadSize = _fCurrentUploadSize;
@@ -299,8 +299,8 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     if (_SharedWeb == task.SharedWeb)
                     {
-                        if (task.UploadState == (Int32)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_WAIT_TO_UPLOAD ||
-                            task.UploadState == (Int32)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_START)
+                        if (task.UploadState == (Int32)SharedSDKParam.FILE_UPLOAD_STATE.PREPARE ||
+                            task.UploadState == (Int32)SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING)
                         {
                             _rlistTask.Add(task);
                         }
@@ -349,7 +349,7 @@ namespace VIEWMODELS.VIEWMODEL
 
         public void CheckTaskList()
         {
-            if (m_taskList.Where(task => task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FILE_UPLOAD_STATE_COMPLETE).Count() > 0)
+            if (m_taskList.Where(task => task.UploadState == (int)SharedSDKParam.FILE_UPLOAD_STATE.FINISHUPLOAD).Count() > 0)
             {
                 bEnableClearBtn = true;
             }

@@ -76,15 +76,7 @@ namespace MgrControllayer.SharedSDKParam
         FINISHUPLOAD = 3,
         REMOVE = 4,
         STOP = 5,
-        UPLOADFAIL = 6,
-
-        // the same states under the names of the upload list (RECentral's FileUploadManagementViewModel)
-        FILE_UPLOAD_STATE_WAIT_TO_UPLOAD = PREPARE,
-        FILE_UPLOAD_STATE_START = UPLOADING,
-        FILE_UPLOAD_STATE_COMPLETE = FINISHUPLOAD,
-        FILE_UPLOAD_STATE_DELETED = REMOVE,
-        FILE_UPLOAD_STATE_PAUSE = STOP,
-        FILE_UPLOAD_STATE_ERROR = UPLOADFAIL
+        UPLOADFAIL = 6
     }
 
     public enum TASK_LIST_EVENT
