@@ -108,7 +108,7 @@ namespace RECentral
             object oRead = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.SAVE_FOLDER);
             if (oRead == null || String.IsNullOrEmpty(oRead.ToString()))
             {
-                bool bRet = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.PROPERTY_STR_SYS_BASE_PATH, ref oRead);
+                bool bRet = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_DEFAULT_DIR, ref oRead);
                 if (bRet && "" != (oRead as string))
                 {
                     CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, oRead as string);
@@ -136,7 +136,7 @@ namespace RECentral
 
 
             TASK_LIST_STATUS_CALLBACK_FUNC tTaskListStatusCallback = new TASK_LIST_STATUS_CALLBACK_FUNC(OnTaskListStatus);
-            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.ENABLE_TASK_LIST_STATUS_REPORT, tTaskListStatusCallback);
+            MgrControllayer.CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_LIST_STATUS_CALLBACK, tTaskListStatusCallback);
 
             try
             {

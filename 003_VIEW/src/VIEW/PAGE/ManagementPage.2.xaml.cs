@@ -34,8 +34,8 @@ namespace VIEW.PAGE
 
             CRecMain.Singleton.vmRecMainWindow.eUploadTaskWindowVisibility = Visibility.Collapsed;
 
-            CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_CHANGED, OnFileSystemChanged);
-            CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_RENAMED, OnFileSystemRenamed);
+            CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
+            CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);
 
             CRegistryConfig.Singleton.Write(REG_CONFIG.GROUP_TYPE, CRecMain.Singleton.vmManagementPage.strSortType, REG_TYPE.DATABASE);
             CRegistryConfig.Singleton.Write(REG_CONFIG.VIEW_TYPE, CRecMain.Singleton.vmManagementPage.bIsGridViewType, REG_TYPE.DATABASE);
@@ -104,17 +104,17 @@ namespace VIEW.PAGE
         {
             if (e != null)
             {
-                CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_CHANGED, OnFileSystemChanged);
-                CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_RENAMED, OnFileSystemRenamed);
+                CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
+                CMgrControllayer.Singleton.UnRegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);
 
                 string strPath = e.Info.FullName;
 
-                if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.CHANGE_DATABASE, strPath))
+                if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strPath))
                 {
                     CRegistryConfig.Singleton.Write(REG_CONFIG.DATABASE, strPath, REG_TYPE.DATABASE);
 
-                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_CHANGED, OnFileSystemChanged);
-                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_RENAMED, OnFileSystemRenamed);
+                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
+                    CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);
 
                 }
             }
@@ -139,7 +139,7 @@ namespace VIEW.PAGE
 
                                 if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.FORMAT_COMPARED, ref objExtension, (e as DorviTecFileSystemEventArgs).FullPath) == true && objExtension != null)
                                 {
-                                    FileInfoViewModel vmFileInfo = vmFileInfoCollections.AddItem((e as DorviTecFileSystemEventArgs).FullPath, objExtension as DbDirectory);//20180306 don't use null
+                                    FileInfoViewModel vmFileInfo = vmFileInfoCollections.AddItem((e as DorviTecFileSystemEventArgs).FullPath, objExtension as DbFile);//20180306 don't use null
 
                                     if (vmFileInfo != null)
                                     {
@@ -199,7 +199,7 @@ namespace VIEW.PAGE
 
                                 if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.FORMAT_COMPARED, ref objExtension, (e as DorviTecFileSystemRenamedEventArgs).FullPath) == true && objExtension != null)
                                 {
-                                    vmFileInfoCollections.RenameItem((e as DorviTecFileSystemRenamedEventArgs).OldFullPath, (e as DorviTecFileSystemRenamedEventArgs).FullPath, objExtension);  //20180306 don't use null
+                                    vmFileInfoCollections.RenameItem((e as DorviTecFileSystemRenamedEventArgs).OldFullPath, (e as DorviTecFileSystemRenamedEventArgs).FullPath, objExtension as DbFile);  //20180306 don't use null
                                 }
                             }
                         }
