@@ -44,8 +44,9 @@ namespace DorteRo.Database
 
         public DorviTecFileSystemWatcher Watcher { get; } = new DorviTecFileSystemWatcher();
 
-        /// <summary>The default library folder: the one the watcher keeps in step.</summary>
-        public String DefaultDirectory { get; private set; }
+        /// <summary>The default library folder: the one the watcher keeps in step; before one is made, the system's
+        /// folder for recordings (My Videos\RECentral), where RECentral saves by default.</summary>
+        public String DefaultDirectory { get; private set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyVideos), "RECentral");
 
         #region Library databases
         /// <summary>Makes (or brings up to date) the library database of a folder and makes it the default.</summary>
