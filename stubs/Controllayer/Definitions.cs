@@ -147,6 +147,19 @@ namespace Controllayer
         GEID_TEMPERATURE_NTFY_1 = TEMPERATURE,
     }
 
+    /// <summary>What CTRL_EVENT_GRAPHINFO reports of a device's graph: bits of the uint given for its display name.</summary>
+    [Flags]
+    public enum VideoMode : uint
+    {
+        /// <summary>the device is taken by another program</summary>
+        ERROR_NOT_AUTH = 0x01,
+        WARNING_RESOLUTION_CHANGED = 0x02,
+        WARNING_CLIENT_LOST_CONNECTION = 0x04,
+        ERROR_PATH = 0x08,
+        ERROR_DISK_FULL = 0x10,
+        ERROR_CAPTURE_RECORD = 0x20,
+    }
+
     /// <summary>State of a device's graph.</summary>
     public enum DeviceState
     {

@@ -26,9 +26,10 @@ namespace InfoTracker
             return strName;
         }
 
-        public static string GetEnumDescription(Enum eValue)
+        /// <summary>eValue: an enum value, also boxed (as Enum.GetValues gives them).</summary>
+        public static string GetEnumDescription(object eValue)
         {
-            return GetDescription(eValue);
+            return GetDescription(eValue as Enum);
         }
     }
 }

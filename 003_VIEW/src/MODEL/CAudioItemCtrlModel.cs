@@ -520,7 +520,7 @@ namespace MODEL
 
             //PreviewOff in default
             bool bPreview = false;
-            if (CRegistryManager.Singleton.RegAudioDevInfo.GetRegAudioEnablePreviewValue(strRegDevKey, strDisplayName, out bPreview, bIsExternal))
+            if (CRegistryManager.Singleton.RegAudioDevInfo.GetRegAudioEnablePreviewValue(strRegDevKey, strDisplayName, ref bPreview, bIsExternal))
                 this.bPreview = bPreview;
             else if (this.bIsExternal)
                 this.bPreview = false;

@@ -722,7 +722,7 @@ namespace RECentral
                         try
                         {
 							var temp = m_MDIManager.MDIContainer.Children[i - 1].ViewModel;
-							temp.HidePreviewFromPip();
+							temp.RemovePreviewFromPip();
 						}
 						catch { }
 					}

@@ -413,7 +413,7 @@ namespace RECentral
         /// </summary>
         /// <param name="_listPIPInfo"> list<_info>為空時, 清除之前纇存的pip list.</param>
         /// <param name="bClear"></param>
-        public void SetPIPMergeList(List<PIP_SLAVE_INFO> _listPIPInfo, bool bClear = false)
+        public void SetPIPMergeList(List<PIP_SLAVE_INFO> _listPIPInfo = null, bool bClear = false)
         {
             #region[SetPIPMergeList]
 

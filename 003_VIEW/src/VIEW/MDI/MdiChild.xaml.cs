@@ -235,13 +235,13 @@ namespace VIEW.MDI
             get
             {
 
-                SceneTemplateChild child = CRecMain.Singleton.ManagerPIP.GetActiveSceneTemplateChild(this.OrderIdx);
+                MODEL.CSceneTemplateChild child = CRecMain.Singleton.ManagerPIP.GetActiveSceneTemplateChild(this.OrderIdx);
 
                 return child.CustomName;
             }
             set
             {
-                SceneTemplateChild child = CRecMain.Singleton.ManagerPIP.GetActiveSceneTemplateChild(this.OrderIdx);
+                MODEL.CSceneTemplateChild child = CRecMain.Singleton.ManagerPIP.GetActiveSceneTemplateChild(this.OrderIdx);
 
                 child.CustomName = value;
             }

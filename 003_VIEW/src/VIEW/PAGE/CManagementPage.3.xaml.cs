@@ -572,10 +572,10 @@ namespace VIEW.PAGE
                         }
                         break;
                     case "Delete":
+                        List<string> filePathList = new List<string>();
                         {
                             int index = FileListView.SelectedItems.Count;
                             int SameNameCount = 0;
-                            List<string> filePathList = new List<string>();
                             filePathList.Clear();
                             bool isDelete = true;
                             bool isError = false;

@@ -41,16 +41,16 @@ namespace VIEW.PAGE
                     {
                         switch (tk.UploadState)
                         {
-                            case (int)eUploadState.UploadWaiting:
+                            case (int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.PREPARE:
                                 cnt[0] += 1;
                                 break;
-                            case (int)eUploadState.Uploading:
+                            case (int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING:
                                 cnt[1] += 1;
                                 break;
-                            case (int)eUploadState.UploadStop:
+                            case (int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STOP:
                                 cnt[2] += 1;
                                 break;
-                            case (int)eUploadState.UploadNG:
+                            case (int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADFAIL:
                                 cnt[3] += 1;
                                 break;
                         }
@@ -449,7 +449,7 @@ namespace VIEW.PAGE
                         CRecMain.Singleton.vmManagementPage.nSelectedFileCount = FileListView.SelectedItems.Count;
                         CRecMain.Singleton.vmManagementPage.bIsPopUpMenuVisible = false;
                         CRecMain.Singleton.vmManagementPage.bIsGameTagEnable = false;
-                        CRecMain.Singleton.vmManagementPage.nUploadState = (int)eUploadState.Default;
+                        CRecMain.Singleton.vmManagementPage.nUploadState = (int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.NONE;
 
                         if (null != m_tdStateInfo)
                         {
@@ -494,7 +494,7 @@ namespace VIEW.PAGE
                         }
 
                     }
-                    CRecMain.Singleton.vmManagementPage.nUploadState = (int)eUploadState.UploadMultiSelected;
+                    CRecMain.Singleton.vmManagementPage.nUploadState = (int)EnumUploadstate.MultiSelected;
                     long lFileSizes = 0;
                     List<FrameworkElement> qlist = QuickZip.Windows.Controls.ListBoxSelector.SelectedItem;
                     ListBox itemList = sender as ListBox;

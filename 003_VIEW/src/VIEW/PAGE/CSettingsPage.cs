@@ -109,7 +109,7 @@ namespace VIEW.PAGE
                         string strUserNewPath = CRegistryManager.Singleton.RegSettingPage.GetUserNewPath();
                         if (string.Compare(strPath, strUserNewPath, StringComparison.CurrentCulture) != 0)
                         {
-                            if (0 != string.Compare(m_strDefaultDir, strUserNewPath, 0))
+                            if (0 != string.Compare((string)m_strDefaultDir, strUserNewPath, 0))
                             {
                                 regConfig.Write("\\Setting", "NewSavePath", strPath);
                             }

@@ -282,7 +282,7 @@ namespace VIEW.PAGE
                     if (MessageWindow.Button.CENTER == emBtnDel)
                     {
                         MessageBox.Show("DELETE...");
-						bool bMoveS = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_MOVE_DATABASE, strSrcePath, strDestPath, true);
+						bMoveS = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_MOVE_DATABASE, strSrcePath, strDestPath, true);
                         if (bMoveS)
                         {
                             MessageWindow winTest = new MessageWindow(MessageWindow.MessageType.DONE);

@@ -110,7 +110,7 @@ namespace VIEW.WINDOW
         {
             switch (e.Mode)
             {
-                case Mode.FullScreenMDI:
+                case UI_MODE.STANDARD:
                     {
                         Visibility = Visibility.Visible;
                         SetWindowFocus();

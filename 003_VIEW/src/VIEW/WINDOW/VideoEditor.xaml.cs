@@ -220,7 +220,7 @@ namespace VIEW.WINDOW
         private void UpdateEncodeParamByRecMode(int nRecMode, ref VideoParameter Param)
         {
             if (vm != null && vm.cbbxBitrateMode != null &&
-                Convert.ToInt32(vm.cbbxBitrateMode.Tag) == (int)CATEGORY.RECORD_BITRATEMODE.BITRATE_CBR &&
+                Convert.ToInt32(vm.cbbxBitrateMode.Tag) == (int)GARVIDEX_RC_MODE.ERCM_CBR &&
                 vm.nVideoBitrate != 0)
             {
                 Param.nVideoBitrate = Convert.ToInt32(vm.nVideoBitrate);
@@ -232,8 +232,8 @@ namespace VIEW.WINDOW
 
             switch (nRecMode)
             {
-                case (int)CATEGORY.RECORD_HD:
-                case (int)CATEGORY.RECORD_SD:
+                case (int)GARVIDEX_TRANSCODE_MODE.ERRC_TRANS_SDR:
+                case (int)GARVIDEX_TRANSCODE_MODE.ERRC_TRANS_SRC:
                     if (Param.nCodec == (int)REGISTRY.CONSTANCES.GARVIDEX_ENCODE_AUDIO_CODEC.GARVIDEX_AUDIO_CODEC_AAC && 
                         Param.eEncoder == REGISTRY.CONSTANCES.GARVIDEX_ENCODE_TYPE.GARVIDEX_ENCODE_H265 &&
                         vm.bHasHevc)
@@ -253,7 +253,7 @@ namespace VIEW.WINDOW
                     }
                     Param.eBitdepth = REGISTRY.CONSTANCES.GARVIDEX_ENCODE_BIT_DEPTH.GARVIDEX_ENCODEBITDEPTH_8;
                     break;
-                case (int)CATEGORY.RECORD_HIGH:
+                case (int)GARVIDEX_TRANSCODE_MODE.ERRC_TRANS_HDR:
                     Param.nCodec = (int)REGISTRY.CONSTANCES.GARVIDEX_ENCODE_AUDIO_CODEC.GARVIDEX_AUDIO_CODEC_AAC;
                     Param.eBitdepth = REGISTRY.CONSTANCES.GARVIDEX_ENCODE_BIT_DEPTH.GARVIDEX_ENCODEBITDEPTH_10;
                     Param.eProfile = REGISTRY.CONSTANCES.GARVIDEX_PROFILE_H264_PROFILE.GARVIDEX_PROFILE_H264_HIGH10;
@@ -313,7 +313,7 @@ namespace VIEW.WINDOW
 
             vm.m_VideoParam.strFileName = strFileName;
             bool bRet = false;
-            if (vm.cbbxRecMode == null || Convert.ToInt32(vm.cbbxRecMode.Tag) == (int)CATEGORY.RECORD_ORIGINAL)
+            if (vm.cbbxRecMode == null || Convert.ToInt32(vm.cbbxRecMode.Tag) == (int)GARVIDEX_TRANSCODE_MODE.ERRC_TRANSORIGINAL)
             {
                 vm.bTranscode = false;
                 bRet = CControllayer.Singleton.StartCutVideoExport(vm.DisplayName,

@@ -282,7 +282,7 @@ namespace VIEWMODELS.VIEWMODEL
         }
 
         /// <summary>the ratio the source keeps while "keep ratio" is on: its width over its height now</summary>
-        private void UpdateCurrentKeepRatioValue()
+        public void UpdateCurrentKeepRatioValue()
         {
             if (m_MdiChild != null && m_MdiChild.Height > 0)
             {

@@ -169,6 +169,16 @@ namespace VIEWMODELS.VIEWMODEL
             set { m_Model.IsDeviceOccupy = value; OnPropertyChanged("IsDeviceOccupy"); }
         }
 
+        /// <summary>
+        /// the source has an item in the audio mixer (its volume control shows with it)
+        /// </summary>
+        private bool m_bIsSupportVolume = false;
+        public bool IsSupportVolume
+        {
+            get { return m_bIsSupportVolume; }
+            set { m_bIsSupportVolume = value; OnPropertyChanged("IsSupportVolume"); }
+        }
+
         public bool IsDeviceNotExist
         {
             get { return m_Model.IsDeviceNotExist; }
@@ -205,51 +215,51 @@ namespace VIEWMODELS.VIEWMODEL
             set { m_Model.IsSupportPtzLaunch = value; OnPropertyChanged("IsSupportPtzLaunch"); }
         }
 
-        public int nPtzLeft
+        public double nPtzLeft
         {
-            get { return (int)m_Model.dPtzLeft; }
+            get { return m_Model.dPtzLeft; }
             set { m_Model.dPtzLeft = value; OnPropertyChanged("nPtzLeft"); }
         }
 
-        public int nPtzTop
+        public double nPtzTop
         {
-            get { return (int)m_Model.dPtzTop; }
+            get { return m_Model.dPtzTop; }
             set { m_Model.dPtzTop = value; OnPropertyChanged("nPtzTop"); }
         }
 
-        public int nPtzWidth
+        public double nPtzWidth
         {
-            get { return (int)m_Model.dPtzWidth; }
+            get { return m_Model.dPtzWidth; }
             set { m_Model.dPtzWidth = value; OnPropertyChanged("nPtzWidth"); }
         }
 
-        public int nPtzHeight
+        public double nPtzHeight
         {
-            get { return (int)m_Model.dPtzHeight; }
+            get { return m_Model.dPtzHeight; }
             set { m_Model.dPtzHeight = value; OnPropertyChanged("nPtzHeight"); }
         }
 
-        public int nCropLeft
+        public double nCropLeft
         {
-            get { return (int)m_Model.dCropLeft; }
+            get { return m_Model.dCropLeft; }
             set { m_Model.dCropLeft = value; OnPropertyChanged("nCropLeft"); }
         }
 
-        public int nCropTop
+        public double nCropTop
         {
-            get { return (int)m_Model.dCropTop; }
+            get { return m_Model.dCropTop; }
             set { m_Model.dCropTop = value; OnPropertyChanged("nCropTop"); }
         }
 
-        public int nCropWidth
+        public double nCropWidth
         {
-            get { return (int)m_Model.dCropWidth; }
+            get { return m_Model.dCropWidth; }
             set { m_Model.dCropWidth = value; OnPropertyChanged("nCropWidth"); }
         }
 
-        public int nCropHeight
+        public double nCropHeight
         {
-            get { return (int)m_Model.dCropHeight; }
+            get { return m_Model.dCropHeight; }
             set { m_Model.dCropHeight = value; OnPropertyChanged("nCropHeight"); }
         }
 

@@ -934,7 +934,7 @@ namespace VIEWMODELS.VIEWMODEL
             RECentral.CRecMain.Singleton.RefreshUIStatus(RECentral.REFRESH_UI_ACTION.REFRESH_STREAM_PROFILE, true, true);
         }
 
-        public CREG_USER_PROFILE GetCurProfile(Boolean _bEdit)
+        public CREG_USER_PROFILE GetCurProfile(Boolean _bEdit = false)
         {
             CREG_USER_PROFILE regUserProfile = null;
 

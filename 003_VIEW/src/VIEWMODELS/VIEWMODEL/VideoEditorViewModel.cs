@@ -793,7 +793,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        public void UpdateMediaPosition(object o)
+        public void UpdateMediaPosition(object o = null)
         {
             if (m_bPauseUpdateMediaPosition == true)
                 return;
