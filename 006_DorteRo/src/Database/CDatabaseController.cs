@@ -45,8 +45,8 @@ namespace DorteRo.Database
         public DorviTecFileSystemWatcher Watcher { get; } = new DorviTecFileSystemWatcher();
 
         /// <summary>The default library folder: the one the watcher keeps in step; before one is made, the system's
-        /// folder for recordings (My Videos\RECentral), where RECentral saves by default.</summary>
-        public String DefaultDirectory { get; private set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyVideos), "RECentral");
+        /// folder for recordings (My Videos\RECentral, made when it is not there), where RECentral saves by default.</summary>
+        public String DefaultDirectory { get; private set; } = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyVideos), "RECentral")).FullName;
 
         #region Library databases
         /// <summary>Makes (or brings up to date) the library database of a folder and makes it the default.</summary>

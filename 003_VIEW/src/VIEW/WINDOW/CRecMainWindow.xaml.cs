@@ -155,6 +155,14 @@ namespace VIEW.WINDOW
             CRecMain.Singleton.vmRecMainWindow.CurWinState = this.WindowState;
         }
 
+        /// <summary>
+        /// The video and the sources' windows over the capture page follow the main window when it moves.
+        /// </summary>
+        private void OnWindowLocationChanged(object sender, EventArgs e)
+        {
+            CRecMain.Singleton.MgrAPEvent.PostEvent(AP_EVENT_ID.SIZELOCATIONCHANGED_EVENT, new CSizeLocationChangedArgs());
+        }
+
         private void OnWindowClosing(object sender, CancelEventArgs e)
         {
             bool bShutDown = CRecMain.Singleton.SetApCommand(AP_CMD.CLOSE_AP);

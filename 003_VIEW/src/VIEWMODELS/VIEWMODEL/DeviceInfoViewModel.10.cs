@@ -323,7 +323,8 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region record / stream clock
 
-        /// <summary>starts (bFired) or stops the clock of the recording or stream</summary>
+        /// <summary>starts (bFired) or stops the clock of the recording or stream; while it runs, the page and the video
+        /// window are told its time each second (RECORDAIR_TIMER), and once more when it stops</summary>
         public void StartRecStreamTimer(bool bFired)
         {
             if (bFired)
@@ -331,13 +332,32 @@ namespace VIEWMODELS.VIEWMODEL
                 m_dtStartRecStream = DateTime.Now;
                 m_dtCurRecStream = m_dtStartRecStream;
                 m_bRecStreamTimerStart = true;
+                if (m_TimerRecStream == null)
+                {
+                    m_TimerRecStream = new System.Threading.Timer(TimerCallback_RecStream, null, 0, 1000);
+                }
             }
             else
             {
                 m_dtStartRecStream = new DateTime();
                 m_dtCurRecStream = new DateTime();
                 m_bRecStreamTimerStart = false;
+                if (m_TimerRecStream != null)
+                {
+                    m_TimerRecStream.Dispose();
+                    m_TimerRecStream = null;
+                    TimerCallback_RecStream(null);
+                }
             }
+        }
+
+        private System.Threading.Timer m_TimerRecStream;
+
+        private void TimerCallback_RecStream(object state)
+        {
+            TimeSpan ts = TimeSpan.Zero;
+            bool bShow = GetCurRecStreamTime(ref ts);
+            CRecMain.Singleton.MgrAPEvent.PostEvent(AP_EVENT_ID.RECORDAIR_TIMER, new CRecAirArgs() { Show = bShow, TS = ts });
         }
 
         /// <summary>the clock of the recording or stream runs</summary>

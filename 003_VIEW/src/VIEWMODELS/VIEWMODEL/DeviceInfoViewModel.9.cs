@@ -191,16 +191,35 @@ namespace VIEWMODELS.VIEWMODEL
             set { Model.nMicVolumeValue = value; OnPropertyChanged("nMicVolumeValue"); }
         }
 
+        /// <summary>
+        /// live editing on or off (the page's switch, the device's button, the remote control): kept for the device and
+        /// its graph run again, the live-editing graph while live editing or flashback is on, else the preview
+        /// </summary>
         public bool EnableLiveEditing
         {
             get { return Model.EnableLiveEditing; }
-            set { Model.EnableLiveEditing = value; OnPropertyChanged("EnableLiveEditing"); }
+            set
+            {
+                Model.EnableLiveEditing = value;
+                SaveRegValue(RECentral.REGISTRY.REG_DEVICEINFO_ATTRIBUTE.LIVEEDITING_ENABLE, value);
+                OnPropertyChanged("EnableLiveEditing");
+                PictureBackAction(EnableLiveEditing || EnableInstantHightlight, true);
+            }
         }
 
+        /// <summary>
+        /// flashback (instant highlight) on or off, as EnableLiveEditing
+        /// </summary>
         public bool EnableInstantHightlight
         {
             get { return Model.EnableInstantHightlight; }
-            set { Model.EnableInstantHightlight = value; OnPropertyChanged("EnableInstantHightlight"); }
+            set
+            {
+                Model.EnableInstantHightlight = value;
+                SaveRegValue(RECentral.REGISTRY.REG_DEVICEINFO_ATTRIBUTE.INSTANTHIGHTLIGHT_ENABLE, value);
+                OnPropertyChanged("EnableInstantHightlight");
+                PictureBackAction(EnableLiveEditing || EnableInstantHightlight, true);
+            }
         }
 
         public bool bIsKeepAspectRatio
