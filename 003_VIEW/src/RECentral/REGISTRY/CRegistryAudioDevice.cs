@@ -206,7 +206,7 @@ namespace RECentral.REGISTRY
             CRegAudioDeviceInfo info = new CRegAudioDeviceInfo();
 
             // DisplayName
-            string strValue = RegistryAdapter.Read<string>(s_category, strSubKey, REG_AUDIO_DEVICEINFO.DEVICENAME);
+            string strValue = RegistryAdapter.Read<string>(s_category, strSubKey, REG_AUDIO_DEVICEINFO.DISPLAYNAME);
             if (!string.IsNullOrEmpty(strValue))
             {
                 info.strDisplayName = strValue;
