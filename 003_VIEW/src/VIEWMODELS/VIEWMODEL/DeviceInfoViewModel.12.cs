@@ -19,6 +19,9 @@ namespace VIEWMODELS.VIEWMODEL
     /// </summary>
     public partial class DeviceInfoViewModel
     {
+        // stream profiles and their custom qualities are kept under the software encoder, shared by all cards (SaveQualityProfileInfo)
+        private const string STREAM_PROFILE_DEVICE = "@device:sw:{860BB310-5D01-11D0-BD3B-00A0C911CE86}\\{680D5FEE-EA3B-4D5C-A668-4180FCBB510A}";
+
         #region stream profile info (the page's labels)
 
         public string StreamResolutionInfo
@@ -396,7 +399,7 @@ namespace VIEWMODELS.VIEWMODEL
                         {
                             if (bEdit && !string.Equals(strPrevName, dialog.ViewModel.strProfileName))
                             {
-                                CRegistryManager.Singleton.RegProfileInfo.RemoveQualityProfileInfo(DeviceDisplayName, strStreamProfile, strPrevName);
+                                CRegistryManager.Singleton.RegProfileInfo.RemoveQualityProfileInfo(STREAM_PROFILE_DEVICE, strStreamProfile, strPrevName);
                             }
                             SaveRegValue(REG_DEVICEINFO_ATTRIBUTE.STREAM_QUALITY_PROFILE, dialog.ViewModel.strProfileName, strStreamProfile);
                             RefreshStreamQualityProfile(true);
@@ -407,7 +410,7 @@ namespace VIEWMODELS.VIEWMODEL
                     if (cbbxStreamQualityProfile != null && cbbxStreamQualityProfile.Content != null && IsStreamQualitySelf
                         && ConfirmDeleteProfile(cbbxStreamQualityProfile.Content.ToString()))
                     {
-                        CRegistryManager.Singleton.RegProfileInfo.RemoveQualityProfileInfo(DeviceDisplayName, strStreamProfile, cbbxStreamQualityProfile.Content.ToString());
+                        CRegistryManager.Singleton.RegProfileInfo.RemoveQualityProfileInfo(STREAM_PROFILE_DEVICE, strStreamProfile, cbbxStreamQualityProfile.Content.ToString());
                         SaveRegValue(REG_DEVICEINFO_ATTRIBUTE.STREAM_QUALITY_PROFILE, string.Empty, strStreamProfile);
                         SaveRegValue(REG_DEVICEINFO_ATTRIBUTE.STREAM_QUALITY_INDEX, 0, strStreamProfile);
                         RefreshStreamQualityProfile(true);
@@ -443,7 +446,7 @@ namespace VIEWMODELS.VIEWMODEL
             ComboBoxItemData selectedStandard = m_cbbxStreamQualityProfile;
             m_cbbxStreamQualityProfile = null;
 
-            List<string> lstCustom = CRegistryManager.Singleton.RegProfileInfo.GetCustomQualityProfileNameList(DeviceDisplayName, strStreamProfile);
+            List<string> lstCustom = CRegistryManager.Singleton.RegProfileInfo.GetCustomQualityProfileNameList(STREAM_PROFILE_DEVICE, strStreamProfile);
             foreach (string strName in lstCustom)
             {
                 obcStreamQualityProfile.Add(new ComboBoxItemData() { Content = strName, Tag = (int)STREAM_QUALITY.STREAM_QUALITY_SELF });
@@ -504,7 +507,7 @@ namespace VIEWMODELS.VIEWMODEL
             oQuality.eStreamService = eService;
             oQuality.eStreamQuality = STREAM_QUALITY.STREAM_QUALITY_SELF;
             oQuality.strProfileName = UniqueName(string.Format("{0}@{1}p", strResolution, nFps),
-                CRegistryManager.Singleton.RegProfileInfo.GetCustomQualityProfileNameList(DeviceDisplayName, strStreamProfileName));
+                CRegistryManager.Singleton.RegProfileInfo.GetCustomQualityProfileNameList(STREAM_PROFILE_DEVICE, strStreamProfileName));
             CRegistryManager.Singleton.RegProfileInfo.SaveQualityProfileInfo(DeviceDisplayName, strStreamProfileName, oQuality);
             return oQuality.strProfileName;
         }
