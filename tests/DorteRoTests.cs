@@ -269,18 +269,16 @@ namespace Tests
 
                 // (Mono reports a file's rename as a delete and a create; a folder's comes as a rename.)
                 Directory.Move(Path.Combine(m_strFolder, "sub"), Path.Combine(m_strFolder, "sub2"));
+                // the database is updated before the event is raised: wait for both
                 Wait(() => m_db.GetDbDirectory(Path.Combine(m_strFolder, "sub2")) != null);
-                lock (renamed) Assert.Contains(renamed, e => !e.bFile && e.OldName == "sub" && e.Name == "sub2");
+                Wait(() => { lock (renamed) return renamed.Exists(e => !e.bFile && e.OldName == "sub" && e.Name == "sub2"); });
 
                 File.Delete(Path.Combine(m_strFolder, "notes.txt"));
                 File.Delete(Path.Combine(m_strFolder, "a.mp4"));
                 Directory.Delete(Path.Combine(m_strFolder, "sub2"));
                 Wait(() => m_db.GetDbFile(Path.Combine(m_strFolder, "a.mp4")) == null && m_db.GetDbDirectory(Path.Combine(m_strFolder, "sub2")) == null);
-                lock (changed)
-                {
-                    Assert.Contains(changed, e => e.bFile && e.Name == "a.mp4" && e.ChangeType == WatcherChangeTypes.Deleted);
-                    Assert.DoesNotContain(changed, e => e.bFile && e.Name == "notes.txt");
-                }
+                Wait(() => { lock (changed) return changed.Exists(e => e.bFile && e.Name == "a.mp4" && e.ChangeType == WatcherChangeTypes.Deleted); });
+                lock (changed) Assert.DoesNotContain(changed, e => e.bFile && e.Name == "notes.txt");
                 Assert.NotNull(m_db.GetDbFile(Path.Combine(m_strFolder, "notes.txt")));
             }
             finally
