@@ -523,14 +523,7 @@ namespace Controllayer
                 case CTRL_CMD.COMMAND_SET_LED_INFO:
                     {
                         LED_STATUS_PARAM param = _objParam as LED_STATUS_PARAM;
-                        CDevice device = param == null ? null : GetDevice(param.strDisplayName);
-                        if (device == null)
-                            return false;
-                        lock (m_objLock)
-                        {
-                            device.bLedLoading = param.bLoading;
-                        }
-                        return true;
+                        return SetSetting(param?.strDisplayName, device => device.bLedLoading = param.bLoading);
                     }
                 case CTRL_CMD.CTRL_CMD_CAPTURE_IMAGE:
                     return Snapshot(_objParam as SNAPSHOT_PARAM);
@@ -544,17 +537,13 @@ namespace Controllayer
                 case CTRL_CMD.SET_COLOR_SETTING:
                     {
                         COLOR_CTRL_PARAM param = _objParam as COLOR_CTRL_PARAM;
-                        CDevice device = param == null ? null : GetDevice(param.strDisplayName);
-                        if (device == null)
-                            return false;
-                        lock (m_objLock)
+                        return SetSetting(param?.strDisplayName, device =>
                         {
                             COLOR_CTRL ctrl;
                             device.dicColor.TryGetValue(param.eVideoColorCtrl, out ctrl);
                             ctrl.lValue = param.objColorCtrl.lValue;
                             device.dicColor[param.eVideoColorCtrl] = ctrl;
-                        }
-                        return true;
+                        });
                     }
                 case CTRL_CMD.COMMAND_SET_CURPOS:
                 case CTRL_CMD.CUREENT_POSITION:
@@ -722,25 +711,37 @@ namespace Controllayer
 
         #region Device settings
 
-        public bool GetVideoFormat(string _strDisplayName, ref uint _unFormat)
+        // a setting the device was given: false for an unknown device or a setting never given
+        private bool GetSetting<T>(string _strDisplayName, Func<CDevice, T?> _getter, ref T _value) where T : struct
         {
             CDevice device = GetDevice(_strDisplayName);
-            if (device == null || !device.unVideoFormat.HasValue)
+            T? value = device == null ? null : _getter(device);
+            if (!value.HasValue)
                 return false;
-            _unFormat = device.unVideoFormat.Value;
+            _value = value.Value;
             return true;
         }
 
-        public bool SetVideoFormat(string _strDisplayName, uint _unFormat, bool _bIsPIP)
+        private bool SetSetting(string _strDisplayName, Action<CDevice> _setter)
         {
             CDevice device = GetDevice(_strDisplayName);
             if (device == null)
                 return false;
             lock (m_objLock)
             {
-                device.unVideoFormat = _unFormat;
+                _setter(device);
             }
             return true;
+        }
+
+        public bool GetVideoFormat(string _strDisplayName, ref uint _unFormat)
+        {
+            return GetSetting(_strDisplayName, d => d.unVideoFormat, ref _unFormat);
+        }
+
+        public bool SetVideoFormat(string _strDisplayName, uint _unFormat, bool _bIsPIP)
+        {
+            return SetSetting(_strDisplayName, d => d.unVideoFormat = _unFormat);
         }
 
         public bool Is10bitVideoFormat(AVER_VIDEO_FORMAT _eFormat)
@@ -751,86 +752,42 @@ namespace Controllayer
 
         public bool GetHDCP(string _strDisplayName, ref bool _bEnable)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null || !device.bHDCP.HasValue)
-                return false;
-            _bEnable = device.bHDCP.Value;
-            return true;
+            return GetSetting(_strDisplayName, d => d.bHDCP, ref _bEnable);
         }
 
         public bool SetHDCP(string _strDisplayName, bool _bEnable)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null)
-                return false;
-            lock (m_objLock)
-            {
-                device.bHDCP = _bEnable;
-            }
-            return true;
+            return SetSetting(_strDisplayName, d => d.bHDCP = _bEnable);
         }
 
         public bool GetEnable4kp144(string _strDisplayName, ref bool _bEnable)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null || !device.bEnable4kp144.HasValue)
-                return false;
-            _bEnable = device.bEnable4kp144.Value;
-            return true;
+            return GetSetting(_strDisplayName, d => d.bEnable4kp144, ref _bEnable);
         }
 
         public bool SetEnable4kp144(string _strDisplayName, bool _bEnable)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null)
-                return false;
-            lock (m_objLock)
-            {
-                device.bEnable4kp144 = _bEnable;
-            }
-            return true;
+            return SetSetting(_strDisplayName, d => d.bEnable4kp144 = _bEnable);
         }
 
         public bool GetHdrToSdrMaxLuminance(string _strDisplayName, ref uint _unLuminance)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null || !device.unHdrMaxLuminance.HasValue)
-                return false;
-            _unLuminance = device.unHdrMaxLuminance.Value;
-            return true;
+            return GetSetting(_strDisplayName, d => d.unHdrMaxLuminance, ref _unLuminance);
         }
 
         public bool SetHdrToSdrMaxLuminance(string _strDisplayName, uint _unLuminance)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null)
-                return false;
-            lock (m_objLock)
-            {
-                device.unHdrMaxLuminance = _unLuminance;
-            }
-            return true;
+            return SetSetting(_strDisplayName, d => d.unHdrMaxLuminance = _unLuminance);
         }
 
         public bool GetDeviceHdrToSdrMaxLuminance(string _strDisplayName, ref uint _unLuminance)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null || !device.unDeviceHdrMaxLuminance.HasValue)
-                return false;
-            _unLuminance = device.unDeviceHdrMaxLuminance.Value;
-            return true;
+            return GetSetting(_strDisplayName, d => d.unDeviceHdrMaxLuminance, ref _unLuminance);
         }
 
         public bool SetDeviceHdrToSdrMaxLuminance(string _strDisplayName, uint _unLuminance)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null)
-                return false;
-            lock (m_objLock)
-            {
-                device.unDeviceHdrMaxLuminance = _unLuminance;
-            }
-            return true;
+            return SetSetting(_strDisplayName, d => d.unDeviceHdrMaxLuminance = _unLuminance);
         }
 
         /// <summary>Width, height and rate of a device's running graph.</summary>
@@ -889,14 +846,7 @@ namespace Controllayer
 
         public bool SetDeviceAudioVol(string _strDisplayName, uint _unAudioType, uint _unVol)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null)
-                return false;
-            lock (m_objLock)
-            {
-                device.dicAudioVol[_unAudioType] = _unVol;
-            }
-            return true;
+            return SetSetting(_strDisplayName, device => device.dicAudioVol[_unAudioType] = _unVol);
         }
 
         #endregion
@@ -1018,10 +968,7 @@ namespace Controllayer
         public bool SetPlaybackParam(string _strDisplayName, TimeSpan _tsStart, TimeSpan _tsEnd, int _nEndOption,
             bool _bAutoPlay, bool _bPlayFromStart, bool _bPlayWhenStreaming, int _nVolume)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null)
-                return false;
-            lock (m_objLock)
+            return SetSetting(_strDisplayName, device =>
             {
                 device.tsStart = _tsStart;
                 device.tsEnd = _tsEnd;
@@ -1030,21 +977,16 @@ namespace Controllayer
                     device.dPosition = _tsStart.TotalSeconds;
                 if (_bAutoPlay)
                     device.ePlaybackAction = StateParam.DeviceAction.STATE_PLAY;
-            }
-            return true;
+            });
         }
 
         public bool SetMediaPosition(string _strDisplayName, double _dPosition)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null)
-                return false;
-            lock (m_objLock)
+            return SetSetting(_strDisplayName, device =>
             {
                 device.dPosition = _dPosition;
                 device.ePlaybackAction = StateParam.DeviceAction.STATE_SEEK_COMPLETED;
-            }
-            return true;
+            });
         }
 
         public bool GetMediaPosition(string _strDisplayName, ref double _dPosition, ref double _dDuration, bool _bInSeconds = false)
@@ -1062,14 +1004,7 @@ namespace Controllayer
 
         public bool SetMediaPlaybackAction(string _strDisplayName, bool _bPlay, bool _bAutoPlay = false, bool _bTranscode = false, bool bPlayDuringSubstituting = false)
         {
-            CDevice device = GetDevice(_strDisplayName);
-            if (device == null)
-                return false;
-            lock (m_objLock)
-            {
-                device.ePlaybackAction = _bPlay ? StateParam.DeviceAction.STATE_PLAY : StateParam.DeviceAction.STATE_PAUSE;
-            }
-            return true;
+            return SetSetting(_strDisplayName, device => device.ePlaybackAction = _bPlay ? StateParam.DeviceAction.STATE_PLAY : StateParam.DeviceAction.STATE_PAUSE);
         }
 
         public StateParam.DeviceAction GetPlaybackAction(string _strDisplayName)
