@@ -54,7 +54,7 @@ namespace RECentral4_Installer.TOOL
         }
 
         /// <summary>
-        /// 等 Burn 執行完成後: 移除時清除登錄, 還原備份的設定, 換到完成頁
+        /// 等 Burn 執行完成後: 移除時清除登錄, 還原備份的設定, 換到完成頁; 取消或失敗時以 Burn 的結果結束
         /// </summary>
         public static void tCheckCompleteThread(MainWindow window, int nVersion)
         {
@@ -78,6 +78,11 @@ namespace RECentral4_Installer.TOOL
                         RegistryTool.CopyAllSetting(false, nRestoreVersion);
                     }
                     RegistryTool.CopyCdnSetting(false);
+                }
+                if (Singleton.BootModel.FinalResult != 0)
+                {
+                    Singleton.Dispatcher.InvokeShutdown();
+                    return;
                 }
 
                 window.Dispatcher.Invoke(new Action(() =>

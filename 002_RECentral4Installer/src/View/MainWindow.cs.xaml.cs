@@ -27,12 +27,12 @@ namespace RECentral4_Installer.View
         #region 
         public MainWindow(InstallViewModel viewModel)
         {
+            vm = viewModel;
             InitializeComponent();
             new CulturesHelper(this);
             LoadNewLanguage();
             LoadLicense();
             this.DataContext = viewModel;
-            vm = viewModel;
             Loaded += ((sender, e) =>
             {
                 Singleton.Model.Engine.CloseSplashScreen();
