@@ -19,21 +19,21 @@ namespace DorteRo.Database
     /// </summary>
     internal abstract class FileDataContext : IDisposable
     {
-        static readonly Object s_fileLock = new Object();
+        private static readonly object s_fileLock = new object();
         internal static readonly JsonSerializer s_serializer = JsonSerializer.CreateDefault();
 
-        readonly String m_strDbPath;
-        readonly List<ITable> m_tables = new List<ITable>();
-        int m_nVersion = -1;
+        private readonly string m_strDbPath;
+        private readonly List<ITable> m_tables = new List<ITable>();
+        private int m_nVersion = -1;
 
-        protected FileDataContext(String strDbPath)
+        protected FileDataContext(string strDbPath)
         {
             m_strDbPath = strDbPath;
         }
 
-        protected Table<T> AddTable<T>(String strKeyName) where T : class
+        protected Table<T> AddTable<T>(string strKeyName) where T : class
         {
-            var table = new Table<T>(this, strKeyName);
+            Table<T> table = new Table<T>(this, strKeyName);
             m_tables.Add(table);
             return table;
         }
@@ -50,12 +50,16 @@ namespace DorteRo.Database
             lock (s_fileLock)
             {
                 if (m_nVersion >= 0 && ReadVersion() == m_nVersion)
+                {
                     return;
+                }
 
-                JObject oRoot = ReadFile(m_strDbPath);
+                JObject root = ReadFile(m_strDbPath);
                 foreach (ITable table in m_tables)
-                    table.Load((JArray)GetTable(oRoot, table.Name)["Rows"]);
-                m_nVersion = (int)oRoot["Version"];
+                {
+                    table.Load((JArray)GetTable(root, table.Name)["Rows"]);
+                }
+                m_nVersion = (int)root["Version"];
             }
             OnLoaded();
         }
@@ -64,13 +68,15 @@ namespace DorteRo.Database
         {
             lock (s_fileLock)
             {
-                JObject oRoot = ReadFile(m_strDbPath);
-                int nVersion = (int)oRoot["Version"];
+                JObject root = ReadFile(m_strDbPath);
+                int nVersion = (int)root["Version"];
                 foreach (ITable table in m_tables)
-                    table.Submit(GetTable(oRoot, table.Name));
+                {
+                    table.Submit(GetTable(root, table.Name));
+                }
 
-                oRoot["Version"] = nVersion + 1;
-                File.WriteAllText(m_strDbPath, oRoot.ToString(Formatting.None));
+                root["Version"] = nVersion + 1;
+                File.WriteAllText(m_strDbPath, root.ToString(Formatting.None));
 
                 // Read again at the next query if another context wrote the file in between.
                 m_nVersion = (m_nVersion == nVersion) ? nVersion + 1 : -1;
@@ -85,55 +91,61 @@ namespace DorteRo.Database
         /// <summary>
         /// Creates the database file with the given tables, or adds the tables that an existing file lacks.
         /// </summary>
-        internal static void AdjustDb(String strDbPath, params String[] strTables)
+        internal static void AdjustDb(string strDbPath, params string[] strTables)
         {
             lock (s_fileLock)
             {
-                JObject oRoot = File.Exists(strDbPath) ? ReadFile(strDbPath) : new JObject(new JProperty("Version", 0));
-                foreach (String strTable in strTables)
+                JObject root = File.Exists(strDbPath) ? ReadFile(strDbPath) : new JObject(new JProperty("Version", 0));
+                foreach (string strTable in strTables)
                 {
-                    if (oRoot[strTable] == null)
-                        oRoot[strTable] = new JObject(new JProperty("NextKey", 1), new JProperty("Rows", new JArray()));
+                    if (root[strTable] == null)
+                    {
+                        root[strTable] = new JObject(new JProperty("NextKey", 1), new JProperty("Rows", new JArray()));
+                    }
                 }
-                File.WriteAllText(strDbPath, oRoot.ToString(Formatting.None));
+                File.WriteAllText(strDbPath, root.ToString(Formatting.None));
             }
         }
 
-        static JObject ReadFile(String strDbPath)
+        private static JObject ReadFile(string strDbPath)
         {
-            using (var reader = new JsonTextReader(File.OpenText(strDbPath)) { DateParseHandling = DateParseHandling.None })
+            using (JsonTextReader reader = new JsonTextReader(File.OpenText(strDbPath)) { DateParseHandling = DateParseHandling.None })
             {
                 return JObject.Load(reader);
             }
         }
 
-        int ReadVersion()
+        private int ReadVersion()
         {
-            using (var reader = new JsonTextReader(File.OpenText(m_strDbPath)))
+            using (JsonTextReader reader = new JsonTextReader(File.OpenText(m_strDbPath)))
             {
                 while (reader.Read())
                 {
-                    if (reader.TokenType == JsonToken.PropertyName && (String)reader.Value == "Version")
+                    if (reader.TokenType == JsonToken.PropertyName && (string)reader.Value == "Version")
+                    {
                         return reader.ReadAsInt32() ?? -1;
+                    }
                 }
             }
             return -1;
         }
 
-        static JObject GetTable(JObject oRoot, String strTable)
+        private static JObject GetTable(JObject root, string strTable)
         {
-            var oTable = oRoot[strTable] as JObject;
-            if (oTable == null)
-                throw new InvalidDataException(String.Format("The database has no table {0}", strTable));
-            return oTable;
+            JObject table = root[strTable] as JObject;
+            if (table == null)
+            {
+                throw new InvalidDataException(string.Format("The database has no table {0}", strTable));
+            }
+            return table;
         }
     }
 
     internal interface ITable
     {
-        String Name { get; }
-        void Load(JArray aRows);
-        void Submit(JObject oTable);
+        string Name { get; }
+        void Load(JArray jsonRows);
+        void Submit(JObject table);
     }
 
     /// <summary>
@@ -141,16 +153,16 @@ namespace DorteRo.Database
     /// </summary>
     internal sealed class Table<T> : IQueryable<T>, ITable where T : class
     {
-        readonly FileDataContext m_context;
-        readonly PropertyInfo m_keyProperty;
-        readonly IQueryable<T> m_query;
-        List<T> m_rows = new List<T>();
-        Dictionary<int, T> m_rowsByKey = new Dictionary<int, T>();
-        readonly Dictionary<T, String> m_originals = new Dictionary<T, String>();
-        readonly List<T> m_inserts = new List<T>();
-        readonly List<T> m_deletes = new List<T>();
+        private readonly FileDataContext m_context;
+        private readonly PropertyInfo m_keyProperty;
+        private readonly IQueryable<T> m_query;
+        private List<T> m_rows = new List<T>();
+        private Dictionary<int, T> m_rowsByKey = new Dictionary<int, T>();
+        private readonly Dictionary<T, string> m_originals = new Dictionary<T, string>();
+        private readonly List<T> m_inserts = new List<T>();
+        private readonly List<T> m_deletes = new List<T>();
 
-        internal Table(FileDataContext context, String strKeyName)
+        internal Table(FileDataContext context, string strKeyName)
         {
             m_context = context;
             m_keyProperty = typeof(T).GetProperty(strKeyName);
@@ -161,13 +173,15 @@ namespace DorteRo.Database
         /// The rows for LINQ queries (read again at each query), as a plain sequence and not the table itself:
         /// EnumerableQuery would read an IQueryable's expression, which is this query again.
         /// </summary>
-        IEnumerable<T> Query()
+        private IEnumerable<T> Query()
         {
             foreach (T row in this)
+            {
                 yield return row;
+            }
         }
 
-        public String Name
+        public string Name
         {
             get { return typeof(T).Name; }
         }
@@ -183,13 +197,17 @@ namespace DorteRo.Database
         public void InsertOnSubmit(T entity)
         {
             if (!m_inserts.Contains(entity))
+            {
                 m_inserts.Add(entity);
+            }
         }
 
         public void DeleteOnSubmit(T entity)
         {
             if (!m_inserts.Remove(entity))
+            {
                 m_deletes.Add(entity);
+            }
         }
 
         public IEnumerator<T> GetEnumerator()
@@ -218,40 +236,42 @@ namespace DorteRo.Database
             get { return m_query.Provider; }
         }
 
-        public void Load(JArray aRows)
+        public void Load(JArray jsonRows)
         {
-            var rows = new List<T>();
-            var rowsByKey = new Dictionary<int, T>();
-            foreach (JObject oRow in aRows)
+            List<T> rows = new List<T>();
+            Dictionary<int, T> rowsByKey = new Dictionary<int, T>();
+            foreach (JObject jsonRow in jsonRows)
             {
-                int nKey = (int)oRow[m_keyProperty.Name];
+                int nKey = (int)jsonRow[m_keyProperty.Name];
                 T entity;
                 if (!m_rowsByKey.TryGetValue(nKey, out entity))
                 {
-                    entity = oRow.ToObject<T>(FileDataContext.s_serializer);
+                    entity = jsonRow.ToObject<T>(FileDataContext.s_serializer);
                     m_originals[entity] = ToJson(entity).ToString(Formatting.None);
                 }
                 rows.Add(entity);
                 rowsByKey[nKey] = entity;
             }
 
-            foreach (var pair in m_rowsByKey)
+            foreach (KeyValuePair<int, T> pair in m_rowsByKey)
             {
                 if (!rowsByKey.ContainsKey(pair.Key))
+                {
                     m_originals.Remove(pair.Value);
+                }
             }
             m_rows = rows;
             m_rowsByKey = rowsByKey;
         }
 
-        public void Submit(JObject oTable)
+        public void Submit(JObject table)
         {
-            var aRows = (JArray)oTable["Rows"];
+            JArray jsonRows = (JArray)table["Rows"];
 
             foreach (T entity in m_deletes)
             {
                 int nKey = GetKey(entity);
-                aRows.Where(r => (int)r[m_keyProperty.Name] == nKey).ToList().ForEach(r => r.Remove());
+                jsonRows.Where(r => (int)r[m_keyProperty.Name] == nKey).ToList().ForEach(r => r.Remove());
 
                 T row;
                 if (m_rowsByKey.TryGetValue(nKey, out row))
@@ -264,40 +284,44 @@ namespace DorteRo.Database
 
             foreach (T entity in m_rows)
             {
-                JObject oRow = ToJson(entity);
-                String strRow = oRow.ToString(Formatting.None);
+                JObject jsonRow = ToJson(entity);
+                string strRow = jsonRow.ToString(Formatting.None);
                 if (strRow == m_originals[entity])
+                {
                     continue;
+                }
 
                 int nKey = GetKey(entity);
-                JToken oOldRow = aRows.FirstOrDefault(r => (int)r[m_keyProperty.Name] == nKey);
-                if (oOldRow != null)
-                    oOldRow.Replace(oRow);
+                JToken oldRow = jsonRows.FirstOrDefault(r => (int)r[m_keyProperty.Name] == nKey);
+                if (oldRow != null)
+                {
+                    oldRow.Replace(jsonRow);
+                }
                 m_originals[entity] = strRow;
             }
 
-            int nNextKey = (int)oTable["NextKey"];
+            int nNextKey = (int)table["NextKey"];
             foreach (T entity in m_inserts)
             {
                 m_keyProperty.SetValue(entity, nNextKey++);
-                JObject oRow = ToJson(entity);
-                aRows.Add(oRow);
+                JObject jsonRow = ToJson(entity);
+                jsonRows.Add(jsonRow);
                 m_rows.Add(entity);
                 m_rowsByKey[GetKey(entity)] = entity;
-                m_originals[entity] = oRow.ToString(Formatting.None);
+                m_originals[entity] = jsonRow.ToString(Formatting.None);
             }
-            oTable["NextKey"] = nNextKey;
+            table["NextKey"] = nNextKey;
 
             m_inserts.Clear();
             m_deletes.Clear();
         }
 
-        int GetKey(T entity)
+        private int GetKey(T entity)
         {
             return (int)m_keyProperty.GetValue(entity);
         }
 
-        static JObject ToJson(T entity)
+        private static JObject ToJson(T entity)
         {
             return JObject.FromObject(entity, FileDataContext.s_serializer);
         }

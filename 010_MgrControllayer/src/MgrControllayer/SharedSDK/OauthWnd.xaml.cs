@@ -26,17 +26,6 @@ namespace MgrControllayer.SharedSDK
 
         public string OauthVerifier { get; private set; } = "";
 
-        /// <summary>The code the user types on Google's device sign-in page; shown above the page.</summary>
-        public string OauthUserCode
-        {
-            get { return UserCodeText.Text; }
-            set
-            {
-                UserCodeText.Text = value;
-                UserCodeText.Visibility = String.IsNullOrEmpty(value) ? Visibility.Collapsed : Visibility.Visible;
-            }
-        }
-
         public void RequrestOauth(string strUrl)
         {
             m_bWaiting = true;
