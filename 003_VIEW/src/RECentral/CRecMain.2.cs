@@ -675,6 +675,7 @@ namespace RECentral
 
                         m_bAPCommandClose = true;
                         Singleton.vmManagementPage.bTermintateUpload = true;
+                        SaveUploadTaskList();
                         CRegistryConfig.Singleton.Write(REG_CONFIG.CURRENT_DEVICE, DeviceManager.CurDevDisplayName, RegLocation.INDIVIDUAL);
 
                         LiveEditIsRingBuffer = false;

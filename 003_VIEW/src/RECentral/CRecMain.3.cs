@@ -447,6 +447,54 @@ namespace RECentral
             }
         }
 
+        /// <summary>
+        /// At the close: the uploads not done (neither ignored nor removed) go to the library database's upload table, in
+        /// the form the management page's ResumeUploadTask/AddPreUploadTask read back at the next start (privacy as its
+        /// index there).
+        /// </summary>
+        private void SaveUploadTaskList()
+        {
+            lock (m_lockUploadList)
+            {
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_CLEAR_UPLOAD_TASK_LIST, null);
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_UPLOAD_TASK_LIST, ref m_dTaskList);
+                foreach (MgrControllayer.SharedSDKParam.UploadFileInfo item in (System.Collections.IEnumerable)m_dTaskList)
+                {
+                    if (item.Ingore || item.FileState == MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.REMOVE)
+                    {
+                        continue;
+                    }
+                    var task = new DorteRo.Database.UploadTask() { UploadWeb = (int)item.Web, FileState = (int)item.FileState, ErrorCode = (int)item.ErrorCode };
+                    switch (item.Web)
+                    {
+                        case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.FACEBOOK:
+                            task.FileName = item.FacebookFileInfo.FileName;
+                            task.Title = item.FacebookFileInfo.Title;
+                            task.Description = item.FacebookFileInfo.Description;
+                            task.Privacy = Array.IndexOf(new[] { "EVERYONE", "ALL_FRIENDS", "FRIENDS_OF_FRIENDS", "CUSTOM", "SELF" }, item.FacebookFileInfo.Privacy);
+                            task.ShareType = (int)item.FacebookFileInfo.SharedType;
+                            break;
+                        case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE:
+                            task.FileName = item.YoutubeFileInfo.FileName;
+                            task.Title = item.YoutubeFileInfo.Title;
+                            task.Description = item.YoutubeFileInfo.Description;
+                            task.Tags = item.YoutubeFileInfo.Tags;
+                            int.TryParse(item.YoutubeFileInfo.CategoryId, out int nCategory);
+                            task.Category = nCategory;
+                            task.Privacy = Array.IndexOf(new[] { "unlisted", "private", "public" }, item.YoutubeFileInfo.Privacy);
+                            break;
+                        case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER:
+                            task.FileName = item.TwitterFileInfo.FileName;
+                            task.FilePath = item.TwitterFileInfo.FilePath;
+                            task.Description = item.TwitterFileInfo.Message;
+                            break;
+                    }
+                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_ADD_UPLOAD_TASK, task);
+                }
+                CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.RELEASE_UPLOAD_TASK_LIST, ref m_dTaskList);
+            }
+        }
+
         void UpdateAuthStatus(MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB _platform, bool _bOk)
         {
             switch (_platform)
