@@ -135,6 +135,9 @@ namespace DorteRo.Database
             if (bDefault)
                 Watcher.strDirectory = null;
 
+            // the settings page makes the destination folder before it asks for the move; Directory.Move wants none there
+            if (Directory.Exists(strDestDirectory) && !Directory.EnumerateFileSystemEntries(strDestDirectory).Any())
+                Directory.Delete(strDestDirectory);
             var directory = new DbDirectory() { DirectoryPath = Path.GetFullPath(strSrcDirectory) };
             if (!database.Move(directory, strDestDirectory))
             {

@@ -262,6 +262,7 @@ namespace VIEW.PAGE
 					bool bMoveS = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_MOVE_DATABASE, strSrcePath, strDestPath, false);
                     if (bMoveS)
                     {
+                        CRecMain.Singleton.vmSettingPage.lbSelectedDatabase.strPath = strDestPath;
                         MessageWindow winTest = new MessageWindow(MessageWindow.MessageType.DONE);
                         winTest.SetTitle(TryFindResource("LAB_DATABASE_MOVE_COMPLETE_TITLE") as string);
                         winTest.SetMessageContent(TryFindResource("LAB_DATABASE_MOVE_COMPLETE_CONTENT") as string,"");
@@ -285,6 +286,7 @@ namespace VIEW.PAGE
 						bMoveS = CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_MOVE_DATABASE, strSrcePath, strDestPath, true);
                         if (bMoveS)
                         {
+                            CRecMain.Singleton.vmSettingPage.lbSelectedDatabase.strPath = strDestPath;
                             MessageWindow winTest = new MessageWindow(MessageWindow.MessageType.DONE);
                             winTest.SetTitle(TryFindResource("LAB_DATABASE_MOVE_AND_DELETE_COMPLETE_TITLE") as string);
                             winTest.SetMessageContent(TryFindResource("LAB_DATABASE_MOVE_AND_DELETE_COMPLETE_CONTENT") as string,"");

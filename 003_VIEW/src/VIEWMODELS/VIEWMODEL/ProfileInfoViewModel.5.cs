@@ -273,9 +273,10 @@ namespace VIEWMODELS.VIEWMODEL
         public void InitProfileEx(string strDisplayName, string strCurProfile)
         {
             UpdateRecordProfileList(strDisplayName);
+            // none chosen yet: the device records with its default profile (the settings page's SetProfile reads the choice)
+            SyncProfileViewModelEx(string.IsNullOrWhiteSpace(strCurProfile) ? "Default Profile" : strCurProfile);
             if (!string.IsNullOrWhiteSpace(strCurProfile))
             {
-                SyncProfileViewModelEx(strCurProfile);
                 CREG_USER_PROFILE userPro = CRegistryManager.Singleton.RegProfileInfo.GetProfileInfo(strDisplayName, strCurProfile, CRegistryProfile.CATEGORY.RECORD);
                 if (userPro != null)
                 {
