@@ -114,6 +114,25 @@ namespace RECentral
             }
         }
 
+        /// <summary>
+        /// A pressed hot key runs what the capture page's button for its action sends (record, snapshot, live-edit cut).
+        /// </summary>
+        private void OnHotKeyPressed(object sender, ActionEventArgs e)
+        {
+            switch (e._eAction)
+            {
+                case CHotKeyManager.HotKeyAction.RECVIDEO:
+                    SetApCommand(AP_CMD.START_RECORD);
+                    break;
+                case CHotKeyManager.HotKeyAction.SCREENSHOT:
+                    SetApCommand(AP_CMD.START_SNAPSHOT);
+                    break;
+                case CHotKeyManager.HotKeyAction.REALTIMEEDIT:
+                    SetApCommand(AP_CMD.LIVE_EDIT_THUMB_CUT);
+                    break;
+            }
+        }
+
         public bool CheckDeviceNotInstalledDriver()
         {
             if (workerDriverUpdate == null)

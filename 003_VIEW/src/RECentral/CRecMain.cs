@@ -104,6 +104,7 @@ namespace RECentral
             bool bEVR = vmSettingPage.bEnableEVR;
 
             vmSettingPage.InitialHotKey();
+            CHotKeyManager.Singleton.OnHotKeyPressed += OnHotKeyPressed;
 
             object oRead = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.SAVE_FOLDER);
             if (oRead == null || String.IsNullOrEmpty(oRead.ToString()))
