@@ -1,7 +1,8 @@
 // Stand-in for CefSharp.Wpf's ChromiumWebBrowser, the Chromium browser control that 003's sign-in window
 // (StreamOauthWebbroser) hosts. Chromium is a renderer and is not here: the control draws nothing and sends no
 // request. It keeps the address it is given and, as a browser does when it navigates, reports the new address
-// to its display handler and then the finished load of its main frame to its load handler.
+// and the page's title to its display handler (a page without a title is titled with its address, as Chromium
+// titles it) and then the finished load of its main frame to its load handler.
 using System.Windows.Controls;
 using System.Windows.Threading;
 
@@ -38,6 +39,7 @@ namespace CefSharp.Wpf
         private void OnNavigated(string strAddress)
         {
             DisplayHandler?.OnAddressChanged(this, new AddressChangedEventArgs(m_browser, strAddress));
+            DisplayHandler?.OnTitleChanged(this, new TitleChangedEventArgs(m_browser, strAddress));
             // no request is made, so the load carries no HTTP status
             LoadHandler?.OnFrameLoadEnd(this, new FrameLoadEndEventArgs(m_browser, new MainFrame(strAddress), 0));
         }

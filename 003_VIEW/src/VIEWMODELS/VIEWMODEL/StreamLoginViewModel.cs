@@ -225,9 +225,11 @@ namespace VIEWMODELS.VIEWMODEL
                 StreamOauthWebbroser browser = new StreamOauthWebbroser(eService);
                 browser.Owner = System.Windows.Application.Current.MainWindow;
                 browser.ShowDialog();
-                if (!string.IsNullOrEmpty(browser.AccessToken))
+                // YouTube's page answers with its success code, which the window keeps as UserCode
+                string strToken = eService == STREAM_SERVICE.YOUTUBE ? browser.UserCode : browser.AccessToken;
+                if (!string.IsNullOrEmpty(strToken))
                 {
-                    m_strAccessToken = browser.AccessToken;
+                    m_strAccessToken = strToken;
                 }
             }
 
