@@ -1,19 +1,29 @@
 // Stand-in for the capture-device control layer (assembly Controllayer, class CControllayer) that RECentral
 // drives the capture card through. The card, its drivers, the DirectShow graphs and the encoders under the
 // real layer are not here: this is a device that keeps what it is told and answers from it.
-// - Devices: the layer knows the devices it is given (RefreshDeviceList, RefreshVideoDeviceList,
-//   CreateAudioDevice) and lists them to every device-list command.
-// - Graphs: preview, stream preview, record, stream and time-shift move a device's state; each change is
-//   raised as CTRL_EVENT_GRAPH_READY (STATE_PARAM) and its video as CTRL_EVENT_UPDATEINFO.
-// - Media: a recording (and a stream's dump) writes a file with the bytes the device is handed
-//   (PushSample); a snapshot writes the last bytes handed; a cut export copies the source file.
+// - Devices: the stand-in capture cards, which the environment setting RECENTRAL_STANDIN_CARDS names
+//   ("display name|model", two at most, ';' between them; without it one card), each an AVer capture device
+//   with a 1920x1080 60 fps input, the base capture a scene is merged onto ("PIP Base Capture"), and the
+//   devices it is given (RefreshDeviceList, RefreshVideoDeviceList, CreateAudioDevice); each device-list
+//   command lists them.
+// - Graphs: preview, stream preview, record, stream, time shift and live editing move a device's state; each
+//   change is raised as CTRL_EVENT_GRAPH_READY (STATE_PARAM) and its video as CTRL_EVENT_UPDATEINFO. While a
+//   time-shift or live-edit buffer runs, CTRL_EVENT_TIMESHIFTINFO tells its length and the position shown each second.
+// - Media: a running card makes its own plain picture (colour bars that move a pixel a frame, at a twentieth of
+//   the input's size, 24-bit BGR) at the input's rate and hands each frame to PushSample; a recording (and a
+//   stream's dump) writes the frames one after the other into its file (no container, no encoding); a snapshot
+//   writes the frame shown as a picture of the input's size; a live-edit or flashback export writes the frames of
+//   the marked parts of the buffer into one file; a cut export of a video file copies the file. Nothing is sent
+//   to a streaming server.
 // - Settings (video format, HDCP, volumes, mute, colour, HDR luminance, renderer mode, PTZ, LED, playback, ...) are kept per device
-//   and read back. What only the hardware could tell (temperature, signal, supported formats, encoders, USB port)
-//   is not known here: those queries answer false or leave their arguments as they were.
+//   and read back. The recommended and supported qualities follow from the card's input. What only real hardware
+//   or a remote service could tell (temperature, signal, supported video formats, encoders, USB port, firmware,
+//   sign-in to a streaming site) is not known here: those queries answer false or leave their arguments as they were.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Controllayer.ComInterop;
 using Controllayer.GraphManagerParam;
 using Controllayer.REGISTRY.STRUCTURE;
@@ -53,6 +63,17 @@ namespace Controllayer
             public TimeSpan tsEnd;
             public bool bExportFinished;
             public double dExportEnd;
+            // a stand-in card (or the base capture, which shows the first card's picture): its index, else -1
+            public int nCardIndex = -1;
+            public readonly System.Diagnostics.Stopwatch swGraph = new System.Diagnostics.Stopwatch();
+            public long lFrames;
+            // the time-shift / live-edit buffer: the frame it starts at (-1: none), and how far behind live it is shown
+            public long lBufferStart = -1;
+            public long lBehind;
+            public uint unExportProgress;
+            public bool bExportCancel;
+            public int nVideoInput;
+            public int nColorRange;
         }
 
         /// <summary>The streaming-service account server the layer signs in through (none is reachable here).</summary>
@@ -75,6 +96,17 @@ namespace Controllayer
         public CDtvControl DtvControll = new CDtvControl();
         public CStreamManager StreamManager = new CStreamManager();
 
+        /// <summary>The environment setting that names the stand-in cards: "display name|model", ';' between two.</summary>
+        public const string CARDS_SETTING = "RECENTRAL_STANDIN_CARDS";
+        private const string DEFAULT_CARD = @"@device:pnp:\\?\standin#capture#1|DorteRo Capture Card";
+        private const string PIP_BASE_DISPLAYNAME = @"@device:sw:{860BB310-5D01-11D0-BD3B-00A0C911CE86}\{680D5FEE-EA3B-4D5C-A668-4180FCBB510A}";
+        private const int CARD_WIDTH = 1920;
+        private const int CARD_HEIGHT = 1080;
+        private const int CARD_FPS = 60;
+        private const int FRAME_SCALE = 20;
+        // RECentral goes live by seeking a second before the whole seconds its bar shows
+        private const int LIVE_MARGIN_FRAMES = 2 * CARD_FPS;
+
         public string CurSingleDisplayName = string.Empty;
         public bool ChangeApModeIng;
         public bool bForceLiveEditRebuild;
@@ -83,6 +115,27 @@ namespace Controllayer
         private CControllayer()
         {
             FeatureParser = new CDeviceFeatureParser(this);
+
+            string strCards = Environment.GetEnvironmentVariable(CARDS_SETTING);
+            string[] arrCards = (string.IsNullOrWhiteSpace(strCards) ? DEFAULT_CARD : strCards).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < arrCards.Length && i < 2; i++)
+            {
+                string[] arrCard = arrCards[i].Split('|');
+                AVER_DEVICE_INFO info = new AVER_DEVICE_INFO();
+                info.strDisplayName = arrCard[0].Trim();
+                info.strDeviceName = arrCard.Length > 1 ? arrCard[1].Trim() : info.strDisplayName;
+                info.strDriverName = info.strDeviceName;
+                info.bIsAVerCapDevice = true;
+                m_dicDevice[info.strDisplayName] = new CDevice { objInfo = info, nCardIndex = i };
+            }
+            AVER_DEVICE_INFO infoBase = new AVER_DEVICE_INFO();
+            infoBase.strDisplayName = PIP_BASE_DISPLAYNAME;
+            infoBase.strDeviceName = ControllayerConstance.PIP_BASE_CAPTURE;
+            m_dicDevice[infoBase.strDisplayName] = new CDevice { objInfo = infoBase, nCardIndex = 0 };
+
+            Thread thrd = new Thread(RunCards);
+            thrd.IsBackground = true;
+            thrd.Start();
         }
 
         public static CControllayer Singleton
@@ -228,6 +281,20 @@ namespace Controllayer
             {
                 ePreState = _device.eState;
                 _device.eState = _eState;
+                if (ePreState == DeviceState.GRAPH_IDLE_STATE)
+                {
+                    _device.swGraph.Restart();
+                    _device.lFrames = 0;
+                }
+                if (!IsBuffering(_eState))
+                {
+                    _device.lBufferStart = -1;
+                }
+                else if (_device.lBufferStart < 0)
+                {
+                    _device.lBufferStart = _device.lFrames;
+                    _device.lBehind = 0;
+                }
                 if (_eState != DeviceState.RECORD_GRAPH_BUILD && _eState != DeviceState.STREMER_GRAPH_BUILD
                     && _eState != DeviceState.DEVICE_STATE_STREAM_RECORD && _device.fsOutput != null)
                 {
@@ -243,6 +310,22 @@ namespace Controllayer
             param.ePreState = ePreState;
             param.eNowState = _eState;
             CGraphEventManager.Singleton.PostEvent(CTRL_EVENT_ID.CTRL_EVENT_GRAPH_READY, param);
+        }
+
+        private static bool IsBuffering(DeviceState _eState)
+        {
+            switch (_eState)
+            {
+                case DeviceState.IGTV_SAVING:
+                case DeviceState.IGTV_EXPORTING:
+                case DeviceState.IGTV_SAVE_FINISHED:
+                case DeviceState.TIMESHIFTING:
+                case DeviceState.TIMESHIFT_PREVIEW:
+                case DeviceState.TIMESHIFT_EXPORTING:
+                    return true;
+                default:
+                    return false;
+            }
         }
 
         private void StartGraph(string _strDisplayName, CREG_USER_PROFILE _objProfile, DeviceState _eState)
@@ -269,20 +352,9 @@ namespace Controllayer
             FileStream fs = null;
             if (!string.IsNullOrEmpty(_strFileName))
             {
-                // RECentral names the file without its container; the layer records MP4.
-                string strFile = string.IsNullOrEmpty(_strPath) ? _strFileName : Path.Combine(_strPath, _strFileName);
-                if (string.IsNullOrEmpty(Path.GetExtension(strFile)))
-                    strFile += ".mp4";
-                try
-                {
-                    string strDir = Path.GetDirectoryName(Path.GetFullPath(strFile));
-                    Directory.CreateDirectory(strDir);
-                    fs = new FileStream(strFile, FileMode.Create, FileAccess.Write, FileShare.Read);
-                }
-                catch (Exception)
-                {
+                fs = CreateOutput(_strPath, _strFileName);
+                if (fs == null)
                     return false;
-                }
             }
             lock (m_objLock)
             {
@@ -297,7 +369,95 @@ namespace Controllayer
             return true;
         }
 
-        /// <summary>Hands the device bytes of its capture: they go to its recording (or stream dump), if any.</summary>
+        private static FileStream CreateOutput(string _strPath, string _strFileName)
+        {
+            // RECentral names the file without its container; the layer records MP4.
+            string strFile = string.IsNullOrEmpty(_strPath) ? _strFileName : Path.Combine(_strPath, _strFileName);
+            if (string.IsNullOrEmpty(Path.GetExtension(strFile)))
+                strFile += ".mp4";
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(strFile)));
+                return new FileStream(strFile, FileMode.Create, FileAccess.Write, FileShare.Read);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>Makes the running cards' frames, at their input's rate, and tells the length of their buffers each second.</summary>
+        private void RunCards()
+        {
+            while (true)
+            {
+                Thread.Sleep(1000 / CARD_FPS);
+                List<CDevice> listRunning;
+                lock (m_objLock)
+                {
+                    listRunning = m_dicDevice.Values.Where(x => x.nCardIndex >= 0 && x.eState != DeviceState.GRAPH_IDLE_STATE).ToList();
+                }
+                foreach (CDevice device in listRunning)
+                {
+                    while (true)
+                    {
+                        long lFrame;
+                        TIMESHIFT_EVENT_INFO info = null;
+                        lock (m_objLock)
+                        {
+                            if (device.eState == DeviceState.GRAPH_IDLE_STATE || device.lFrames >= (long)(device.swGraph.Elapsed.TotalSeconds * CARD_FPS))
+                                break;
+                            lFrame = device.lFrames - device.lBehind;
+                            device.lFrames++;
+                            if (device.lBufferStart >= 0 && device.lFrames % CARD_FPS == 0)
+                            {
+                                info = new TIMESHIFT_EVENT_INFO();
+                                info.strDisplayName = device.objInfo.strDisplayName;
+                                info.lDuration = FramesToTicks(device.lFrames - device.lBufferStart);
+                                info.lCurrentPos = FramesToTicks(device.lFrames - device.lBufferStart - device.lBehind);
+                                info.bIsTimeShiftMode = device.lBehind > 0;
+                            }
+                        }
+                        PushSample(device.objInfo.strDisplayName, MakeFrame(device.nCardIndex, lFrame));
+                        if (info != null)
+                            CGraphEventManager.Singleton.PostEvent(CTRL_EVENT_ID.CTRL_EVENT_TIMESHIFTINFO, info);
+                    }
+                }
+            }
+        }
+
+        private static long FramesToTicks(long _lFrames)
+        {
+            return _lFrames * TimeSpan.TicksPerSecond / CARD_FPS;
+        }
+
+        /// <summary>
+        /// A card's picture: eight colour bars (rows of 24-bit BGR pixels) that move a pixel a frame, to the right on the
+        /// first card and to the left on the second.
+        /// </summary>
+        private static byte[] MakeFrame(int _nCardIndex, long _lFrame)
+        {
+            const int nWidth = CARD_WIDTH / FRAME_SCALE;
+            const int nHeight = CARD_HEIGHT / FRAME_SCALE;
+            byte[][] arrBars =
+            {
+                new byte[] { 255, 255, 255 }, new byte[] { 0, 255, 255 }, new byte[] { 255, 255, 0 }, new byte[] { 0, 255, 0 },
+                new byte[] { 255, 0, 255 }, new byte[] { 0, 0, 255 }, new byte[] { 255, 0, 0 }, new byte[] { 0, 0, 0 },
+            };
+            long lShift = (_nCardIndex == 0 ? -_lFrame : _lFrame) % nWidth + nWidth;
+            byte[] arrFrame = new byte[nWidth * nHeight * 3];
+            for (int x = 0; x < nWidth; x++)
+            {
+                byte[] arrColor = arrBars[(int)((x + lShift) % nWidth) * arrBars.Length / nWidth];
+                for (int y = 0; y < nHeight; y++)
+                {
+                    Array.Copy(arrColor, 0, arrFrame, (y * nWidth + x) * 3, 3);
+                }
+            }
+            return arrFrame;
+        }
+
+        /// <summary>Hands the device a frame of its capture: it goes to its recording (or stream dump), if any.</summary>
         public bool PushSample(string _strDisplayName, byte[] _arrData)
         {
             CDevice device = GetDevice(_strDisplayName);
@@ -314,20 +474,41 @@ namespace Controllayer
             return true;
         }
 
+        /// <summary>Writes the frame the current device (else a running one) shows as a picture of the card's input size.</summary>
         private bool Snapshot(SNAPSHOT_PARAM _param)
         {
             byte[] arrData = null;
             lock (m_objLock)
             {
-                CDevice device = m_dicDevice.Values.FirstOrDefault(x => x.arrLastSample != null && x.eState != DeviceState.GRAPH_IDLE_STATE);
+                CDevice device = GetDevice(CurSingleDisplayName);
+                if (device == null || device.arrLastSample == null || device.eState == DeviceState.GRAPH_IDLE_STATE)
+                    device = m_dicDevice.Values.FirstOrDefault(x => x.arrLastSample != null && x.eState != DeviceState.GRAPH_IDLE_STATE);
                 if (device != null)
                     arrData = device.arrLastSample;
             }
             if (arrData == null || _param == null || string.IsNullOrEmpty(_param.strFileName))
                 return false;
+            const int nWidth = CARD_WIDTH / FRAME_SCALE;
+            const int nHeight = CARD_HEIGHT / FRAME_SCALE;
             try
             {
-                File.WriteAllBytes(_param.strFileName, arrData);
+                using (System.Drawing.Bitmap bmpFrame = new System.Drawing.Bitmap(nWidth, nHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+                using (System.Drawing.Bitmap bmpPicture = new System.Drawing.Bitmap(CARD_WIDTH, CARD_HEIGHT))
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bmpPicture))
+                {
+                    System.Drawing.Imaging.BitmapData data = bmpFrame.LockBits(new System.Drawing.Rectangle(0, 0, nWidth, nHeight),
+                        System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                    for (int y = 0; y < nHeight; y++)
+                    {
+                        System.Runtime.InteropServices.Marshal.Copy(arrData, y * nWidth * 3, data.Scan0 + y * data.Stride, nWidth * 3);
+                    }
+                    bmpFrame.UnlockBits(data);
+                    graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
+                    graphics.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Half;
+                    graphics.DrawImage(bmpFrame, 0, 0, CARD_WIDTH, CARD_HEIGHT);
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_param.strFileName)));
+                    bmpPicture.Save(_param.strFileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                }
             }
             catch (Exception)
             {
@@ -338,15 +519,31 @@ namespace Controllayer
 
         private void PostVideoInfo(CDevice _device)
         {
-            VIDEO_INFO videoInfo = GetVideoInfo(_device);
+            VIDEO_INFO videoInfo = GetSourceInfo(_device);
             if (videoInfo == null)
                 return;
             INPUTE_INFO inputInfo = new INPUTE_INFO();
             inputInfo.videoInfo = videoInfo;
             inputInfo.audioInfo = new AUDIO_INFO();
+            inputInfo.audioInfo.nChannels = _device.nCardIndex >= 0 ? 2 : 0;
             Dictionary<string, INPUTE_INFO> dicInfo = new Dictionary<string, INPUTE_INFO>();
             dicInfo.Add(_device.objInfo.strDisplayName, inputInfo);
             CGraphEventManager.Singleton.PostEvent(CTRL_EVENT_ID.CTRL_EVENT_UPDATEINFO, dicInfo);
+        }
+
+        /// <summary>What a running device's input carries: a card's 1920x1080 60 fps signal, else the video of its graph.</summary>
+        private VIDEO_INFO GetSourceInfo(CDevice _device)
+        {
+            VIDEO_INFO info = GetVideoInfo(_device);
+            if (_device.nCardIndex < 0 || _device.eState == DeviceState.GRAPH_IDLE_STATE)
+                return info;
+            info = info ?? new VIDEO_INFO();
+            info.lWidth = CARD_WIDTH;
+            info.lHeight = CARD_HEIGHT;
+            info.lFrameRate = CARD_FPS;
+            info.bProgressive = true;
+            info.lSignalStatus = (int)REGISTRY.CONSTANCES.VG4K2_SIGNAL_STATE.SIGNAL_NORMAL;
+            return info;
         }
 
         /// <summary>The video a running graph delivers: the resolution and rate of its profile.</summary>
@@ -456,7 +653,6 @@ namespace Controllayer
                         return true;
                     }
                 case CTRL_CMD.CTRL_CMD_RECORD:
-                case CTRL_CMD.START_RECORD:
                     {
                         RECORD_PARAM param = _objParam as RECORD_PARAM;
                         if (param == null)
@@ -472,7 +668,6 @@ namespace Controllayer
                         return StartOutput(param.strDisplayName, param.objUserProfile, param.strPath, param.strFileName, DeviceState.RECORD_GRAPH_BUILD);
                     }
                 case CTRL_CMD.CTRL_CMD_STREAM:
-                case CTRL_CMD.CMD_START_STREAM:
                     {
                         STREAM_PARAM param = _objParam as STREAM_PARAM;
                         if (param == null)
@@ -497,6 +692,17 @@ namespace Controllayer
                         StartGraph(param.strDisplayName, param.objUserProfile, DeviceState.IGTV_SAVING);
                         return true;
                     }
+                case CTRL_CMD.CTRL_CMD_GENERATE_INSTANT_HIGHLIGHT:
+                    {
+                        // the time-shift (instant highlight) buffer starts with the preview
+                        PREVIEW_PARAM param = _objParam as PREVIEW_PARAM;
+                        if (param == null || GetDevice(param.strDisplayName) == null)
+                            return false;
+                        StartGraph(param.strDisplayName, param.objUserProfile, DeviceState.TIMESHIFT_PREVIEW);
+                        return true;
+                    }
+                case CTRL_CMD.CTRL_CMD_LIVE_EDITOR:
+                    return LiveEdit(_objParam as RECORD_PARAM);
                 case CTRL_CMD.COMMAND_TIMESHIFT:
                 case CTRL_CMD.COMMAND_LIVEEDIT:
                     {
@@ -547,6 +753,25 @@ namespace Controllayer
                     }
                 case CTRL_CMD.COMMAND_SET_CURPOS:
                 case CTRL_CMD.CUREENT_POSITION:
+                    return SetEach(_objParam as Dictionary<string, long>, Seek);
+                case CTRL_CMD.VIDEO_INPUT:
+                case CTRL_CMD.SET_VIDEO_INPUT_TYPE:
+                case CTRL_CMD.SET_SIGNAL_SCREEN_MODE:
+                    return SetEach(_objParam as Dictionary<string, int>, (device, value) => device.nVideoInput = value);
+                case CTRL_CMD.DD_HDMI_COLOR_RANGE:
+                    return SetEach(_objParam as Dictionary<string, int>, (device, value) => device.nColorRange = value);
+                case CTRL_CMD.PROCESS_LED_STATUS:
+                case CTRL_CMD.SET_LED_STATUS:
+                case CTRL_CMD.SET_GRAPH_STOP_AND_RUN:
+                    // An LED status for the cards (the switch between single and multi-source mode shows one; RECentral
+                    // runs the graphs again itself): the stand-in cards have no LED to light.
+                    return _objParam is AVLED_STATUS;
+                case CTRL_CMD.CAMERA_SET_CHANGE_TRIGGER_AUDIO:
+                    // a camera's audio follows the default recording device: nothing is captured here
+                    return GetDevice(_objParam as string) != null;
+                case CTRL_CMD.UPDATE_MIC_CLIPPING_INFO:
+                    // the clipping watch of a microphone is reset; the stand-in's devices carry no sound
+                    return true;
                 case CTRL_CMD.COMMAND_SET_CANCEL_COMPLETE:
                 case CTRL_CMD.COMMAND_SET_CANCEL_DISPLAY_CHANGE:
                 case CTRL_CMD.COMMAND_GET_RESET_BUFFER_EVENT:
@@ -583,7 +808,71 @@ namespace Controllayer
                 case CTRL_CMD.PIP_IS_AVER_DEVICE:
                     return GetEach(_objParam as Dictionary<string, bool>, device => device.bMute);
                 case CTRL_CMD.CTRL_CMD_GET_AUDIO_STATE:
+                case CTRL_CMD.AUDIO_VOLUME:
                     return GetEach(_objParam as Dictionary<string, int>, device => device.nAudioVol);
+                case CTRL_CMD.AUDIO_GET_STRENGTH:
+                    // the stand-in's devices carry no sound: their level is that of silence
+                    return GetEach(_objParam as Dictionary<string, int>, device => 0);
+                case CTRL_CMD.CTRL_CMD_GET_AUDIO_VOLUME_RANGE:
+                    {
+                        // the volumes the layer keeps (CTRL_CMD_SET_AUDIO_STATE) are percentages
+                        AV_AUDIO_VOLUME_RANGE param = _objParam as AV_AUDIO_VOLUME_RANGE;
+                        if (param == null || GetDevice(param.strDisplayName) == null)
+                            return false;
+                        param.lMin = 0;
+                        param.lMax = 100;
+                        return true;
+                    }
+                case CTRL_CMD.GET_EXVOLUME_LIST:
+                    return FillList(_objParam as List<string>, GetDeviceInfoList().Where(x => x.bIsAudioCapDevice).Select(x => x.strDisplayName));
+                case CTRL_CMD.GET_RECORD_PROGRESS:
+                    return GetEach(_objParam as Dictionary<string, uint>, device => device.unExportProgress);
+                case CTRL_CMD.CMD_GET_QUALITY:
+                case CTRL_CMD.GET_QUALITY_PARAM:
+                case CTRL_CMD.RECORD_GET_QUALITY_PARAM:
+                case CTRL_CMD.Service_GET_RECOMMAND_QUALITY:
+                    return GetQuality(_objParam as QUALITY_PARAM);
+                case CTRL_CMD.GET_STREAM_QUALITY:
+                    return GetStreamQuality(_objParam as STREAM_QUALITY_PARAM);
+                case CTRL_CMD.CMD_GET_DECODE_SUPPORT:
+                case CTRL_CMD.GET_SUPPORT:
+                case CTRL_CMD.GET_SUPPORTED_PARAM:
+                case CTRL_CMD.GET_SUPPORT_PARAM:
+                case CTRL_CMD.GET_SUPPORT_VALUES:
+                case CTRL_CMD.GET_SYSTEM_SUPPORT_PARAM:
+                case CTRL_CMD.SERVICE_GET_DEVICE_SUPPORT_PARAM:
+                    {
+                        SUPPORT_PARAM param = _objParam as SUPPORT_PARAM;
+                        if (param == null || !IsCard(param.strDisplayName))
+                            return false;
+                        param.ResolutionFpsSupportList = GetResolutionFpsList();
+                        param.ProfileResolutionFpsSupportList = GetResolutionFpsList();
+                        return true;
+                    }
+                case CTRL_CMD.GET_STREAM_SUPPORT_PARAM:
+                case CTRL_CMD.STREAM_SUPPORT_FORMAT:
+                case CTRL_CMD.Service_GET_STREAM_DEVICE_SUPPORT_PARAM:
+                    {
+                        STREAM_SUPPORT_PARAM param = _objParam as STREAM_SUPPORT_PARAM;
+                        if (param == null || !IsCard(param.strDisplayName))
+                            return false;
+                        param.ResolutionFpsSupportList = GetResolutionFpsList();
+                        return true;
+                    }
+                case CTRL_CMD.GET_STREAM_OAUTH_PARAM:
+                    {
+                        // Only a custom RTMP server is reached without signing in to a site: its stream is the address
+                        // (the account) and the key (the password) the user gave.
+                        STREAM_OAUTH_PARAM param = _objParam as STREAM_OAUTH_PARAM;
+                        if (param == null || param.eServiceName != STREAM_SERVICE.CUSTOM_RTMP || string.IsNullOrEmpty(param.strUserName))
+                            return false;
+                        StreamPlug.STREAM_LIB_STREAM_INFO info = new StreamPlug.STREAM_LIB_STREAM_INFO();
+                        info.strUrl = param.strUserName;
+                        info.strStreamKey = param.strUserPassword;
+                        param.listUstreamInfo.Clear();
+                        param.listUstreamInfo.Add(info);
+                        return true;
+                    }
                 case CTRL_CMD.IS_USED_DESKTOP_AUDIO:
                     lock (m_objLock)
                     {
@@ -636,6 +925,181 @@ namespace Controllayer
                     return false;
             }
         }
+
+        #endregion
+
+        #region Qualities and live editing of the stand-in cards
+
+        private bool IsCard(string _strDisplayName)
+        {
+            CDevice device = GetDevice(_strDisplayName);
+            return device != null && device.nCardIndex >= 0;
+        }
+
+        /// <summary>A profile of the given size and rate, its bitrate in proportion to the pixels a second (12 Mbps for the card's input).</summary>
+        private static CREG_USER_PROFILE MakeProfile(int _nWidth, int _nHeight, int _nFps)
+        {
+            CREG_USER_PROFILE profile = new CREG_USER_PROFILE(false);
+            profile.strResolution = string.Format("{0}x{1}", _nWidth, _nHeight);
+            profile.nFPS = _nFps;
+            profile.nVideoBitrate = (int)(12000L * _nWidth * _nHeight * _nFps / ((long)CARD_WIDTH * CARD_HEIGHT * CARD_FPS));
+            profile.nVideoGOP = 2 * _nFps;
+            return profile;
+        }
+
+        /// <summary>The record qualities of a card: its input, the input at half its rate, and two thirds of its size at half its rate.</summary>
+        private bool GetQuality(QUALITY_PARAM _param)
+        {
+            if (_param == null || !IsCard(_param.strDisplayName))
+                return false;
+            _param.objHighQuality = MakeProfile(CARD_WIDTH, CARD_HEIGHT, CARD_FPS);
+            _param.objMidQuality = MakeProfile(CARD_WIDTH, CARD_HEIGHT, CARD_FPS / 2);
+            _param.objLowQuality = MakeProfile(CARD_WIDTH * 2 / 3, CARD_HEIGHT * 2 / 3, CARD_FPS / 2);
+            return true;
+        }
+
+        /// <summary>The stream quality of a level on a card: high is its input, normal and middle two thirds of it, low a third, those at half its rate.</summary>
+        private bool GetStreamQuality(STREAM_QUALITY_PARAM _param)
+        {
+            if (_param == null || !IsCard(_param.strDisplayName))
+                return false;
+            switch (_param.eReqLv)
+            {
+                case STREAM_QUALITY.STREAM_QUALITY_HIGH:
+                    _param.objRetQuality = MakeProfile(CARD_WIDTH, CARD_HEIGHT, CARD_FPS);
+                    break;
+                case STREAM_QUALITY.NORMAL:
+                case STREAM_QUALITY.STREAM_QUALITY_MID:
+                    _param.objRetQuality = MakeProfile(CARD_WIDTH * 2 / 3, CARD_HEIGHT * 2 / 3, CARD_FPS / 2);
+                    break;
+                case STREAM_QUALITY.STREAM_QUALITY_LOW:
+                    _param.objRetQuality = MakeProfile(CARD_WIDTH / 3, CARD_HEIGHT / 3, CARD_FPS / 2);
+                    break;
+                default:
+                    // a self-defined quality is the user's
+                    return false;
+            }
+            _param.objRetQuality.eStreamService = _param.eServiceName;
+            _param.objRetQuality.eStreamQuality = _param.eReqLv;
+            return true;
+        }
+
+        /// <summary>What a card delivers: its input's size, two thirds and a third of it, each at its rate and half of it.</summary>
+        private static List<sResolutionFps> GetResolutionFpsList()
+        {
+            List<sResolutionFps> list = new List<sResolutionFps>();
+            for (int nThirds = 3; nThirds > 0; nThirds--)
+            {
+                sResolutionFps item = new sResolutionFps();
+                item.unWidth = (uint)(CARD_WIDTH * nThirds / 3);
+                item.unHeight = (uint)(CARD_HEIGHT * nThirds / 3);
+                item.nResolutionSize = item.unWidth * item.unHeight;
+                item.strResolution = string.Format("{0}x{1}", item.unWidth, item.unHeight);
+                item.strResolution_Oppsite = string.Format("{0}x{1}", item.unHeight, item.unWidth);
+                item.nFpsList.Add(CARD_FPS);
+                item.nFpsList.Add(CARD_FPS / 2);
+                list.Add(item);
+            }
+            return list;
+        }
+
+        /// <summary>Shows the buffer at a position (ticks from its start); near its end the device shows live.</summary>
+        private static void Seek(CDevice _device, long _lTicks)
+        {
+            if (_device.lBufferStart < 0)
+                return;
+            long lBuffered = _device.lFrames - _device.lBufferStart;
+            long lBehind = lBuffered - Math.Max(0, _lTicks) * CARD_FPS / TimeSpan.TicksPerSecond;
+            _device.lBehind = lBehind < LIVE_MARGIN_FRAMES ? 0 : Math.Min(lBehind, lBuffered);
+        }
+
+        /// <summary>
+        /// Live editing: the buffer runs (IGTV_SAVING), and an export that runs stops (a stop is asked with the mode -1). A
+        /// parameter with parts to export writes the frames of those parts of the buffer into one file (IGTV_EXPORTING,
+        /// then IGTV_SAVE_FINISHED and CTRL_EVENT_LIVEEDIT_EXPORT_FINISH).
+        /// </summary>
+        private bool LiveEdit(RECORD_PARAM _param)
+        {
+            CDevice device = _param == null ? null : GetDevice(_param.strDisplayName);
+            if (device == null)
+                return false;
+            List<KeyValuePair<TimeSpan, TimeSpan>> listParts = _param.objLiveEditParam == null ? null : _param.objLiveEditParam.listExport;
+            if (listParts == null || listParts.Count == 0)
+            {
+                lock (m_objLock)
+                {
+                    device.bExportCancel = true;
+                    if (bForceLiveEditRebuild)
+                    {
+                        device.lBufferStart = -1;
+                        bForceLiveEditRebuild = false;
+                    }
+                    if (_param.objUserProfile != null)
+                        device.objProfile = _param.objUserProfile;
+                }
+                SetState(device, DeviceState.IGTV_SAVING);
+                PostVideoInfo(device);
+                return true;
+            }
+
+            long lBufferStart;
+            lock (m_objLock)
+            {
+                lBufferStart = device.lBufferStart;
+            }
+            FileStream fs = lBufferStart < 0 || device.nCardIndex < 0 ? null : CreateOutput(_param.strPath, _param.strFileName);
+            if (fs == null)
+                return false;
+            lock (m_objLock)
+            {
+                device.bExportCancel = false;
+                device.unExportProgress = 0;
+            }
+            SetState(device, DeviceState.IGTV_EXPORTING);
+            List<KeyValuePair<TimeSpan, TimeSpan>> listCopy = new List<KeyValuePair<TimeSpan, TimeSpan>>(listParts);
+            Thread thrd = new Thread(() => Export(device, fs, lBufferStart, listCopy));
+            thrd.IsBackground = true;
+            thrd.Start();
+            return true;
+        }
+
+        private void Export(CDevice _device, FileStream _fs, long _lBufferStart, List<KeyValuePair<TimeSpan, TimeSpan>> _listParts)
+        {
+            long lTotal = Math.Max(1, _listParts.Sum(x => Math.Max(0, TicksToFrames(x.Value.Ticks) - TicksToFrames(x.Key.Ticks))));
+            long lDone = 0;
+            using (_fs)
+            {
+                foreach (KeyValuePair<TimeSpan, TimeSpan> part in _listParts)
+                {
+                    for (long lFrame = TicksToFrames(part.Key.Ticks); lFrame < TicksToFrames(part.Value.Ticks); lFrame++)
+                    {
+                        byte[] arrFrame = MakeFrame(_device.nCardIndex, _lBufferStart + lFrame);
+                        _fs.Write(arrFrame, 0, arrFrame.Length);
+                        lock (m_objLock)
+                        {
+                            if (_device.bExportCancel)
+                                return;
+                            _device.unExportProgress = (uint)(++lDone * 100 / lTotal);
+                        }
+                    }
+                }
+            }
+            lock (m_objLock)
+            {
+                _device.unExportProgress = 100;
+            }
+            SetState(_device, DeviceState.IGTV_SAVE_FINISHED);
+            CGraphEventManager.Singleton.PostEvent(CTRL_EVENT_ID.CTRL_EVENT_LIVEEDIT_EXPORT_FINISH, _device.objInfo.strDisplayName);
+        }
+
+        private static long TicksToFrames(long _lTicks)
+        {
+            return _lTicks * CARD_FPS / TimeSpan.TicksPerSecond;
+        }
+
+        #endregion
+
+        #region Helpers of the commands
 
         private static bool FillList<T>(List<T> _list, IEnumerable<T> _items)
         {
@@ -790,11 +1254,11 @@ namespace Controllayer
             return SetSetting(_strDisplayName, d => d.unDeviceHdrMaxLuminance = _unLuminance);
         }
 
-        /// <summary>Width, height and rate of a device's running graph.</summary>
+        /// <summary>Width and height of a running device's input (GetSourceInfo).</summary>
         public bool GetVideoSourceInfo(string _strDisplayName, ref int _nWidth, ref int _nHeight)
         {
             CDevice device = GetDevice(_strDisplayName);
-            VIDEO_INFO info = device == null ? null : GetVideoInfo(device);
+            VIDEO_INFO info = device == null ? null : GetSourceInfo(device);
             if (info == null)
                 return false;
             _nWidth = info.lWidth;
@@ -802,11 +1266,11 @@ namespace Controllayer
             return true;
         }
 
-        /// <summary>The running graph's video as "WIDTHxHEIGHT@FPSp".</summary>
+        /// <summary>A running device's input as "WIDTHxHEIGHT@FPSp".</summary>
         public bool GetVideoSourceInfo(string _strDisplayName, ref string _strVideoInfo)
         {
             CDevice device = GetDevice(_strDisplayName);
-            VIDEO_INFO info = device == null ? null : GetVideoInfo(device);
+            VIDEO_INFO info = device == null ? null : GetSourceInfo(device);
             if (info == null)
                 return false;
             _strVideoInfo = string.Format("{0}x{1}@{2}p", info.lWidth, info.lHeight, info.lFrameRate);

@@ -21,9 +21,7 @@ namespace Controllayer
         CTRL_CMD_SET_MUTE,
         CTRL_CMD_TEMP_SETMUTE_AVER_UVC_DEVICE,
         CTRL_CMD_TANSWER_AUD_AND_VID,
-        CMD_START_STREAM,
         CMD_START_STREAM_PREVIEW,
-        START_RECORD,
         VIDEO_AUDIO_PREVIEW,
         PREVIEW_ONSET,
         SETEVRWINDOW,
@@ -113,6 +111,9 @@ namespace Controllayer
         COMMAND_SET_LED_INFO,
         PROCESS_LED_STATUS,
         SET_LED_STATUS,
+        // RECentral sends these for CTRL_CMD_STREAM and CTRL_CMD_RECORD and keys the step after them to those
+        CMD_START_STREAM = CTRL_CMD_STREAM,
+        START_RECORD = CTRL_CMD_RECORD,
     }
 
     /// <summary>Events that CGraphEventManager raises; one event stands under each of its names.</summary>
@@ -164,7 +165,6 @@ namespace Controllayer
     public enum DeviceState
     {
         GRAPH_IDLE_STATE = 0,
-        IDLE_STATE = GRAPH_IDLE_STATE,
         Idle = GRAPH_IDLE_STATE,
         None = GRAPH_IDLE_STATE,
         NONE = GRAPH_IDLE_STATE,
@@ -197,12 +197,17 @@ namespace Controllayer
         DeviceStateStreaming = STREMER_GRAPH_BUILD,
         REC_BROADCAST_START = STREMER_GRAPH_BUILD,
         DISPLAYING_PREVIEW_STREAM = STREMER_GRAPH_BUILD,
+        // the stream button stops a stream that runs in these (the capture page's and the video window's names)
+        IDLE_STATE = STREMER_GRAPH_BUILD,
+        LIVE = STREMER_GRAPH_BUILD,
 
         // preview of the streaming graph
         IGTV_STREAMMING = 4,
         STREAM_PREVIEWING = IGTV_STREAMMING,
         StreamPreview = IGTV_STREAMMING,
         DEVICE_STATE_STREAM_PREVIEW = IGTV_STREAMMING,
+        // the capture page's stream button starts the stream from here
+        REC_GENERAL = IGTV_STREAMMING,
 
         // recording and streaming at once
         DEVICE_STATE_STREAM_RECORD = 5,
@@ -257,7 +262,6 @@ namespace Controllayer
         INIT,
         InstantHighlightRecord,
         InstantReplayRecording,
-        LIVE,
         LOCAL_PLAY,
         MediaListRefreshing,
         MediaListWarning,
@@ -266,7 +270,6 @@ namespace Controllayer
         OntimerTakePic,
         PIPMode_Recording,
         PLAY,
-        REC_GENERAL,
         REC_GENERAL_EX,
         REC_STREAMING_EX1,
         RECORDING_PAUSED,

@@ -115,7 +115,7 @@ namespace Controllayer
         public string strTagName = string.Empty;
         public string strMicName = string.Empty;
         public CREG_USER_PROFILE objUserProfile;
-        public LIVE_EDIT_PARAM objLiveEditParam;
+        public LIVE_EDIT_PARAM objLiveEditParam = new LIVE_EDIT_PARAM();
         public DTVCAP_PRCSINFO objPrcInfo;
         public RECT objScreenCapRect;
         public bool bIsScreenCapture;
