@@ -203,7 +203,7 @@ namespace Tests
             // a new card: its quality from DefaultQuality, the rest the defaults
             reg.SetDefaultQuality(Card, 2);
             CREG_DEVICE_INFO info = reg.GetRegDeviceInfo(Card);
-            Assert.Equal(GARVIDEX_DEVICE_QUALITY.High_Quality, info.eQuality);
+            Assert.Equal(GARVIDEX_DEVICE_QUALITY.Low_Quality, info.eQuality);
             Assert.Equal(0, info.nQualityIndex);
             Assert.False(info.bMicEnable);
             Assert.Equal("", info.strRecordProfile);
@@ -220,7 +220,7 @@ namespace Tests
             reg.SaveRegDeviceInfo(Card, REG_DEVICEINFO_ATTRIBUTE.STREAM_PROFILE, "fb");
             reg.SetDefaultRecordQuality(Card, 4);
             info = reg.GetRegDeviceInfo(Card);
-            Assert.Equal(GARVIDEX_DEVICE_QUALITY.Low_Quality, info.eQuality);
+            Assert.Equal(GARVIDEX_DEVICE_QUALITY.High_Quality, info.eQuality);
             Assert.Equal(4, info.nQualityIndex);
             Assert.True(info.bMicEnable);
             Assert.Equal("Headset", info.strMicName);

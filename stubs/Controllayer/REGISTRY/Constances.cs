@@ -5,12 +5,13 @@ using System.ComponentModel;
 
 namespace Controllayer.REGISTRY.CONSTANCES
 {
+    /// <summary>Record qualities; RECentral takes 0 as the layer's high quality profile, 1 medium, 2 low, more self-defined.</summary>
     public enum GARVIDEX_DEVICE_QUALITY
     {
-        Low_Quality = 0,
-        Medium_Quality = 1,
-        High_Quality = 2,
+        High_Quality = 0,
         ENUM_DQ_HIGH = High_Quality,
+        Medium_Quality = 1,
+        Low_Quality = 2,
     }
 
     public enum GARVIDEX_DEVICE_BACKUP_QUALITY
