@@ -47,6 +47,15 @@ using RECentral.WebSocketManager;
                     DeviceState ePreDeviceState = devObjFromEvent.ePreState;       // previous device state
 
                     InfoTracker.CAVerDebug.Log("[Robin ] OnGraphIsReady + dev = {0}", devObjFromEvent.strDisplayName);
+                    DeviceInfoViewModel vmEventDevice = CRecMain.Singleton.DeviceManager.GetDevInfoViewModel(strDisplayName);
+                    if (null == vmEventDevice && (String.Compare(strDisplayName, CRecMain.Singleton.DeviceManager.PipDevDisplayName) == 0))
+                    {
+                        vmEventDevice = CRecMain.Singleton.DeviceManager.GetPIPDevInfoViewModel();
+                    }
+                    if (null != vmEventDevice)
+                    {
+                        vmEventDevice.DeviceState = eNowDeviceState;
+                    }
                     #region Send Webservice Message for Device State Change
                     if (ePreDeviceState != DeviceState.RECORD_GRAPH_BUILD && eNowDeviceState == DeviceState.RECORD_GRAPH_BUILD)
                     {

@@ -198,6 +198,11 @@ namespace RECentral
             {
                 vmAudioMixer.ReloadAudioMixerItems();
             }
+            if (bChanged)
+            {
+                // the main device is the other one now (the scenes' base capture, or the current device): its graph runs
+                DeviceManager.ActiveDevice();
+            }
         }
 
         /// <summary>Takes the PIP mode again from the registry (an imported configuration may have changed it).</summary>

@@ -77,6 +77,7 @@ using String = System.String;
 
                     cbLiveEditing3.DataContext = vmMainDeviceInfo;
                     cbFlashBackSwitch.DataContext = vmMainDeviceInfo;
+                    tcRecAir.DataContext = vmMainDeviceInfo;
                     
                 }
 

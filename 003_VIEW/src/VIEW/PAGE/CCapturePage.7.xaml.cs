@@ -23,9 +23,9 @@ namespace VIEW.PAGE
                 return;
 
             InfoTracker.CAVerDebug.Log("+");
-            this.DataContext = ViewModel;
-
+            // the buttons bind ViewModel.ButtonClickCommand, which InitUIBinding makes
             InitUIBinding();
+            this.DataContext = ViewModel;
             RegCtrlerEvent();
             RegAPEvent();
             InitPreiviewWindow();
