@@ -17,8 +17,6 @@ namespace CefSharp.Wpf
         public IDisplayHandler DisplayHandler { get; set; }
         public ILifeSpanHandler LifeSpanHandler { get; set; }
 
-        public string Title { get; private set; }
-
         public string Address
         {
             get { return m_strAddress; }
@@ -31,17 +29,11 @@ namespace CefSharp.Wpf
             }
         }
 
-        public IBrowser GetBrowser()
-        {
-            return m_browser;
-        }
-
         private void OnNavigated(string strAddress)
         {
             DisplayHandler?.OnAddressChanged(this, new AddressChangedEventArgs(m_browser, strAddress));
             DisplayHandler?.OnTitleChanged(this, new TitleChangedEventArgs(m_browser, strAddress));
-            // no request is made, so the load carries no HTTP status
-            LoadHandler?.OnFrameLoadEnd(this, new FrameLoadEndEventArgs(m_browser, new MainFrame(strAddress), 0));
+            LoadHandler?.OnFrameLoadEnd(this, new FrameLoadEndEventArgs(m_browser, new MainFrame(strAddress)));
         }
 
         private class StandInBrowser : IBrowser { }
@@ -54,7 +46,6 @@ namespace CefSharp.Wpf
             }
 
             public string Url { get; private set; }
-            public bool IsMain { get { return true; } }
         }
     }
 }

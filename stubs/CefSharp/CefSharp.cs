@@ -7,27 +7,12 @@ using System.Threading.Tasks;
 
 namespace CefSharp
 {
-    public class CefSettings
-    {
-        public string Locale { get; set; }
-    }
-
     public static class Cef
     {
         private static readonly CookieManager s_cookieManager = new CookieManager();
 
+        // Nothing here starts Chromium: it is a renderer, not rebuilt.
         public static bool IsInitialized { get; private set; }
-
-        public static CefSettings Settings { get; private set; }
-
-        public static bool Initialize(CefSettings settings)
-        {
-            if (IsInitialized)
-                return false;
-            Settings = settings;
-            IsInitialized = true;
-            return true;
-        }
 
         public static ICookieManager GetGlobalCookieManager()
         {
@@ -54,7 +39,6 @@ namespace CefSharp
     public interface IFrame
     {
         string Url { get; }
-        bool IsMain { get; }
     }
 
     public interface IPopupFeatures { }
@@ -81,11 +65,9 @@ namespace CefSharp
     public interface IWebBrowser
     {
         string Address { get; }
-        string Title { get; }
         ILoadHandler LoadHandler { get; set; }
         IDisplayHandler DisplayHandler { get; set; }
         ILifeSpanHandler LifeSpanHandler { get; set; }
-        IBrowser GetBrowser();
     }
 
     public interface ILoadHandler
@@ -130,18 +112,16 @@ namespace CefSharp
 
     public class FrameLoadEndEventArgs : EventArgs
     {
-        public FrameLoadEndEventArgs(IBrowser browser, IFrame frame, int httpStatusCode)
+        public FrameLoadEndEventArgs(IBrowser browser, IFrame frame)
         {
             Browser = browser;
             Frame = frame;
             Url = frame != null ? frame.Url : null;
-            HttpStatusCode = httpStatusCode;
         }
 
         public IBrowser Browser { get; private set; }
         public IFrame Frame { get; private set; }
         public string Url { get; private set; }
-        public int HttpStatusCode { get; private set; }
     }
 
     public static class WebBrowserExtensions

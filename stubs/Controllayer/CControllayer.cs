@@ -53,9 +53,6 @@ namespace Controllayer
             public bool? bEnable4kp144;
             public uint? unHdrMaxLuminance;
             public uint? unDeviceHdrMaxLuminance;
-            public EVR_SWITCH_MODE eEvrMode;
-            public int[] arrPtz;
-            public bool bLedLoading;
             // playback of a video file
             public StateParam.DeviceAction ePlaybackAction = StateParam.DeviceAction.STATE_PAUSE;
             public double dPosition;
@@ -72,8 +69,6 @@ namespace Controllayer
             public long lBehind;
             public uint unExportProgress;
             public bool bExportCancel;
-            public int nVideoInput;
-            public int nColorRange;
         }
 
         /// <summary>The streaming-service account server the layer signs in through (none is reachable here).</summary>
@@ -720,17 +715,17 @@ namespace Controllayer
                         return param != null && GetDevice(param.strDisplayName) != null;
                     }
                 case CTRL_CMD.SWITCH_EVR_WINDOW:
-                    return SetEach(_objParam as Dictionary<string, EVR_SWITCH_MODE>, (device, value) => device.eEvrMode = value);
+                    // nothing is rendered here: a known device takes any renderer
+                    return SetEach(_objParam as Dictionary<string, EVR_SWITCH_MODE>, (device, value) => { });
                 case CTRL_CMD.REPAINT_EVR_VIDEO:
                     // nothing is rendered here: a known device has nothing to repaint
                     return GetDevice(_objParam as string) != null;
                 case CTRL_CMD.SET_PTZ_PARAMETER:
-                    return SetEach(_objParam as Dictionary<string, int[]>, (device, value) => device.arrPtz = value);
+                    // the picture is not cropped or zoomed here
+                    return SetEach(_objParam as Dictionary<string, int[]>, (device, value) => { });
                 case CTRL_CMD.COMMAND_SET_LED_INFO:
-                    {
-                        LED_STATUS_PARAM param = _objParam as LED_STATUS_PARAM;
-                        return SetSetting(param?.strDisplayName, device => device.bLedLoading = param.bLoading);
-                    }
+                    // the cards have no LED
+                    return GetDevice((_objParam as LED_STATUS_PARAM)?.strDisplayName) != null;
                 case CTRL_CMD.CTRL_CMD_CAPTURE_IMAGE:
                     return Snapshot(_objParam as SNAPSHOT_PARAM);
                 case CTRL_CMD.COMMAND_MUTE:
@@ -757,9 +752,9 @@ namespace Controllayer
                 case CTRL_CMD.VIDEO_INPUT:
                 case CTRL_CMD.SET_VIDEO_INPUT_TYPE:
                 case CTRL_CMD.SET_SIGNAL_SCREEN_MODE:
-                    return SetEach(_objParam as Dictionary<string, int>, (device, value) => device.nVideoInput = value);
                 case CTRL_CMD.DD_HDMI_COLOR_RANGE:
-                    return SetEach(_objParam as Dictionary<string, int>, (device, value) => device.nColorRange = value);
+                    // a card has one input, and its picture is made here, so input, screen mode and colour range change nothing
+                    return SetEach(_objParam as Dictionary<string, int>, (device, value) => { });
                 case CTRL_CMD.PROCESS_LED_STATUS:
                 case CTRL_CMD.SET_LED_STATUS:
                 case CTRL_CMD.SET_GRAPH_STOP_AND_RUN:

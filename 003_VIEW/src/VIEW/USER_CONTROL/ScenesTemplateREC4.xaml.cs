@@ -15,7 +15,6 @@ namespace VIEW.USER_CONTROL
     {
         internal CSceneTemplateModel m_vmSceneTemplate = new CSceneTemplateModel();
         private bool m_bCanResize = true;
-        private bool m_bDeleteBtnEnable = true;
 
         public ScenesTemplateREC4(int _nSTIndex)
         {
@@ -73,12 +72,6 @@ namespace VIEW.USER_CONTROL
         {
             get { return m_bCanResize; }
             set { m_bCanResize = value; }
-        }
-
-        /// <summary>Whether the scene may be deleted (not when it is the only one).</summary>
-        public bool DeleteBtnEnable
-        {
-            get { return m_bDeleteBtnEnable; }
         }
         #endregion
 
@@ -298,7 +291,7 @@ namespace VIEW.USER_CONTROL
 
         public void SetDeleteBtnEnable(bool _bEnable)
         {
-            m_bDeleteBtnEnable = _bEnable;
+            // a scene shows no delete button of its own here: the scene list's one button deletes the chosen scene
         }
 
         public void Dispose()
