@@ -41,7 +41,6 @@ namespace RECentral
             }
         }
 
-        /// <summary>A string of the language dictionary; the key itself when there is none.</summary>
         public static string _GetResString(string strKey)
         {
             string strValue = Application.Current != null ? Application.Current.TryFindResource(strKey) as string : null;
@@ -71,7 +70,6 @@ namespace RECentral
         private Timer m_tUploadFileTimer = null;
         private THUMBNAIL_THREAD_MODE m_eSaveThumbnailMode = THUMBNAIL_THREAD_MODE.STOP;
 
-        /// <summary>The period at which the upload task list is checked while the upload thread runs.</summary>
         private const int UPLOAD_FILE_CHECK_PERIOD_MS = 1000;
 
         public bool ChangePage = false;
@@ -83,7 +81,6 @@ namespace RECentral
         public ElfWindow wElfWindow = null;
         public QrCodeWindow windowQrCode = null;
 
-        /// <summary>When the live editing started: thumbnails are stamped with their saving time.</summary>
         public DateTime LEStartTime
         {
             get { return m_tStartTime; }
@@ -127,9 +124,6 @@ namespace RECentral
             }
         }
 
-        /// <summary>
-        /// While true, CheckTaskListAndStartUploadFile runs periodically and uploads the queued files.
-        /// </summary>
         public bool StartUploadFileThread
         {
             get { return m_tUploadFileTimer != null; }
@@ -150,7 +144,6 @@ namespace RECentral
             }
         }
 
-        /// <summary>PIP (scene) mode as the registry enables it; SwitchPIPMode changes it.</summary>
         public bool SupportPIP
         {
             get { return m_bSupportPIP; }
@@ -179,7 +172,6 @@ namespace RECentral
             public bool IsHighestQualityAdaptiveMode { get; set; }
         }
 
-        /// <summary>DirectShow event codes the export-complete loop reacts to.</summary>
         private static class EventCode
         {
             public const int EC_DISPLAY_CHANGED = 0x16;
@@ -223,19 +215,22 @@ namespace RECentral
         {
             ScenesTemplateREC4 STItem = ManagerPIP.GetActiveSceneTemplate();
             if (STItem == null)
+            {
                 return;
+            }
 
             RenameSettingWindow renameWindow = new RenameSettingWindow(RenameSettingWindow.RenameType.RENAME_SCENE_TEMPLATE, STItem.STName, 128);
             renameWindow.Owner = Application.Current.MainWindow;
             string strNewName = renameWindow.ShowDialogEx();
             if (string.IsNullOrEmpty(strNewName) || strNewName == STItem.STName)
+            {
                 return;
+            }
 
             STItem.STName = strNewName;
             CRegistryManager.Singleton.RegSceneTemplate.SaveSceneTemplateInfo(STItem.STIndex, SCENETEMPLATEATTRIBUTE.SCENETEMPLATENAME, strNewName);
         }
 
-        /// <summary>The device's audio is taken by the audio mixer as an external source.</summary>
         public bool CheckAudioDeviceIsUsed(string strDisplayName)
         {
             return strDisplayName != null && strAudioExternalDeviceDisplayNameList.Contains(strDisplayName);
@@ -265,14 +260,13 @@ namespace RECentral
             return ManagerPIP.getMdiContainerCurrentActualSize();
         }
 
-        /// <summary>
-        /// The largest size with the aspect ratio of sizeSource that fits in sizeContainer; false when either is empty.
-        /// </summary>
         public bool CalculatePreviewScreenWidthAndHeight(Size sizeContainer, ref Size sizeSource)
         {
             if (sizeContainer.IsEmpty || sizeSource.IsEmpty ||
                 sizeContainer.Width <= 0 || sizeContainer.Height <= 0 || sizeSource.Width <= 0 || sizeSource.Height <= 0)
+            {
                 return false;
+            }
 
             double dRatio = Math.Min(sizeContainer.Width / sizeSource.Width, sizeContainer.Height / sizeSource.Height);
             sizeSource = new Size(sizeSource.Width * dRatio, sizeSource.Height * dRatio);
@@ -284,10 +278,7 @@ namespace RECentral
             return CalculatePreviewScreenWidthAndHeight(sizeContainer, ref sizeSource);
         }
 
-        /// <summary>
-        /// The zoom that fits the main window's layout (designed at dMinWidth x dMinHeight) into the current size,
-        /// kept within the largest size (device pixels) at the window's DPI scale.
-        /// </summary>
+        /// <summary>The layout is designed at dMinWidth x dMinHeight; dMaxWidth and dMaxHeight are device pixels.</summary>
         public double GetAdjustRatio(Window _window, double dCurrWidth, double dCurrHeight, double dMaxWidth, double dMaxHeight, double dDpiScale)
         {
             double dRatio = Math.Min(dCurrWidth / dMinWidth, dCurrHeight / dMinHeight);
@@ -298,18 +289,18 @@ namespace RECentral
             return dRatio > 0 ? dRatio : 1d;
         }
 
-        /// <summary>After the zoom changed: lay the video window and the PIP children out again.</summary>
         public void UpdateApSizeAccordingScreen()
         {
             InvokeIfNecessary(false, () =>
             {
                 if (vmCapturePage.EVRWindow != null)
+                {
                     vmCapturePage.EVRWindow.CalculatePreviewScreenSizeLocation();
+                }
                 RefreshMDISizeLocation(true);
             });
         }
 
-        /// <summary>Repositions the message and dashboard windows over the video.</summary>
         public void RefreshDashBoardWindow(bool bForce = false)
         {
             MessageManager.Singleton.RefreshMsg();
@@ -352,15 +343,18 @@ namespace RECentral
             }
         }
 
-        /// <summary>Brings the capture page and the video window up to date for an action.</summary>
         public void RefreshUIStatus(REFRESH_UI_ACTION eAction, bool bCapturePage = true, bool bEVRWindow = true)
         {
             InvokeIfNecessary(false, () =>
             {
                 if (bCapturePage && vmCapturePage != null)
+                {
                     vmCapturePage.RefreshUIStatus(eAction);
+                }
                 if (bEVRWindow && vmEVRWindow != null)
+                {
                     vmEVRWindow.RefreshUIStatus(eAction);
+                }
             });
         }
 
@@ -371,7 +365,9 @@ namespace RECentral
         public bool SwitchEVRWindow(string strDisplayName, EVR_SWITCH_MODE eMode)
         {
             if (string.IsNullOrEmpty(strDisplayName))
+            {
                 return false;
+            }
 
             return CControllayer.Singleton.SetCommand(CTRL_CMD.SWITCH_EVR_WINDOW,
                 new Dictionary<string, EVR_SWITCH_MODE>() { { strDisplayName, eMode } });
@@ -380,16 +376,19 @@ namespace RECentral
         public bool RepaintEVRVideo(string strDisplayName)
         {
             if (string.IsNullOrEmpty(strDisplayName))
+            {
                 return false;
+            }
 
             return CControllayer.Singleton.SetCommand(CTRL_CMD.REPAINT_EVR_VIDEO, strDisplayName);
         }
 
-        /// <summary>Pan, tilt and zoom of a camera.</summary>
         public bool SetPtzParameter(string strDisplayName, int nPan, int nTilt, int nZoom)
         {
             if (string.IsNullOrEmpty(strDisplayName))
+            {
                 return false;
+            }
 
             return CControllayer.Singleton.SetCommand(CTRL_CMD.SET_PTZ_PARAMETER,
                 new Dictionary<string, int[]>() { { strDisplayName, new int[] { nPan, nTilt, nZoom } } });
@@ -399,21 +398,22 @@ namespace RECentral
         {
             object objParam = new Dictionary<string, bool>() { { strDisplayName ?? string.Empty, false } };
             if (!CControllayer.Singleton.GetCommand(CTRL_CMD.GET_IS_CONNECT_USB3, ref objParam))
+            {
                 return false;
+            }
 
             Dictionary<string, bool> dictResult = objParam as Dictionary<string, bool>;
             bool bUsb3;
             return dictResult != null && dictResult.TryGetValue(strDisplayName ?? string.Empty, out bUsb3) && bUsb3;
         }
 
-        /// <summary>
-        /// The default quality of a device follows the machine's hardware encoders, as the platform survey
-        /// (DetectPlatform) records them under HKCU\SOFTWARE\DorteRo\CollectInfo\HwEncodeSupport.
-        /// </summary>
+        /// <summary>HwEncodeSupport is written by DetectPlatform's survey of the machine.</summary>
         public void AdjustDefaultQuality(string strDisplayName)
         {
             if (string.IsNullOrEmpty(strDisplayName))
+            {
                 return;
+            }
 
             bool bHwEncoder = false;
             foreach (string strEncoder in new string[] { "NVIDIA", "AMD", "QSV" })
@@ -432,16 +432,16 @@ namespace RECentral
 
         #region ----- files, web and privacy -----
 
-        /// <summary>The folder exists (by default the save folder).</summary>
         public bool CheckPathValid(string strPath = null)
         {
             if (strPath == null)
+            {
                 strPath = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.SAVE_FOLDER);
+            }
 
             return !string.IsNullOrWhiteSpace(strPath) && Directory.Exists(strPath);
         }
 
-        /// <summary>The drive of the path has at least nNeedBytes free.</summary>
         public bool CheckSpaceIsEnough(string strPath, UInt64 nNeedBytes)
         {
             try
@@ -456,24 +456,23 @@ namespace RECentral
             }
         }
 
-        /// <summary>RECentral's page on the maker's site, the Chinese site for a zh-CN user.</summary>
         public string GetOfficialWebsite()
         {
             string strCulture = CRegistryManager.Singleton.RegSettingPage.GetCultureInfo().strCulture;
             if (string.Equals(strCulture, "zh-CN", StringComparison.InvariantCultureIgnoreCase))
+            {
                 return "https://www.dortero.cn/RECentral/";
+            }
             return "https://www.dortero.com/RECentral/";
         }
 
         private const string CONSENT_STORE = @"Software\Microsoft\Windows\CurrentVersion\CapabilityAccessManager\ConsentStore\";
 
-        /// <summary>Windows privacy settings let desktop programs use the camera.</summary>
         public bool IsWebcamPermissionPass
         {
             get { return IsConsentAllowed("webcam"); }
         }
 
-        /// <summary>Windows privacy settings let desktop programs use the microphone.</summary>
         public bool IsMicrophonePermissionPass
         {
             get { return IsConsentAllowed("microphone"); }

@@ -21,8 +21,6 @@ namespace VIEWMODELS.VIEWMODEL
     /// </summary>
     public partial class DeviceInfoViewModel
     {
-        /// <summary>raised when the device's source (resolution/frame rate) changes, or a piece asks the
-        /// setting dialogs to read it again (SendUpdateEvent with bForce)</summary>
         public event EventHandler OnSourceChanged;
 
         private System.Threading.Timer m_TimerAudioIn;
@@ -34,41 +32,35 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region properties
 
-        /// <summary>the window a screen capture device captures, picked on the capture page</summary>
         public IntPtr ScCapSelWindow
         {
             get { return m_ipScCapSelWnd; }
             set { m_ipScCapSelWnd = value; OnPropertyChanged("ScCapSelWindow"); }
         }
 
-        /// <summary>the setting dialog's view model of this device, when one is open on it</summary>
         public CMdiSettingDialogViewModel MdiViewModel
         {
             get { return m_MdiViewModel; }
             set { m_MdiViewModel = value; OnPropertyChanged("MdiViewModel"); }
         }
 
-        /// <summary>the next preview is rebuilt even when its settings have not changed</summary>
         public bool bForceRebuild
         {
             get { return m_bForceRebuild; }
             set { m_bForceRebuild = value; OnPropertyChanged("bForceRebuild"); }
         }
 
-        /// <summary>set while the setting dialog changes the device's settings to follow its source</summary>
         public bool bIsChangeDeviceSettingAccordingSource
         {
             get { return m_bIsChangeDeviceSettingAccordingSource; }
             set { m_bIsChangeDeviceSettingAccordingSource = value; OnPropertyChanged("bIsChangeDeviceSettingAccordingSource"); }
         }
 
-        /// <summary>the setting dialog offers "auto" resolution: the device has a scaler and reports it supports auto</summary>
         public bool bShowAutoResolution
         {
             get { return bHasScaler && bSupportAuto; }
         }
 
-        /// <summary>the device buffers its video (saved per device)</summary>
         public bool EnableBuffer
         {
             get { return Model.EnableBuffer; }
@@ -84,8 +76,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>the setting dialog shows the device's hardware (DXVA) decoding switch: a capture device (not a screen
-        /// capture) while hardware decoding is allowed in the program's settings (on when never set)</summary>
         public Visibility SupportDxvaSwitch
         {
             get
@@ -106,7 +96,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>hardware (DXVA) decoding is on (saved per device); changing it rebuilds the preview</summary>
         public bool EnableDxva
         {
             get { return IsDxvaSwitchEnabled; }
@@ -123,7 +112,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>hardware (DXVA) decoding is on: the saved choice, on when never saved</summary>
         public bool IsDxvaSwitchEnabled
         {
             get
@@ -140,7 +128,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>the length kept for live editing / flashback</summary>
         public ComboBoxItemData cbbxLiveEditingTime
         {
             get { return m_cbbxLiveEditingTime; }
@@ -151,7 +138,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region registry and messages
 
-        /// <summary>saves one of the device's settings under its display name</summary>
         public void SaveRegValue(REG_DEVICEINFO_ATTRIBUTE eAttribute, object objValue, string strStreamProfileName = "")
         {
             try
@@ -164,8 +150,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>asks the user to confirm a change that stops live editing / time shifting;
-        /// bClose is set when the user cancels (the change is not made)</summary>
         public void ShowWarnMessage(string strTitleKey, string strContentKey, string strOkKey, string strCancelKey, ref bool bClose)
         {
             bool bCancel = false;
@@ -183,7 +167,6 @@ namespace VIEWMODELS.VIEWMODEL
             bClose = bCancel;
         }
 
-        /// <summary>tells whoever follows the source (the setting dialogs) that it changed, or to read it again (bForce)</summary>
         public void SendUpdateEvent(string strOldSourceInfo, string strNewSourceInfo, bool bForce)
         {
             if (!bForce && string.Equals(strOldSourceInfo, strNewSourceInfo, StringComparison.InvariantCultureIgnoreCase))
@@ -200,7 +183,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>sends the device's source (resolution, frame rate, HDR) to the usage statistics</summary>
         public void SendSourceInfoToGa(int nMode)
         {
             try
@@ -214,7 +196,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>reads the texts the device shows again after the user picks another language</summary>
         public void ChangeLanguage()
         {
             strOutOfRangeResolution = (Application.Current.TryFindResource("LAB_IN_OUT_RANGE") as string);
@@ -231,7 +212,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region page and animation
 
-        /// <summary>the capture page's big button follows the page (record/stream) and the capture mode</summary>
         public void ChangeAnimationButton()
         {
             AnimationButton eButton = AnimationButton.PREVIEW;
@@ -257,7 +237,6 @@ namespace VIEWMODELS.VIEWMODEL
             eBtnAnimation = eButton;
         }
 
-        /// <summary>runs the graph of the page the user switched to: the record page's preview (or live editing), a stream preview</summary>
         public void SwitchRecAirStatus(int nRecAir)
         {
             if (!m_bInitCompleted || !bIsImportInitCompleted)
@@ -274,7 +253,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>back on the capture page with live editing / flashback on: the page and button follow it</summary>
         public void SwitchPageForLiveEditing()
         {
             if (nRecAirMultiAir != (int)RECORD_AIR.RECORD)
@@ -285,7 +263,6 @@ namespace VIEWMODELS.VIEWMODEL
             CRecMain.Singleton.RefreshUIStatus(REFRESH_UI_ACTION.REFRESH_DEVICE_STATE, true, true);
         }
 
-        /// <summary>turns live editing and flashback off (their graph cannot go on) and goes back to the preview</summary>
         public void ForceToDisableLiveEditing()
         {
             if (!EnableLiveEditing && !EnableInstantHightlight)
@@ -302,7 +279,6 @@ namespace VIEWMODELS.VIEWMODEL
             CRecMain.Singleton.RefreshUIStatus(REFRESH_UI_ACTION.REFRESH_DEVICE_STATE, true, true);
         }
 
-        /// <summary>picks the length kept for live editing / flashback; false when it is the same or none</summary>
         public bool SetLiveEditingTime(ComboBoxItemData value)
         {
             if (value == null || m_cbbxLiveEditingTime == value)
@@ -323,8 +299,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region record / stream clock
 
-        /// <summary>starts (bFired) or stops the clock of the recording or stream; while it runs, the page and the video
-        /// window are told its time each second (RECORDAIR_TIMER), and once more when it stops</summary>
         public void StartRecStreamTimer(bool bFired)
         {
             if (bFired)
@@ -360,13 +334,11 @@ namespace VIEWMODELS.VIEWMODEL
             CRecMain.Singleton.MgrAPEvent.PostEvent(AP_EVENT_ID.RECORDAIR_TIMER, new CRecAirArgs() { Show = bShow, TS = ts });
         }
 
-        /// <summary>the clock of the recording or stream runs</summary>
         public bool IsRecStreamTimerStart()
         {
             return m_bRecStreamTimerStart;
         }
 
-        /// <summary>how long the recording or stream has run; false (and zero) when it does not run</summary>
         public bool GetCurRecStreamTime(ref TimeSpan ts)
         {
             if (!m_bRecStreamTimerStart)
@@ -383,8 +355,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region network interruption
 
-        /// <summary>the network went down while streaming (bInterrupt): wait m_unCountDown seconds for it to come back and
-        /// start the stream again, else go back to the stream preview; bStopNow gives up at once. Not interrupted: stop waiting.</summary>
         public void HandleNetInterrupt(bool bInterrupt, bool bStopNow)
         {
             lock (m_lockNetTimer)
@@ -439,7 +409,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region microphone and audio-in
 
-        /// <summary>reads the microphone's level (while the microphone is on) five times a second</summary>
         public void SetMicTimer(bool bFired)
         {
             lock (m_lockMicTimer)
@@ -484,7 +453,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>reads which of the device's audio inputs are plugged in, once a second</summary>
         public void SetAudioInTimer(bool bFired)
         {
             lock (m_lockAudioInTimer)
@@ -504,7 +472,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>reads the device's audio inputs again (nDetected below zero) or takes the plugged bits the device reported</summary>
+        /// <summary>nDetected: the bits of the audio inputs the device reports plugged in; below zero, they are read again</summary>
         public void RefreshAudioInDevice(int nDetected = -1)
         {
             if (m_ctrlAudioIn == null)
@@ -528,13 +496,11 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>the device's audio is the desktop's (a screen capture recording what the PC plays)</summary>
         public bool IsDesktopAudioUsed()
         {
             return IsDesktopAudioItem();
         }
 
-        /// <summary>the device's audio item in the audio mixer comes (bAdd) or goes with the device</summary>
         public void SetAudioItemControl(bool bAdd)
         {
             try

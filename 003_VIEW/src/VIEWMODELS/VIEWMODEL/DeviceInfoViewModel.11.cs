@@ -20,8 +20,7 @@ namespace VIEWMODELS.VIEWMODEL
     {
         #region graphs
 
-        /// <summary>stops the device's graph and shows a blank picture: queued on the device's graph queue (bAsync),
-        /// else at once (a device view model being disposed)</summary>
+        /// <summary>not bAsync: at once, for a device view model being disposed</summary>
         public void StartBlank(bool bAsync)
         {
             CAVerDebug.Log("StartBlank({0}) {1}", bAsync, DeviceDisplayName);
@@ -43,7 +42,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>the preview with the time-shift (flashback) buffer of the length picked</summary>
         public void StartTimeShift()
         {
             CAVerDebug.Log("StartTimeShift +");
@@ -69,8 +67,7 @@ namespace VIEWMODELS.VIEWMODEL
             CAVerDebug.Log("StartTimeShift -");
         }
 
-        /// <summary>the live-editing graph: records into the live-edit buffer (nIsExportClip 1 exports the clips marked);
-        /// bStopExport stops an export that runs</summary>
+        /// <summary>nIsExportClip 1 exports the clips marked; bStopExport (command mode -1) stops an export that runs</summary>
         public void StartLiveEditing(bool bStopExport = false, int nIsExportClip = 0)
         {
             CAVerDebug.Log("StartLiveEditing({0}, {1}) +", bStopExport, nIsExportClip);
@@ -115,7 +112,6 @@ namespace VIEWMODELS.VIEWMODEL
             CAVerDebug.Log("StartLiveEditing -");
         }
 
-        /// <summary>exports the parts of the live-edit buffer the user marked (param.listExport)</summary>
         public void StartLiveEditingExport(LIVE_EDIT_PARAM param)
         {
             if (param == null)
@@ -132,7 +128,6 @@ namespace VIEWMODELS.VIEWMODEL
             CRecMain.Singleton.SetGraphAction(CTRL_CMD.CTRL_CMD_LIVE_EDITOR, DeviceDisplayName, objRecordParam);
         }
 
-        /// <summary>saves a picture of what the device shows, in the save folder</summary>
         public void StartSnapshot()
         {
             SNAPSHOT_PARAM objSnapshotParam = new SNAPSHOT_PARAM();
@@ -141,7 +136,6 @@ namespace VIEWMODELS.VIEWMODEL
             CRecMain.Singleton.SetGraphAction(CTRL_CMD.CTRL_CMD_CAPTURE_IMAGE, DeviceDisplayName, objSnapshotParam);
         }
 
-        /// <summary>runs the graph of the page the device is on again (after its settings changed)</summary>
         public void ReRunAction()
         {
             if (!m_bInitCompleted)
@@ -158,7 +152,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>rebuilds the graph that runs (preview or stream preview) with the settings now chosen</summary>
         public void ReRunGraph()
         {
             if (DeviceState == DeviceState.STREAM_PREVIEWING)
@@ -171,14 +164,12 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>the device's preview, rebuilt, whatever graph ran</summary>
         public void ForceToSetPreview()
         {
             bForceRebuild = true;
             PictureBackAction(false, true);
         }
 
-        /// <summary>a screen capture's graph is rebuilt (its window, area or audio changed); bRestart runs the page's graph again</summary>
         public void ResetScreenCaptureGraph(bool bRestart)
         {
             if (!IsScreenCapture)
@@ -192,7 +183,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>sends a command to the program through the device's own queue (so a burst of them does not pile up)</summary>
         public void SetApCommandByQueue(AP_CMD eCmd, object objParam = null)
         {
             if (oCustomDispatcher == null)
@@ -206,7 +196,6 @@ namespace VIEWMODELS.VIEWMODEL
             oCustomDispatcher.PostTask(() => CRecMain.Singleton.SetApCommand(eCmd, objParam));
         }
 
-        /// <summary>the device's LED shows loading (bLoading) or its normal state (sent once the device is set up)</summary>
         public void SetApLoadSetStatus(bool bLoading)
         {
             try
@@ -224,7 +213,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region source, resolution and HDR
 
-        /// <summary>the resolution and frame rate the device starts with: the saved ones, else the device's defaults</summary>
         public void InitResolutionAndFps(string strDisplayName, ref string strResolution, ref int nFps)
         {
             try
@@ -242,7 +230,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>the resolution the device now captures (from the capture graph, else the one set)</summary>
         public RECT GetCurDeviceResolution()
         {
             RECT rect = new RECT();
@@ -260,7 +247,6 @@ namespace VIEWMODELS.VIEWMODEL
             return rect;
         }
 
-        /// <summary>the frame rate the device now captures</summary>
         public int GetCurDeviceFrameRate()
         {
             if (oLastProfile != null && oLastProfile.nFPS > 0)
@@ -270,8 +256,6 @@ namespace VIEWMODELS.VIEWMODEL
             return VideoFPS > 0 ? VideoFPS : 60;
         }
 
-        /// <summary>the source info the page shows ("1920x1080@60p") is what the user set: a scaler device shows the
-        /// resolution it scales to; true when inputInfo is rewritten</summary>
         public bool IsAccordingUserSetting(ref string inputInfo)
         {
             if (!bHasScaler || !bIsAutoModify)
@@ -287,7 +271,6 @@ namespace VIEWMODELS.VIEWMODEL
             return true;
         }
 
-        /// <summary>HDR records in H.265 10-bit within what the encoder can: the profile is changed to that; false when it cannot</summary>
         public bool TranslateCurrentProfileToHdrProfile(ref CREG_USER_PROFILE oProfile)
         {
             if (oProfile == null)
@@ -323,8 +306,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>whether the record profile turns HDR without another resolution or frame rate: bChanged tells it does
-        /// change them, to strResolution@nFps; false when it cannot turn HDR at all</summary>
+        /// <summary>false only when the profile cannot turn HDR; bChanged: it can, but at another resolution or frame rate (strResolution@nFps)</summary>
         public bool CheckProfileCanExchang2HdrProfileWithoutChangingResolutionFps(out bool bChanged, out string strResolution, out int nFps)
         {
             bChanged = false;
@@ -347,15 +329,12 @@ namespace VIEWMODELS.VIEWMODEL
             return true;
         }
 
-        /// <summary>the HDR check box starts as the device's source: on for an HDR source the display can show</summary>
         public void InitAutoHdrSetting()
         {
             m_bIsHdrCheck = bIsHdr && bIsDisplayCardSupportHdr;
             CRecMain.Singleton.RefreshUIStatus(REFRESH_UI_ACTION.REFRESH_HDR_INFO, true, true);
         }
 
-        /// <summary>a stream at high quality keeps within what the device captures: the resolution and frame rate fall to
-        /// the device's, and the video bitrate with them; true when they changed</summary>
         public bool ChangeSupportStreamResolutionFps(STREAM_SERVICE eService, string strDisplayName, ref string strResolution, ref int nFps, ref int nVideoBitrate)
         {
             int nWidth, nHeight, nDevWidth, nDevHeight;
@@ -384,7 +363,6 @@ namespace VIEWMODELS.VIEWMODEL
             return bChanged;
         }
 
-        /// <summary>a screen capture's size: the one given, else the capture area's; bForce runs its graph again</summary>
         public void UpdateScreenSize(string strResolution, string strFps, bool bForce)
         {
             if (!IsScreenCapture)
@@ -427,7 +405,7 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region disk space
 
-        /// <summary>bytes a live-editing export of the length kept takes at the record profile's bitrates</summary>
+        /// <summary>in bytes, from the record profile's bitrates (kbps)</summary>
         public ulong GetExportSpace()
         {
             CREG_USER_PROFILE oProfile = GetCurRecProfile();
@@ -435,7 +413,7 @@ namespace VIEWMODELS.VIEWMODEL
             return (ulong)GetLiveEditingSeconds() * (ulong)nKbps * 1000UL / 8UL;
         }
 
-        /// <summary>the space (GB) the flashback buffer needs: positive when the save folder's drive has it, negative when not</summary>
+        /// <summary>the GB the flashback buffer needs, negative when the save folder's drive lacks them</summary>
         public float bIsEnoughtSpaceForInstantHighLightFlashBack()
         {
             ulong nNeedBytes = GetExportSpace();

@@ -63,7 +63,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region record profile
 
-        /// <summary>the record profile buttons: create, edit (bIsSettingPage: from the settings page) or delete the profile chosen</summary>
         public bool RecordProfileAction(VideoSettingWindow.ProfileAction Action, bool bIsSettingPage = false)
         {
             bool isSucceed = false;
@@ -161,7 +160,6 @@ namespace VIEWMODELS.VIEWMODEL
             return oMessage.ShowDialogEx() == MessageWindow.Button.CENTER;
         }
 
-        /// <summary>saves the profile the setup guide found best as a record profile (under a name not yet used); its name</summary>
         public string CreateNewRecordProfileAuto(CREG_USER_PROFILE oProfile)
         {
             if (oProfile == null)
@@ -191,7 +189,6 @@ namespace VIEWMODELS.VIEWMODEL
             return strName;
         }
 
-        /// <summary>the record and stream profiles read again (after another page changed them)</summary>
         public void UpdateProfile()
         {
             RefreshRecordProfile(-1, true);
@@ -205,7 +202,6 @@ namespace VIEWMODELS.VIEWMODEL
             CRecMain.Singleton.RefreshUIStatus(REFRESH_UI_ACTION.REFRESH_AIR_PROFILE_INFO, true, true);
         }
 
-        /// <summary>the hardware encoder the computer has (the first the device's encode supports)</summary>
         public void UpdateHwEncode()
         {
             try
@@ -224,7 +220,6 @@ namespace VIEWMODELS.VIEWMODEL
             CRecMain.Singleton.RefreshUIStatus(REFRESH_UI_ACTION.REFRESH_REC_PROFILE_INFO, true, true);
         }
 
-        /// <summary>the device's settings read again from the registry; bCheckDeviceState runs its graph again when it previews</summary>
         public void UpdateDeviceInfo(bool bCheckDeviceState)
         {
             CREG_DEVICE_INFO devInfo = CRegistryManager.Singleton.RegDeviceInfo.GetRegDeviceInfo(DeviceDisplayName);
@@ -247,13 +242,11 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region stream profile
 
-        /// <summary>signed in to the stream profile chosen</summary>
         public bool IsStreamLogin()
         {
             return vmStreamProfile != null && vmStreamProfile.IsStreamLogin();
         }
 
-        /// <summary>the stream profiles' sign-in tokens read again (after one was renewed)</summary>
         public void UpdateAccessToken()
         {
             if (vmStreamProfile != null)
@@ -262,7 +255,6 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        /// <summary>adds a stream profile (the sign-in window) and chooses it</summary>
         public bool StreamProfileAdd()
         {
             if (vmStreamProfile == null)
@@ -283,7 +275,6 @@ namespace VIEWMODELS.VIEWMODEL
             return true;
         }
 
-        /// <summary>edits (or, from its window, deletes) the stream profile chosen</summary>
         public bool StreamProfileEdit()
         {
             if (vmStreamProfile == null || cbbxStreamProfile == null || cbbxStreamProfile.Content == null)
@@ -313,7 +304,6 @@ namespace VIEWMODELS.VIEWMODEL
             return bRet;
         }
 
-        /// <summary>deletes the stream profile chosen, once the user confirms</summary>
         public bool StreamProfileDelete()
         {
             if (vmStreamProfile == null || cbbxStreamProfile == null || cbbxStreamProfile.Content == null)
@@ -330,7 +320,6 @@ namespace VIEWMODELS.VIEWMODEL
             return bRet;
         }
 
-        /// <summary>the stream profile list read again; bForceSelect chooses again (the saved one, else the first)</summary>
         public void UpdateStreamProfile(bool bForceSelect)
         {
             if (vmStreamProfile == null)
@@ -357,7 +346,6 @@ namespace VIEWMODELS.VIEWMODEL
             CRecMain.Singleton.RefreshUIStatus(REFRESH_UI_ACTION.REFRESH_AIR_PROFILE_INFO, true, true);
         }
 
-        /// <summary>the stream profiles of the device the scene streams from (PIP on/off) read again, with their qualities</summary>
         public void UpdateStreamProfileEx()
         {
             UpdateStreamProfile(false);
@@ -368,7 +356,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region stream quality profile
 
-        /// <summary>the stream-quality buttons: create, edit or delete a quality of the stream profile chosen</summary>
         public bool StreamProfileAction(VideoSettingWindow.ProfileAction Action)
         {
             if (cbbxStreamProfile == null || cbbxStreamProfile.Content == null)
@@ -425,8 +412,6 @@ namespace VIEWMODELS.VIEWMODEL
             return isSucceed;
         }
 
-        /// <summary>the quality list of the stream profile chosen: the standard qualities, then the user's own;
-        /// bSelect chooses the saved one again</summary>
         public void RefreshStreamQualityProfile(bool bSelect)
         {
             if (obcStreamQualityProfile == null)
@@ -471,7 +456,6 @@ namespace VIEWMODELS.VIEWMODEL
             OnPropertyChanged("obcStreamQualityProfile");
         }
 
-        /// <summary>the quality the stream service gives a level (NORMAL, HIGH...) on this device</summary>
         public CREG_USER_PROFILE GetQualityProfile(STREAM_SERVICE eService, STREAM_QUALITY eQuality)
         {
             STREAM_QUALITY_PARAM objStreamQualityParam = new STREAM_QUALITY_PARAM();
@@ -491,8 +475,6 @@ namespace VIEWMODELS.VIEWMODEL
             return oDefault;
         }
 
-        /// <summary>the setup guide's stream quality (its resolution and frame rate, the service's normal settings and a
-        /// bitrate for them) saved as a quality of the stream profile; its name</summary>
         public string CreateNewStreamQualityProfileAuto(STREAM_SERVICE eService, string strStreamProfileName, string strResolution, int nFps)
         {
             CREG_USER_PROFILE oQuality = GetQualityProfile(eService, STREAM_QUALITY.NORMAL);
@@ -516,7 +498,6 @@ namespace VIEWMODELS.VIEWMODEL
 
         #region multi-stream profile
 
-        /// <summary>the multi-stream profile list read again, choosing strProfileName (else the saved one, else the first)</summary>
         public void RefreshMultiStreamProfile(string strProfileName)
         {
             if (Model == null)
