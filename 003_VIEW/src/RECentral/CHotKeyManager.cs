@@ -50,11 +50,17 @@ namespace RECentral
         {
             List<string> listPart = new List<string>();
             if ((eModifier & ModifierKeys.Control) != 0)
+            {
                 listPart.Add("Ctrl");
+            }
             if ((eModifier & ModifierKeys.Alt) != 0)
+            {
                 listPart.Add("Alt");
+            }
             if ((eModifier & ModifierKeys.Shift) != 0)
+            {
                 listPart.Add("Shift");
+            }
             listPart.Add(eKey.ToString());
             return string.Join(" + ", listPart);
         }
@@ -77,7 +83,9 @@ namespace RECentral
         {
             Window mainWindow = Application.Current == null ? null : Application.Current.MainWindow;
             if (mainWindow == null)
+            {
                 return;
+            }
             if (m_hwndSource == null)
             {
                 m_hwndSource = HwndSource.FromHwnd(new WindowInteropHelper(mainWindow).EnsureHandle());
@@ -91,12 +99,18 @@ namespace RECentral
             {
                 ModifierKeys ePartModifier;
                 if (Enum.TryParse(strPart.Trim() == "Ctrl" ? "Control" : strPart.Trim(), out ePartModifier))
+                {
                     eModifier |= ePartModifier;
+                }
                 else
+                {
                     Enum.TryParse(strPart.Trim(), out eKey);
+                }
             }
             if (eKey != Key.None)
+            {
                 RegisterHotKey(m_hwndSource.Handle, (int)eAction, (uint)eModifier, (uint)KeyInterop.VirtualKeyFromKey(eKey));
+            }
         }
 
         private IntPtr WndProc(IntPtr hWnd, int nMsg, IntPtr wParam, IntPtr lParam, ref bool bHandled)

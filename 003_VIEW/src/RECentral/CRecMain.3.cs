@@ -483,14 +483,14 @@ namespace RECentral
                     {
                         continue;
                     }
-                    var task = new DorteRo.Database.UploadTask() { UploadWeb = (int)item.Web, FileState = (int)item.FileState, ErrorCode = (int)item.ErrorCode };
+                    DorteRo.Database.UploadTask task = new DorteRo.Database.UploadTask() { UploadWeb = (int)item.Web, FileState = (int)item.FileState, ErrorCode = (int)item.ErrorCode };
                     switch (item.Web)
                     {
                         case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.FACEBOOK:
                             task.FileName = item.FacebookFileInfo.FileName;
                             task.Title = item.FacebookFileInfo.Title;
                             task.Description = item.FacebookFileInfo.Description;
-                            task.Privacy = Array.IndexOf(new[] { "EVERYONE", "ALL_FRIENDS", "FRIENDS_OF_FRIENDS", "CUSTOM", "SELF" }, item.FacebookFileInfo.Privacy);
+                            task.Privacy = Array.IndexOf(new string[] { "EVERYONE", "ALL_FRIENDS", "FRIENDS_OF_FRIENDS", "CUSTOM", "SELF" }, item.FacebookFileInfo.Privacy);
                             task.ShareType = (int)item.FacebookFileInfo.SharedType;
                             break;
                         case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE:
@@ -500,7 +500,7 @@ namespace RECentral
                             task.Tags = item.YoutubeFileInfo.Tags;
                             int.TryParse(item.YoutubeFileInfo.CategoryId, out int nCategory);
                             task.Category = nCategory;
-                            task.Privacy = Array.IndexOf(new[] { "unlisted", "private", "public" }, item.YoutubeFileInfo.Privacy);
+                            task.Privacy = Array.IndexOf(new string[] { "unlisted", "private", "public" }, item.YoutubeFileInfo.Privacy);
                             break;
                         case MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER:
                             task.FileName = item.TwitterFileInfo.FileName;

@@ -28,7 +28,9 @@ namespace DorteRo.Database
                     lock (m_objInstanceLock)
                     {
                         if (m_objInstance == null)
+                        {
                             m_objInstance = new CDatabaseController();
+                        }
                     }
                 }
                 return m_objInstance;
@@ -54,7 +56,7 @@ namespace DorteRo.Database
         {
             try
             {
-                var database = AddDatabase(strDirectory);
+                DorviTecFileSystemDatabase database = AddDatabase(strDirectory);
                 DefaultDirectory = Path.GetFullPath(strDirectory);
                 Watcher.StopAutoSync();
                 Watcher.Database = database;
@@ -75,9 +77,11 @@ namespace DorteRo.Database
             String strDbPath = Path.Combine(strDirectory, DB_FILE_NAME);
             DbSchema.AdjustDb(strDbPath);
 
-            var database = new DorviTecFileSystemDatabase(strDbPath);
+            DorviTecFileSystemDatabase database = new DorviTecFileSystemDatabase(strDbPath);
             lock (m_lockDatabases)
+            {
                 m_dicDatabases[strDirectory] = database;
+            }
             return database;
         }
 
@@ -88,7 +92,9 @@ namespace DorteRo.Database
             lock (m_lockDatabases)
             {
                 if (!m_dicDatabases.Remove(strDirectory))
+                {
                     return false;
+                }
             }
 
             if (strDirectory == DefaultDirectory)
@@ -103,7 +109,9 @@ namespace DorteRo.Database
             {
                 String strDbPath = Path.Combine(strDirectory, DB_FILE_NAME);
                 if (bDeleteDbFile && File.Exists(strDbPath))
+                {
                     File.Delete(strDbPath);
+                }
             }
             catch (Exception ex)
             {
@@ -116,9 +124,11 @@ namespace DorteRo.Database
         /// <summary>Copies a library folder (its files and database) to another and adds the copy's database.</summary>
         public bool CopyDatabase(String strSrcDirectory, String strDestDirectory)
         {
-            var database = DatabaseOf(strSrcDirectory);
+            DorviTecFileSystemDatabase database = DatabaseOf(strSrcDirectory);
             if (database == null || !database.CopyDirectory(strSrcDirectory, strDestDirectory))
+            {
                 return false;
+            }
 
             AddDatabase(strDestDirectory);
             return true;
@@ -127,28 +137,38 @@ namespace DorteRo.Database
         /// <summary>Moves a library folder (its files and database) to another place.</summary>
         public bool MoveDatabase(String strSrcDirectory, String strDestDirectory)
         {
-            var database = DatabaseOf(strSrcDirectory);
+            DorviTecFileSystemDatabase database = DatabaseOf(strSrcDirectory);
             if (database == null)
+            {
                 return false;
+            }
 
             bool bDefault = Path.GetFullPath(strSrcDirectory) == DefaultDirectory;
             if (bDefault)
+            {
                 Watcher.strDirectory = null;
+            }
 
             // the settings page makes the destination folder before it asks for the move; Directory.Move wants none there
             if (Directory.Exists(strDestDirectory) && !Directory.EnumerateFileSystemEntries(strDestDirectory).Any())
+            {
                 Directory.Delete(strDestDirectory);
-            var directory = new DbDirectory() { DirectoryPath = Path.GetFullPath(strSrcDirectory) };
+            }
+            DbDirectory directory = new DbDirectory() { DirectoryPath = Path.GetFullPath(strSrcDirectory) };
             if (!database.Move(directory, strDestDirectory))
             {
                 if (bDefault)
+                {
                     Watcher.strDirectory = DefaultDirectory;
+                }
                 return false;
             }
 
             RemoveDatabase(strSrcDirectory, false);
             if (bDefault)
+            {
                 return CreateDatabase(strDestDirectory);
+            }
             AddDatabase(strDestDirectory);
             return true;
         }
@@ -157,7 +177,9 @@ namespace DorteRo.Database
         public List<String> GetDatabaseDirectories()
         {
             lock (m_lockDatabases)
+            {
                 return m_dicDatabases.Keys.ToList();
+            }
         }
 
         /// <summary>The file types the watcher reports and the searches return, e.g. ["mp4", "avi"].</summary>
@@ -186,10 +208,14 @@ namespace DorteRo.Database
                         .Where(d => strFullPath == d || strFullPath.StartsWith(d.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
                         .OrderByDescending(d => d.Length).FirstOrDefault();
                     if (strFolder != null)
+                    {
                         database = m_dicDatabases[strFolder];
+                    }
                 }
                 if (database == null && DefaultDirectory != null)
+                {
                     m_dicDatabases.TryGetValue(DefaultDirectory, out database);
+                }
                 return database;
             }
         }
@@ -198,41 +224,43 @@ namespace DorteRo.Database
         #region Files and folders
         public DbFile GetDbFile(String strPath)
         {
-            var database = DatabaseOf(strPath);
+            DorviTecFileSystemDatabase database = DatabaseOf(strPath);
             return database == null ? null : database.GetDbFile(strPath);
         }
 
         /// <summary>Syncs a folder of a library (its new files and folders) into that library's database.</summary>
         public bool RefreshDirectory(String strPath)
         {
-            var database = DatabaseOf(strPath);
+            DorviTecFileSystemDatabase database = DatabaseOf(strPath);
             return database != null && database.RefreshDirectory(strPath);
         }
 
         public DbDirectory GetDbDirectory(String strPath)
         {
-            var database = DatabaseOf(strPath);
+            DorviTecFileSystemDatabase database = DatabaseOf(strPath);
             return database == null ? null : database.GetDbDirectory(strPath);
         }
 
         public List<DbDirectory> GetSubDirectories(String strPath)
         {
-            var database = DatabaseOf(strPath);
+            DorviTecFileSystemDatabase database = DatabaseOf(strPath);
             return database == null ? null : database.GetSubDirectories(strPath);
         }
 
         public List<DbFile> GetDatabaseFiles(String strDirectory)
         {
-            var database = DatabaseOf(strDirectory);
+            DorviTecFileSystemDatabase database = DatabaseOf(strDirectory);
             return database == null ? new List<DbFile>() : database.GetFiles(strDirectory);
         }
 
         public List<DbFile> SearchFiles(String strDirectory, String strKeyword, String strGameTag = null, String strSubTag = null,
             EnumSearchOrder order = EnumSearchOrder.CreatedDate, bool bAscendant = true)
         {
-            var database = DatabaseOf(strDirectory);
+            DorviTecFileSystemDatabase database = DatabaseOf(strDirectory);
             if (database == null)
+            {
                 return new List<DbFile>();
+            }
 
             DbDirectory directory = String.IsNullOrEmpty(strDirectory) ? null : database.GetDbDirectory(strDirectory);
             return database.Search(directory, strKeyword ?? "", strGameTag, strSubTag, order, bAscendant, 0, m_listFileFilters);
@@ -240,19 +268,19 @@ namespace DorteRo.Database
 
         public bool UpdateDbFile(DbFile file)
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             return database != null && database.UpdateFileInfo(file);
         }
 
         public bool DeleteFile(String strPath)
         {
-            var database = DatabaseOf(strPath);
+            DorviTecFileSystemDatabase database = DatabaseOf(strPath);
             return database != null && database.DeleteFile(strPath);
         }
 
         public bool DeleteDirectory(String strPath)
         {
-            var database = DatabaseOf(strPath);
+            DorviTecFileSystemDatabase database = DatabaseOf(strPath);
             return database != null && database.DeleteDirectory(strPath);
         }
 
@@ -261,10 +289,12 @@ namespace DorteRo.Database
         /// </summary>
         public bool GetUpdateThumbnail(DbFile file, String strFilePath)
         {
-            var database = DatabaseOf(strFilePath);
+            DorviTecFileSystemDatabase database = DatabaseOf(strFilePath);
             DbFile dbFile = database == null ? null : database.GetDbFile(strFilePath);
             if (dbFile == null)
+            {
                 return false;
+            }
 
             if (dbFile.Thumbnail == null || dbFile.Thumbnail.Length == 0)
             {
@@ -272,7 +302,7 @@ namespace DorteRo.Database
                 {
                     using (Image image = Image.FromFile(strFilePath))
                     using (Image thumbnail = image.GetThumbnailImage(160, Math.Max(1, 160 * image.Height / image.Width), null, IntPtr.Zero))
-                    using (var stream = new MemoryStream())
+                    using (MemoryStream stream = new MemoryStream())
                     {
                         thumbnail.Save(stream, ImageFormat.Jpeg);
                         dbFile.Thumbnail = stream.ToArray();
@@ -294,53 +324,59 @@ namespace DorteRo.Database
         #region Game tags and upload tasks (default database)
         public List<String> GetGameTagList()
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             return database == null ? new List<String>() : database.GetGameTagList();
         }
 
         public int GetGameTagID(String strGameTagName)
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             return database == null ? 0 : database.GetGameTagID(strGameTagName);
         }
 
         public String GetGameTagName(int nGameTagID)
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             return database == null ? null : database.GetGameTagName(nGameTagID);
         }
 
         public bool UpdateGameTagInfo(String strSrcGameTagName, String strDestGameTagName)
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             return database != null && database.UpdateGameTagInfo(strSrcGameTagName, strDestGameTagName);
         }
 
         public List<UploadTask> GetPreUploadTaskListFromDB()
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             return database == null ? new List<UploadTask>() : database.GetPreUploadTaskListFromDB();
         }
 
         public void AddUploadTaskListToDB(UploadTask task)
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             if (database != null)
+            {
                 database.AddUploadTaskListToDB(task);
+            }
         }
 
         public void ClearUploadTaskListInDB()
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             if (database != null)
+            {
                 database.ClearUploadTaskListInDB();
+            }
         }
 
         public void DeleteUploadTaskListInDB(UploadTask task)
         {
-            var database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database = DatabaseOf(null);
             if (database != null)
+            {
                 database.DeleteUploadTaskListInDB(task);
+            }
         }
         #endregion
 
@@ -374,7 +410,9 @@ namespace DorteRo.Database
                     m_strThumbnailDbPath = null;
                 }
                 if (File.Exists(strDbPath))
+                {
                     File.Delete(strDbPath);
+                }
                 return true;
             }
             catch (Exception ex)
@@ -397,7 +435,9 @@ namespace DorteRo.Database
         public void DeleteLiveEditingThumbnails(DateTime tSavingTime)
         {
             if (m_thumbnailDatabase != null)
+            {
                 m_thumbnailDatabase.DeleteLiveEditingThumbnails(tSavingTime);
+            }
         }
         #endregion
     }
