@@ -99,8 +99,8 @@ namespace Controllayer
         private const int CARD_HEIGHT = 1080;
         private const int CARD_FPS = 60;
         private const int FRAME_SCALE = 20;
-        // RECentral goes live by seeking a second before the whole seconds its bar shows
-        private const int LIVE_MARGIN_FRAMES = 2 * CARD_FPS;
+        // RECentral goes live by seeking a second before the whole seconds its bar shows, which may be a report late
+        private const int LIVE_MARGIN_FRAMES = 3 * CARD_FPS;
 
         public string CurSingleDisplayName = string.Empty;
         public bool ChangeApModeIng;
@@ -404,7 +404,7 @@ namespace Controllayer
                                 break;
                             lFrame = device.lFrames - device.lBehind;
                             device.lFrames++;
-                            if (device.lBufferStart >= 0 && device.lFrames % CARD_FPS == 0)
+                            if (device.lBufferStart >= 0 && (device.lFrames - device.lBufferStart) % CARD_FPS == 0)
                             {
                                 info = new TIMESHIFT_EVENT_INFO();
                                 info.strDisplayName = device.objInfo.strDisplayName;
@@ -701,8 +701,9 @@ namespace Controllayer
                 case CTRL_CMD.COMMAND_TIMESHIFT:
                 case CTRL_CMD.COMMAND_LIVEEDIT:
                     {
+                        // showing the buffer behind live needs a running buffer
                         CDevice device = GetDevice(_objParam as string);
-                        if (device == null)
+                        if (device == null || !IsBuffering(device.eState))
                             return false;
                         SetState(device, _eCmd == CTRL_CMD.COMMAND_TIMESHIFT ? DeviceState.TIMESHIFTING : DeviceState.LIVE_EDITING);
                         return true;

@@ -87,8 +87,12 @@ namespace VIEW.MDI
 
         public void ForceUpdateContainerSize()
         {
-            this.InvalidateMeasure();
-            this.UpdateLayout();
+            // the control layer's events (OnGraphIsReady) ask for it on their own thread
+            Dispatcher.Invoke(() =>
+            {
+                this.InvalidateMeasure();
+                this.UpdateLayout();
+            });
         }
 
         /// <summary>

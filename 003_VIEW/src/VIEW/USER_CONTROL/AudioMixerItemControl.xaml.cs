@@ -8,6 +8,9 @@ namespace VIEW.USER_CONTROL
     /// </summary>
     public partial class AudioMixerItemControl : UserControl
     {
+        // kept beside the DataContext: the mixer looks its items up on the control layer's event thread
+        private CAudioItemCtrlViewModel m_vmAudioItem;
+
         public AudioMixerItemControl()
         {
             InitializeComponent();
@@ -15,8 +18,12 @@ namespace VIEW.USER_CONTROL
 
         public CAudioItemCtrlViewModel ViewModel
         {
-            get { return this.DataContext as CAudioItemCtrlViewModel; }
-            set { this.DataContext = value; }
+            get { return m_vmAudioItem; }
+            set
+            {
+                m_vmAudioItem = value;
+                this.DataContext = value;
+            }
         }
     }
 }

@@ -29,7 +29,8 @@ namespace VIEWMODELS.VIEWMODEL
             set { m_Level = value; OnPropertyChanged("Level"); }
         }
 
-        private bool m_IsExpanded;
+        // open, so that a game or sub tag can be chosen from the code (the page selects the remembered tag)
+        private bool m_IsExpanded = true;
         public bool IsExpanded
         {
             get { return m_IsExpanded; }
