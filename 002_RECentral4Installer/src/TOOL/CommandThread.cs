@@ -54,7 +54,7 @@ namespace RECentral4_Installer.TOOL
         }
 
         /// <summary>
-        /// 等 Burn 執行完成後: 移除時清除登錄, 還原備份的設定, 換到完成頁; 取消或失敗時以 Burn 的結果結束
+        /// 等 Burn 執行完成後: 移除時清除登錄, 還原備份的設定, 換到完成頁; 取消 (視窗已關) 或失敗時以 Burn 的結果結束
         /// </summary>
         public static void tCheckCompleteThread(MainWindow window, int nVersion)
         {
@@ -79,14 +79,15 @@ namespace RECentral4_Installer.TOOL
                     }
                     RegistryTool.CopyCdnSetting(false);
                 }
-                if (Singleton.BootModel.FinalResult != 0)
-                {
-                    Singleton.Dispatcher.InvokeShutdown();
-                    return;
-                }
 
                 window.Dispatcher.Invoke(new Action(() =>
                 {
+                    // the window is closed when a cancel came after Burn's last package (Burn then finishes with 0)
+                    if (Singleton.BootModel.FinalResult != 0 || !window.IsVisible)
+                    {
+                        Singleton.Dispatcher.InvokeShutdown();
+                        return;
+                    }
                     vm.nCurrentPageNumber = (int)(bIsUninstall ? PageName.Uninstall_Complete : PageName.Install_Complete);
                 }));
             });
