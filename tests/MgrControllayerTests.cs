@@ -191,7 +191,7 @@ namespace Tests
 
             Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, m_strFolder));
             m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_FILTERS, new List<string> { "mp4" });
-            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, null));
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, m_strFolder));
             Assert.True(CDatabaseController.Singleton.Watcher.WaitSyncFinish(10000));
 
             dynamic dir = null;
@@ -222,6 +222,24 @@ namespace Tests
             Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_DELETE_FILE, Path.Combine(m_strFolder, "b.txt")));
             m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref file, Path.Combine(m_strFolder, "b.txt"));
             Assert.Null(file);
+        }
+
+        [Fact]
+        public void UploadTasksSavedAtTheClose_StayInTheLibraryThePageOpened_WhateverSettingsAddedOrRemoved()
+        {
+            string strLibrary = Path.Combine(m_strFolder, "library"), strAdded = Path.Combine(m_strFolder, "added");
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strLibrary));
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, strLibrary));
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strAdded));
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_REMOVE_DATABASE, strAdded, false));
+            Assert.Equal(strLibrary, CDatabaseController.Singleton.Watcher.strDirectory);
+
+            m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_CLEAR_UPLOAD_TASK_LIST, null);
+            m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_ADD_UPLOAD_TASK, new UploadTask() { FileName = "race.mp4", UploadWeb = (int)GARVIDEX_SHARED_WEB.YOUTUBE });
+
+            dynamic tasks = null;
+            Assert.True(m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_UPLOAD_TASK_LIST, ref tasks));
+            Assert.Equal(new[] { "race.mp4" }, ((List<UploadTask>)tasks).Select(t => t.FileName));
         }
 
         [Fact]
@@ -271,6 +289,7 @@ namespace Tests
         {
             Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, m_strFolder));
             m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_FILTERS, new List<string> { "mp4" });
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, m_strFolder));
             var names = new List<string>();
             var evChanged = new ManualResetEvent(false);
             EventHandler onChanged = (s, e) => { lock (names) names.Add(((DorviTecFileSystemEventArgs)e).Name); evChanged.Set(); };

@@ -73,7 +73,7 @@ class Program
         // 3. library database
         Console.WriteLine("SET_DB_CREATE_DATABASE: {0}", mgr.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strFolder));
         mgr.SetCommand(MGR_CTRL_CMD.SET_DB_FILTERS, new List<string> { "mp4" });
-        Console.WriteLine("SET_DB_AUTO_SYNC: {0}", mgr.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, null));
+        Console.WriteLine("SET_DB_AUTO_SYNC: {0}", mgr.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, strFolder));
         CDatabaseController.Singleton.Watcher.WaitSyncFinish(10000);
         dynamic files = null;
         mgr.GetCommand(MGR_CTRL_CMD.GET_DB_SEARCH_FILES, ref files, strFolder, "");

@@ -82,7 +82,6 @@ namespace RECentral4_Installer.TOOL
 
                 window.Dispatcher.Invoke(new Action(() =>
                 {
-                    // the window is closed when a cancel came after Burn's last package (Burn then finishes with 0)
                     if (Singleton.BootModel.FinalResult != 0 || !window.IsVisible)
                     {
                         Singleton.Dispatcher.InvokeShutdown();

@@ -274,7 +274,7 @@ namespace RECentral4_Installer.VIEWMODEL
             },
                                                   param => this.State != InstallViewModel.InstallState.Cancelled);
 
-            this.UpdateInstallCommand = new RelayCommand(param => this.model.PlanAction(LaunchAction.UpdateReplace),
+            this.UpdateInstallCommand = new RelayCommand(param => this.model.PlanAction(LaunchAction.Install),
                                                          param => this.State == InstallViewModel.InstallState.Present);
 
             this.model.BootstrapperApplication.PlanBegin += new EventHandler<PlanBeginEventArgs>(PlanBegin);

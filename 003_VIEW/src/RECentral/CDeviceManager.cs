@@ -346,6 +346,10 @@ namespace RECentral
                 }
 
                 bRet = UpdateDevInfo(_bActiveDevice);
+                if (bRet)
+                {
+                    OnCurDeviceChanged.Raise(this, EventArgs.Empty);
+                }
             }
             else
             {
@@ -364,6 +368,8 @@ namespace RECentral
             CAVerDebug.Log("-");
             return bRet;
         }
+
+        internal event EventHandler<EventArgs> OnCurDeviceChanged;
 
         public bool ChangeActiveWebCam(string _strWebCamDisplayName)
         {

@@ -74,11 +74,6 @@ namespace RECentral
             RegisterActionHotKey(eAction, strHotKey);
         }
 
-        /// <summary>
-        /// Registers the combination (as CombineHotKey writes it) with Windows on the main window in place of the action's
-        /// one before; a text naming no key (the settings page's "key in use" notice, an empty box) registers none.
-        /// ModifierKeys' Alt, Control and Shift are Windows' MOD_ALT, MOD_CONTROL and MOD_SHIFT.
-        /// </summary>
         private void RegisterActionHotKey(HotKeyAction eAction, string strHotKey)
         {
             Window mainWindow = Application.Current == null ? null : Application.Current.MainWindow;
@@ -109,6 +104,7 @@ namespace RECentral
             }
             if (eKey != Key.None)
             {
+                // ModifierKeys' Alt, Control and Shift are Windows' MOD_ALT, MOD_CONTROL and MOD_SHIFT
                 RegisterHotKey(m_hwndSource.Handle, (int)eAction, (uint)eModifier, (uint)KeyInterop.VirtualKeyFromKey(eKey));
             }
         }

@@ -114,9 +114,6 @@ namespace RECentral
             }
         }
 
-        /// <summary>
-        /// A pressed hot key runs what the capture page's button for its action sends (record, snapshot, live-edit cut).
-        /// </summary>
         private void OnHotKeyPressed(object sender, ActionEventArgs e)
         {
             switch (e._eAction)
@@ -466,11 +463,6 @@ namespace RECentral
             }
         }
 
-        /// <summary>
-        /// At the close: the uploads not done (neither ignored nor removed) go to the library database's upload table, in
-        /// the form the management page's ResumeUploadTask/AddPreUploadTask read back at the next start (privacy as its
-        /// index there).
-        /// </summary>
         private void SaveUploadTaskList()
         {
             lock (m_lockUploadList)

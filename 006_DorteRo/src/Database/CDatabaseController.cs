@@ -9,8 +9,8 @@ namespace DorteRo.Database
 {
     /// <summary>
     /// The library databases as the manager layer (010's CMgrControllayer) sees them: one library database
-    /// (RECentral3.db) in each library folder, the last one made being the default; the live-editing thumbnails
-    /// database; and the watcher that keeps the default folder and its database in step.
+    /// (RECentral3.db) in each library folder, the one the library page syncs being the default; the live-editing
+    /// thumbnails database; and the watcher that keeps the default folder and its database in step.
     /// </summary>
     public sealed class CDatabaseController
     {
@@ -51,16 +51,12 @@ namespace DorteRo.Database
         public String DefaultDirectory { get; private set; } = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyVideos), "RECentral")).FullName;
 
         #region Library databases
-        /// <summary>Makes (or brings up to date) the library database of a folder and makes it the default.</summary>
+        /// <summary>Makes (or brings up to date) the library database of a folder.</summary>
         public bool CreateDatabase(String strDirectory)
         {
             try
             {
-                DorviTecFileSystemDatabase database = AddDatabase(strDirectory);
-                DefaultDirectory = Path.GetFullPath(strDirectory);
-                Watcher.StopAutoSync();
-                Watcher.Database = database;
-                Watcher.strDirectory = DefaultDirectory;
+                AddDatabase(strDirectory);
                 return true;
             }
             catch (Exception ex)
@@ -165,12 +161,8 @@ namespace DorteRo.Database
             }
 
             RemoveDatabase(strSrcDirectory, false);
-            if (bDefault)
-            {
-                return CreateDatabase(strDestDirectory);
-            }
             AddDatabase(strDestDirectory);
-            return true;
+            return !bDefault || AutoSync(strDestDirectory);
         }
 
         /// <summary>The library folders that have a database.</summary>
@@ -189,9 +181,23 @@ namespace DorteRo.Database
             Watcher.strFileFilters = listFilters;
         }
 
-        /// <summary>Syncs the default folder into its database (on another thread; Watcher.WaitSyncFinish waits for it).</summary>
-        public bool AutoSync()
+        /// <summary>Makes a library folder the default and syncs it into its database (on another thread;
+        /// Watcher.WaitSyncFinish waits for it).</summary>
+        public bool AutoSync(String strDirectory)
         {
+            DorviTecFileSystemDatabase database;
+            lock (m_lockDatabases)
+            {
+                if (!m_dicDatabases.TryGetValue(Path.GetFullPath(strDirectory), out database))
+                {
+                    return false;
+                }
+            }
+
+            DefaultDirectory = Path.GetFullPath(strDirectory);
+            Watcher.StopAutoSync();
+            Watcher.Database = database;
+            Watcher.strDirectory = DefaultDirectory;
             return Watcher.StartAutoSync();
         }
 

@@ -437,7 +437,10 @@ namespace MgrControllayer
                     break;
                 case MGR_CTRL_CMD.SET_DB_AUTO_SYNC:
                     {
-                        bRtn = CDatabaseController.Singleton.AutoSync();
+                        if (objParam is String)
+                        {
+                            bRtn = CDatabaseController.Singleton.AutoSync(objParam);
+                        }
                     }
                     break;
                 case MGR_CTRL_CMD.SET_DB_DELETE_FILE:

@@ -138,10 +138,17 @@ namespace VIEW.PAGE
             {
                 CRecMain.Singleton.InvokeIfNecessary(true, () =>
                 {
-                    SetDeviceDataContext();
                     UpdateDeviceSingleListItem();
                 });
             }
+        }
+
+        /// <summary>
+        /// Every switch of the current device puts the page's per-device controls on the new main device.
+        /// </summary>
+        private void OnCurDeviceChanged(object sender, EventArgs e)
+        {
+            CRecMain.Singleton.InvokeIfNecessary(true, SetDeviceDataContext);
         }
 
         /// <summary>

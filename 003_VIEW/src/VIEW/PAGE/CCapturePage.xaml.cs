@@ -255,6 +255,7 @@ namespace VIEW.PAGE
             CAVerDebug.Log("+");
             CRecMain.Singleton.MgrAPEvent.RegEvent(AP_EVENT_ID.REFLASH_DEVICE, OnReflashDeviceList);
             CRecMain.Singleton.MgrAPEvent.OnUiModeChanged += OnUiModeChanged;
+            CRecMain.Singleton.DeviceManager.OnCurDeviceChanged += OnCurDeviceChanged;
 
             CRecMain.Singleton.MgrAPEvent.RegEvent(AP_EVENT_ID.INIT_TIMESHIFT_LIVEEDITING_COMPONENT, OnInitTimeShiftComponent);
 
@@ -275,6 +276,7 @@ namespace VIEW.PAGE
             CAVerDebug.Log("+");
             CRecMain.Singleton.MgrAPEvent.UnRegEvent(AP_EVENT_ID.REFLASH_DEVICE, OnReflashDeviceList);
             CRecMain.Singleton.MgrAPEvent.OnUiModeChanged -= OnUiModeChanged;
+            CRecMain.Singleton.DeviceManager.OnCurDeviceChanged -= OnCurDeviceChanged;
 
             CRecMain.Singleton.MgrAPEvent.UnRegEvent(AP_EVENT_ID.INIT_TIMESHIFT_LIVEEDITING_COMPONENT, OnInitTimeShiftComponent);
 

@@ -78,7 +78,7 @@ namespace VIEW.PAGE
 
                     CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
                     CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);
-                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, null);
+                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, strPath);
                     CDatabaseController.Singleton.Watcher.WaitSyncFinish();
                 }
                 UpdateGameTagList();

@@ -112,6 +112,7 @@ namespace VIEW.PAGE
                 if (CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strPath))
                 {
                     CRegistryConfig.Singleton.Write(REG_CONFIG.DATABASE, strPath, REG_TYPE.DATABASE);
+                    CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, strPath);
 
                     CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_CHANGED, OnFileSystemChanged);
                     CMgrControllayer.Singleton.RegEvent(MGR_CTRL_EVENT_ID.FILE_SYSTEM_RENAME, OnFileSystemRenamed);

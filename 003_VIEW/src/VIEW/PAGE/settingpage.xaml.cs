@@ -241,7 +241,6 @@ namespace VIEW.PAGE {
                     }
                     item.Content = control;
                     this.tcSetting.Items.Add(item);
-                    // the profile tab's device list holds the same devices (RemoveDevice takes them out by Tag)
                     if (!CRecMain.Singleton.vmSettingPage.obcComboboxDevice.Any(x => info.strDisplayName.Equals(x.Tag))) {
                         CRecMain.Singleton.vmSettingPage.obcComboboxDevice.Add(new ComboBoxItemData { Content = item.TextDeviceName, Tag = info.strDisplayName });
                     }
