@@ -77,6 +77,8 @@ using String = System.String;
 
                     cbLiveEditing3.DataContext = vmMainDeviceInfo;
                     cbFlashBackSwitch.DataContext = vmMainDeviceInfo;
+                    // cleared first, so that the tab the old device had chosen isn't written back into it as unchosen
+                    tcRecAir.DataContext = null;
                     tcRecAir.DataContext = vmMainDeviceInfo;
                     
                 }

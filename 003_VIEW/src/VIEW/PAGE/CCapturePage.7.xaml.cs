@@ -176,6 +176,11 @@ namespace VIEW.PAGE
         /// </summary>
         private void UpdateDeviceTabItem(bool _bAdd)
         {
+            if (!_bAdd)
+            {
+                // all at once: a selected tab removed alone makes the TabControl choose, and so switch to, another device
+                tcDevice.Items.Clear();
+            }
             foreach (DeviceInfoViewModel vmDeviceInfo in CRecMain.Singleton.DeviceManager.vmListDevInfo)
             {
                 if (_bAdd)
@@ -207,7 +212,6 @@ namespace VIEW.PAGE
                     vmDeviceInfo.DeviceTabItem.ContextMenu.Items.Clear();
                     vmDeviceInfo.DeviceTabItem.ContextMenu = null;
                     vmDeviceInfo.DeviceTabItem.DataContext = null;
-                    tcDevice.Items.Remove(vmDeviceInfo.DeviceTabItem);
                     vmDeviceInfo.DeviceTabItem = null;
                 }
             }
