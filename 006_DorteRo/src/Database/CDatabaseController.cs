@@ -185,16 +185,17 @@ namespace DorteRo.Database
         /// Watcher.WaitSyncFinish waits for it).</summary>
         public bool AutoSync(String strDirectory)
         {
+            strDirectory = Path.GetFullPath(strDirectory);
             DorviTecFileSystemDatabase database;
             lock (m_lockDatabases)
             {
-                if (!m_dicDatabases.TryGetValue(Path.GetFullPath(strDirectory), out database))
+                if (!m_dicDatabases.TryGetValue(strDirectory, out database))
                 {
                     return false;
                 }
             }
 
-            DefaultDirectory = Path.GetFullPath(strDirectory);
+            DefaultDirectory = strDirectory;
             Watcher.StopAutoSync();
             Watcher.Database = database;
             Watcher.strDirectory = DefaultDirectory;
