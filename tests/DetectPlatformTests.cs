@@ -82,7 +82,7 @@ namespace Tests
                 Assert.Equal(1, info.GetValue("IsErrorOccur"));
                 Assert.Contains("CentralProcessor", (string)info.GetValue("ErrorMessage"));
                 Assert.Equal("", info.GetValue("CPU Name"));
-                Assert.Equal(0, info.GetValue("MemorySize"));
+                Assert.True((int)info.GetValue("MemorySize") > 0);
             }
             using (var hw = Written(@"\HwEncodeSupport"))
             {

@@ -37,11 +37,19 @@ namespace PlatformAbility
         {
             try
             {
-                CpuInfo.Collect();
-                CpuName = CpuInfo.oResult.strCPUName;
+                try
+                {
+                    CpuInfo.Collect();
+                    CpuName = CpuInfo.oResult.strCPUName;
 
-                DisplayCardInfo.Collect();
-                HwEncodeInfo.Collect(DisplayCardInfo.oResultList);
+                    DisplayCardInfo.Collect();
+                    HwEncodeInfo.Collect(DisplayCardInfo.oResultList);
+                }
+                catch (Exception ex)
+                {
+                    bIsErrorOccur = true;
+                    strErrorMessage = ex.Message;
+                }
 
                 if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                 {
