@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 
 namespace RECentral4_Installer
@@ -12,8 +13,12 @@ namespace RECentral4_Installer
             {
                 return values[0];
             }
-            double totalWith = double.Parse(values[0].ToString(),culture.NumberFormat);
-            double cutWidth = double.Parse(values[1].ToString(), culture.NumberFormat);
+            if (!(values[0] is IConvertible) || !(values[1] is IConvertible))
+            {
+                return DependencyProperty.UnsetValue;
+            }
+            double totalWith = System.Convert.ToDouble(values[0], culture);
+            double cutWidth = System.Convert.ToDouble(values[1], culture);
             double width = totalWith - cutWidth*2;
             return width < 0 ? 0 : width;
         }
