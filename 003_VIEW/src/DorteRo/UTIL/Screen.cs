@@ -114,7 +114,7 @@ namespace DorteRo.UTIL
                 {
                     return null;
                 }                
-                return AllScreens[0];
+                return AllScreens.FirstOrDefault(s => s.Primary) ?? AllScreens[0];
             }
         }
 
@@ -223,7 +223,7 @@ namespace DorteRo.UTIL
 
         public static System.Drawing.Rectangle GetBounds(DependencyObject ctl)
         {
-            Screen foundScreen = FromControl(ctl);
+            Screen foundScreen = FromControl(ctl) ?? FromHandle(IntPtr.Zero);
             return foundScreen.Bounds;
         }
 
@@ -241,7 +241,7 @@ namespace DorteRo.UTIL
 
         public static System.Drawing.Rectangle GetWorkingArea(DependencyObject ctl)
         {
-            Screen foundScreen = FromControl(ctl);
+            Screen foundScreen = FromControl(ctl) ?? FromHandle(IntPtr.Zero);
             return foundScreen.WorkingArea;
         }
 
@@ -272,7 +272,7 @@ namespace DorteRo.UTIL
                 return "Empty Screen";
             }
 
-            if (index != 0)
+            if (!Primary)
             {
                 return string.Format("Screen {0}-{1}", index, MonitorInfo.szDevice);
             }
