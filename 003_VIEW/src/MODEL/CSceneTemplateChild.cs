@@ -401,6 +401,8 @@ namespace MODEL
             Thread tdGetConnectStatus = new Thread(new ParameterizedThreadStart(o =>
             {
                 CAVerDebug.Log("UpdateTextAnimation entry");
+                lock (m_objLockTextThread)
+                {
                 try
                 {
                     // wait for sync to text merge to timerline
@@ -520,6 +522,7 @@ namespace MODEL
                 catch (Exception e)
                 {
                     CAVerDebug.Log("UpdateTextAnimation fail ,Exception = {0}", e);
+                }
                 }
                 CAVerDebug.Log("UpdateTextAnimation leave");
             }));
@@ -1148,6 +1151,8 @@ namespace MODEL
 
             if (disposing)
             {
+                StartPlaybackStateChecker = false;
+                StartTextAnimationThread = false;
                 if (null != m_Img)
                 {
                     m_Img = null;
