@@ -91,7 +91,7 @@ namespace RECentral
 
             _RangeInfo = (AV_AUDIO_VOLUME_RANGE)objRangeInfo;
             unMax = (uint)_RangeInfo.lMax;
-            unMin = (uint)_RangeInfo.lMax;
+            unMin = (uint)_RangeInfo.lMin;
         }
 
         public UInt32 GetDeviceAudioVol(AVER_AUDIO_DEVICE eAudioType)
