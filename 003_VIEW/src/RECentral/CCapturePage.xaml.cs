@@ -608,7 +608,7 @@ using RECentral.WebSocketManager;
 
                     #region record video & stream & export control
                     // Only Main
-                    if (devObjFromEvent.strDisplayName.Contains(strFocusDisplayName))
+                    if (!String.IsNullOrEmpty(strFocusDisplayName) && (String.Compare(strDisplayName, strFocusDisplayName) == 0))
                     {
                         if (DeviceState.GRAPH_IDLE_STATE != eNowDeviceState)
                         {
@@ -660,7 +660,7 @@ using RECentral.WebSocketManager;
                     }
 
                     InfoTracker.CAVerDebug.Log("[TestPage2] OnGraphIsReady 27");
-                    if ((null == devObjFromEvent) || (devObjFromEvent.strDisplayName.Contains(strFocusDisplayName)))
+                    if ((null == devObjFromEvent) || (!String.IsNullOrEmpty(strFocusDisplayName) && String.Compare(devObjFromEvent.strDisplayName, strFocusDisplayName) == 0))
                     {
                         #region workflow dependency on main device intialized pattern
                         switch (eNowDeviceState)
@@ -679,7 +679,7 @@ using RECentral.WebSocketManager;
                     InfoTracker.CAVerDebug.Log("[TestPage2] OnGraphIsReady 28");
 
                     #region Get PIP audio instance again
-                    if ((null == devObjFromEvent) || (devObjFromEvent.strDisplayName.Contains(strFocusDisplayName)))
+                    if ((null == devObjFromEvent) || (!String.IsNullOrEmpty(strFocusDisplayName) && String.Compare(devObjFromEvent.strDisplayName, strFocusDisplayName) == 0))
                     {
                         EnableSceneTab(true);
 
@@ -705,7 +705,7 @@ using RECentral.WebSocketManager;
                     #endregion
 
                     // pipMode is switch
-                    if (!CRecMain.Singleton.SupportPIP && devObjFromEvent.strDisplayName.Contains(strFocusDisplayName))
+                    if (!CRecMain.Singleton.SupportPIP && (!String.IsNullOrEmpty(strFocusDisplayName) && String.Compare(devObjFromEvent.strDisplayName, strFocusDisplayName) == 0))
                     {
                         // video properties start from Main Device
                         if ((DeviceState.PREVIEW_STATE != eNowDeviceState) && (DeviceState.IGTV_STREAMMING != eNowDeviceState))
