@@ -352,7 +352,7 @@ namespace RECentral
 
 			//1. Add current ScenesTemplateChild
 			ScenesTemplateREC4 STItem = CRecMain.Singleton.vmSceneSourceViewModel.ListViewSceneTemplateManager.GetSceneTemplate();
-			if (_ePIPType == PIP_TYPE.MEDIA_VIDEO)
+			if (_ePIPType == PIP_TYPE.MEDIA_VIDEO && null != STItem)
 			{
 				_strDisplayName = _strDisplayName + ControllayerConstance.VIDEO_FILE_SPLIT + System.Guid.NewGuid().ToString();
 				CRegistryManager.Singleton.RegSceneTemplate.SaveSceneTemplateChildInfo(STItem.STIndex, STItem.GetSceneTemplateChildCount(), SCENETEMPLATEATTRIBUTE.DISPLAYNAME, _strDisplayName);
