@@ -158,6 +158,8 @@ namespace RECentral
             return true;
         }
 
+        private bool m_bIsFirstTimeUpdateCheck;
+
         public bool CheckUpdate(bool isFirstTimeCheck = false)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -269,7 +271,7 @@ namespace RECentral
                         return;
                     }
 
-                    if (isFirstTimeCheck)
+                    if (m_bIsFirstTimeUpdateCheck)
                     {
                         if (Singleton.vmSettingPage.bIsUpdateDontRemind)
                         {
@@ -292,6 +294,7 @@ namespace RECentral
 
             if (!workerUpdate.IsBusy)
             {
+                m_bIsFirstTimeUpdateCheck = isFirstTimeCheck;
                 workerUpdate.RunWorkerAsync();
             }
 
