@@ -316,7 +316,6 @@ namespace RECentral
             _info.bEnableFaceBeauty = Convert.ToBoolean(CRegistryManager.Singleton.RegWebcamInfo.GetRegDeviceInfo<UInt32>(_info.strDisplayName, REG_WEBCAMINFO_ATTRIBUTE.FILTER_ENABLE));
             _info.unSmoothLevel = CRegistryManager.Singleton.RegWebcamInfo.GetRegDeviceInfo<UInt32>(_info.strDisplayName, REG_WEBCAMINFO_ATTRIBUTE.FILTER_SMOOTH_LEVEL);
             _info.unWhitenLevel = CRegistryManager.Singleton.RegWebcamInfo.GetRegDeviceInfo<UInt32>(_info.strDisplayName, REG_WEBCAMINFO_ATTRIBUTE.FILTER_WHITEN_LEVEL);
-            CControllayer.Singleton.MergePIPDevice(_info);
             if (_info.bEnableMix)
             {
                 // UIThread
