@@ -11,7 +11,7 @@ namespace RECentral
         {
             if (targetType != typeof(Visibility))
                 return null;
-            if (value.GetType() != typeof(int))
+            if (value == null || value.GetType() != typeof(int))
                 return null;
             int vl = (int)value;
             int rn = 0;
@@ -54,7 +54,7 @@ namespace RECentral
                     if (result < 10)
                         result = 10;
                     InfoTracker.CAVerDebug.Log("nResult {0} = value {1} + nTemp {2}", new object[] { result, value, nTemp });
-                    return result;
+                    return (Double)result;
                 }
                 else
                 {
@@ -63,7 +63,7 @@ namespace RECentral
             }
             catch (Exception)
             {
-                return 200;
+                return 200.0;
             }
         }
 

@@ -331,7 +331,7 @@ namespace RECentral
             if (targetType != typeof(Visibility))
                 return Visibility.Hidden;
 
-            if (value.GetType() != typeof(UI_MODE))
+            if (value == null || value.GetType() != typeof(UI_MODE))
                 return Visibility.Hidden;
 
             if (parameter == null)
@@ -362,9 +362,9 @@ namespace RECentral
 
             if (targetType != typeof(Double)) { return 0; }
 
-            if (value.GetType() != typeof(Double)) { return 0; }
+            if (value.GetType() != typeof(Double)) { return 0.0; }
 
-            if (parameter == null) { return 0; }
+            if (parameter == null) { return 0.0; }
 
             string ParamString = parameter.ToString();
 
