@@ -482,6 +482,18 @@ namespace Tests
         }
 
         [Fact]
+        public void CustomDispatcherRunsTheNextActionAfterOneThatThrows()
+        {
+            CustomDispatcher dispatcher = new CustomDispatcher { nSleepTime = 0 };
+            dispatcher.Start();
+            var done = new System.Threading.ManualResetEventSlim();
+            dispatcher.PostTask(() => { throw new InvalidOperationException(); });
+            dispatcher.PostTask(() => done.Set());
+            Assert.True(done.Wait(5000));
+            dispatcher.Shutdown();
+        }
+
+        [Fact]
         public void WebcamFaceFilterIsReadPerWebcamWithItsDefaults()
         {
             TestRegistry.Fresh();

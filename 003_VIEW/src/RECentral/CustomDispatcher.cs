@@ -82,7 +82,14 @@ namespace RECentral
 
                             if (this.dispatchQueue.Count < this.nLessNumber)
                             {
-                                action.oAction();
+                                try
+                                {
+                                    action.oAction();
+                                }
+                                catch (Exception e)
+                                {
+                                    CAVerDebug.Log(e.Message);
+                                }
 
                                 Thread.Sleep(this.nSleepTime);
                             }
