@@ -13,7 +13,7 @@ namespace RECentral
             {
                 return null;
             }
-            if (value.GetType() != typeof(VIEWMODELS.VMPARAMETER.ComboBoxItemData))
+            if (value == null || value.GetType() != typeof(VIEWMODELS.VMPARAMETER.ComboBoxItemData))
             {
                 return null;
             }

@@ -168,7 +168,7 @@ namespace RECentral
                 return null;
             }
 
-            if (value.GetType() != typeof(DeviceState))
+            if (value == null || value.GetType() != typeof(DeviceState))
             {
                 return null;
             }
@@ -210,7 +210,7 @@ namespace RECentral
                 return null;
             }
 
-            if (value.GetType() != typeof(GRAPH_INFO_STATE))
+            if (value == null || value.GetType() != typeof(GRAPH_INFO_STATE))
             {
                 return null;
             }
