@@ -347,25 +347,25 @@ namespace RECentral.MANAGER
                 switch (GetWindowsVersion())
                 {
                     case WindowsVersion.Windows7:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                             oOsInfo.eTag = OS_ENUM.OS_WIN7_X64;
                         else
                             oOsInfo.eTag = OS_ENUM.OS_WIN7;
                         break;
                     case WindowsVersion.Windows8:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                             oOsInfo.eTag = OS_ENUM.OS_WIN8_X64;
                         else
                             oOsInfo.eTag = OS_ENUM.OS_WIN8;
                         break;
                     case WindowsVersion.WindowsVista:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                             oOsInfo.eTag = OS_ENUM.OS_VISTA_X64;
                         else
                             oOsInfo.eTag = OS_ENUM.OS_VISTA;
                         break;
                     default:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                             oOsInfo.eTag = OS_ENUM.OS_WIN10_X64;
                         else
                             oOsInfo.eTag = OS_ENUM.OS_WIN10;
