@@ -589,8 +589,13 @@ namespace RECentral
                 messageWindow.SetBtn(MessageWindow.ButtonNum.ZERO, "", "", "");
                 messageWindow.Show();
                 NativeFunctions.SetWindowPos(messageWindow, Application.Current.MainWindow.Left + Application.Current.MainWindow.Width / 2, Application.Current.MainWindow.Top + Application.Current.MainWindow.Height / 2, messageWindow.Width, messageWindow.Height);
-                Thread.Sleep(6000);
-                messageWindow.Close();
+                Thread closeThread = new Thread(delegate ()
+                {
+                    Thread.Sleep(6000);
+                    messageWindow.Dispatcher.BeginInvoke(new Action(messageWindow.Close));
+                });
+                closeThread.IsBackground = true;
+                closeThread.Start();
             });
         }
 
