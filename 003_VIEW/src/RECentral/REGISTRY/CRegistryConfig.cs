@@ -49,7 +49,7 @@ namespace RECentral.REGISTRY
 
         public T Read<T>(Microsoft.Win32.RegistryKey rootCategory, string strPath, string strKeyName)
         {
-            return RegistryAdapter.Read<T>(s_category, strPath, strKeyName);
+            return RegistryAdapter.Read<T>(rootCategory, strPath, strKeyName);
         }
 
         public void Write(REG_CONFIG eKeyName, object value, int RecVersion = 3)
@@ -78,7 +78,7 @@ namespace RECentral.REGISTRY
 
         public void Write(Microsoft.Win32.RegistryKey rootCategory, string strPath, string strKeyName, object value)
         {
-            RegistryAdapter.Write(s_category, strPath, strKeyName, value);
+            RegistryAdapter.Write(rootCategory, strPath, strKeyName, value);
         }
     }
 }
