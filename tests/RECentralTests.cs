@@ -425,6 +425,8 @@ namespace Tests
             Assert.Equal("Arial", text.strFontType);
             Assert.True(text.bFontItalic);
             Assert.False(text.bFontUnderline);
+            Assert.Equal(640, reg.GetSceneTemplateChildWebInfo("3", "0").dWebInnerWidth);
+            Assert.Equal(60, reg.GetSceneTemplateChildDtvInfo("3", "0").nFPS);
             reg.SaveSceneTemplateChildWebInfo(3, 1, new CPIPWebInfo { WebUrl = "http://127.0.0.1/overlay", CSS = "body{}", bIsCustomCSS = true, dWebInnerWidth = 800, dWebInnerHeight = 600, dAPResolutionWidth = 1280, dAPResolutionHeight = 720 });
             CPIPWebInfo web = reg.GetSceneTemplateChildWebInfo("3", "1");
             Assert.Equal("http://127.0.0.1/overlay", web.WebUrl);

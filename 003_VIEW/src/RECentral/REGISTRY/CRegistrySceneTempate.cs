@@ -577,7 +577,7 @@ namespace RECentral.REGISTRY
             vTemp.CSS = RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_CSS.GetDescription());
             try
             {
-                vTemp.dWebInnerHeight = Convert.ToUInt32(RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_INNERHEIGHT.GetDescription()));
+                vTemp.dWebInnerHeight = UInt32.Parse(RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_INNERHEIGHT.GetDescription()));
             }
             catch
             {
@@ -585,7 +585,7 @@ namespace RECentral.REGISTRY
             }
             try
             {
-                vTemp.dWebInnerWidth = Convert.ToUInt32(RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_INNERWIDTH.GetDescription()));
+                vTemp.dWebInnerWidth = UInt32.Parse(RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_INNERWIDTH.GetDescription()));
             }
             catch
             {
@@ -594,7 +594,7 @@ namespace RECentral.REGISTRY
 
             try
             {
-                vTemp.dAPResolutionWidth = Convert.ToUInt32(RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_APResolutionWidth.GetDescription()));
+                vTemp.dAPResolutionWidth = UInt32.Parse(RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_APResolutionWidth.GetDescription()));
             }
             catch
             {
@@ -602,7 +602,7 @@ namespace RECentral.REGISTRY
             }
             try
             {
-                vTemp.dAPResolutionHeight = Convert.ToUInt32(RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_APResolutionHeight.GetDescription()));
+                vTemp.dAPResolutionHeight = UInt32.Parse(RegistryAdapter.Read<string>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.WEB_APResolutionHeight.GetDescription()));
             }
             catch
             {
@@ -622,7 +622,7 @@ namespace RECentral.REGISTRY
             CPIPDtvInfo info = new CPIPDtvInfo();
             try
             {
-                info.nFPS = RegistryAdapter.Read<int>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.DTV_FPS.GetDescription());
+                info.nFPS = RegistryAdapter.Read<int?>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.DTV_FPS.GetDescription()) ?? 60;
             }
             catch
             {
@@ -678,7 +678,7 @@ namespace RECentral.REGISTRY
             }
             try
             {
-                info.nDtvMode = RegistryAdapter.Read<int>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.DTV_MODE.GetDescription());
+                info.nDtvMode = RegistryAdapter.Read<int?>(m_category, strIChildInfo, SCENETEMPLATEATTRIBUTE.DTV_MODE.GetDescription()) ?? 1;
             }
             catch
             {
