@@ -478,6 +478,7 @@ namespace Tests
             Assert.True(reg.RemoveRegUploadOauth(UPLOADWEB.YOUTUBE));
             Assert.Equal("", reg.GetUploadProfileUserID(UPLOADWEB.YOUTUBE));
             Assert.Equal("", reg.GetYoutubeProfile().strAccessToken);
+            Assert.Equal("", reg.GetYoutubeProfile().strRefreshToken);
             Assert.Equal("Run", reg.GetYoutubeProfile().strTitle);
             Assert.True(reg.RemoveRegUploadOauth(UPLOADWEB.TWITTER));
             Assert.Equal("", reg.GetTwitterProfile().strUserId);

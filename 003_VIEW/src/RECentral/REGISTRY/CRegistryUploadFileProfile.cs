@@ -280,6 +280,10 @@ namespace RECentral.REGISTRY
 
                         if (bRet == true)
                         {
+                            bRet = RegistryAdapter.Delete(s_pathYoutubeProfile, "RefreshToken");
+                        }
+                        if (bRet == true)
+                        {
                             bRet = RegistryAdapter.Delete(s_pathYoutubeProfile, "ScreenName");
                         }
                     }
