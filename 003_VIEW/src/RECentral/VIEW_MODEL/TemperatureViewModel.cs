@@ -82,6 +82,7 @@ namespace RECentral.VIEW_MODEL
             {
                 m_nTemperature = value;
                 OnPropertyChanged("IsWarning");
+                OnPropertyChanged("CollapsedText");
                 OnPropertyChanged("TemperatureColor");
                 OnPropertyChanged("TemperatureString");
             }
