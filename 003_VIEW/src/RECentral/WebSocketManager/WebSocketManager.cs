@@ -7,6 +7,7 @@ using RECentral.REGISTRY;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Windows;
 using VIEW.USER_CONTROL;
@@ -107,7 +108,7 @@ namespace RECentral.WebSocketManager
                 {
                     lock(m_LockStartStopServer)
                     {
-                        m_webSocketServer = new WebSocketServer(4459);
+                        m_webSocketServer = new WebSocketServer(IPAddress.Loopback, 4459);
                         m_webSocketServer.AddWebSocketService<RECentral4WebSocketBehavior>("/RECentral4");
                         m_webSocketServer.Start();
                     }
