@@ -672,7 +672,10 @@ namespace VIEW.MDI
             
             try
             {
-                this.m_customCursor = new System.Windows.Input.Cursor(new System.IO.FileStream(@"RESOURCE/IMAGE/CURSORS/cur_catch.cur", System.IO.FileMode.Open, System.IO.FileAccess.Read));
+                using (System.IO.FileStream fs = new System.IO.FileStream(@"RESOURCE/IMAGE/CURSORS/cur_catch.cur", System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                {
+                    this.m_customCursor = new System.Windows.Input.Cursor(fs);
+                }
             }
             catch (Exception ex)
             {
@@ -1398,14 +1401,14 @@ namespace VIEW.MDI
                         {
                             ActiveMdiChild.ViewModel.IsUpdateSlaveInfo = true;
 
-                            bool bSupportScalerResolution = (bool)CControllayer.Singleton.FeatureParser.GetDeviceInfo<bool>(DeviceDisplayName, CDeviceFeatureParser.DeviceFeature.SUPPORT_SCALER_RESOLUTION_SETTING);
+                            bool bSupportScalerResolution = (bool)CControllayer.Singleton.FeatureParser.GetDeviceInfo<bool>(ActiveMdiChild.DeviceDisplayName, CDeviceFeatureParser.DeviceFeature.SUPPORT_SCALER_RESOLUTION_SETTING);
 
                             if (bSupportScalerResolution)
                             {
                                 int nWidth = 0;
                                 int nHeight = 0;
 
-                                bool bSuccess = ActiveMdiChild.ViewModel.GetScalerVideoResoltuion(DeviceDisplayName, ref nWidth, ref nHeight);
+                                bool bSuccess = ActiveMdiChild.ViewModel.GetScalerVideoResoltuion(ActiveMdiChild.DeviceDisplayName, ref nWidth, ref nHeight);
                                 if (bSuccess)
                                 {
                                     ActiveMdiChild.ViewModel.InputSrcWidth = nWidth;
@@ -1749,7 +1752,7 @@ namespace VIEW.MDI
 
                 if (rcChild.X + dbValue > sizeHost.Width * CRecMain.Singleton.nMaxZoomSize)
                 {
-                    rcChild.Width = (sizeHost.Width * CRecMain.Singleton.nMaxZoomSize) - rcChild.X + dbValue;
+                    rcChild.Width = (sizeHost.Width * CRecMain.Singleton.nMaxZoomSize) - rcChild.X;
                     rcChild.X = dbBack - rcChild.Width;
                 }
                 else
@@ -1819,7 +1822,7 @@ namespace VIEW.MDI
 
                 if (rcChild.Y + dbValue > sizeHost.Height * CRecMain.Singleton.nMaxZoomSize)
                 {
-                    rcChild.Height = (sizeHost.Height * CRecMain.Singleton.nMaxZoomSize) - rcChild.Y + dbValue;
+                    rcChild.Height = (sizeHost.Height * CRecMain.Singleton.nMaxZoomSize) - rcChild.Y;
                     rcChild.Y = dbBack - rcChild.Height;
                 }
                 else
@@ -1887,7 +1890,7 @@ namespace VIEW.MDI
 
                 if (rcChild.X + dbValue > size.Width * CRecMain.Singleton.nMaxZoomSize)
                 {
-                    rcChild.Width = (size.Width * CRecMain.Singleton.nMaxZoomSize) - rcChild.X + dbValue;
+                    rcChild.Width = (size.Width * CRecMain.Singleton.nMaxZoomSize) - rcChild.X;
                 }
                 else
                 {
@@ -1955,7 +1958,7 @@ namespace VIEW.MDI
 
                 if (rcChild.Y + dbValue > size.Height * CRecMain.Singleton.nMaxZoomSize)
                 {
-                    rcChild.Height = (size.Height * CRecMain.Singleton.nMaxZoomSize) - rcChild.Y + dbValue;
+                    rcChild.Height = (size.Height * CRecMain.Singleton.nMaxZoomSize) - rcChild.Y;
                 }
                 else
                 {
