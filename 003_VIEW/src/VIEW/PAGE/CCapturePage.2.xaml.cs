@@ -498,7 +498,7 @@ using String = System.String;
                             {
                                 foreach (HCImageTabItem item in tcDevice.Items)
                                 {
-                                    if (string.Compare(ViewModel.CurDeviceTabItem.Tag.ToString(), item.Tag.ToString()) != 0)
+                                    if (string.Compare(vmDeviceInfo.DeviceTabItem.Tag.ToString(), item.Tag.ToString()) != 0)
                                     {
                                         ViewModel.CurDeviceTabItem = item;
                                         break;
