@@ -614,6 +614,7 @@ namespace VIEW.PAGE
                 DeviceInfoViewModel vmMainDevInfo = CRecMain.Singleton.DeviceManager.GetMainDevInfoViewModel();
                 if (vmMainDevInfo != null)
                 {
+                    bool bCanFlashBack = false;
                     CRecMain.Singleton.InvokeIfNecessary(true, () =>
                     {
                         try
@@ -638,12 +639,16 @@ namespace VIEW.PAGE
 
                             vmMainDevInfo.bFlashBackRecord = true;
                             ViewModel.EnableFuncButtons = false;
+                            bCanFlashBack = true;
                         }
                         catch
                         {
                            
                         }
                     });
+
+                    if (!bCanFlashBack)
+                        return;
 
                     Thread.Sleep(50);
 
