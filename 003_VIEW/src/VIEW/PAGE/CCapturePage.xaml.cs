@@ -65,7 +65,15 @@ namespace VIEW.PAGE
 
         #region Private Fields
         readonly TimeSpan LiveEditingMaxTime = new TimeSpan(30, 00, 00); //30 hour
-        readonly System.Windows.Input.Cursor m_LoadingCursor = new System.Windows.Input.Cursor(new FileStream(@"RESOURCE/IMAGE/CURSORS/loading.cur", FileMode.Open));
+        readonly System.Windows.Input.Cursor m_LoadingCursor = LoadCursorFromFile(@"RESOURCE/IMAGE/CURSORS/loading.cur");
+
+        private static System.Windows.Input.Cursor LoadCursorFromFile(string strPath)
+        {
+            using (FileStream fs = new FileStream(strPath, FileMode.Open))
+            {
+                return new System.Windows.Input.Cursor(fs);
+            }
+        }
 
         protected bool m_bWaitChangeDev = false;
         protected bool m_bPreWaitChangeDev = false;
