@@ -33,7 +33,7 @@ namespace VIEW.PAGE
             {
                 strPath = fileDialog.FileName;
                 listData = GetDeviceNameAndSubkey(strPath);
-                name = listData[0];
+                name = listData.Count > 0 ? listData[0] : "";
 
                 if (name == strCompareName)
                 {
@@ -47,9 +47,12 @@ namespace VIEW.PAGE
                         }
                         else
                         {
-                            RewriteRegFile(strPath, ref listData);
-                            Process p = Process.Start("regedit.exe", "/s \"" + strPath + "\"");
+                            string strTmpPath = Path.Combine(Directory.GetCurrentDirectory(), "Profiletmp.reg");
+                            File.Copy(strPath, strTmpPath, true);
+                            RewriteRegFile(strTmpPath, ref listData);
+                            Process p = Process.Start("regedit.exe", "/s \"" + strTmpPath + "\"");
                             p.WaitForExit();
+                            File.Delete(strTmpPath);
                         }
                     }
                     catch (Exception ex)
@@ -353,6 +356,7 @@ namespace VIEW.PAGE
                 {
                     strNumber++;
                     strLine = strLine.Substring(0, strLine.LastIndexOf('('));
+                    strLastKey = strLastKey.Substring(0, strLastKey.LastIndexOf('('));
                 }
                 else
                 {
@@ -870,7 +874,26 @@ namespace VIEW.PAGE
                 }
                 strNewLine = strNewLine + strFolder[strFolder.Length - 1].TrimEnd(charTrim) + "(" + strNumber + ")]";
             }
+            while (RegKeyLineExists(strNewLine))
+            {
+                strNumber++;
+                strNewLine = strNewLine.Substring(0, strNewLine.LastIndexOf('(')) + "(" + strNumber + ")]";
+            }
             return strNewLine;
+        }
+
+        private bool RegKeyLineExists(string strKeyLine)
+        {
+            string strKey = strKeyLine.Trim().TrimStart('[').TrimEnd(']');
+            string strPrefix = @"HKEY_CURRENT_USER\";
+            if (!strKey.StartsWith(strPrefix, StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(strKey.Substring(strPrefix.Length)))
+            {
+                return key != null;
+            }
         }
 
         private void RefreshRecordProfile(Object objDeviceInfo)
