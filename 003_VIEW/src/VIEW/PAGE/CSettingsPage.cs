@@ -422,6 +422,10 @@ namespace VIEW.PAGE
 
                 case "btnEditProRec":
                     {
+                        if (vmSetting.cbbxRecProfile == null)
+                        {
+                            return;
+                        }
                         DeviceInfoViewModel vmDevice = CRecMain.Singleton.DeviceManager.GetMainDevInfoViewModel();
                         if (vmDevice == null)
                         {
@@ -471,7 +475,7 @@ namespace VIEW.PAGE
                     return;
 
                 case "btnEditProStream":
-                    if (vmSetting.cbbxDevice != null)
+                    if (vmSetting.cbbxStreamProfile != null && vmSetting.cbbxDevice != null)
                     {
                         bool bFound = false;
                         m_vmSelectedDeviceInfo = CRecMain.Singleton.DeviceManager.GetMainDevInfoViewModel();
@@ -585,7 +589,7 @@ namespace VIEW.PAGE
                 case "btnResetRecVideo":
                     {
                         string strUndoKey = vmSetting.strUndoRecordVideoHotkey;
-                        if (strUndoKey == string.Empty || strUndoKey == tbRecVideo.Text)
+                        if (string.IsNullOrEmpty(strUndoKey) || strUndoKey == tbRecVideo.Text)
                         {
                             return;
                         }
@@ -605,7 +609,7 @@ namespace VIEW.PAGE
                 case "btnResetRecVoice":
                     {
                         string strUndoKey = vmSetting.strUndoRecordVoiceHotkey;
-                        if (strUndoKey == string.Empty || strUndoKey == tbRecVoice.Text)
+                        if (string.IsNullOrEmpty(strUndoKey) || strUndoKey == tbRecVoice.Text)
                         {
                             return;
                         }
@@ -625,6 +629,10 @@ namespace VIEW.PAGE
                 case "btnResetSnap":
                     {
                         string strUndoKey = vmSetting.strUndoSnapshotHotkey;
+                        if (string.IsNullOrEmpty(strUndoKey))
+                        {
+                            return;
+                        }
                         vmSetting.strSnapshot = strUndoKey;
                         regConfig.Write(strHotKeyKey, "SnapshotHotkey", strUndoKey);
                         CRecMain.Singleton.SetHotkey(CRegistryManager.Singleton.RegSettingPage.GetHotKeyInfo());
@@ -636,6 +644,10 @@ namespace VIEW.PAGE
                 case "btnResetInstanHighLight":
                     {
                         string strUndoKey = vmSetting.strUndoInstanHighLightHotkey;
+                        if (string.IsNullOrEmpty(strUndoKey))
+                        {
+                            return;
+                        }
                         vmSetting.strInstanHighLight = strUndoKey;
                         regConfig.Write(strHotKeyKey, "InstanHighLightHotkey", strUndoKey);
                         CRecMain.Singleton.SetHotkey(CRegistryManager.Singleton.RegSettingPage.GetHotKeyInfo());
@@ -647,6 +659,10 @@ namespace VIEW.PAGE
                 case "btnResetEdit":
                     {
                         string strUndoKey = vmSetting.strUndoRealtimeEditHotkey;
+                        if (string.IsNullOrEmpty(strUndoKey))
+                        {
+                            return;
+                        }
                         vmSetting.strRealtimeEdit = strUndoKey;
                         regConfig.Write(strHotKeyKey, "RealtimeEditHotkey", strUndoKey);
                         CRecMain.Singleton.SetHotkey(CRegistryManager.Singleton.RegSettingPage.GetHotKeyInfo());
@@ -658,6 +674,10 @@ namespace VIEW.PAGE
                 case "btnResetMicSpeak":
                     {
                         string strUndoKey = vmSetting.strUndoMicSpeakHotkey;
+                        if (string.IsNullOrEmpty(strUndoKey))
+                        {
+                            return;
+                        }
                         vmSetting.strMicSpeak = strUndoKey;
                         regConfig.Write(strHotKeyKey, "MicSpeakHotkey", strUndoKey);
                         CRecMain.Singleton.SetHotkey(CRegistryManager.Singleton.RegSettingPage.GetHotKeyInfo());
