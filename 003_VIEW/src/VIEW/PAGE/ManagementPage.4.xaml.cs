@@ -67,7 +67,7 @@ namespace VIEW.PAGE
             if (IsTrash != (trashItem?.Name == CUtility.LAB_TEXT_DIRECTORY_TRASH))
             {
                 IsTrash = !IsTrash;
-                if (status)
+                if (status && trashItem != null)
                 {
                     vmFileInfoCollections.strFileUpdater = Guid.NewGuid().ToString();
                     string strFileUpdater = vmFileInfoCollections.strFileUpdater;
