@@ -100,7 +100,7 @@ namespace VIEW.PAGE
             {
                 if (!Directory.Exists(strselectedPath))
                 {
-                    ShowFolderStateMsgWin(FolderState.NOTEXIST);
+                    return ShowFolderStateMsgWin(FolderState.NOTEXIST);
                 }
                 //write RW permission test
                 StreamReader sr = null;
@@ -119,7 +119,7 @@ namespace VIEW.PAGE
                 }      
                 catch (Exception)
                 {
-                    strselectedPath = ShowFolderStateMsgWin(FolderState.PROTECT);
+                    return ShowFolderStateMsgWin(FolderState.PROTECT);
                 } 
                 finally
                 {
