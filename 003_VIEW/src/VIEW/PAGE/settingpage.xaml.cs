@@ -302,7 +302,7 @@ namespace VIEW.PAGE {
                     int num2 = CRecMain.Singleton.vmSettingPage.obcComboboxRecProfile.ToList<ComboBoxItemData>().FindIndex(x => x.Content.ToString().Equals(strLastProfileName, StringComparison.InvariantCultureIgnoreCase));
                     if ((num2 >= 0) && (CRecMain.Singleton.vmSettingPage.obcComboboxRecProfile.Count > num2)) {
                         CRecMain.Singleton.vmSettingPage.cbbxRecProfile = CRecMain.Singleton.vmSettingPage.obcComboboxRecProfile[num2];
-                    } else {
+                    } else if (CRecMain.Singleton.vmSettingPage.obcComboboxRecProfile.Count > 0) {
                         CRecMain.Singleton.vmSettingPage.cbbxRecProfile = CRecMain.Singleton.vmSettingPage.obcComboboxRecProfile.First<ComboBoxItemData>();
                     }
                 } else if (CRecMain.Singleton.vmSettingPage.obcComboboxRecProfile.Count > 0) {
