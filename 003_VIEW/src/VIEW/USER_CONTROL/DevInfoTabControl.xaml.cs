@@ -149,6 +149,11 @@ namespace VIEW.USER_CONTROL
                                     break;
                                 }
 
+                                if (Convert.ToInt32(splittedRealVer[i]) > Convert.ToInt32(splittedVer[i]))
+                                {
+                                    break;
+                                }
+
                                 if (Convert.ToInt32(splittedRealVer[i]) < Convert.ToInt32(splittedVer[i]))
                                 {
                                     bShowHDCP = false;
@@ -1153,11 +1158,20 @@ namespace VIEW.USER_CONTROL
             // stop timer Function
             try
             {
-                if (m_timerCheckAudioIn != null)
+                lock (m_objTimerLocker)
                 {
-                    m_timerCheckAudioIn.Change(-1, -1);
-                    m_timerCheckAudioIn.Dispose();
-                    m_timerCheckAudioIn = null;
+                    if (m_timerCheckAudioIn != null)
+                    {
+                        m_timerCheckAudioIn.Change(-1, -1);
+                        m_timerCheckAudioIn.Dispose();
+                        m_timerCheckAudioIn = null;
+                    }
+
+                    if (m_timerCheckHwTemperature != null)
+                    {
+                        m_timerCheckHwTemperature.Dispose();
+                        m_timerCheckHwTemperature = null;
+                    }
                 }
             }
             catch (Exception _ex)
