@@ -177,9 +177,10 @@ namespace VIEW.USER_CONTROL
                                                                         Found = FindDirectoryItem( strDir, Curr );
                                                                         if ( Found != null )
                                                                         {
-                                                                            if ( Curr.Items.Contains( Found ) )
+                                                                            HCControlLibrary.HCTreeItem Owner = Found.Parent as HCControlLibrary.HCTreeItem;
+                                                                            if ( Owner != null && Owner.Items.Contains( Found ) )
                                                                             {
-                                                                                Curr.Items.Remove( Found );
+                                                                                Owner.Items.Remove( Found );
                                                                                 bRet = true;
                                                                                 break;
                                                                             }
@@ -291,7 +292,16 @@ namespace VIEW.USER_CONTROL
 
                 if ( !ReferenceEquals ( directory, null ) )
                 {
-                    foreach ( DirectoryInfo subDir in directory.GetDirectories() )
+                    DirectoryInfo[] subDirs;
+                    try
+                    {
+                        subDirs = directory.GetDirectories();
+                    }
+                    catch ( UnauthorizedAccessException )
+                    {
+                        subDirs = new DirectoryInfo[ 0 ];
+                    }
+                    foreach ( DirectoryInfo subDir in subDirs )
                     {
                         bool bHidden = ( subDir.Attributes & FileAttributes.Hidden ) == FileAttributes.Hidden;
                         bool bSystem = ( subDir.Attributes & FileAttributes.System ) == FileAttributes.System;
