@@ -60,10 +60,13 @@ namespace VIEW.WINDOW
 
         private void OnUnLoaded(object sender, RoutedEventArgs e)
         {
-            if (m_timerSample != null)
+            lock (m_objlocker)
             {
-                m_timerSample.Dispose();
-                m_timerSample = null;
+                if (m_timerSample != null)
+                {
+                    m_timerSample.Dispose();
+                    m_timerSample = null;
+                }
             }
 
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
