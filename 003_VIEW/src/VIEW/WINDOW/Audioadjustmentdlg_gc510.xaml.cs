@@ -122,6 +122,7 @@ namespace VIEW.WINDOW
                 m_taskThread = null;
             }
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
             CGraphEventManager.Singleton.UnRegEvent(CTRL_EVENT_ID.REFRESH_AUDIO_DEVICE,
                                                     OnRefreshAudioIn);
         }
@@ -297,6 +298,7 @@ namespace VIEW.WINDOW
         {
             if (null == m_vmAdjustment) return;
 
+            ManualResetEvent recoveryDone = new ManualResetEvent(false);
             WaitCallback task = (s) =>
             {
                 // hdmi
@@ -344,13 +346,14 @@ namespace VIEW.WINDOW
 
                 }
 
+                recoveryDone.Set();
             };
             SetDeviceAudioVol(task);
             //registry to care latest
             RegistryAdapter.Write(Registry.CurrentUser,
                 CRegistryManager.Singleton.RegDeviceInfo.GetRegDevicePath(m_vmAdjustment.DisplayName),
                 "MicVol", m_vmAdjustment.nPreMicVol);
-            Thread.Sleep(500);
+            recoveryDone.WaitOne();
         }
 
         /// <summary>
