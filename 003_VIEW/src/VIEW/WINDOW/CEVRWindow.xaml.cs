@@ -197,6 +197,12 @@ namespace VIEW.WINDOW
         /// <param name="sender">The source of the event.</param>
         private void PanelAnimationTicks(object sender)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(() => PanelAnimationTicks(sender)));
+                return;
+            }
+
             if (!this.ControlBarWFH.IsMouseOver)
             {
                 if ((null == LiveEditingBar) || (null == LiveEditingBar.ThumbnailWindow) || (!LiveEditingBar.ThumbnailWindow.IsVisible))
@@ -780,13 +786,13 @@ namespace VIEW.WINDOW
                         {
                             Double dRecWinScale = sizeSource.Width / this.ActualWidth;
                             ViewModel.nPrevWinWidth = this.ActualWidth;
-                            ViewModel.nPrevWinHeight = sizeSource.Height * dRecWinScale;
+                            ViewModel.nPrevWinHeight = sizeSource.Height / dRecWinScale;
                         }
                         else if (sizeSource.Height > this.ActualHeight && sizeSource.Width <= this.ActualWidth)
                         {
                             Double dRecWinScale = sizeSource.Height / this.ActualHeight;
                             ViewModel.nPrevWinHeight = this.ActualHeight;
-                            ViewModel.nPrevWinWidth = sizeSource.Width * dRecWinScale;
+                            ViewModel.nPrevWinWidth = sizeSource.Width / dRecWinScale;
                         }
                         else if ((sizeSource.Width / sizeSource.Height) < (this.ActualWidth / this.ActualHeight))
                         {
@@ -1079,6 +1085,7 @@ namespace VIEW.WINDOW
                 if (bReturn == false)
                 {
                     e.Cancel = true;
+                    return;
                 }
                 else
                 {
