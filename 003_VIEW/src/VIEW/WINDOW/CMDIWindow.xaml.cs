@@ -193,6 +193,7 @@ namespace VIEW.WINDOW
                 if (false == bShutDown)
                 {
                     e.Cancel = true;
+                    return;
                 }
                 else
                 {
