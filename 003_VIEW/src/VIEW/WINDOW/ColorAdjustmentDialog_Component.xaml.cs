@@ -19,6 +19,7 @@ namespace VIEW.WINDOW
             InitializeComponent();
             this.ViewModel = new VIEWMODELS.VIEWMODEL.ColorAdjustmentViewModel();
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(this.SystemEvents_DisplaySettingsChanged);
+            this.Closed += delegate { Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(this.SystemEvents_DisplaySettingsChanged); };
         }
 
         public ColorAdjustmentViewModel ViewModel
