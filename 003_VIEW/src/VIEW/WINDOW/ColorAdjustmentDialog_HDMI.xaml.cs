@@ -44,6 +44,7 @@ namespace VIEW.WINDOW
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(this.SystemEvents_DisplaySettingsChanged);
         }
 
         private void Btn_Close_Click(object sender, RoutedEventArgs e)
