@@ -35,6 +35,7 @@ namespace VIEW.WINDOW
             this.DataContext = m_DelFileConfirmMsgWinVM;
 
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new System.EventHandler(SystemEvents_DisplaySettingsChanged);
+            this.Closed += (s, args) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
         
         private void SystemEvents_DisplaySettingsChanged(object sender, System.EventArgs e)
