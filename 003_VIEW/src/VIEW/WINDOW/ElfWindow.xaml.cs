@@ -904,20 +904,28 @@ namespace VIEW.WINDOW
 
         private void PasswordTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            PasswordBox pwdBox = sender as PasswordBox;
+            if (pwdBox != null)
+            {
+                Dispatcher.BeginInvoke(new Action(() => { vm.strPassword = pwdBox.Password; }), System.Windows.Threading.DispatcherPriority.Background);
+            }
             TextBox source = sender as TextBox;
             if (source != null)
             {
-                switch (source.Name)
+                Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    case "PasswordTextBox":
-                        vm.strPassword = source.Text;
-                        break;
-                    case "UrlTextBox":
-                        vm.strAccount = source.Text;
-                        break;
-                    default:
-                        break;
-                }
+                    switch (source.Name)
+                    {
+                        case "PasswordTextBox":
+                            vm.strPassword = source.Text;
+                            break;
+                        case "UrlTextBox":
+                            vm.strAccount = source.Text;
+                            break;
+                        default:
+                            break;
+                    }
+                }), System.Windows.Threading.DispatcherPriority.Background);
             }
         }
     }
