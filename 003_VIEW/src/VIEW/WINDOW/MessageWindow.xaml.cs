@@ -564,6 +564,7 @@ namespace VIEW.WINDOW
         {
             //解除按鈕Binding
             CommandBindings.Clear();
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
         }
 
