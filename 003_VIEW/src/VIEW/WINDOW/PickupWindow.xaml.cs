@@ -371,7 +371,7 @@ namespace VIEW.WINDOW
                     SelectedWidth.Text = Convert.ToString(this.Width);
                     return;
                 }
-                this.Width = value;
+                this.Width = DpiTransfer.RevertToX(value, this);
             }
             else if (null != SelectedHeight && SelectedHeight.IsFocused)
             {
@@ -385,7 +385,7 @@ namespace VIEW.WINDOW
                     SelectedHeight.Text = Convert.ToString(this.Height);
                     return;
                 }
-                this.Height = value;
+                this.Height = DpiTransfer.RevertToY(value, this);
             }
             else if (null != SelectedX && SelectedX.IsFocused)
             {
@@ -399,7 +399,7 @@ namespace VIEW.WINDOW
                     SelectedX.Text = Convert.ToString(this.Left);
                     return;
                 }
-                this.Left = value;
+                this.Left = DpiTransfer.RevertToX(value, this);
             }
             else if (null != SelectedY && SelectedY.IsFocused)
             {
@@ -413,7 +413,7 @@ namespace VIEW.WINDOW
                     SelectedY.Text = Convert.ToString(this.Top);
                     return;
                 }
-                this.Top = value;
+                this.Top = DpiTransfer.RevertToY(value, this);
             }
         }
 
