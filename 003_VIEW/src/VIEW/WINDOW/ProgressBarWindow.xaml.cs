@@ -199,7 +199,7 @@ namespace VIEW.WINDOW
             liveparam.nCommandMode = 0;
             CRecMain.Singleton.SetApCommand(AP_CMD.LIVEEDIT_EXPORTING, liveparam);
 
-            if (m_tCheckLiveEditExport == null)
+            if (m_tCheckLiveEditExport == null && m_vmLiveEditProgressBar != null)
             {
                 //for check Live Edit TS file created or not
                 m_tCheckLiveEditExport = new Timer(TimerCallback_Check_LiveEditExport, null, 0, 500);
