@@ -36,10 +36,13 @@ namespace VIEW.WINDOW
 
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            base.OnRenderSizeChanged(sizeInfo);
+            if (aspectRatio <= 0)
+                return;
             if (sizeInfo.WidthChanged)
-                this.Width = sizeInfo.NewSize.Height * aspectRatio;
-            else
                 this.Height = sizeInfo.NewSize.Width / aspectRatio;
+            else
+                this.Width = sizeInfo.NewSize.Height * aspectRatio;
         }
     }
 }
