@@ -291,7 +291,7 @@ namespace VIEW.WINDOW
             switch (m_eStreamService)
             {
                 case STREAM_SERVICE.NEXUS:
-                    if (addressChangedArgs.Address.Contains(CControllayer.Singleton.StreamManager.NexusApiUrl))
+                    if (addressChangedArgs.Address.Contains(CControllayer.Singleton.StreamManager.NexusApiUrl) && !addressChangedArgs.Address.Equals(m_strNagtiveURL))
                     {
                         CRecMain.Singleton.InvokeIfNecessary(true, delegate ()
                         {
