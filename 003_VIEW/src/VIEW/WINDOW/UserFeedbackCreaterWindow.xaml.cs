@@ -185,7 +185,11 @@ namespace VIEW.WINDOW
                     }
                     catch (Exception ex)
                     {
-
+                        Debug.WriteException(ex);
+                        CRecMain.Singleton.InvokeIfNecessary(true, new Action(() =>
+                        {
+                            vm.nCurrentPage = 3;
+                        }));
                     }
                     try
                     {
@@ -279,8 +283,8 @@ namespace VIEW.WINDOW
                 {
                     parm_day = DaysAgo;
                 }
-                var start = DateTime.Now.AddYears(-parm_year).AddMonths(-parm_month).AddDays(-parm_day);
-                var end = DateTime.Now.Date;
+                var start = DateTime.Now.AddYears(-parm_year).AddMonths(-parm_month).AddDays(-parm_day).ToUniversalTime();
+                var end = DateTime.UtcNow;
                 Console.WriteLine(start.ToString("yyyy-MM-dd"));
                 Console.WriteLine(end.ToString("hh:mm:ss"));
 
@@ -299,7 +303,7 @@ namespace VIEW.WINDOW
                     File.Delete(filePath);
                 }
                 var LogQuery = "<QueryList> <Query Id=\"0\" Path=\"Application\"><Select Path=\"Application\">*[System[(" + level + ") " +
-                     $"and (EventID!=2004 and EventID!=1008) and TimeCreated[@SystemTime&gt;='{start.ToString("yyyy-MM-dd")}T{start.ToString("hh:mm:ss")}.000Z' and @SystemTime&lt;='{end.ToString("yyyy-MM-dd")}T{end.ToString("hh:mm:ss")}.999Z']]]</Select> </Query> </QueryList>";
+                     $"and (EventID!=2004 and EventID!=1008) and TimeCreated[@SystemTime&gt;='{start.ToString("yyyy-MM-dd")}T{start.ToString("HH:mm:ss")}.000Z' and @SystemTime&lt;='{end.ToString("yyyy-MM-dd")}T{end.ToString("HH:mm:ss")}.999Z']]]</Select> </Query> </QueryList>";
 
                 var eventLog = new System.Diagnostics.Eventing.Reader.EventLogSession();
                 eventLog.ExportLogAndMessages("Application", System.Diagnostics.Eventing.Reader.PathType.LogName,
