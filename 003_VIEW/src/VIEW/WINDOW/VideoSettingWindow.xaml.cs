@@ -41,7 +41,8 @@ namespace VIEW.WINDOW
                 this.DataContext = m_vmProfileInfo;
             }
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += (o , s) => SystemEvents_DisplaySettingsChanged(o, s);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
         private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
