@@ -200,7 +200,9 @@ namespace VIEWMODELS.VIEWMODEL
                                         {
                                             nDefaultDecoder = Convert.ToInt32(Controllayer.GraphManagerParam.AVER_VIDEO_FORMAT.AVER_VIDEO_FORMAT_NV12);
                                         }
-                                        var dataMatch = obcDecoder.LastOrDefault((x) => { return x != null && x.Tag != null && Convert.ToUInt32(x.Tag) == nDefaultDecoder; });
+                                        var dataMatch = obcDecoder.LastOrDefault((x) => { return x != null && x.Tag != null && Convert.ToUInt32(x.Tag) == nDefaultDecoder; })
+                                            ?? obcDecoder.LastOrDefault((x) => { return x != null && x.Tag != null && Convert.ToUInt32(x.Tag) == m_vmDevInfo.nStableScalerDecoder; })
+                                            ?? obcDecoder.LastOrDefault();
 
                                         Controllayer.CControllayer.Singleton.SetVideoFormat(DisplayName, Convert.ToUInt32(dataMatch.Tag), RECentral.CRecMain.Singleton.SupportPIP);
                                         cbbxDecoder = dataMatch;
