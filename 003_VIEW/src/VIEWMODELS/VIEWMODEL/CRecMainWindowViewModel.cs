@@ -459,6 +459,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     this.m_bIsEnabledCircle = value;
                     base.OnPropertyChanged("IsEnabledCircle");
+                    base.OnPropertyChanged("IsEnabledWizard");
                 }
             }
         }
