@@ -77,6 +77,7 @@ namespace VIEWMODELS.VIEWMODEL
 				if ( null != value )
 				{
 					COLOR_CTRL ctrl = new COLOR_CTRL();
+                    bool bMacEnable = this.ColorSetting.GetMacEnable();
                     this.bBrightnessEditable = this.ColorSetting.Get( VideoColorCtrl.VideoColorCtrl_Brightness, ref ctrl );
                     if (this.bBrightnessEditable)
                     {
@@ -129,7 +130,7 @@ namespace VIEWMODELS.VIEWMODEL
                                                        this.bSharpnessEditable);
                     if (this.bEditable)
                     {
-                        bool bEnable = this.ColorSetting.GetMacEnable();
+                        bool bEnable = bMacEnable;
                         if (bEnable)
                             SetMacIsChecked();
                         else
