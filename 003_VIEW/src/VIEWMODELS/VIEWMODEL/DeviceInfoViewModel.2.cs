@@ -477,6 +477,8 @@ namespace VIEWMODELS.VIEWMODEL
                         bool bLimit = LimitForAmd(ref strReso, ref nFps);
                         if (bLimit)
                         {
+                            oCurrentProfile.strResolution = strReso;
+                            oCurrentProfile.nFPS = nFps;
                             int nBitrate = GetCustomVideoBitrate(oCurrentProfile.strResolution, oCurrentProfile.nFPS);
                             if (nBitrate > 0)
                             {
