@@ -55,7 +55,7 @@ namespace VIEWMODELS.VIEWMODEL
                     }
                 }
             }
-            userPro.strResolution = nWidth + "x" + nHeight;
+            userPro.strResolution = (nWidth > 0 && nHeight > 0) ? nWidth + "x" + nHeight : strResolution;
             userPro.nFPS = nFPS;
             return userPro;
         }
@@ -98,7 +98,7 @@ namespace VIEWMODELS.VIEWMODEL
                 }
                 catch { }
             }
-            if (nRecAirMultiAir == 1 && bIsShowHdrCheckBox && bIsAutoRecordHdrCheck)
+            if (nRecAirMultiAir == 1 && bIsShowHdrCheckBox && bIsAutoRecordHdrCheck && userPro != null)
             {
                 string tmpOriginalResolution = userPro.strResolution;
                 int tmpOriginalFps = userPro.nFPS;
@@ -226,6 +226,10 @@ namespace VIEWMODELS.VIEWMODEL
             }
 
             Controllayer.REGISTRY.STRUCTURE.CREG_USER_PROFILE userPro = GetCurAirProfile();
+            if (userPro == null)
+            {
+                return;
+            }
             userPro.strResolution = strPriviewResolution;
             userPro.nFPS = nPriviewFPS;
 
@@ -532,7 +536,12 @@ namespace VIEWMODELS.VIEWMODEL
                 strFps = strFps.Substring(0, strFps.Length - 1);
                 strFps = strFps.Split('.').First();
                 strFps = string.Format("FRAME_RATE_{0}", strFps);
-                bool tryResult = Enum.TryParse(strFps, out tmpFps);
+                Controllayer.REGISTRY.CONSTANCES.FRAME_RATE parsedFps;
+                bool tryResult = Enum.TryParse(strFps, out parsedFps);
+                if (tryResult)
+                {
+                    tmpFps = parsedFps;
+                }
                 if (!tryResult)
                 {
                     CAVerDebug.Log("TryParse(eFrameRate) is failed.");
