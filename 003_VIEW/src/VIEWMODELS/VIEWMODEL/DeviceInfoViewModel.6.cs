@@ -356,6 +356,7 @@ namespace VIEWMODELS.VIEWMODEL
                 if (!string.IsNullOrWhiteSpace(profileName))//if New Multi-Stream Profile was created successfully
                 {
                     this.RefreshMultiStreamProfile(profileName);
+                    isSucceed = true;
                 }
             }
             catch (Exception e)
