@@ -73,7 +73,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                             if (bCloseParameter)
                             {
-                                if (EnableLiveEditing)
+                                if (EnableLiveEditing || EnableInstantHightlight)
                                 {
                                     CRecMain.Singleton.InvokeIfNecessary(false, () =>
                                     {
