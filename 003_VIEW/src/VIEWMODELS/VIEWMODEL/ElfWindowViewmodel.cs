@@ -635,7 +635,7 @@ namespace VIEWMODELS.VIEWMODEL
                         int nFirstPos5 = result.FindIndex(x => x != null && x.strResolution.Equals(strCurrentResolution.Split('@')[0]));
                         if (nFirstPos5 >= 0)
                         {
-                            if (result[nFirstPos5] != null && !result[nFirstPos5].strResolution.Equals("3840x2160", StringComparison.InvariantCultureIgnoreCase) && !result[nFirstPos5].strResolution.Equals("1920x1080", StringComparison.InvariantCultureIgnoreCase))
+                            if (result[nFirstPos5] != null && !result[nFirstPos5].strResolution.Equals("3840x2160", StringComparison.InvariantCultureIgnoreCase) && !result[nFirstPos5].strResolution.Equals("1920x1080", StringComparison.InvariantCultureIgnoreCase) && strCurrentResolution.Contains("@"))
                             {
                                 string strFps = strCurrentResolution.Split('@')[1].Replace("p", "").Replace("i", "").Replace(" ", "");
 
