@@ -301,7 +301,9 @@ namespace VIEWMODELS.VIEWMODEL
                                         .ResolutionFpsSupportList[nIndex2].nFpsList);
                                 if (ResFpsIntersectedList != null && ResFpsIntersectedList.Count() > 0)
                                 {
-                                    ResolutionFpsSupportList[nIndex].nFpsList = ResFpsIntersectedList.ToList();
+                                    var fpsListResult = ResFpsIntersectedList.ToList();
+                                    ResolutionFpsSupportList[nIndex] = ResolutionFpsSupportList[nIndex].CloneObject();
+                                    ResolutionFpsSupportList[nIndex].nFpsList = fpsListResult;
                                 }
                             }
                         }
