@@ -78,6 +78,7 @@ namespace VIEWMODELS.VIEWMODEL
                     vm.dbFile = file;
                     vm.Group = new GroupDescription(file);
                     vm.strFileFullPath = strNewFullPath;
+                    bRet = true;
                 }
             }
             return bRet;
