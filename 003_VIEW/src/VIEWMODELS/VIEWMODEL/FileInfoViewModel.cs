@@ -453,7 +453,7 @@ namespace VIEWMODELS.VIEWMODEL
                 string Horizontal = null;
                 string Bitrate = null;
                 string FrameRate = null;
-                if (m_strFileFullPath == null)
+                if (string.IsNullOrEmpty(m_strFileFullPath))
                 {
                     return "Path error";
                 }
@@ -463,6 +463,10 @@ namespace VIEWMODELS.VIEWMODEL
                                        Type.GetTypeFromCLSID(new Guid("13709620-C279-11CE-A49E-444553540000"))
                                     );
                 Shell32.Folder folder = shl.NameSpace(Path.GetDirectoryName(m_strFileFullPath));
+                if (folder == null)
+                {
+                    return "Path error";
+                }
                 FolderItem folderItem = folder.ParseName(Path.GetFileName(m_strFileFullPath));
 
                 string getFileIndex = fileInfo.Extension.ToString();
