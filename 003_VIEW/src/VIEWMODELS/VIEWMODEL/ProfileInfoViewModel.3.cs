@@ -550,6 +550,7 @@ namespace VIEWMODELS.VIEWMODEL
                     }
                 }
                 #endregion
+                bRet = true;
             }
             catch (Exception ex)
             {
