@@ -443,14 +443,14 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     return;
                 }
-                if (value > m_nVideoBitrateLimitation)
-                    return;
+                if (value > 240000)
+                    value = 240000;
                 if (value < 300)
                     value = 300;
                 if (this.m_cbbxEncoder != null && this.m_cbbxEncoder.Content.ToString().Equals("AMD"))
-                    value = 100000;
+                    value = Math.Min(value, 100000);
                 else if (this.m_cbbxEncoder != null && this.m_cbbxEncoder.Content.ToString().Equals("QSV"))
-                    value = 30000;
+                    value = Math.Min(value, 30000);
                 m_nVideoBitrateLimitation = value;
                 if (nVideoBitrate > nVideoBitrateLimitation)
                     nVideoBitrate = nVideoBitrateLimitation;
