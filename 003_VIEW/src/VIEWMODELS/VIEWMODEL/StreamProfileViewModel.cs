@@ -1178,6 +1178,11 @@ namespace VIEWMODELS.VIEWMODEL
 
             _bIsNewVersionStream = objGetKeyParam.bIsNewVersionStream;
             string strStreamService = CRegistryManager.Singleton.RegProfileInfo.GetAutoServer(this.eStreamService);
+            if (null == objGetKeyParam.listUstreamInfo || 0 == objGetKeyParam.listUstreamInfo.Count)
+            {
+                CAVerDebug.Log("- bRet = {0}", bRet);
+                return bRet;
+            }
             StreamPlug.STREAM_LIB_STREAM_INFO objStreamInfoByService = new StreamPlug.STREAM_LIB_STREAM_INFO
             {
                 strChannelName = objGetKeyParam.listUstreamInfo[0].strChannelName,
@@ -1292,7 +1297,7 @@ namespace VIEWMODELS.VIEWMODEL
                 bRet = GetStreamOauthParam(STREAM_SERVICE.STREAM_SERVICE_KUAISHOU, ref objGetKeyParam, this.strTargetAccountCode, this.strPassWord, strAccessToken, this.strRefreshToken, true);
             }
 
-            if (bRet)
+            if (bRet && null != objGetKeyParam.listUstreamInfo && 0 < objGetKeyParam.listUstreamInfo.Count)
             {
                 _strStreamKey = objGetKeyParam.listUstreamInfo[0].strStreamKey; //strStreamKey
                 _strStreamURL = objGetKeyParam.listUstreamInfo[0].strUrl; //strStreamURL
@@ -1322,7 +1327,7 @@ namespace VIEWMODELS.VIEWMODEL
                 bRet = GetStreamOauthParam(STREAM_SERVICE.STREAM_SERVICE_SOOPLIVE, ref objGetKeyParam, this.strTargetAccountCode, this.strPassWord, strAccessToken, this.strRefreshToken, true);
             }
 
-            if (bRet)
+            if (bRet && null != objGetKeyParam.listUstreamInfo && 0 < objGetKeyParam.listUstreamInfo.Count)
             {
                 _strStreamKey = objGetKeyParam.listUstreamInfo[0].strStreamKey; //strStreamKey
                 _strStreamURL = objGetKeyParam.listUstreamInfo[0].strUrl; //strStreamURL
@@ -1385,7 +1390,7 @@ namespace VIEWMODELS.VIEWMODEL
             int.TryParse(this.strTargetType, out nTargetType);
             FacebookParam.nTargetType = nTargetType;
             bRet = GetStreamOauthParam(STREAM_SERVICE.STREAM_SERVICE_FACEBOOK, ref objGetKeyParam, this.strTargetAccountCode, this.strPassWord, strAccessToken, this.strRefreshToken, true);
-            if (bRet)
+            if (bRet && null != objGetKeyParam.listUstreamInfo && 0 < objGetKeyParam.listUstreamInfo.Count)
             {
                 StreamPlug.STREAM_LIB_STREAM_INFO objStreamInfoByService = new StreamPlug.STREAM_LIB_STREAM_INFO
                 {
