@@ -923,8 +923,11 @@ namespace VIEWMODELS.VIEWMODEL
                     eT = m_ExportEndPosition.TotalSeconds;
 
                     rangeT = eT - sT;
-                    double dPos = (dCurTime - sT) / rangeT;
-                    ProgVal = Convert.ToInt32(dPos * 100);
+                    if (rangeT > 0)
+                    {
+                        double dPos = (dCurTime - sT) / rangeT;
+                        ProgVal = Convert.ToInt32(dPos * 100);
+                    }
 
                     EnableExport = !bfinished;
                 }
@@ -1130,7 +1133,7 @@ namespace VIEWMODELS.VIEWMODEL
                 }
                 else if ((bIsAudio) && (strAry[i].Contains("Channel(s)")))
                 {
-                    int nCh = ParsingIntValue(strAry[i], 4, 2);
+                    int nCh = ParsingIntValue(strAry[i], 3, 1);
                     if (nCh != 0)
                     {
                         rVideoParam.nAudioChannel = nCh;
