@@ -69,7 +69,9 @@ namespace VIEWMODELS.VMPARAMETER
                 if (m_bModified == value)
                     return;
                 m_bModified = value;
-                Content = Content.ToString();
+                if (m_objContent != null)
+                    m_objContent = m_objContent.ToString();
+                OnPropertyChanged("Content");
             }
         }
         public object Name
@@ -80,7 +82,7 @@ namespace VIEWMODELS.VMPARAMETER
                 if (m_objName == value)
                     return;
                 m_objName = value;
-                OnPropertyChanged("objName");
+                OnPropertyChanged("Name");
             }
         }
 
