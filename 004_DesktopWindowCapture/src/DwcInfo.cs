@@ -106,6 +106,7 @@ namespace DesktopWindowCapture
                     StableCount = 0;
                     nWindowWidth = x;
                     nWindowHeight = y;
+                    User32.ReleaseDC(handle, hDestDC);
                     return IntPtr.Zero;
                 }
                 else
@@ -113,6 +114,7 @@ namespace DesktopWindowCapture
                     if (StableCount < 10)
                     {
                         StableCount++;
+                        User32.ReleaseDC(handle, hDestDC);
                         return IntPtr.Zero;
                     }
 
@@ -120,7 +122,7 @@ namespace DesktopWindowCapture
 
                 System.Diagnostics.Debug.WriteLine("[DWC][E]");
 
-                if (val == IntPtr.Zero || x == 0 || y == 0) return IntPtr.Zero;
+                if (val == IntPtr.Zero || x == 0 || y == 0) { User32.ReleaseDC(handle, hDestDC); return IntPtr.Zero; }
 
                 IntPtr memoryHdc = GetWindowDc(handle, nWindowWidth, nWindowHeight);
 
