@@ -93,13 +93,14 @@ namespace Tests
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "recentral_v4_test.html"),
-                "<html>{\"version\":\"4.0.3.1\",\"version_s\":\"4.0.3.1\",\"os\":\"Windows\",\"description\":\"notes\",\"url\":\"u\",\"show_download\":\"1\"}" +
+                "<html>{\"version\":\"4.0.3.1\",\"version_s\":\"4.0.3.1\",\"os\":\"Windows\",\"description\":\"caf\\u00e9\\n\\\"new\\\" menu\",\"url\":\"u\",\"show_download\":\"1\"}" +
                 "{\"version\":\"3.9.0.0\",\"version_s\":\"3.9.0.0\",\"os\":\"Windows\",\"description\":\"old\",\"url\":\"v\",\"show_download\":\"1\"}</html>");
 #pragma warning disable 618
             var infos = new CUpdateInfoParser().ParseUpdateInfos(Path.Combine(dir, "recentral_v4_update.xml"), null, "en-US");
 #pragma warning restore 618
             // only version 4 of RECentral 4 is taken
             Assert.Equal(new[] { "4.0.3.1" }, infos.ConvertAll(u => u.Version));
+            Assert.Equal("caf\u00e9\n\"new\" menu", infos[0].ReleaseNote);
         }
     }
 }

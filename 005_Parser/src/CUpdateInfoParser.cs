@@ -447,7 +447,11 @@ namespace Parser
                     
                 for(int i = start ; i < end ; i ++)
                 {
-                    if (input[i] == '\"')
+                    if (input[i] == '\\')
+                    {
+                        i += (i + 1 < end && input[i + 1] == 'u') ? 5 : 1;
+                    }
+                    else if (input[i] == '\"')
                     {
                         temp[i] = ' ';
                         listTemp.Add(index);
