@@ -186,6 +186,7 @@ namespace Tests
                 Assert.False(m_db.CopyFile(strClip, Path.Combine(m_strFolder, "copy.mp4")));
                 Assert.True(m_db.CopyDirectory(Path.Combine(m_strFolder, "sub"), Path.Combine(m_strFolder, "sub2")));
                 Assert.True(File.Exists(Path.Combine(m_strFolder, "sub2", "deep", "x.mp4")));
+                Assert.False(m_db.CopyDirectory(Path.Combine(m_strFolder, "sub"), Path.Combine(m_strFolder, "sub2")));
                 Assert.False(m_db.CopyDirectory(Path.Combine(m_strFolder, "none"), Path.Combine(m_strFolder, "none2")));
 
                 Assert.True(m_db.Move(m_db.GetDbFile(strOther), Path.Combine(m_strFolder, "moved.mp4")));

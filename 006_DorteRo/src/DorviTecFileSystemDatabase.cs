@@ -649,7 +649,7 @@ namespace DorteRo
                             if (file.FileName != null && fileTodo.FileName != file.FileName)
                             {
                                 //File Exists
-                                String strDir = Path.GetDirectoryName(m_strDbPath);
+                                String strDir = Path.GetFullPath(Path.Combine(m_strDbDirectory, fileTodo.DbDirectory.DirectoryPath));
                                 if (File.Exists(strDir + "\\\\" + strOldFileNmae))
                                 {
                                     File.Move(strDir + "\\\\" + strOldFileNmae, strDir + "\\\\" + file.FileName);
@@ -737,7 +737,7 @@ namespace DorteRo
         {
             try
             {
-                String strDstFullPath = Path.Combine(file.DbDirectory.DirectoryPath, file.FileName);
+                String strDstFullPath = Path.Combine(m_strDbDirectory, file.DbDirectory.DirectoryPath, file.FileName);
                 File.Move(strDstFullPath, strNewFilePath);
             }
             catch (Exception exp)
@@ -759,7 +759,7 @@ namespace DorteRo
         {
             try
             {
-                String strDstFullPath = directory.DirectoryPath;
+                String strDstFullPath = Path.Combine(m_strDbDirectory, directory.DirectoryPath);
                 Directory.Move(strDstFullPath, strNewDirectoryPath);
             }
             catch (Exception exp)
@@ -780,7 +780,7 @@ namespace DorteRo
         {
             try
             {
-                String strDstFullPath = directory.DirectoryPath;
+                String strDstFullPath = Path.Combine(m_strDbDirectory, directory.DirectoryPath);
                 
                 // Copy Directory
                 return CopyDirectory(strDstFullPath, destDirName);
@@ -832,7 +832,10 @@ namespace DorteRo
                     String temppath = Path.Combine(destDirName, subdir.Name);
 
                     // Copy the subdirectories.
-                    CopyDirectory(subdir.FullName, temppath);
+                    if (!CopyDirectory(subdir.FullName, temppath))
+                    {
+                        return false;
+                    }
                 }
             }
             catch (Exception exp)
