@@ -365,6 +365,10 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     this.ThumbVisibility = Visibility.Hidden;
                 }
+                else
+                {
+                    base.OnPropertyChanged("ThumbVisibility");
+                }
                 base.OnPropertyChanged("bThumbHidden");
 			}
 		}
