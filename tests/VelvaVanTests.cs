@@ -39,7 +39,10 @@ namespace Tests
             {
                 server.Software.Add(Software("3", "GC551", "1.0.0.9", "jp", "Driver for GC551"));
                 server.Software.Add(Software("3", "GC551", "1.0.0.8", "tw", "Driver for GC551"));
-                server.Software.Add(Software("23", "AssistCentral", "2.0.0.1", "tw", "assist"));
+                var assist = Software("23", "AssistCentral", "2.0.0.1", "tw", "assist");
+                assist["show_download"] = null;
+                assist["p_category_s"] = null;
+                server.Software.Add(assist);
 
                 var controller = new Controller();
                 Assert.Equal(new List<int> { 1, 4 }, controller.nDownloadInfoTypeList);

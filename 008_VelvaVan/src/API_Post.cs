@@ -126,7 +126,7 @@ namespace VelvaVan
                 {
                     this.m_show_download = value;
                     ShowDownloadList = new List<int>();
-                    var strTemp = this.m_show_download.Split(',');
+                    var strTemp = (this.m_show_download ?? "").Split(',');
                     if(strTemp != null && strTemp.Count() > 0)
                     {
                         strTemp.ToList().ForEach(o => { 
@@ -157,7 +157,7 @@ namespace VelvaVan
                 {
                     this.m_p_category_s = value;
                     SmallCategoryList = new List<int>();
-                    var strTemp = this.m_p_category_s.Split(',');
+                    var strTemp = (this.m_p_category_s ?? "").Split(',');
                     if (strTemp != null && strTemp.Count() > 0)
                     {
                         strTemp.ToList().ForEach(o =>
