@@ -29,7 +29,7 @@ namespace VelvaVan
 
             try
             {
-                byte[] bytes = Encoding.ASCII.GetBytes(parame);
+                byte[] bytes = encoding.GetBytes(parame);
 
                 HttpWebRequest request = WebRequest.Create(targetUrl) as HttpWebRequest;
                 request.Method = "POST";
