@@ -13,7 +13,7 @@ namespace HCControlLibrary
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double valueDouble = double.Parse(value.ToString(), culture.NumberFormat);
+            double valueDouble = double.Parse(System.Convert.ToString(value, culture), culture.NumberFormat);
             double parameterDouble = double.Parse(parameter.ToString(), culture.NumberFormat);
             double result = valueDouble + parameterDouble;
             return result < 0 ? 0.0 : result;
