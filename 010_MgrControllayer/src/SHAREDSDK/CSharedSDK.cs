@@ -7,6 +7,7 @@ using Oauth2_0;
 using AVerFile;
 using System.Threading;
 using System.Windows.Controls;
+using System.Runtime.InteropServices;
 
 namespace SHAREDSDK
 {
@@ -57,7 +58,8 @@ namespace SHAREDSDK
             }
             else if (MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE == _web)
             {
-                IntPtr isValid = IntPtr.Zero;
+                IntPtr isValid = Marshal.AllocHGlobal(sizeof(int));
+                Marshal.WriteInt32(isValid, 0);
                 int result = (int)GARVIDEX_LIB_STREAM_ERROR.GARVIDEX_LIB_STREAM_ERROR_UNKNOWN;
                 if (string.Compare(m_youtube.LongLivedToken, "") != 0)
                 {
@@ -67,10 +69,11 @@ namespace SHAREDSDK
                     objInfo.SetClientSecret(m_youtube.ClientSecret);
                     result = CYoutube.CheckYoutubeAccessTokenValid(objInfo, m_youtube.LongLivedToken, isValid);
                 }
-                if (((int)GARVIDEX_SDK_ERROR.GARVIDEX_SDK_ERROR_SUCCESS == result) && (1 == (int)isValid))
+                if (((int)GARVIDEX_SDK_ERROR.GARVIDEX_SDK_ERROR_SUCCESS == result) && (1 == Marshal.ReadInt32(isValid)))
                 {
                     bRet = true;
                 }
+                Marshal.FreeHGlobal(isValid);
             }
             else if (MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER == _web)
             {
@@ -813,11 +816,12 @@ namespace SHAREDSDK
             objInfo.SetClientSecret(m_youtube.ClientSecret);
 
             CYoutube.CYoutubeCategoryInfo[] refCategoryInfo = new CYoutube.CYoutubeCategoryInfo[50];
-            int nCategoryCnt = 1024;
+            int nCategoryCnt = refCategoryInfo.Length;
             int nRet = CYoutube.GetYoutubeCategoryList(objInfo, m_youtube.LongLivedToken, szRegin, szLang, refCategoryInfo, ref nCategoryCnt);
 
             if (0 == nRet)
             {
+                pCategoryList = refCategoryInfo;
                 bRet = true;
             }
 
