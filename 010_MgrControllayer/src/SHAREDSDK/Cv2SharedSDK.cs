@@ -610,7 +610,9 @@ namespace SHAREDSDK
                     error == SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR.GARVIDEX_FILE_IPLOAD_ERROR_FILE_UPLOAD_NOT_START)
                 {
                     IntPtr pUploader = m_dicUploadFiles[_Task].Uploader;
-                    error = (SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR)Oauth2_0.CFacebook.UninitFacebookFileUploder(pUploader);
+                    error = SharedSDKParam.GARVIDEX_SHARED_WEB.YOUTUBE == _Task.Item2 ? (SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR)Oauth2_0.CYoutube.UninitYoutubeFileUploder(pUploader)
+                        : SharedSDKParam.GARVIDEX_SHARED_WEB.TWITTER == _Task.Item2 ? (SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR)Oauth2_0.CTwitter.UninitTwitterFileUploder(pUploader)
+                        : (SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR)Oauth2_0.CFacebook.UninitFacebookFileUploder(pUploader);
 
                     if (error == SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR.GARVIDEX_FILE_UPLOAD_SUCCESS ||
                         error == SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR.GARVIDEX_FILE_IPLOAD_ERROR_FILE_UPLOAD_NEED_TO_CANCEL)
@@ -1016,6 +1018,10 @@ namespace SHAREDSDK
                 idThread.IsBackground = true;
                 idThread.Start();
                 idThread.Join(60 * 1000);
+                if (!string.IsNullOrEmpty(m_youtube.LongLivedToken))
+                {
+                    error = SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR.GARVIDEX_FILE_UPLOAD_SUCCESS;
+                }
             }
             else
             {
