@@ -66,6 +66,7 @@ namespace VIEW.MDI
             m_ViewModel.InitSingleDeviceList();
             RefreshDeviceParameter(false);
             m_ViewModel.SetSkipRebuildGraphFlag(false);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
             m_ViewModel.nPreHdrLight = m_ViewModel.nHdrLight;
         }
@@ -126,6 +127,7 @@ namespace VIEW.MDI
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
             CRecMain.Singleton.MgrGraphEvent.UnRegEvent(CTRL_EVENT_ID.GEID_FPS_NTFY_1, m_ViewModel.OnRefreshFPS);
             CRecMain.Singleton.MgrGraphEvent.UnRegEvent(CTRL_EVENT_ID.GEID_TEMPERATURE_NTFY_1, m_ViewModel.OnRefreshTemperature);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
 
             this.ContextMenu = null;
         }

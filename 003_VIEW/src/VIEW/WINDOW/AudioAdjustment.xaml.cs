@@ -69,6 +69,7 @@ namespace VIEW.WINDOW
                 }
             }
 
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(this.SystemEvents_DisplaySettingsChanged);
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
         }
 

@@ -118,6 +118,7 @@ namespace VIEW.WINDOW
         private void OnUnloaded(object sender, EventArgs e)
         {
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
         }
         #endregion
     }

@@ -65,6 +65,7 @@ namespace VIEW.WINDOW
                 return;
             }
             ViewModel.AddItemControl(strDisplayName, strDevName, bIsExternal, bDefaultBalance: true);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
         #endregion
         }
@@ -180,6 +181,7 @@ namespace VIEW.WINDOW
         private void OnWindowUnloaded(object sender, RoutedEventArgs e)
         {
             ViewModel.SaveAudioMixerItems();
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
         }
 
         private void GroupPreviewBtnClick(object sender, RoutedEventArgs e)

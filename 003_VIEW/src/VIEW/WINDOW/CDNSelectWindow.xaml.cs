@@ -66,6 +66,7 @@ namespace VIEW.WINDOW
                 AutoStreamVM.ListVM.oStreamItemList[a].OnMultiSelectChange = OnSelectChange;
             }
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
         #endregion
 

@@ -76,6 +76,7 @@ namespace VIEW.WINDOW
 
             // Fix the problem active sources OSD scaling unworking.
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         public DeviceSelectWindow(DevSelectionType type = DevSelectionType.None, string title = null)
@@ -89,6 +90,7 @@ namespace VIEW.WINDOW
 
             // Fix the problem active sources OSD scaling unworking.
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         public void InitDevInfoList(List<DEVICE_INFO> listDevInfo)

@@ -155,6 +155,7 @@ namespace VIEW.WINDOW
         {
             CAVerDebug.Log("+");
             this.DataContext = null;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
             CAVerDebug.Log("-");
         }

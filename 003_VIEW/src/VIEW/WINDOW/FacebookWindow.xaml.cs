@@ -338,6 +338,7 @@ namespace VIEW.WINDOW
         private void OnWindowUnloadedEvent(object sender, RoutedEventArgs e)
         {
             this.CommandBindings.Clear();
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
         private void OnMouseLeftButtonDownEvent(object sender, MouseButtonEventArgs e)
         {

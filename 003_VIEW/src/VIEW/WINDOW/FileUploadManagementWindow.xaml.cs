@@ -173,6 +173,7 @@ namespace VIEW.WINDOW
         private void Window_Closed(object sender, EventArgs e)
         {
             this.Window_Unloaded(sender, null);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(this.SystemEvents_DisplaySettingsChanged);
         }
 
         private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -58,6 +58,7 @@ namespace VIEW.WINDOW
 
 
             SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            this.Closed += (o, s) => SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         private void HandleEsc(object sender, KeyEventArgs e)

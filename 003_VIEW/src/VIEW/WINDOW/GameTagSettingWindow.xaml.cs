@@ -53,6 +53,7 @@ namespace VIEW.WINDOW
             ListPanel.Visibility = Visibility.Hidden;
             //註冊雙螢幕調整後對畫面的影響
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
         public enum Button
         {

@@ -48,6 +48,7 @@ namespace VIEW.WINDOW
             Storyboard.SetTargetProperty(KeyFrames, new PropertyPath(Image.SourceProperty));
             sbAnimation.Completed += new EventHandler(sbAnimation_Completed);
             SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            this.Closed += (o, s) => SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
         #endregion
 

@@ -224,6 +224,7 @@ namespace VIEW.WINDOW
         private void OnWindowUnloadedEvent(object sender, RoutedEventArgs e)
         {
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         private void OnMouseLeftButtonDownEvent(object sender, MouseButtonEventArgs e)

@@ -47,6 +47,7 @@ namespace VIEW.WINDOW
         {
             InitializeComponent();
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         public StreamOauthWebbroser(STREAM_SERVICE eServiceType)
@@ -54,6 +55,7 @@ namespace VIEW.WINDOW
             InitializeComponent();
             m_eStreamService = eServiceType;
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
        
         private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)

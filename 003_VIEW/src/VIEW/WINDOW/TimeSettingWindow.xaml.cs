@@ -130,6 +130,7 @@ namespace VIEW.WINDOW
         private void OnWindowUnloaded(object sender, RoutedEventArgs e)
         {
             CRecMain.Singleton.MgrAPEvent.UnRegEvent(AP_EVENT_ID.RECORD_INFO, new EventHandler(OnRecordInformation));
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
         private bool m_bCancel = true;
 

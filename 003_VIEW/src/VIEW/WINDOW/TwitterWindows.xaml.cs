@@ -245,6 +245,7 @@ namespace VIEW.WINDOW {
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             this.CommandBindings.Clear();
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         /// <summary>

@@ -102,6 +102,7 @@ namespace VIEW.WINDOW
         private void OnWindowUnloaded(object sender, RoutedEventArgs e)
         {
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         private void OnCloseButtonClick(object sender, RoutedEventArgs e)

@@ -43,13 +43,15 @@ namespace VIEW.WINDOW
                 DefaultProfileName();
             }
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += (obj, args) =>
+            EventHandler displaySettingsChanged = (obj, args) =>
             {
                 if (CRecMain.Singleton.vmRecMainWindow.dZoomSize <= 1)
                 {
                     CRecMain.Singleton.ScaleAccordingScreen(this, Layout);
                 }
             };
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += displaySettingsChanged;
+            this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= displaySettingsChanged;
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)

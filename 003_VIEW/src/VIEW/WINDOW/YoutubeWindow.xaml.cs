@@ -338,6 +338,7 @@ namespace VIEW.WINDOW
         private void OnWindowUnloadedEvent(object sender, RoutedEventArgs e)
         {
             this.CommandBindings.Clear();
+            SystemEvents.DisplaySettingsChanged -= this.SystemEvents_DisplaySettingsChanged;
         }
 
         private void OnMouseLeftButtonDownEvent(object sender, MouseButtonEventArgs e)

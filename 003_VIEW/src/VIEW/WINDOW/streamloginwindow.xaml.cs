@@ -119,6 +119,7 @@ namespace VIEW.WINDOW
             InitBinding(false);
             RegAPEvent(false);
             this.DataContext = null;
+            SystemEvents.DisplaySettingsChanged -= new System.EventHandler(SystemEvents_DisplaySettingsChanged);
             CRecMain.Singleton.SetApCommand(AP_CMD.MAINWND_DOMODAL, false);
             CAVerDebug.Log("-");
         }
