@@ -16,7 +16,7 @@ namespace VIEWMODELS.VIEWMODEL
     //Device面板的ViewModel
     public partial class DeviceInfoViewModel : ViewModel, IDisposable
     {
-#if false // built once: DeviceInfoViewModel.4.cs holds the fuller StartPreview (posted to oCustomDispatcher_Preview)
+#if false // built once: DeviceInfoViewModel.PreviewAndRecord.cs holds the fuller StartPreview (posted to oCustomDispatcher_Preview)
         public void StartPreview(bool bIsFirstToFroceInSingle = false, bool bForceRebuild = false)
         {
 
