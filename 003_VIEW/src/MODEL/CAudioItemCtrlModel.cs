@@ -541,7 +541,7 @@ namespace MODEL
             string strExtDevName = string.Empty;
             strExtDevName = CRegistryManager.Singleton.RegAudioDevInfo.GetElfSettingAudioDevice("External Audio Device Control", "DeviceName");
 
-            //Recover Ext lapel(Page 4,Spec 97027)
+            //Recover Ext lapel
             if (strExtDevName.Equals(this.strDeviceName))
             {
                 this.bRecord = true;

@@ -1093,7 +1093,7 @@ namespace VIEW.USER_CONTROL
                     }
                     else
                     {
-                        // #25052: must be initialized on the UI thread.
+                        // must be initialized on the UI thread.
                         CRecMain.Singleton.InvokeIfNecessary(true, () =>
                         {
                             m_vmDevInfo.bIsFinishedSpeedTesting = true;

@@ -116,7 +116,6 @@ namespace VIEW.WINDOW
                         CAVerDebug.Log("[Set][AUDIO_VOLUME] is FAILD");
                     }
 
-                    //bug 79259
                     m_vmAudioViewModel.VolumeValue = ((Dictionary<string, int>)value_Volume)[strCurDevName];
                 }
                 

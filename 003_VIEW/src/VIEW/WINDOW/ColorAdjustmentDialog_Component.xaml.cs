@@ -90,7 +90,6 @@ namespace VIEW.WINDOW
                 e.Key == Key.Left || e.Key == Key.Right)
             {
                 //在視訊會議介面中 拖拉視窗會自動觸發 鍵盤事件導致拖拉視窗無效
-                //bug 70523
                 if (e.KeyboardDevice.Modifiers != System.Windows.Input.ModifierKeys.None)
                 {
                     e.Handled = true;

@@ -202,7 +202,7 @@ namespace VIEW.WINDOW
                     {
                         try
                         {
-                            //#201500407: YouTube mark usercode page as nonindexable. Need to manual enter usercode to account page.  
+                            //YouTube mark usercode page as nonindexable. Need to manual enter usercode to account page.  
                             string url = browserControl.Address;
                             if (url.Contains("usercode"))
                             {
@@ -299,7 +299,7 @@ namespace VIEW.WINDOW
                         {
                             try
                             {
-                                //#20478: Delay response of user click oauth login button.
+                                //Delay response of user click oauth login button.
                                 this.DialogResult = true;
                                 this.Close();
                             }
@@ -338,7 +338,7 @@ namespace VIEW.WINDOW
                             {
                                 try
                                 {
-                                    //#20478: Delay response of user click oauth login button.
+                                    //Delay response of user click oauth login button.
                                     this.DialogResult = true;
                                     this.Close();
                                 }
@@ -460,7 +460,7 @@ namespace VIEW.WINDOW
                             {
                                 try
                                 {
-                                    //#20478: Delay response of user click oauth login button.
+                                    //Delay response of user click oauth login button.
                                     this.DialogResult = true;
                                     this.Close();
                                 }

@@ -755,7 +755,7 @@ namespace VIEWMODELS.VIEWMODEL
                         int nStreamResWidth = int.Parse(StreamResolution[0]);
                         int nStreamResHeight = int.Parse(StreamResolution[1]);
 
-                        ///[Bug 10121] change rule for check bigger size begin
+                        //the bigger of the backup and stream sizes
                         if (nBackupResWidth * nBackupResHeight < nStreamResWidth * nStreamResHeight)
                         {
                             userPro.strResolution = streamPro.strResolution;
