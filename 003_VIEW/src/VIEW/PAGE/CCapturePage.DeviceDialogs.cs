@@ -27,7 +27,7 @@ namespace VIEW.PAGE
 {
     public partial class CCapturePage : Page
     {
-        private void RefreshDee()
+        private void RefreshDeviceList()
         {
             try
             {
@@ -39,7 +39,7 @@ namespace VIEW.PAGE
             }
         }
 
-        private void OpenedootDevice()
+        private void OpenDevices()
         {
             ActiveDevice(false);
             InitListViewScene();
@@ -47,7 +47,7 @@ namespace VIEW.PAGE
             UpdateUIStatus(true);
         }
 
-        private void RefreshDDeveDevice()
+        private void RefreshDevice()
         {
             UpdateDeviceSingleListItem(false);
         }
@@ -69,7 +69,7 @@ namespace VIEW.PAGE
             Application.Current.MainWindow.IsEnabled = true;
         }
 
-        private void CloseeAllDDialog()
+        private void CloseCapture()
         {
             CaptureTypeChange(false, false);
             CRecMain.Singleton.SetPIPMergeList(null, true);

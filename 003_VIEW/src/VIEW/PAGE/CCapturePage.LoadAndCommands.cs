@@ -33,7 +33,7 @@ namespace VIEW.PAGE
             InitTimeShiftComponent();
 
             UpdateDeviceTabItem(true);
-            OpenedootDevice();
+            OpenDevices();
             CRecMain.Singleton.LoadForCapturePage();
 
             bAlreadyLoad = true;
