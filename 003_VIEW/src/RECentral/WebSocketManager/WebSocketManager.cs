@@ -108,8 +108,8 @@ namespace RECentral.WebSocketManager
                 {
                     lock(m_LockStartStopServer)
                     {
-                        m_webSocketServer = new WebSocketServer(IPAddress.Loopback, 4459);
-                        m_webSocketServer.AddWebSocketService<RECentral4WebSocketBehavior>("/RECentral4");
+                        m_webSocketServer = new WebSocketServer(IPAddress.Loopback, Constants.nWebSocketServerPort);
+                        m_webSocketServer.AddWebSocketService<RECentral4WebSocketBehavior>(Constants.strWebSocketServerName);
                         m_webSocketServer.Start();
                     }
                 }
@@ -139,7 +139,7 @@ namespace RECentral.WebSocketManager
                     lock (m_LockStartStopServer)
                     {
                         m_webSocketServer.Stop();
-                        m_webSocketServer.RemoveWebSocketService("/RECentral4");
+                        m_webSocketServer.RemoveWebSocketService(Constants.strWebSocketServerName);
                         m_webSocketServer = null;
                     }
                 }
@@ -367,7 +367,7 @@ namespace RECentral.WebSocketManager
                         {
                             jsReturnCommand = new JObject(
                                 new JProperty("message-id", nMessageID),
-                                new JProperty("version", "1.0.1"),
+                                new JProperty("version", Constants.strWebsocketApiVersion),
                                 new JProperty("status", "ok")
                                 );
                         }
@@ -746,7 +746,7 @@ namespace RECentral.WebSocketManager
                     CAVerDebug.Log("pooling +");
                     
 
-                    Thread.Sleep(1);
+                    Thread.Sleep(Constants.nPoolingThreadIntervalMillSeconds);
 
                     if (0 == CWebSocketManager.m_CommandList.Count())
                     {
@@ -785,7 +785,7 @@ namespace RECentral.WebSocketManager
                     {
                         CAVerDebug.Log("loop +");
 
-                        Thread.Sleep(1);
+                        Thread.Sleep(Constants.nPoolingThreadIntervalMillSeconds);
 
                         if (0 == m_ReceiveCommandList.Count())
                         {
@@ -882,7 +882,7 @@ namespace RECentral.WebSocketManager
                     if (false == devInfo.EnableInstantHightlight)
                     {
                         CRecMain.Singleton.SetApCommand(AP_CMD.START_PREVIEW);//preview
-                        for (int i = 7; (DeviceState.REC_DEVICE_READY != CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
+                        for (int i = Constants.nStatusChangeTimeOutSeconds; (DeviceState.REC_DEVICE_READY != CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
                         {
                             Thread.Sleep(1000);
                         }
@@ -929,7 +929,7 @@ namespace RECentral.WebSocketManager
                     }
 
                     CRecMain.Singleton.SetApCommand(AP_CMD.START_PREVIEW);//preview
-                    for (int i = 7; (DeviceState.REC_DEVICE_READY != CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
+                    for (int i = Constants.nStatusChangeTimeOutSeconds; (DeviceState.REC_DEVICE_READY != CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
                     {
                         Thread.Sleep(1000);
                     }
@@ -981,7 +981,7 @@ namespace RECentral.WebSocketManager
                         CRecMain.Singleton.SetApCommand(AP_CMD.START_RECORD);
                     }
 
-                    for (int i = 7; (DeviceState.REC_RECORD_START != CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
+                    for (int i = Constants.nStatusChangeTimeOutSeconds; (DeviceState.REC_RECORD_START != CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
                     {
                         Thread.Sleep(1000);
                     }
@@ -1015,7 +1015,7 @@ namespace RECentral.WebSocketManager
                         CRecMain.Singleton.SetApCommand(AP_CMD.START_PREVIEW);
                     }
 
-                    for (int i = 7; (DeviceState.REC_RECORD_START == CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
+                    for (int i = Constants.nStatusChangeTimeOutSeconds; (DeviceState.REC_RECORD_START == CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
                     {
                         Thread.Sleep(1000);
                     }
@@ -1097,7 +1097,7 @@ namespace RECentral.WebSocketManager
                         CRecMain.Singleton.SetApCommand(AP_CMD.START_STREAM);
                     }
 
-                    for (int i = 7; (DeviceState.STREAM_START != CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
+                    for (int i = Constants.nStatusChangeTimeOutSeconds; (DeviceState.STREAM_START != CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
                     {
                         Thread.Sleep(1000);
                     }
@@ -1176,7 +1176,7 @@ namespace RECentral.WebSocketManager
                         CRecMain.Singleton.SetApCommand(AP_CMD.START_STREAM_PREVIEW);
                     }
 
-                    for (int i = 7; (DeviceState.STREAM_START == CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
+                    for (int i = Constants.nStatusChangeTimeOutSeconds; (DeviceState.STREAM_START == CRecMain.Singleton.DeviceManager.GetMainDeviceState()) && (0 < i); --i)
                     {
                         Thread.Sleep(1000);
                     }
@@ -1221,7 +1221,7 @@ namespace RECentral.WebSocketManager
                         ((CRecMainWindow)System.Windows.Application.Current.MainWindow).ForceSwitchPIP(bIsMulti);
                     });
 
-                    for (int i = 7; (bIsMulti != CRecMain.Singleton.SupportPIP) && (0 < i); --i)
+                    for (int i = Constants.nStatusChangeTimeOutSeconds; (bIsMulti != CRecMain.Singleton.SupportPIP) && (0 < i); --i)
                     {
                         Thread.Sleep(1000);
                     }
