@@ -565,7 +565,7 @@ namespace SHAREDSDK
                 return;
 
             int nIndex;
-            if (_nState == 2) // 挑下一個沒有被ignore文件的工作項
+            if (_nState == (int)SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING) // 挑下一個沒有被ignore文件的工作項
             {
                 nIndex = GetFirstNotIngoreTaskIndex();
             }
@@ -601,7 +601,7 @@ namespace SHAREDSDK
             if (null == m_listUploadTasks || null == m_dicUploadFiles)
                 return;
 
-            if (_nState == 5)
+            if (_nState == (int)SharedSDKParam.FILE_UPLOAD_STATE.STOP)
             {
                 //先中止上傳，再砍掉目前的上傳物件。
                 SharedSDKParam.GARVIDEX_FILE_UPLOAD_ERROR error = StopUploadFile(_Task);

@@ -134,7 +134,7 @@ namespace VIEW.PAGE
                         {
                             if (task.FileName == selectItem.strFileFullPath)
                             {
-                                if ((5 == task.UploadState) || (6 == task.UploadState))
+                                if (((int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STOP == task.UploadState) || ((int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADFAIL == task.UploadState))
                                 {
                                     UploadWnd.ReUploadTask(task.SharedWeb, task.FileName);
                                     break;
@@ -157,11 +157,11 @@ namespace VIEW.PAGE
                     UploadWnd.GetUploadTaskStatus(selectItem.strFileFullPath, ref StateList);
                     foreach (UploadTask task in StateList)
                     {
-                        if (task.FileName == selectItem.strFileFullPath && ((5 == task.UploadState) || (6 == task.UploadState)))
+                        if (task.FileName == selectItem.strFileFullPath && (((int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.STOP == task.UploadState) || ((int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.UPLOADFAIL == task.UploadState)))
                         {
                             Dictionary<string, string> dicKey = new Dictionary<string, string>();
                             dicKey.Add("FileName", task.FileName);
-                            dicKey.Add("State", Convert.ToString(4));//Finish
+                            dicKey.Add("State", Convert.ToString((int)MgrControllayer.SharedSDKParam.FILE_UPLOAD_STATE.REMOVE));
                             int nWeb = (int)task.SharedWeb;
                             dicKey.Add("Web", nWeb.ToString());
                             CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, dicKey);

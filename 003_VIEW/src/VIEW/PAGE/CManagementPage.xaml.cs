@@ -131,12 +131,12 @@ namespace VIEW.PAGE
                         }
                         if (_bUploadNow)
                         {
-                            if (item.FileState == 2) item.FileState = 1;
+                            if (item.FileState == (int)FILE_UPLOAD_STATE.UPLOADING) item.FileState = (int)FILE_UPLOAD_STATE.PREPARE;
 
                         }
                         else
                         {
-                            if (item.FileState == 2 || item.FileState == 1) item.FileState = 5;
+                            if (item.FileState == (int)FILE_UPLOAD_STATE.UPLOADING || item.FileState == (int)FILE_UPLOAD_STATE.PREPARE) item.FileState = (int)FILE_UPLOAD_STATE.STOP;
 
                         }
                         optionsYT.Add("FileState", item.FileState.ToString());
@@ -175,12 +175,12 @@ namespace VIEW.PAGE
                         }
                         if (_bUploadNow)
                         {
-                            if (item.FileState == 2) item.FileState = 1;
+                            if (item.FileState == (int)FILE_UPLOAD_STATE.UPLOADING) item.FileState = (int)FILE_UPLOAD_STATE.PREPARE;
 
                         }
                         else
                         {
-                            if (item.FileState == 2 || item.FileState == 1) item.FileState = 5;
+                            if (item.FileState == (int)FILE_UPLOAD_STATE.UPLOADING || item.FileState == (int)FILE_UPLOAD_STATE.PREPARE) item.FileState = (int)FILE_UPLOAD_STATE.STOP;
                         }
                         optionsVM.Add("FileState", item.FileState.ToString());
                         optionsVM.Add("Ingore", item.Ingore.ToString());
@@ -198,12 +198,12 @@ namespace VIEW.PAGE
                         optionsFB.Add("Message", item.Description);
                         if (_bUploadNow)
                         {
-                            if (item.FileState == 2) item.FileState = 1;
+                            if (item.FileState == (int)FILE_UPLOAD_STATE.UPLOADING) item.FileState = (int)FILE_UPLOAD_STATE.PREPARE;
 
                         }
                         else
                         {
-                            if (item.FileState == 2 || item.FileState == 1) item.FileState = 5;
+                            if (item.FileState == (int)FILE_UPLOAD_STATE.UPLOADING || item.FileState == (int)FILE_UPLOAD_STATE.PREPARE) item.FileState = (int)FILE_UPLOAD_STATE.STOP;
                         }
                         optionsFB.Add("FileState", item.FileState.ToString());
                         optionsFB.Add("Ingore", item.Ingore.ToString());

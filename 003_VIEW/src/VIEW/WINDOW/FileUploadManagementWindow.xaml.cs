@@ -65,11 +65,11 @@ namespace VIEW.WINDOW
             UploadTask dataContext = ((ListViewItem) this.UploadTaskList.ContainerFromElement((Button) sender)).Content as UploadTask;
             if (dataContext != null)
             {
-                Dictionary<string, string> garvidex = new Dictionary<string, string>();
-                garvidex.Add("FileName", dataContext.FileName);
-                garvidex.Add("State", Convert.ToString((int) 5));
-                garvidex.Add("Web", ((int) dataContext.SharedWeb).ToString());
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
+                Dictionary<string, string> dicTaskState = new Dictionary<string, string>();
+                dicTaskState.Add("FileName", dataContext.FileName);
+                dicTaskState.Add("State", Convert.ToString((int)FILE_UPLOAD_STATE.STOP));
+                dicTaskState.Add("Web", ((int) dataContext.SharedWeb).ToString());
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, dicTaskState, new object[0]);
             }
         }
 
@@ -78,11 +78,11 @@ namespace VIEW.WINDOW
             UploadTask dataContext = ((ListViewItem) this.UploadTaskList.ContainerFromElement((Button) sender)).Content as UploadTask;
             if (dataContext != null)
             {
-                Dictionary<string, string> garvidex = new Dictionary<string, string>();
-                garvidex.Add("FileName", dataContext.FileName);
-                garvidex.Add("State", Convert.ToString((int) 1));
-                garvidex.Add("Web", ((int) dataContext.SharedWeb).ToString());
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
+                Dictionary<string, string> dicTaskState = new Dictionary<string, string>();
+                dicTaskState.Add("FileName", dataContext.FileName);
+                dicTaskState.Add("State", Convert.ToString((int)FILE_UPLOAD_STATE.PREPARE));
+                dicTaskState.Add("Web", ((int) dataContext.SharedWeb).ToString());
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, dicTaskState, new object[0]);
             }
         }
 
@@ -91,11 +91,11 @@ namespace VIEW.WINDOW
             UploadTask dataContext = ((ListViewItem) this.UploadTaskList.ContainerFromElement((Button) sender)).Content as UploadTask;
             if (dataContext != null)
             {
-                Dictionary<string, string> garvidex = new Dictionary<string, string>();
-                garvidex.Add("FileName", dataContext.FileName);
-                garvidex.Add("State", Convert.ToString((int) 4));
-                garvidex.Add("Web", ((int) dataContext.SharedWeb).ToString());
-                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
+                Dictionary<string, string> dicTaskState = new Dictionary<string, string>();
+                dicTaskState.Add("FileName", dataContext.FileName);
+                dicTaskState.Add("State", Convert.ToString((int)FILE_UPLOAD_STATE.REMOVE));
+                dicTaskState.Add("Web", ((int) dataContext.SharedWeb).ToString());
+                CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, dicTaskState, new object[0]);
                 this.m_vmFileUploadManagementViewModel.RemoveUploadTask(dataContext);
             }
         }
@@ -103,20 +103,20 @@ namespace VIEW.WINDOW
         private void CheckUploadProgressProc()
         {
             GARVIDEX_SHARED_WEB uploading = 0;
-            string str = "";
-            object obj2 = new Dictionary<string, string>();
+            string strFileName = "";
+            object objProgressParam = new Dictionary<string, string>();
             while (!RECentral.CRecMain.Singleton.vmManagementPage.bTermintateUpload)
             {
-                if (this.m_vmFileUploadManagementViewModel.GetUploadingTask(ref str, ref uploading))
+                if (this.m_vmFileUploadManagementViewModel.GetUploadingTask(ref strFileName, ref uploading))
                 {
-                    ((dynamic) obj2).Clear();
-                    ((dynamic) obj2).Add("FileName", str);
-                    ((dynamic) obj2).Add("Web", ((int) uploading).ToString());
-                    if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_TASK_UPLOAD_PROGRESS, ref obj2, new object[0]))
+                    ((dynamic) objProgressParam).Clear();
+                    ((dynamic) objProgressParam).Add("FileName", strFileName);
+                    ((dynamic) objProgressParam).Add("Web", ((int) uploading).ToString());
+                    if (CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_TASK_UPLOAD_PROGRESS, ref objProgressParam, new object[0]))
                     {
-                        double dNow = Convert.ToDouble(((dynamic) obj2)["dNow"], CultureInfo.InvariantCulture);
-                        double dTotal = Convert.ToDouble(((dynamic) obj2)["dTotal"], CultureInfo.InvariantCulture);
-                        this.m_vmFileUploadManagementViewModel.SetUploadProgress(uploading, str, dTotal, dNow);
+                        double dNow = Convert.ToDouble(((dynamic) objProgressParam)["dNow"], CultureInfo.InvariantCulture);
+                        double dTotal = Convert.ToDouble(((dynamic) objProgressParam)["dTotal"], CultureInfo.InvariantCulture);
+                        this.m_vmFileUploadManagementViewModel.SetUploadProgress(uploading, strFileName, dTotal, dNow);
                     }
                 }
                 Thread.Sleep(500);
@@ -125,20 +125,20 @@ namespace VIEW.WINDOW
 
         public void StopUploadTask(GARVIDEX_SHARED_WEB _platform, string _strFilename)
         {
-            Dictionary<string, string> garvidex = new Dictionary<string, string>();
-            garvidex.Add("FileName", _strFilename);
-            garvidex.Add("State", Convert.ToString((int) 5));
-            garvidex.Add("Web", ((int) _platform).ToString());
-            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
+            Dictionary<string, string> dicTaskState = new Dictionary<string, string>();
+            dicTaskState.Add("FileName", _strFilename);
+            dicTaskState.Add("State", Convert.ToString((int)FILE_UPLOAD_STATE.STOP));
+            dicTaskState.Add("Web", ((int) _platform).ToString());
+            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, dicTaskState, new object[0]);
         }
 
         public void ReUploadTask(GARVIDEX_SHARED_WEB _platform, string _strFilename)
         {
-            Dictionary<string, string> garvidex = new Dictionary<string, string>();
-            garvidex.Add("FileName", _strFilename);
-            garvidex.Add("State", Convert.ToString((int) 1));
-            garvidex.Add("Web", ((int) _platform).ToString());
-            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, garvidex, new object[0]);
+            Dictionary<string, string> dicTaskState = new Dictionary<string, string>();
+            dicTaskState.Add("FileName", _strFilename);
+            dicTaskState.Add("State", Convert.ToString((int)FILE_UPLOAD_STATE.PREPARE));
+            dicTaskState.Add("Web", ((int) _platform).ToString());
+            CMgrControllayer.Singleton.SetCommand(MGR_CTRL_CMD.SET_TASK_FILE_STATE, dicTaskState, new object[0]);
         }
 
         public void GetUploadTaskStatus(string _strFilename, ref List<UploadTask> _rlistTask)
