@@ -1596,10 +1596,10 @@ namespace VIEW.MDI
                 if (!IsSetClip )
                 {
                     // Minimum size limitation
-                    if (rcChild.Width < 24)
-                        rcChild.Width = 24;
-                    if (rcChild.Height < 24)
-                        rcChild.Height = 24;
+                    if (rcChild.Width < MinimizedWidth)
+                        rcChild.Width = MinimizedWidth;
+                    if (rcChild.Height < MinimizedHeight)
+                        rcChild.Height = MinimizedHeight;
 
                     p = this.Container.InvalidateSize(rcChild, false);
                     rcChild.X = p.X;
