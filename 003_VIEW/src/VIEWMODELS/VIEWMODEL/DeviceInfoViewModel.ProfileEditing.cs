@@ -189,11 +189,11 @@ namespace VIEWMODELS.VIEWMODEL
 
                     stUserProfile.bOptimalProfile = true;
                 }
-                else if (1 == Convert.ToInt32(cbbxQuality.Tag))
+                else if ((int)GARVIDEX_DEVICE_QUALITY.Medium_Quality == Convert.ToInt32(cbbxQuality.Tag))
                 {
                     stUserProfile = model.objMidQuality;
                 }
-                else if (2 == Convert.ToInt32(cbbxQuality.Tag))
+                else if ((int)GARVIDEX_DEVICE_QUALITY.Low_Quality == Convert.ToInt32(cbbxQuality.Tag))
                 {
                     stUserProfile = model.objLowQuality;
                 }
@@ -260,7 +260,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                             }
                         }
-                        else if (1 == Convert.ToInt32(cbbxQuality.Tag))
+                        else if ((int)GARVIDEX_DEVICE_QUALITY.Medium_Quality == Convert.ToInt32(cbbxQuality.Tag))
                         {
                             if (stUserProfile.nFPS > CDeviceInfo.VIDEO_FPS_60)
                             {
@@ -272,7 +272,7 @@ namespace VIEWMODELS.VIEWMODEL
                                 stUserProfile.nVideoBitrate = (stUserProfile.nVideoBitrate > CCheckAvailable.MINIMUM_BITRATE_H265 + CCheckAvailable.MINIMUM_BITRATE_H265 / 2) ? (stUserProfile.nVideoBitrate * 2 / 3) : CCheckAvailable.MINIMUM_BITRATE_H265;
                             }
                         }
-                        else if (2 == Convert.ToInt32(cbbxQuality.Tag))
+                        else if ((int)GARVIDEX_DEVICE_QUALITY.Low_Quality == Convert.ToInt32(cbbxQuality.Tag))
                         {
                             if (stUserProfile.nFPS > CDeviceInfo.VIDEO_FPS_60)
                             {

@@ -287,7 +287,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                 CAVerDebug.Log("[TestRecFps] userPro.nFps = {0}", oCurrentProfile.nFPS);
                 #region "Resolution"
-                if (Convert.ToInt32(cbbxQuality.Tag) == 1 &&
+                if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.Medium_Quality &&
                     CRecMain.Singleton.SupportPIP == false &&
                     DeviceDisplayName.Contains("680D5FEE-EA3B-4D5C-A668-4180FCBB510A") == false)
                 {
@@ -295,7 +295,7 @@ namespace VIEWMODELS.VIEWMODEL
                     Item.Content = "1920x1080";
                     m_Model.RecQualityResolution = Item;
                 }
-                else if (Convert.ToInt32(cbbxQuality.Tag) == 2 &&
+                else if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.Low_Quality &&
                     CRecMain.Singleton.SupportPIP == false && 
                     DeviceDisplayName.Contains("680D5FEE-EA3B-4D5C-A668-4180FCBB510A") == false)
                 {
@@ -410,7 +410,7 @@ namespace VIEWMODELS.VIEWMODEL
                         {
                         }
                     }
-                    else if (Convert.ToInt32(cbbxQuality.Tag) == 1)
+                    else if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.Medium_Quality)
                     {
                         if (oCurrentProfile.nFPS > 60)
                         {
@@ -424,7 +424,7 @@ namespace VIEWMODELS.VIEWMODEL
                             }
                         }
                     }
-                    else if (Convert.ToInt32(cbbxQuality.Tag) == 2)
+                    else if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.Low_Quality)
                     {
                         if (oCurrentProfile.nFPS > 60)
                         {
