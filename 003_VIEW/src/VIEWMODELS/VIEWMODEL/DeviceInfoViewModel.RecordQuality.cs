@@ -21,6 +21,7 @@ using Controllayer.REGISTRY.STRUCTURE;
 using Controllayer.REGISTRY.CONSTANCES;
 using MODEL;
 using AverSystemInformation;
+using Controllayer.DeviceInfo.Models;
 
 namespace VIEWMODELS.VIEWMODEL
 {
@@ -412,9 +413,9 @@ namespace VIEWMODELS.VIEWMODEL
                     }
                     else if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.Medium_Quality)
                     {
-                        if (oCurrentProfile.nFPS > 60)
+                        if (oCurrentProfile.nFPS > CDeviceInfo.VIDEO_FPS_60)
                         {
-                            oCurrentProfile.nFPS = 60;
+                            oCurrentProfile.nFPS = CDeviceInfo.VIDEO_FPS_60;
                         }
                         if (eCodec == GARVIDEX_ENCODE_CODEC_TYPE.GARVIDEX_ENCODE_CODEC_DISPLAY_H265)
                         {
@@ -426,9 +427,9 @@ namespace VIEWMODELS.VIEWMODEL
                     }
                     else if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.Low_Quality)
                     {
-                        if (oCurrentProfile.nFPS > 60)
+                        if (oCurrentProfile.nFPS > CDeviceInfo.VIDEO_FPS_60)
                         {
-                            oCurrentProfile.nFPS = 60;
+                            oCurrentProfile.nFPS = CDeviceInfo.VIDEO_FPS_60;
                         }
                         if (eCodec == GARVIDEX_ENCODE_CODEC_TYPE.GARVIDEX_ENCODE_CODEC_DISPLAY_H265)
                         {
