@@ -813,9 +813,9 @@ namespace VIEWMODELS.VIEWMODEL
         {
             switch (nSide)
             {
-                case 0: return rect.Top;
-                case 1: return rect.Bottom;
-                case 2: return rect.Left;
+                case (int)AVER_CLIP_DIRECTION.CLIP_TOP: return rect.Top;
+                case (int)AVER_CLIP_DIRECTION.CLIP_BOTTOM: return rect.Bottom;
+                case (int)AVER_CLIP_DIRECTION.CLIP_LEFT: return rect.Left;
                 default: return rect.Right;
             }
         }
@@ -824,9 +824,9 @@ namespace VIEWMODELS.VIEWMODEL
         {
             switch (nSide)
             {
-                case 0: rect.Top = nValue; break;
-                case 1: rect.Bottom = nValue; break;
-                case 2: rect.Left = nValue; break;
+                case (int)AVER_CLIP_DIRECTION.CLIP_TOP: rect.Top = nValue; break;
+                case (int)AVER_CLIP_DIRECTION.CLIP_BOTTOM: rect.Bottom = nValue; break;
+                case (int)AVER_CLIP_DIRECTION.CLIP_LEFT: rect.Left = nValue; break;
                 default: rect.Right = nValue; break;
             }
         }
