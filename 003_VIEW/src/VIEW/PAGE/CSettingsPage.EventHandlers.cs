@@ -716,7 +716,7 @@ namespace VIEW.PAGE
                     if (CRecMain.Singleton.vmSettingPage.cbbxSelectedDatabase.strPath == item.strPath)
                     {
                         item.Img = "\\RESOURCE\\IMAGE\\SETTING_PAGE\\setting_icon_database_use.png";
-                        CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, item.strPath, 3);
+                        CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, item.strPath, WRITE_TYPE.HKCU_CAVDS);
                     }
                     else
                     {

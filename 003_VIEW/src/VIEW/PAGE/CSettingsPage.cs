@@ -102,9 +102,9 @@ namespace VIEW.PAGE
                         {
                             return;
                         }
-                        CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, strPath, 3);
-                        CRegistryConfig.Singleton.Write(REG_CONFIG.DATABASE, strPath, 3);
-                        CRegistryConfig.Singleton.Write(REG_CONFIG.DIRECTORY, strPath, 3);
+                        CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, strPath, WRITE_TYPE.HKCU_CAVDS);
+                        CRegistryConfig.Singleton.Write(REG_CONFIG.DATABASE, strPath, WRITE_TYPE.HKCU_CAVDS);
+                        CRegistryConfig.Singleton.Write(REG_CONFIG.DIRECTORY, strPath, WRITE_TYPE.HKCU_CAVDS);
                         vmSetting.strSavePath = strPath;
                         string strUserNewPath = CRegistryManager.Singleton.RegSettingPage.GetUserNewPath();
                         if (string.Compare(strPath, strUserNewPath, StringComparison.CurrentCulture) != 0)

@@ -43,7 +43,7 @@ namespace VIEW.WINDOW
         }
         private void OnbtnSaveClick(object sender, RoutedEventArgs e)
         {
-            RECentral.REGISTRY.CRegistryConfig.Singleton.Write(RECentral.REGISTRY.REG_CONFIG.ENABLE_DXVA, cbDXVAEnable.IsChecked, 3);
+            RECentral.REGISTRY.CRegistryConfig.Singleton.Write(RECentral.REGISTRY.REG_CONFIG.ENABLE_DXVA, cbDXVAEnable.IsChecked, RECentral.REGISTRY.WRITE_TYPE.HKCU_CAVDS);
 
             this.Close();
         }

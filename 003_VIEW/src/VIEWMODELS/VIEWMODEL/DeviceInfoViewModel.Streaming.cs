@@ -442,7 +442,7 @@ namespace VIEWMODELS.VIEWMODEL
         {
             string strFolder = string.Empty;
             string defaultFolder = Environment.GetFolderPath(Environment.SpecialFolder.MyVideos) + "\\RECentral";
-            strFolder = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.SAVE_FOLDER, 3);
+            strFolder = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.SAVE_FOLDER, REG_ACCESS_RIGHT.INDEPENDENT);
 
             if(string.IsNullOrEmpty(strFolder))
             {

@@ -86,7 +86,7 @@ namespace VIEWMODELS.VIEWMODEL
                 }
                 try
                 {
-                    int? nDxva = CRegistryConfig.Singleton.Read<int?>(REG_CONFIG.ENABLE_DXVA, 3);
+                    int? nDxva = CRegistryConfig.Singleton.Read<int?>(REG_CONFIG.ENABLE_DXVA, REG_ACCESS_RIGHT.INDEPENDENT);
                     return (nDxva == null || nDxva.Value != 0) ? Visibility.Visible : Visibility.Collapsed;
                 }
                 catch (Exception)
