@@ -227,7 +227,7 @@ namespace VIEW.PAGE
             {
                 TextBox tbSearch = sender as TextBox;
                 var strSearch = tbSearch.Text;
-                var strDirPath = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.DIRECTORY, 3);
+                var strDirPath = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.DIRECTORY, REG_ACCESS_RIGHT.INDEPENDENT);
                 if ((null == m_tdSearch) || (System.Threading.ThreadState.Stopped == m_tdSearch.ThreadState))
                 {
                     CreateSearchFileInfoCollections(strDirPath, strSearch);

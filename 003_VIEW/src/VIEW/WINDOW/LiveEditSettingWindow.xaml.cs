@@ -16,7 +16,7 @@ namespace VIEW.WINDOW
             InitializeComponent();
 
 
-            var isDxvaEnable = RECentral.REGISTRY.CRegistryConfig.Singleton.Read<int?>(RECentral.REGISTRY.REG_CONFIG.ENABLE_DXVA, 3);
+            var isDxvaEnable = RECentral.REGISTRY.CRegistryConfig.Singleton.Read<int?>(RECentral.REGISTRY.REG_CONFIG.ENABLE_DXVA, RECentral.REGISTRY.REG_ACCESS_RIGHT.INDEPENDENT);
             if (isDxvaEnable == null)
             {
                 cbDXVAEnable.IsChecked = true;
