@@ -45,8 +45,8 @@ namespace Tests
             CRegistryConfig regConfig = CRegistryConfig.Singleton;
 
             // MessageManager writes the save folder, CRecMain reads it under other names
-            regConfig.Write(REG_CONFIG.SAVE_FOLDER, @"D:\Recordings", (int)WRITE_TYPE.HKCU_CAVDS);
-            Assert.Equal(@"D:\Recordings", regConfig.Read<string>(REG_CONFIG.SAVE_FOLDER, (int)REG_ACCESS_RIGHT.INDEPENDENT));
+            regConfig.Write(REG_CONFIG.SAVE_FOLDER, @"D:\Recordings", WRITE_TYPE.HKCU_CAVDS);
+            Assert.Equal(@"D:\Recordings", regConfig.Read<string>(REG_CONFIG.SAVE_FOLDER, REG_ACCESS_RIGHT.INDEPENDENT));
             Assert.Equal(@"D:\Recordings", regConfig.Read<string>(REG_CONFIG.SAVE_FOLDER));
 
             regConfig.Write(REG_CONFIG.TIME_GUILD, 1, REGKEY_PATH_TYPE.RECENTRAL_NODE);

@@ -226,7 +226,7 @@ namespace RECentral
                 string culture = REGISTRY.CRegistryManager.Singleton.RegSettingPage.GetCultureInfo().strCulture;
                 RegionInfo region = RegionInfo.CurrentRegion;
                 string strountry = region.EnglishName;
-                string strUniqueID = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.CLIENTID, (int)REG_ACCESS_RIGHT.INDEPENDENT);
+                string strUniqueID = CRegistryConfig.Singleton.Read<string>(REG_CONFIG.CLIENTID, REG_ACCESS_RIGHT.INDEPENDENT);
                 string appVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
                 CControllayer.Singleton.Ga4Controller.GoogleAnalyzeHeaderInit(strUniqueID, appVersion, culture, strountry, Singleton.vmSettingPage.bAgreeImprovement);
@@ -378,7 +378,7 @@ namespace RECentral
         public string GetSavedPath()
         {
             string defSavePath = System.Environment.GetFolderPath(Environment.SpecialFolder.MyVideos) + "\\RECentral";
-            string savePath = CRegistryConfig.Singleton.Read<String>(REG_CONFIG.SAVE_FOLDER, (Int32)REG_ACCESS_RIGHT.INDEPENDENT);
+            string savePath = CRegistryConfig.Singleton.Read<String>(REG_CONFIG.SAVE_FOLDER, REG_ACCESS_RIGHT.INDEPENDENT);
             if (String.IsNullOrEmpty(savePath))
             {
                 savePath = defSavePath;
@@ -526,11 +526,11 @@ namespace RECentral
             HideWaitingMessage();
             LiveEditIsRingBuffer = false;
             StartSaveThumbnailThread = THUMBNAIL_THREAD_MODE.STOP;
-            Int32? nCountDown = CRegistryConfig.Singleton.Read<Int32?>(REG_CONFIG.TIME_GUILD, (Int32)REG_ACCESS_RIGHT.INDEPENDENT);
+            Int32? nCountDown = CRegistryConfig.Singleton.Read<Int32?>(REG_CONFIG.TIME_GUILD, REG_ACCESS_RIGHT.INDEPENDENT);
             if (null == nCountDown
                 || nCountDown < 0)
             {
-                CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, (Int32)0, (Int32)REG_ACCESS_RIGHT.INDEPENDENT);
+                CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, 0, REG_ACCESS_RIGHT.INDEPENDENT);
             }
 
             Singleton.ChangePage = false;

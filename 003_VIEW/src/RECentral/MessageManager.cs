@@ -571,7 +571,7 @@ namespace RECentral
 
                         if (CRecMain.Singleton.CheckPathValid(strNewFolderPath))
                         {
-                            CRegistryManager.Singleton.RegConfig.Write(REG_CONFIG.SAVE_FOLDER, strNewFolderPath, (int)WRITE_TYPE.HKCU_CAVDS);
+                            CRegistryManager.Singleton.RegConfig.Write(REG_CONFIG.SAVE_FOLDER, strNewFolderPath, WRITE_TYPE.HKCU_CAVDS);
                         }
                     }
                 }
@@ -656,7 +656,7 @@ namespace RECentral
 
                         if (CRecMain.Singleton.CheckPathValid(strNewFolderPath))
                         {
-                            CRegistryManager.Singleton.RegConfig.Write(REG_CONFIG.SAVE_FOLDER, strNewFolderPath, (int)WRITE_TYPE.HKCU_CAVDS);
+                            CRegistryManager.Singleton.RegConfig.Write(REG_CONFIG.SAVE_FOLDER, strNewFolderPath, WRITE_TYPE.HKCU_CAVDS);
                         }
                     }
                 }

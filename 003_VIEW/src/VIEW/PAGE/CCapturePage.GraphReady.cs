@@ -236,7 +236,7 @@ using RECentral.WebSocketManager;
                                     int? nShow = CRegistryConfig.Singleton.Read<int?>(REG_CONFIG.TIME_GUILD);
                                     if (!nShow.HasValue || (nShow.Value == 0))
                                     {
-                                        CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, (int)-1);
+                                        CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, -1);
 
                                         // check ELF
                                         if (strFocusDisplayName.Contains(ELF_DEVICE_ID))
@@ -251,7 +251,7 @@ using RECentral.WebSocketManager;
                                                         CRecMain.Singleton.wElfWindow.Owner = Application.Current.MainWindow;
                                                         CRecMain.Singleton.wElfWindow.Topmost = true;
                                                         CRecMain.Singleton.wElfWindow.ShowDialog();
-                                                        CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, (int)1);
+                                                        CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, 1);
                                                     }
                                                 }
                                                 catch (System.Exception) { }
@@ -269,7 +269,7 @@ using RECentral.WebSocketManager;
                                                         CRecMain.Singleton.wElfWindow.Owner = Application.Current.MainWindow;
                                                         CRecMain.Singleton.wElfWindow.Topmost = true;
                                                         CRecMain.Singleton.wElfWindow.ShowDialog();
-                                                        CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, (int)1);
+                                                        CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, 1);
                                                     }
                                                 }
                                                 catch (System.Exception) { }
@@ -280,7 +280,7 @@ using RECentral.WebSocketManager;
                                 }
                                 catch (System.Exception)
                                 {
-                                    CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, (int)0);
+                                    CRegistryConfig.Singleton.Write(REG_CONFIG.TIME_GUILD, 0);
                                 }
                                 #endregion
                             }

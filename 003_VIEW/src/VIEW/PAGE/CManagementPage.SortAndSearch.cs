@@ -34,7 +34,7 @@ namespace VIEW.PAGE
 			}
 			string strDirectory;
 
-			strDirectory = RECentral.REGISTRY.CRegistryConfig.Singleton.Read<string>(RECentral.REGISTRY.REG_CONFIG.DIRECTORY, (int)RECentral.REGISTRY.EM_REG_TYPE.PATH);
+			strDirectory = RECentral.REGISTRY.CRegistryConfig.Singleton.Read<string>(RECentral.REGISTRY.REG_CONFIG.DIRECTORY, RECentral.REGISTRY.EM_REG_TYPE.PATH);
 
 			string strKeyword = "";
 			DorteRo.EnumSearchOrder searchOrder;
