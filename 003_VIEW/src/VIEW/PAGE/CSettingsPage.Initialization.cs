@@ -141,7 +141,7 @@ namespace VIEW.PAGE {
                     } catch {
                     }
                 }
-                CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, (object) CRecMain.Singleton.vmSettingPage.strSavePath, WRITE_TYPE.HKCU_CAVDS);
+                CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, CRecMain.Singleton.vmSettingPage.strSavePath, WRITE_TYPE.HKCU_CAVDS);
             } else {
                 bool flag = Directory.Exists(strPath);
                 if (!flag) {
@@ -154,7 +154,7 @@ namespace VIEW.PAGE {
                         } catch {
                         }
                     }
-                    CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, (object) CRecMain.Singleton.vmSettingPage.strSavePath, WRITE_TYPE.HKCU_CAVDS);
+                    CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, CRecMain.Singleton.vmSettingPage.strSavePath, WRITE_TYPE.HKCU_CAVDS);
                     CRegistryManager.Singleton.RegConfig.Write(@"\Setting", "NewSavePath", "");
                 } else {
                     CRecMain.Singleton.vmSettingPage.strSavePath = strPath;
@@ -165,7 +165,7 @@ namespace VIEW.PAGE {
                         } catch {
                         }
                     }
-                    CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, (object) CRecMain.Singleton.vmSettingPage.strSavePath, WRITE_TYPE.HKCU_CAVDS);
+                    CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, CRecMain.Singleton.vmSettingPage.strSavePath, WRITE_TYPE.HKCU_CAVDS);
                 }
             }
         }
