@@ -53,8 +53,8 @@ namespace RECentral4_Installer.TOOL
                     return false;
                 }
 
-                string strKeySource = "RECentral " + (int)4 + "tmp";
-                string strKeyDestination = "RECentral " + (int)4;
+                string strKeySource = "RECentral " + 4 + "tmp";
+                string strKeyDestination = "RECentral " + 4;
 
                 switch (nCurrentVersion)
                 {
@@ -62,11 +62,11 @@ namespace RECentral4_Installer.TOOL
                         if (bIsCopyToTemp)
                         {
                             strKeySource = "RECentral 4";
-                            strKeyDestination = "RECentral " + (int)4 + "tmp";
+                            strKeyDestination = "RECentral " + 4 + "tmp";
                         }
                         else
                         {
-                            strKeySource = "RECentral " + (int)4 + "tmp";
+                            strKeySource = "RECentral " + 4 + "tmp";
                             strKeyDestination = "RECentral 4";
                         }
                         break;
@@ -74,12 +74,12 @@ namespace RECentral4_Installer.TOOL
                         if (bIsCopyToTemp)
                         {
                             strKeySource = "RECentral 3";
-                            strKeyDestination = "RECentral " + (int)3 + "tmp";
+                            strKeyDestination = "RECentral " + 3 + "tmp";
                         }
                         else
                         {
                             strKeyDestination = "RECentral 3";
-                            strKeySource = "RECentral " + (int)3 + "tmp";
+                            strKeySource = "RECentral " + 3 + "tmp";
                         }
                         break;
 
@@ -87,11 +87,11 @@ namespace RECentral4_Installer.TOOL
                         if (bIsCopyToTemp)
                         {
                             strKeySource = "RECentralV2";
-                            strKeyDestination = "RECentral " + (int)2 + "tmp";
+                            strKeyDestination = "RECentral " + 2 + "tmp";
                         }
                         else
                         {
-                            strKeySource = "RECentral " + (int)2 + "tmp";
+                            strKeySource = "RECentral " + 2 + "tmp";
                             strKeyDestination = "RECentralV2";
                         }
                         break;
