@@ -342,7 +342,7 @@ namespace MgrControllayer
                             String FileName = dirUploadTask["FileName"];
                             MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB eWeb = (MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB)Convert.ToInt32(dirUploadTask["Web"]);
                             Int32 nState = Convert.ToInt32(dirUploadTask["State"]);
-                            SHAREDSDK.Cv2SharedSDK.Singleton.SetUploadTaskFileState(nState, new Tuple<String, MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB>(FileName, (MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB)eWeb));
+                            SHAREDSDK.Cv2SharedSDK.Singleton.SetUploadTaskFileState(nState, new Tuple<String, MgrControllayer.SharedSDKParam.GARVIDEX_SHARED_WEB>(FileName, eWeb));
                         }
                     }
                     break;
