@@ -227,9 +227,9 @@ namespace MODEL
                                 int unMarqueeHeightLimit = System.Convert.ToInt32(((double)m_stUpdateSlaveInfo.rcRect.Bottom - (double)m_stUpdateSlaveInfo.rcRect.Top) / 2) / (int)TextMarqueeInfo.dwMarqueeLine;
                                 if(unMarqueeHeightLimit > PIP_DEFINE.TEXT_MAX_HEIGHT)
                                 {
-                                    unMarqueeHeightLimit = (int)PIP_DEFINE.TEXT_MAX_HEIGHT;
+                                    unMarqueeHeightLimit = PIP_DEFINE.TEXT_MAX_HEIGHT;
                                 }
-                                unMarqueeHeightLimit = unMarqueeHeightLimit - (unMarqueeHeightLimit % (int)PIP_DEFINE.TEXT_STEP);
+                                unMarqueeHeightLimit = unMarqueeHeightLimit - (unMarqueeHeightLimit % PIP_DEFINE.TEXT_STEP);
 
                                 int fontH = -unMarqueeHeightLimit; 
                                 int fontW = -(unMarqueeHeightLimit / 2);

@@ -2726,8 +2726,8 @@ namespace VIEW.MDI
             if (CRecMain.Singleton.webObject.GetCurrentSizeByID(ViewModel.StreamID, ref nWidth, ref nHeight) == true)
             {
                 webInfo = this.ViewModel.WebInfo;
-                webInfo.dWebInnerHeight = (Int32)nHeight;
-                webInfo.dWebInnerWidth = (Int32)nWidth;
+                webInfo.dWebInnerHeight = nHeight;
+                webInfo.dWebInnerWidth = nWidth;
                 this.ViewModel.WebInfo = webInfo;
             }
         }

@@ -28,8 +28,8 @@ namespace VIEW.WINDOW
 
             if( _AudioAdjustVM != null)
             {
-                this.DataContext = (object)_AudioAdjustVM;
-                m_vmAudioViewModel = (AudioAdjustmentViewModel)_AudioAdjustVM;
+                this.DataContext = _AudioAdjustVM;
+                m_vmAudioViewModel = _AudioAdjustVM;
 
                 if (m_timerSample == null)
                 {

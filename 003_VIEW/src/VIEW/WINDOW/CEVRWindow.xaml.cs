@@ -1543,7 +1543,7 @@ namespace VIEW.WINDOW
             if (Visibility.Visible != ControlBarWFH.Visibility)
                 return;
             CAVerDebug.Log("+");
-            CRecAirArgs RecAirArgs = (CRecAirArgs)e;
+            CRecAirArgs RecAirArgs = e;
 
             if (RecAirArgs.Show == false)
             {

@@ -76,10 +76,10 @@ namespace VIEW.WINDOW
             if (vm == null)
                 return;
 
-            this.Top = (double)vm.rtIntroWndTop * dDpiX;
-            this.Left = (double)vm.rtIntroWndLeft * dDpiY;
-            this.Width = (double)vm.rtIntroWndWidth;
-            this.Height = (double)vm.rtIntroWndHeight;
+            this.Top = vm.rtIntroWndTop * dDpiX;
+            this.Left = vm.rtIntroWndLeft * dDpiY;
+            this.Width = vm.rtIntroWndWidth;
+            this.Height = vm.rtIntroWndHeight;
 
             Onloaded();
 
@@ -96,8 +96,8 @@ namespace VIEW.WINDOW
             GridAnimation.VerticalAlignment = VerticalAlignment.Top;
             GridAnimation.Visibility = Visibility.Visible;
 
-            DoubleAnimation DoubleAnimation_TargetWidth = new DoubleAnimation((double)this.vm.rtIntroWndWidth, TimeSpan.FromMilliseconds(500));
-            DoubleAnimation DoubleAnimation_TargetHeight = new DoubleAnimation((double)this.vm.rtIntroWndHeight, TimeSpan.FromMilliseconds(500));
+            DoubleAnimation DoubleAnimation_TargetWidth = new DoubleAnimation(this.vm.rtIntroWndWidth, TimeSpan.FromMilliseconds(500));
+            DoubleAnimation DoubleAnimation_TargetHeight = new DoubleAnimation(this.vm.rtIntroWndHeight, TimeSpan.FromMilliseconds(500));
             ThicknessAnimation Thickness_TargetMargin = new ThicknessAnimation();
             Thickness_TargetMargin.From = GridAnimation.Margin;
             Thickness_TargetMargin.To = new Thickness(0, 0, 0, 0);

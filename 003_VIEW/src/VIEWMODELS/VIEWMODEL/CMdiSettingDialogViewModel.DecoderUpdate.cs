@@ -146,7 +146,7 @@ namespace VIEWMODELS.VIEWMODEL
                                                 Controllayer.CControllayer.Singleton.SetVideoFormat(DisplayName, Convert.ToUInt32(item), RECentral.CRecMain.Singleton.SupportPIP);
                                                 Controllayer.SUPPORT_PARAM support = new Controllayer.SUPPORT_PARAM();
                                                 support.strDisplayName = DisplayName;
-                                                object data = (object)support;
+                                                object data = support;
                                                 bool bRet = Controllayer.CControllayer.Singleton.GetCommand(Controllayer.CTRL_CMD.GET_SUPPORT, ref data);
                                                 if (bRet)
                                                 {
@@ -316,7 +316,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                                             Controllayer.SUPPORT_PARAM support = new Controllayer.SUPPORT_PARAM();
                                             support.strDisplayName = DisplayName;
-                                            object data = (object)support;
+                                            object data = support;
                                             bool bRet = Controllayer.CControllayer.Singleton.GetCommand(Controllayer.CTRL_CMD.GET_SUPPORT, ref data);
                                             if (bRet)
                                             {

@@ -198,7 +198,7 @@ namespace VIEWMODELS.VIEWMODEL
                             long videoLong = 0;
                             try
                             {
-                                ShellFile shellFile = ShellFile.FromFilePath((string)strFileFullPath);
+                                ShellFile shellFile = ShellFile.FromFilePath(strFileFullPath);
                                 Double.TryParse(shellFile.Properties.System.Media.Duration.Value.ToString(), out double nanoseconds);
                                 //office提供的是100奈秒單位(x10^-7)    
                                 videoLong = (long)(nanoseconds * 0.0000001);

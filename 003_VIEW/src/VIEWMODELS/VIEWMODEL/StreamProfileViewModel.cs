@@ -597,7 +597,7 @@ namespace VIEWMODELS.VIEWMODEL
             Controllayer.STREAM_SUPPORT_PARAM objStreamSupport = new Controllayer.STREAM_SUPPORT_PARAM();
             objStreamSupport.strDisplayName = strDeviceDisplayName;
             objStreamSupport.eServiceName = regUserProfile.eStreamService;
-            objStreamSupport.eReqLv = (Controllayer.STREAM_QUALITY)regUserProfile.eStreamQuality;
+            objStreamSupport.eReqLv = regUserProfile.eStreamQuality;
             object objparam = objStreamSupport;
 
             Boolean bRet = Controllayer.CControllayer.Singleton.GetCommand(Controllayer.CTRL_CMD.GET_STREAM_SUPPORT_PARAM, ref objparam);
