@@ -291,8 +291,7 @@ namespace VIEWMODELS.VIEWMODEL
                     return;
                 }
                 vmMic = new CAudioItemCtrlViewModel(strMicName, strMicName, true, false, true);
-                CAudioItemCtrlViewModel vmNew = vmMic;
-                CRecMain.Singleton.InvokeIfNecessary(true, () => obcAudioItems.Add(new AudioMixerItemControl() { ViewModel = vmNew }));
+                CRecMain.Singleton.InvokeIfNecessary(true, () => obcAudioItems.Add(new AudioMixerItemControl() { ViewModel = vmMic }));
             }
             if (bRecord)
             {

@@ -253,8 +253,7 @@ namespace VIEWMODELS.VIEWMODEL
         {
             if (e.LeftButton == MouseButtonState.Pressed && m_nDragIndex >= 0 && m_lvSource != null)
             {
-                int nIndex = m_nDragIndex;
-                DragDrop.DoDragDrop(m_lvSource, nIndex, DragDropEffects.Move);
+                DragDrop.DoDragDrop(m_lvSource, m_nDragIndex, DragDropEffects.Move);
                 m_nDragIndex = -1;
             }
         }
