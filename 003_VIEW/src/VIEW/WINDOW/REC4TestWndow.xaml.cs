@@ -32,8 +32,7 @@ namespace VIEW.WINDOW
             if (null == SourceList || SourceList.SelectedIndex < 0)
                 return;
 
-            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-            Manager.DeleteSceneTemplateChild(SourceList.SelectedIndex);
+            CRecMain.Singleton.ManagerPIP.DeleteSceneTemplateChild(SourceList.SelectedIndex);
         }
 
         private void ScenesList_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -45,8 +44,7 @@ namespace VIEW.WINDOW
         private void OnScenesDeleteClick(object sender, RoutedEventArgs e)
         {
             int nIndex = ScenesList.SelectedIndex;
-            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-            Manager.DeleteSceneTemplate(nIndex);
+            CRecMain.Singleton.ManagerPIP.DeleteSceneTemplate(nIndex);
         }
 
         private void OnSourceEditClick(object sender, RoutedEventArgs e)
@@ -72,8 +70,7 @@ namespace VIEW.WINDOW
                 {
                     case SELECTION_TYPE.TYPE_SCENE:
                         {
-                            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-                            Manager.AddSceneTemplate((SCENE_TYPE)e.nSelectedIndex);
+                            CRecMain.Singleton.ManagerPIP.AddSceneTemplate((SCENE_TYPE)e.nSelectedIndex);
                             break;
                         }
 
@@ -135,8 +132,7 @@ namespace VIEW.WINDOW
                 {
                     string strPath = m_OFD.FileName;
 
-                    CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-                    Manager.AddSceneTemplateChild(PIP_TYPE.MEDIA_PHOTO, strPath, "Image");
+                    CRecMain.Singleton.ManagerPIP.AddSceneTemplateChild(PIP_TYPE.MEDIA_PHOTO, strPath, "Image");
                 }
             }
             catch (Exception e) { }
@@ -145,14 +141,12 @@ namespace VIEW.WINDOW
         private void CreateWebSource()
         {
             string strPath = "https://www.vendor.example/";
-            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-            Manager.AddSceneTemplateChild(PIP_TYPE.WEB_BROSWER, strPath, "Web Browser");
+            CRecMain.Singleton.ManagerPIP.AddSceneTemplateChild(PIP_TYPE.WEB_BROSWER, strPath, "Web Browser");
         }
         
         private void CreateDtvSource()
         {
-            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-            Manager.AddSceneTemplateChild(PIP_TYPE.DTV_CAPTURE, "DTV_OBJ" + "(" + Guid.NewGuid() + ")", "Desktop Capture");
+            CRecMain.Singleton.ManagerPIP.AddSceneTemplateChild(PIP_TYPE.DTV_CAPTURE, "DTV_OBJ" + "(" + Guid.NewGuid() + ")", "Desktop Capture");
         }
 
         private void CreateWebCamSource()
@@ -168,8 +162,7 @@ namespace VIEW.WINDOW
             {
                 CRecMain.Singleton.DeviceManager.ChangeActiveWebCam(name);
 
-                CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-                Manager.AddSceneTemplateChild(PIP_TYPE.WEBCAM, CRecMain.Singleton.DeviceManager.CurWebCamDisplayName, "WebCam");
+                CRecMain.Singleton.ManagerPIP.AddSceneTemplateChild(PIP_TYPE.WEBCAM, CRecMain.Singleton.DeviceManager.CurWebCamDisplayName, "WebCam");
             }
         }
 
@@ -178,8 +171,7 @@ namespace VIEW.WINDOW
             string name = CRecMain.Singleton.DeviceManager.CurDevDisplayName;
             if (!string.IsNullOrEmpty(name))
             {
-                CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-                Manager.AddSceneTemplateChild(PIP_TYPE.AVER_DEVICE, name, "Device");
+                CRecMain.Singleton.ManagerPIP.AddSceneTemplateChild(PIP_TYPE.AVER_DEVICE, name, "Device");
             }
         }
 
@@ -195,8 +187,7 @@ namespace VIEW.WINDOW
                 {
                     string strPath = m_OFD.FileName;
 
-                    CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-                    Manager.AddSceneTemplateChild(PIP_TYPE.MEDIA_VIDEO, strPath, "Video");
+                    CRecMain.Singleton.ManagerPIP.AddSceneTemplateChild(PIP_TYPE.MEDIA_VIDEO, strPath, "Video");
                 }
             }
             catch (Exception e) { }
@@ -204,8 +195,7 @@ namespace VIEW.WINDOW
 
         private void CreateTextSource()
         {
-            CPIPManager Manager = CRecMain.Singleton.ManagerPIP;
-            Manager.AddSceneTemplateChild(PIP_TYPE.TEXT_MARQUEE, Guid.NewGuid().ToString(), "Text");
+            CRecMain.Singleton.ManagerPIP.AddSceneTemplateChild(PIP_TYPE.TEXT_MARQUEE, Guid.NewGuid().ToString(), "Text");
         }
     }
 }
