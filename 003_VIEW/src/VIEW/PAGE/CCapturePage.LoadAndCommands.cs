@@ -48,8 +48,7 @@ namespace VIEW.PAGE
             if (null == e || null == e.Parameter)
                 return;
 
-            long Cmd = (long)e.Parameter;
-            switch ((UI_CMD)Cmd)
+            switch ((UI_CMD)(long)e.Parameter)
             {
                 case UI_CMD.RECORD:
                     CRecMain.Singleton.SetApCommand(AP_CMD.START_RECORD);
