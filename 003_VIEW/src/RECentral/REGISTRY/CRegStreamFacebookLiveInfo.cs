@@ -97,8 +97,7 @@ namespace RECentral.REGISTRY
 
         private string SimplifyDeviceName(string _strReplace)
         {
-            string strName = _strReplace.Replace(@"\", "");
-            return strName;
+            return _strReplace.Replace(@"\", "");
         }
     }
 

@@ -34,8 +34,7 @@ namespace RECentral.REGISTRY
         /// <returns></returns>
         private string SimplifyDeviceName(string _strDeviceName)
         {
-            string strSimplifiedDeviceName = _strDeviceName.Replace("\\", "");
-            return strSimplifiedDeviceName;
+            return _strDeviceName.Replace("\\", "");
         }
 
         /// <summary>

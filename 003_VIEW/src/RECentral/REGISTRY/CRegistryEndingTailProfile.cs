@@ -85,8 +85,7 @@ namespace RECentral.REGISTRY
         {
             string strKeyPath = string.Empty;
             strKeyPath = s_path;
-            int nCurrentIndex = RegistryAdapter.Read<int>(s_category, strKeyPath, ENDINGATTRIBUTE.CURRENT_PROFILE_INDEX);
-            return nCurrentIndex;
+            return RegistryAdapter.Read<int>(s_category, strKeyPath, ENDINGATTRIBUTE.CURRENT_PROFILE_INDEX);
         }
 
 
@@ -105,8 +104,7 @@ namespace RECentral.REGISTRY
         {
             string strKeyPath = string.Empty;
             strKeyPath = string.Format("{0}\\{1}", s_path, _strProfileName);
-            bool bResert = RegistryAdapter.Read<bool>(s_category, strKeyPath, ENDINGATTRIBUTE.IMAGE_PATH_RESET);
-            return bResert;
+            return RegistryAdapter.Read<bool>(s_category, strKeyPath, ENDINGATTRIBUTE.IMAGE_PATH_RESET);
         }
         public void SetCurrentIndex(int nProfileIndex)
         {

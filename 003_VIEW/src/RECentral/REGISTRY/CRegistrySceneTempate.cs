@@ -149,8 +149,7 @@ namespace RECentral.REGISTRY
         {
             //The specified SceneTemplate key.
             string strST = string.Format(@"{0}\{1}", m_path, _nSTIndex.ToString());
-            object objValue = RegistryAdapter.Read<string>(m_category, strST, _eAttribute.GetDescription());
-            return objValue;
+            return RegistryAdapter.Read<string>(m_category, strST, _eAttribute.GetDescription());
         }        
         /// <summary>
         /// Save SceneTemplate by index.

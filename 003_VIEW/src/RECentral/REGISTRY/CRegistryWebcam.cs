@@ -16,8 +16,7 @@ namespace RECentral.REGISTRY
 
         private string SimplifyDisplayName(string _strDisplayName)
         {
-            string strDisplayName = _strDisplayName.Replace("\\", "");
-            return strDisplayName;
+            return _strDisplayName.Replace("\\", "");
         }
 
         public T GetRegDeviceInfo<T>(string _strDisplayName, REG_WEBCAMINFO_ATTRIBUTE _eDevInfoAttribute)
