@@ -203,8 +203,7 @@ namespace DorteRo.UTIL
         public static Screen FromPoint(Win32Api.POINT point)
         {
             var foundHandle = Win32Api.MonitorFromPoint(point, 2);
-            Screen foundScreen = new Screen { Handle = foundHandle };
-            return foundScreen;
+            return new Screen { Handle = foundHandle };
         }
 
         public static Screen FromRectangle(System.Drawing.Rectangle rect)

@@ -114,8 +114,7 @@ namespace VIEW.USER_CONTROL
 
             public string GetCurrentRoot ()
             {
-                string strRet = null;
-                return strRet;
+                return null;
             }
 
             public bool SetCurrentRoot ( string strRoot )

@@ -119,8 +119,7 @@ namespace VIEWMODELS.VIEWMODEL
         {
             get
             {
-                string strInfo = string.Empty;
-                return strInfo;
+                return string.Empty;
             }
         }
 

@@ -55,8 +55,7 @@ namespace VIEWMODELS.VIEWMODEL
         {
             if (cbbxVideoInput != null)
             {
-                GARVIDEX_PROFILE_VIDEO_INPUT ret = (GARVIDEX_PROFILE_VIDEO_INPUT)Convert.ToUInt32(cbbxVideoInput.Tag);
-                return ret;
+                return (GARVIDEX_PROFILE_VIDEO_INPUT)Convert.ToUInt32(cbbxVideoInput.Tag);
             }
             else
             {
@@ -66,14 +65,12 @@ namespace VIEWMODELS.VIEWMODEL
 
         internal GARVIDEX_PROFILE_AUDIO_CAPTURE_INPUT GetAudioInput()
         {
-            GARVIDEX_PROFILE_AUDIO_CAPTURE_INPUT ret = (GARVIDEX_PROFILE_AUDIO_CAPTURE_INPUT)Convert.ToUInt32(cbbxAudioInput.Tag);
-            return ret;
+            return (GARVIDEX_PROFILE_AUDIO_CAPTURE_INPUT)Convert.ToUInt32(cbbxAudioInput.Tag);
         }
 
         public GARVIDEX_DEVICE_QUALITY GetDeviceQuality()
         {
-            GARVIDEX_DEVICE_QUALITY ret = (GARVIDEX_DEVICE_QUALITY)Convert.ToInt32(cbbxQuality.Tag);
-            return ret;
+            return (GARVIDEX_DEVICE_QUALITY)Convert.ToInt32(cbbxQuality.Tag);
         }
 
         public void PictBackAction(GARVIDEX_DEVICE_PICTURE_BACK _Action, object obj = null)

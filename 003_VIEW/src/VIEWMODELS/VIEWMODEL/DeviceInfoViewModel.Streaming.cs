@@ -434,8 +434,7 @@ namespace VIEWMODELS.VIEWMODEL
 
         private string CreateFileName()
         {
-            string strName = string.Format("{0}", DateTime.Now.ToString("yyyyMMddHHmmssff"));
-            return strName;
+            return string.Format("{0}", DateTime.Now.ToString("yyyyMMddHHmmssff"));
         }
 
         private string GetSavedPath()

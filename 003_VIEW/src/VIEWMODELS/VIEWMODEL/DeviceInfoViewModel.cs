@@ -472,8 +472,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     var str = strStreamImageCheckDisabled;
 
-                    Uri uri = new Uri(str);
-                    return uri;
+                    return new Uri(str);
                 }
                 catch (Exception ex)
                 {
@@ -490,8 +489,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     var str = strStreamImageCheckFocused;
 
-                    Uri uri = new Uri(str);
-                    return uri;
+                    return new Uri(str);
                 }
                 catch (Exception ex)
                 {
@@ -508,8 +506,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     var str = strStreamImageCheckNormal;
 
-                    Uri uri = new Uri(str);
-                    return uri;
+                    return new Uri(str);
                 }
                 catch (Exception ex)
                 {
@@ -526,8 +523,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     var str = strStreamImageCheckPressed;
 
-                    Uri uri = new Uri(str);
-                    return uri;
+                    return new Uri(str);
                 }
                 catch (Exception ex)
                 {
@@ -544,8 +540,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     var str = strStreamImageUnCheckDisabled;
 
-                    Uri uri = new Uri(str);
-                    return uri;
+                    return new Uri(str);
                 }
                 catch (Exception ex)
                 {
@@ -562,8 +557,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     var str = strStreamImageUnCheckFocused;
 
-                    Uri uri = new Uri(str);
-                    return uri;
+                    return new Uri(str);
                 }
                 catch (Exception ex)
                 {
@@ -580,8 +574,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     var str = strStreamImageUnCheckNormal;
 
-                    Uri uri = new Uri(str);
-                    return uri;
+                    return new Uri(str);
                 }
                 catch (Exception ex)
                 {
@@ -598,8 +591,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     var str = strStreamImageUnCheckPressed;
 
-                    Uri uri = new Uri(str);
-                    return uri;
+                    return new Uri(str);
                 }
                 catch (Exception ex)
                 {

@@ -560,8 +560,7 @@ namespace VIEWMODELS.VIEWMODEL
 
         public object Clone()
         {
-            EncoderItem encoderViewModel = new EncoderItem();
-            return encoderViewModel;
+            return new EncoderItem();
         }
 
         public EncoderItem DeepClone()

@@ -231,8 +231,7 @@ namespace VIEWMODELS.VIEWMODEL
                     try
                     {
                         FileInfo fileInfo = new FileInfo(m_strFileFullPath);
-                        string strExtension = fileInfo.Extension.ToLower();
-                        return strExtension;
+                        return fileInfo.Extension.ToLower();
                     }
                     catch (Exception)
                     {
@@ -320,8 +319,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     if (m_dbFile != null)
                     {
-                        string CreatedTime = m_dbFile.FileCreatedTime.ToString("yyyy/MM/dd");
-                        return CreatedTime;
+                        return m_dbFile.FileCreatedTime.ToString("yyyy/MM/dd");
                     }
                     return null;
                 }
@@ -370,8 +368,7 @@ namespace VIEWMODELS.VIEWMODEL
                         {
                             if (m_objDirectory.ParentPath != null && m_objDirectory.ParentPath != "")
                             {
-                                string fileName = m_objDirectory.DirectoryPath.Replace(m_objDirectory.ParentPath + "\\","");
-                                return fileName;
+                                return m_objDirectory.DirectoryPath.Replace(m_objDirectory.ParentPath + "\\","");
                             }
                             return m_objDirectory.DirectoryPath.Replace(".\\", "");
                         }
@@ -395,8 +392,7 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     FileInfo fileInfo = new FileInfo(m_strFileFullPath);
                     double dbSizeTmp = (fileInfo.Length / 1024.0);
-                    long nSize = (long)(dbSizeTmp + 0.5);
-                    return nSize;
+                    return (long)(dbSizeTmp + 0.5);
 
                 }
                 catch (Exception)

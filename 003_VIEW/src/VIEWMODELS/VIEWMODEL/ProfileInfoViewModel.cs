@@ -394,8 +394,7 @@ namespace VIEWMODELS.VIEWMODEL
         {
             get
             {
-                bool IsVrrSource = CControllayer.Singleton.GetIsVrrSource(DeviceDisplayName);
-                return IsVrrSource;
+                return CControllayer.Singleton.GetIsVrrSource(DeviceDisplayName);
             }
         }
 

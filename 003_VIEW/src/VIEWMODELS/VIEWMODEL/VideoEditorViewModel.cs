@@ -644,8 +644,7 @@ namespace VIEWMODELS.VIEWMODEL
         {
             get
             {
-                var nImage = Convert.ToInt32(CControllayer.Singleton.GetPlaybackAction(DisplayName));
-                return nImage;
+                return Convert.ToInt32(CControllayer.Singleton.GetPlaybackAction(DisplayName));
             }
             set
             {
