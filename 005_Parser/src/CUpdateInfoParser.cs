@@ -663,8 +663,7 @@ namespace Parser
 
         public static string StripHTML(string input)
         {
-            var stripHTML = Regex.Replace(input, "<.*?>", String.Empty);
-            return stripHTML;
+            return Regex.Replace(input, "<.*?>", String.Empty);
         }
 
         private List<UpdateInfo> GetPostResult(string strDeviceName , UpdateType type , bool Beta = false, string strCurRegion = null, string strCurLanguage = null)
