@@ -168,7 +168,7 @@ namespace VIEWMODELS.VIEWMODEL
                 }
             }
 
-            if (Convert.ToInt32(cbbxQuality.Tag) <= 2)
+            if (Convert.ToInt32(cbbxQuality.Tag) <= (int)GARVIDEX_DEVICE_QUALITY.Low_Quality)
             {
                 QUALITY_PARAM model = new QUALITY_PARAM();
                 var deviceDisplayName = DeviceDisplayName;
@@ -178,7 +178,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                 var ret = CControllayer.Singleton.GetCommand(CTRL_CMD.RECORD_GET_QUALITY_PARAM, ref param);
                 model = param as QUALITY_PARAM;
-                if (Convert.ToInt32(cbbxQuality.Tag) == 0)
+                if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.High_Quality)
                 {
                     stUserProfile = model.objHighQuality;
 
@@ -228,7 +228,7 @@ namespace VIEWMODELS.VIEWMODEL
                             stUserProfile.eH264Quality = eH264Quality;
                         }
 
-                        if (Convert.ToInt32(cbbxQuality.Tag) == 0)//high setting
+                        if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.High_Quality)//high setting
                         {
                             try
                             {

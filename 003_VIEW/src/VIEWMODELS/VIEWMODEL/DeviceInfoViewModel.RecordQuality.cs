@@ -379,7 +379,7 @@ namespace VIEWMODELS.VIEWMODEL
                 if (CRecMain.Singleton.SupportPIP == false &&
                     DeviceDisplayName.Contains("680D5FEE-EA3B-4D5C-A668-4180FCBB510A") == false)
                 {
-                    if (Convert.ToInt32(cbbxQuality.Tag) == 0)
+                    if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.High_Quality)
                     {
                         try
                         {
@@ -466,7 +466,7 @@ namespace VIEWMODELS.VIEWMODEL
                 }
 
                 //monitor amd issue
-                if (Convert.ToInt32(cbbxQuality.Tag) == 0)
+                if (Convert.ToInt32(cbbxQuality.Tag) == (int)GARVIDEX_DEVICE_QUALITY.High_Quality)
                 {
                     if (oCurrentProfile.eEncoder == GARVIDEX_ENCODE_TYPE.GARVIDEX_ENCODE_VCE)
                     {
