@@ -471,17 +471,17 @@ namespace VIEW.WINDOW
             }
             else
             {
-                System.Text.Encoding Encoders = System.Text.Encoding.UTF8;
-                string Unicode = tcxNewGameName.Text;
-                byte[] Encs = Encoders.GetBytes(Unicode);
+                System.Text.Encoding oUtf8 = System.Text.Encoding.UTF8;
+                string strGameName = tcxNewGameName.Text;
+                byte[] arrUtf8Bytes = oUtf8.GetBytes(strGameName);
 
-                for (int i = Unicode.Length; Encs.Length > 128 || i <= 0; i--)
+                for (int i = strGameName.Length; arrUtf8Bytes.Length > 128 || i <= 0; i--)
                 {
-                    Unicode = Unicode.Remove(Unicode.Length - 1);
-                    Encs = Encoders.GetBytes(Unicode);
+                    strGameName = strGameName.Remove(strGameName.Length - 1);
+                    arrUtf8Bytes = oUtf8.GetBytes(strGameName);
                 }
 
-                tcxNewGameName.Text = Unicode;
+                tcxNewGameName.Text = strGameName;
                 tcxNewGameName.SelectionStart = tcxNewGameName.Text.Length;
                 tcxNewGameName.SelectionLength = 0;
                 tbkHowManyWords.Text = TryFindResource("LAB_CHAR_LIMIT") as string;
