@@ -29,9 +29,9 @@ namespace VIEWMODELS.VIEWMODEL
                 {
                     case "bu113":
                     case "gc551g2":
-                        bool bIsKatherSdk = true;
-                        Controllayer.CControllayer.Singleton.GetDeviceLinkMode(DisplayName, ref bIsKatherSdk);
-                        if (bIsKatherSdk)
+                        bool bIsLinkMode = true;
+                        Controllayer.CControllayer.Singleton.GetDeviceLinkMode(DisplayName, ref bIsLinkMode);
+                        if (bIsLinkMode)
                         {
                             try
                             {

@@ -935,9 +935,9 @@ namespace VIEWMODELS.VIEWMODEL
 
             CAVerDebug.Log("[TestIni][AddDeviceInfoViewModel] strDeviceName = {0}", _strDeviceName);
 
-            bool bIncudeDorteRo = true;
+            bool bIsLinkMode = true;
 
-            CControllayer.Singleton.GetDeviceLinkMode(DeviceDisplayName, ref bIncudeDorteRo);
+            CControllayer.Singleton.GetDeviceLinkMode(DeviceDisplayName, ref bIsLinkMode);
 
             bHasScaler = CControllayer.Singleton.FeatureParser.GetDeviceInfo<bool>(DeviceDisplayName, DeviceFeature.HAS_SCALAR);
 
@@ -947,11 +947,11 @@ namespace VIEWMODELS.VIEWMODEL
 
             if (bForceSourceManual)
             {
-                bForceSourceManual = bIncudeDorteRo;
+                bForceSourceManual = bIsLinkMode;
             }
             if (!bSupportAuto)
             {
-                bSupportAuto = !bIncudeDorteRo;
+                bSupportAuto = !bIsLinkMode;
             }
         }
         #endregion Constructor
