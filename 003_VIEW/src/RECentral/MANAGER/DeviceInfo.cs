@@ -180,16 +180,16 @@ namespace RECentral.MANAGER
 
                     string _PnPID = PnPID;
                     // USB\VID_07CA&PID_2002&MI_02\7&37C1C5CB&0&0001
-                    int i1 = _PnPID.LastIndexOf(@"\");
-                    _PnPID = _PnPID.Substring(i1 + 1);
+                    int nLastSlash = _PnPID.LastIndexOf(@"\");
+                    _PnPID = _PnPID.Substring(nLastSlash + 1);
                     if (!strDisplayname.ToString().ToLower().Contains(_PnPID.ToLower()))
                         continue;
 
-                    IntPtr ccc1 = GetUVCFWVersion(m_pUVCDeviceControl, new StringBuilder(strDisplayname.ToString()));
-                    string abc = Marshal.PtrToStringAnsi(ccc1);
-                    Console.WriteLine(abc);
+                    IntPtr pFwVersion = GetUVCFWVersion(m_pUVCDeviceControl, new StringBuilder(strDisplayname.ToString()));
+                    string strFwVersion = Marshal.PtrToStringAnsi(pFwVersion);
+                    Console.WriteLine(strFwVersion);
                     DisposeInstance(m_pUVCDeviceControl);
-                    return abc;
+                    return strFwVersion;
                 }
 
                 DisposeInstance(m_pUVCDeviceControl);
