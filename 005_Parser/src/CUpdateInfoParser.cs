@@ -372,10 +372,10 @@ namespace Parser
 
         private String RemoveDescriptionQuote(String input)
         {
-            String temp = input;
+            String strJson = input;
 
-            int start = temp.IndexOf("\"description\"");
-            int end = temp.IndexOf("\"url\"");
+            int start = strJson.IndexOf("\"description\"");
+            int end = strJson.IndexOf("\"url\"");
 
             int count = 0;
             
@@ -384,20 +384,20 @@ namespace Parser
             {
                 for (int i = start + "\"description\"".Length; i < end; i++ )
                 {
-                    if (temp[i] == '\"')
+                    if (strJson[i] == '\"')
                         count++;
                 }
 
                 if (count > 2)
                 {
-                    int first = temp.IndexOf('\"', start + "\"description\"".Length, end - (start + "\"description\"".Length));
-                    int last = temp.LastIndexOf('\"', end - 1);
+                    int first = strJson.IndexOf('\"', start + "\"description\"".Length, end - (start + "\"description\"".Length));
+                    int last = strJson.LastIndexOf('\"', end - 1);
 
                     for (int i = first + 1; i < last - 1; i++)
                     {
-                        if (temp[i] == '\"')
+                        if (strJson[i] == '\"')
                         {
-                            temp = ReplaceAt(temp, i, 1, " ");
+                            strJson = ReplaceAt(strJson, i, 1, " ");
                         }
 
                     }
@@ -411,7 +411,7 @@ namespace Parser
             
             
 
-            return temp;
+            return strJson;
         }
 
         private String AddQuoteMarkBack(String input, List<int> listIndex)
@@ -476,21 +476,21 @@ namespace Parser
         private List<UpdateInfo> ParseHTML(string html, string allString)
         {
             List<UpdateInfo> updatelist = new List<UpdateInfo>();
-            string test = html;
+            string strCleanHtml = html;
 
             string countryget = allString;
 
             try
             {
-                test = test.Replace("<p>", "");
-                test = test.Replace("</p>", "");
-                test = test.Replace("<\\/p>", "");
-                test = test.Replace("<p\\/>", "");
-                test = test.Replace("<p/>", "");
+                strCleanHtml = strCleanHtml.Replace("<p>", "");
+                strCleanHtml = strCleanHtml.Replace("</p>", "");
+                strCleanHtml = strCleanHtml.Replace("<\\/p>", "");
+                strCleanHtml = strCleanHtml.Replace("<p\\/>", "");
+                strCleanHtml = strCleanHtml.Replace("<p/>", "");
 
-                test = Regex.Replace(test, @"""}(.*?){""", @"""}{""");
+                strCleanHtml = Regex.Replace(strCleanHtml, @"""}(.*?){""", @"""}{""");
 
-                test = Regex.Replace(test, "</?span( [^>]*|/)?>", "");
+                strCleanHtml = Regex.Replace(strCleanHtml, "</?span( [^>]*|/)?>", "");
 
             }
             catch (Exception e)
@@ -503,7 +503,7 @@ namespace Parser
             {
                 int i;
                 int j;
-                int s = test.IndexOf("{\"version\"");
+                int s = strCleanHtml.IndexOf("{\"version\"");
                 int s2 = -1;
                 if (s >= 0)
                     jsonIndex.Add(s);
@@ -514,16 +514,16 @@ namespace Parser
                 }
 
                 s = 0;
-                for (i = 0; i < test.Length - 1; i++)
+                for (i = 0; i < strCleanHtml.Length - 1; i++)
                 {
-                    s2 = test.IndexOf("{\"version\"", s + "{\"version\"".Length);
+                    s2 = strCleanHtml.IndexOf("{\"version\"", s + "{\"version\"".Length);
                     if (s2 == -1)
                         break;
                     jsonIndex.Add(s2);
                     s = s2;
                 }
 
-                j = test.LastIndexOf("\"}");
+                j = strCleanHtml.LastIndexOf("\"}");
 
                 jsonIndex.Add(j + 2);
                 if (jsonIndex.Count <= 1)
@@ -546,7 +546,7 @@ namespace Parser
                 {
                     string description = "";
                     string show_download = "";
-                    string json = test.Substring(jsonIndex[index - 1], jsonIndex[index] - _index);
+                    string json = strCleanHtml.Substring(jsonIndex[index - 1], jsonIndex[index] - _index);
 
                     _index = jsonIndex[index];
 
