@@ -662,10 +662,10 @@ namespace VIEWMODELS.VIEWMODEL
                 if (nType == 1 && tRecProfile != null && !string.IsNullOrWhiteSpace(tRecProfile.strResolution)
                     && tRecProfile.strResolution.Contains("x") && tRecProfile.nFPS >= 60)
                 {
-                    int num1 = Convert.ToInt32(tRecProfile.strResolution.Split(new char[] { 'x' })[0]);
-                    int num2 = Convert.ToInt32(tRecProfile.strResolution.Split(new char[] { 'x' })[1]);
+                    int nWidth = Convert.ToInt32(tRecProfile.strResolution.Split(new char[] { 'x' })[0]);
+                    int nHeight = Convert.ToInt32(tRecProfile.strResolution.Split(new char[] { 'x' })[1]);
 
-                    bIsShowWaringIcon = (num1 >= 3840) && !(num2 < 2160);
+                    bIsShowWaringIcon = (nWidth >= 3840) && !(nHeight < 2160);
                 }
                 else
                 {
