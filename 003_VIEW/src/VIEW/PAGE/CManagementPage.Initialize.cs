@@ -63,14 +63,14 @@ namespace VIEW.PAGE
             try
             {
                 MessageWindow dialogPopUp = new MessageWindow(MessageWindow.MessageType.SHARE_INFO);
-                string str = System.Windows.Application.Current.TryFindResource("LAB_QUIT_AP_REMIND_UPLOAD") as string;
-                dialogPopUp.SetTitle(str);
+                string strTitle = System.Windows.Application.Current.TryFindResource("LAB_QUIT_AP_REMIND_UPLOAD") as string;
+                dialogPopUp.SetTitle(strTitle);
                 string content_01 = System.Windows.Application.Current.TryFindResource("LAB_YOUTUBE_UPLOAD_DES01") as string;
                 string content_02 = System.Windows.Application.Current.TryFindResource("LAB_YOUTUBE_UPLOAD_DES02") as string;
                 dialogPopUp.SetMessageContent(content_01, content_02);
-                string str2 = System.Windows.Application.Current.FindResource("LAB_OK").ToString();
-                string str3 = System.Windows.Application.Current.FindResource("LAB_CANCEL").ToString();
-                dialogPopUp.SetBtn(MessageWindow.ButtonNum.ONE, str2, "", "");
+                string strOk = System.Windows.Application.Current.FindResource("LAB_OK").ToString();
+                string strCancel = System.Windows.Application.Current.FindResource("LAB_CANCEL").ToString();
+                dialogPopUp.SetBtn(MessageWindow.ButtonNum.ONE, strOk, "", "");
                 dialogPopUp.Owner = Application.Current.MainWindow;
                 MessageWindow.Button dlgResult = dialogPopUp.ShowDialogEx();
                 if (dlgResult == MessageWindow.Button.LEFT)
@@ -97,8 +97,8 @@ namespace VIEW.PAGE
                         {
                             break;
                         }
-                        bool flag2 = GroupDescription.FileType.Other != vmFile.Group.TypeofFile && vmFile.dbFile.Thumbnail.Length == 0;
-                        if (flag2)
+                        bool bNeedThumbnail = GroupDescription.FileType.Other != vmFile.Group.TypeofFile && vmFile.dbFile.Thumbnail.Length == 0;
+                        if (bNeedThumbnail)
                         {
                             dynamic dbFile = vmFile.dbFile;
                             CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_THUMBNAIL, ref dbFile, new object[]
