@@ -143,8 +143,8 @@ namespace VIEW.PAGE {
                 }
                 CRegistryConfig.Singleton.Write(REG_CONFIG.SAVE_FOLDER, CRecMain.Singleton.vmSettingPage.strSavePath, WRITE_TYPE.HKCU_CAVDS);
             } else {
-                bool flag = Directory.Exists(strPath);
-                if (!flag) {
+                bool bPathExists = Directory.Exists(strPath);
+                if (!bPathExists) {
                     CMgrControllayer.Singleton.GetCommand(MGR_CTRL_CMD.GET_DB_DEFAULT_DIR, ref this.m_strDefaultDir, new object[0]);
                     CRecMain.Singleton.vmSettingPage.strSavePath = (string) this.m_strDefaultDir;
                     if (Directory.Exists(CRecMain.Singleton.vmSettingPage.strSavePath)) {
@@ -184,12 +184,12 @@ namespace VIEW.PAGE {
         }
 
         private void GetDeviceInfo() {
-            object obj2 = new List<Controllayer.AVER_DEVICE_INFO>();
-            bool flag = Controllayer.CControllayer.Singleton.GetCommand(Controllayer.CTRL_CMD.CMD_GET_CAPTURE_LIST, ref obj2);
-            if (!flag) {
+            object objCaptureList = new List<Controllayer.AVER_DEVICE_INFO>();
+            bool bGotList = Controllayer.CControllayer.Singleton.GetCommand(Controllayer.CTRL_CMD.CMD_GET_CAPTURE_LIST, ref objCaptureList);
+            if (!bGotList) {
                 CAVerDebug.Log("[SettingPage][GetCaptureList] is Fail.", new object[0]);
             } else {
-                foreach (Controllayer.AVER_DEVICE_INFO info in (List<Controllayer.AVER_DEVICE_INFO>) obj2) {
+                foreach (Controllayer.AVER_DEVICE_INFO info in (List<Controllayer.AVER_DEVICE_INFO>) objCaptureList) {
                     if ((!info.bIsScreenCapture && (string.Compare(info.strDeviceName, Controllayer.ControllayerConstance.PIP_BASE_CAPTURE) != 0)) && info.bIsAVerCapDevice) {
                         this.AddDeviceInfoTabItem(info);
                     }
@@ -199,17 +199,17 @@ namespace VIEW.PAGE {
 
         private void AddDeviceInfoTabItem(Controllayer.AVER_DEVICE_INFO info) {
             CRecMain.Singleton.InvokeIfNecessary(false, delegate {
-                bool flag = false;
+                bool bTabExists = false;
                 if (!string.IsNullOrEmpty(info.strDisplayName)) {
                     for (int i = this.tcSetting.Items.Count - 1; i >= 0; i--) {
-                        object obj2 = this.tcSetting.Items[i];
-                        if (obj2.GetType().Equals(typeof(MSDeviceTabItem)) && (((MSDeviceTabItem) obj2).Content as DevInfoTabControl).DisplayName.Equals(info.strDisplayName)) {
-                            flag = true;
+                        object objItem = this.tcSetting.Items[i];
+                        if (objItem.GetType().Equals(typeof(MSDeviceTabItem)) && (((MSDeviceTabItem) objItem).Content as DevInfoTabControl).DisplayName.Equals(info.strDisplayName)) {
+                            bTabExists = true;
                             break;
                         }
                     }
                 }
-                if (!flag) {
+                if (!bTabExists) {
                     MSDeviceTabItem item = new MSDeviceTabItem {
                         Template = this.TryFindResource("SimpleDeviceTabItem") as ControlTemplate,
                         Height = 28.0,
@@ -342,12 +342,12 @@ namespace VIEW.PAGE {
 
         private void AddDevice(string strDevDisplayName) {
             if (!string.IsNullOrEmpty(strDevDisplayName)) {
-                object obj2 = new List<Controllayer.AVER_DEVICE_INFO>();
-                bool flag = Controllayer.CControllayer.Singleton.GetCommand(Controllayer.CTRL_CMD.CMD_GET_CAPTURE_LIST, ref obj2);
-                if (!flag) {
+                object objCaptureList = new List<Controllayer.AVER_DEVICE_INFO>();
+                bool bGotList = Controllayer.CControllayer.Singleton.GetCommand(Controllayer.CTRL_CMD.CMD_GET_CAPTURE_LIST, ref objCaptureList);
+                if (!bGotList) {
                     CAVerDebug.Log("[SettingPage][GetCaptureList] is Fail.", new object[0]);
                 } else {
-                    foreach (Controllayer.AVER_DEVICE_INFO info in (List<Controllayer.AVER_DEVICE_INFO>) obj2) {
+                    foreach (Controllayer.AVER_DEVICE_INFO info in (List<Controllayer.AVER_DEVICE_INFO>) objCaptureList) {
                         if ((!info.bIsScreenCapture && (string.Compare(info.strDeviceName, Controllayer.ControllayerConstance.PIP_BASE_CAPTURE) != 0)) && info.bIsAVerCapDevice) {
                             this.AddDeviceInfoTabItem(info);
                         }
@@ -388,80 +388,80 @@ namespace VIEW.PAGE {
         }
 
         private bool KeyFilter(Key emKey) {
-            bool flag = true;
+            bool bAllowed = true;
             if (emKey == Key.Delete) {
-                flag = false;
+                bAllowed = false;
             }
-            return flag;
+            return bAllowed;
         }
 
         private bool CheckHotKeyRepeat(string strName, string strHK) {
-            bool flag = false;
+            bool bRepeated = false;
             CREG_USER_HOTKEY cregUserHk = CRegistryManager.Singleton.RegSettingPage.GetHotKeyInfo();
             if (((((cregUserHk.strRecordVideoHotkey == strHK) || (cregUserHk.strRecordVoiceHotkey == strHK)) || ((cregUserHk.strSnapshotHotkey == strHK) || (cregUserHk.strRealtimeEditHotkey == strHK))) || (cregUserHk.strMicSpeakHotkey == strHK)) || ((cregUserHk.strInstanHighLightHotkey == strHK) || (cregUserHk.strFullScreenHotkey == strHK))) {
-                flag = true;
+                bRepeated = true;
             }
-            if (!flag) {
+            if (!bRepeated) {
                 try {
                     foreach (ScenesTemplateREC4 rec4 in CRecMain.Singleton.ManagerPIP.SceneTemplateManager.ScenesTemplateTestTask) {
                         if (rec4.m_vmSceneTemplate.Hotkey == strHK) {
-                            flag = true;
+                            bRepeated = true;
                             break;
                         }
                     }
                 } catch (Exception) {
                 }
             }
-            return flag;
+            return bRepeated;
         }
 
         private void CompareDefaultHotkey(string strName = null, string strHK = null) {
-            bool flag = false;
+            bool bChanged = false;
             CREG_USER_HOTKEY creg_user_hotkey = new CREG_USER_HOTKEY();
             if (!string.IsNullOrEmpty(strName)) {
                 if (strName == "tbRecVideo") {
                     if (string.Compare(creg_user_hotkey.strRecordVideoHotkey, strHK, true) != 0) {
-                        flag = true;
+                        bChanged = true;
                     }
                 } else if (strName == "tbRecVoice") {
                     if (string.Compare(creg_user_hotkey.strRecordVoiceHotkey, strHK, true) != 0) {
-                        flag = true;
+                        bChanged = true;
                     }
                 } else if (strName == "tbSnap") {
                     if (string.Compare(creg_user_hotkey.strSnapshotHotkey, strHK, true) != 0) {
-                        flag = true;
+                        bChanged = true;
                     }
                 } else if (strName == "tbEdit") {
                     if (string.Compare(creg_user_hotkey.strRealtimeEditHotkey, strHK, true) != 0) {
-                        flag = true;
+                        bChanged = true;
                     }
                 } else if (strName == "tbMicSpeak") {
                     if (string.Compare(creg_user_hotkey.strMicSpeakHotkey, strHK, true) != 0) {
-                        flag = true;
+                        bChanged = true;
                     }
                 } else if ((strName == "tbInstanHighLight") && (string.Compare(creg_user_hotkey.strInstanHighLightHotkey, strHK, true) != 0)) {
-                    flag = true;
+                    bChanged = true;
                 }
             }
             if (string.Compare(CRecMain.Singleton.vmSettingPage.strRecVideo, creg_user_hotkey.strRecordVideoHotkey, true) != 0) {
-                flag = true;
+                bChanged = true;
             }
             if (string.Compare(CRecMain.Singleton.vmSettingPage.strRecVoice, creg_user_hotkey.strRecordVoiceHotkey, true) != 0) {
-                flag = true;
+                bChanged = true;
             }
             if (string.Compare(CRecMain.Singleton.vmSettingPage.strSnapshot, creg_user_hotkey.strSnapshotHotkey, true) != 0) {
-                flag = true;
+                bChanged = true;
             }
             if (string.Compare(CRecMain.Singleton.vmSettingPage.strInstanHighLight, creg_user_hotkey.strInstanHighLightHotkey, true) != 0) {
-                flag = true;
+                bChanged = true;
             }
             if (string.Compare(CRecMain.Singleton.vmSettingPage.strRealtimeEdit, creg_user_hotkey.strRealtimeEditHotkey, true) != 0) {
-                flag = true;
+                bChanged = true;
             }
             if (string.Compare(CRecMain.Singleton.vmSettingPage.strMicSpeak, creg_user_hotkey.strMicSpeakHotkey, true) != 0) {
-                flag = true;
+                bChanged = true;
             }
-            if (flag) {
+            if (bChanged) {
                 CRecMain.Singleton.vmSettingPage.bHotKeyIsChanged = true;
             } else {
                 CRecMain.Singleton.vmSettingPage.bHotKeyIsChanged = false;
