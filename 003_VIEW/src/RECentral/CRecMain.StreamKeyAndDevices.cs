@@ -325,16 +325,16 @@ namespace RECentral
 		{
 			Thread thread = new Thread((ParameterizedThreadStart)delegate
 			{
-				int num = 0;
-				bool flag = false;
-				while (num < 10)
+				int nTry = 0;
+				bool bTagged = false;
+				while (nTry < 10)
 				{
-					flag = vmManagementPage.SetGameTagbyFileName(_strFileName, _strTagName);
-					if (flag)
+					bTagged = vmManagementPage.SetGameTagbyFileName(_strFileName, _strTagName);
+					if (bTagged)
 					{
 						break;
 					}
-					num++;
+					nTry++;
 					Thread.Sleep(1000);
 				}
 			});
@@ -379,41 +379,41 @@ namespace RECentral
 
 		private void SetPIPGraph(CTRL_CMD _eGraphAction, object _objParam)
 		{
-			bool flag = false;
+			bool bDone = false;
 			switch (_eGraphAction)
 			{
 			case CTRL_CMD.PIP_PLAY_BLANK:
 				CAVerDebug.Log(" + COMMAND_BLANK");
-				flag = CControllayer.Singleton.StartPIPBlank((string)_objParam);
+				bDone = CControllayer.Singleton.StartPIPBlank((string)_objParam);
 				CAVerDebug.Log(" - COMMAND_BLANK");
 				break;
 			case CTRL_CMD.PIP_PLAY:
 				CAVerDebug.Log(" + COMMAND_PREVIEW");
-				flag = CControllayer.Singleton.StartPIPPreview((PREVIEW_PARAM)_objParam);
+				bDone = CControllayer.Singleton.StartPIPPreview((PREVIEW_PARAM)_objParam);
 				CAVerDebug.Log(" - COMMAND_PREVIEW");
 				break;
 			case CTRL_CMD.START_UVC_TEST_PREVIEW:
 				CAVerDebug.Log(" + COMMAND_PREVIEW");
-				flag = CControllayer.Singleton.StartUvcTestPreview((PREVIEW_PARAM)_objParam);
+				bDone = CControllayer.Singleton.StartUvcTestPreview((PREVIEW_PARAM)_objParam);
 				CAVerDebug.Log(" - COMMAND_PREVIEW");
 				break;
 			case CTRL_CMD.START_PIP_WITHOUT_BASIC:
 				CAVerDebug.Log(" + StopSlaveGraph");
-				flag = CControllayer.Singleton.StopSlaveGraph((string)_objParam);
+				bDone = CControllayer.Singleton.StopSlaveGraph((string)_objParam);
 				CAVerDebug.Log(" - StopSlaveGraph");
 				break;
 			case CTRL_CMD.END_PIP_WITHOUT_BASIC:
 				CAVerDebug.Log(" + StopSlaveGraph");
-				flag = CControllayer.Singleton.RunSlaveGraph((string)_objParam);
+				bDone = CControllayer.Singleton.RunSlaveGraph((string)_objParam);
 				CAVerDebug.Log(" - StopSlaveGraph");
 				break;
 			case CTRL_CMD.PIP_PAUSE:
 				CAVerDebug.Log(" + PauseSlaveGraph");
-				flag = CControllayer.Singleton.PauseSlaveGraph((string)_objParam);
+				bDone = CControllayer.Singleton.PauseSlaveGraph((string)_objParam);
 				CAVerDebug.Log(" - PauseSlaveGraph");
 				break;
 			}
-			if (flag)
+			if (bDone)
 			{
 				CAVerDebug.Log(" RefreshAllMdiChildVideo");
 				ManagerPIP.RefreshAllMdiChildVideo();
@@ -571,12 +571,12 @@ namespace RECentral
 								{
 									start = delegate(object o)
 									{
-										bool flag = false;
+										bool bIsCurDevice = false;
 										if (info.strDisplayName.Equals(strCurDevDisplayName))
 										{
-											flag = true;
+											bIsCurDevice = true;
 										}
-										DeviceManager.AddDeviceInfoViewModel(info, isPIPGraph, flag);
+										DeviceManager.AddDeviceInfoViewModel(info, isPIPGraph, bIsCurDevice);
 										try
 										{
 											DeviceManager.AddDevInfoTabCtrlViewModel(info);
@@ -590,13 +590,13 @@ namespace RECentral
 							}
 							else
 							{
-								bool flag = false;
+								bool bIsCurDevice = false;
 								if (info.strDisplayName.Equals(strCurDevDisplayName))
 								{
-									flag = true;
+									bIsCurDevice = true;
 								}
 								CAVerDebug.Log("[TestDevice] before AddDeviceInfoViewModel");
-								DeviceManager.AddDeviceInfoViewModel(info, isPIPGraph, flag);
+								DeviceManager.AddDeviceInfoViewModel(info, isPIPGraph, bIsCurDevice);
 								if (start2 == null)
 								{
 									start2 = delegate
@@ -643,9 +643,9 @@ namespace RECentral
 			string text = _strDeviceName;
 			if (!string.IsNullOrEmpty(_strDeviceName))
 			{
-				bool deviceInfo = CControllayer.Singleton.FeatureParser.GetDeviceInfo<bool>(_strDisplayName, CDeviceFeatureParser.DeviceFeature.Part_Of_Ecosystem);
-				bool flag = text.ToLower().Contains("camengine");
-				if (!deviceInfo && !flag)
+				bool bPartOfEcosystem = CControllayer.Singleton.FeatureParser.GetDeviceInfo<bool>(_strDisplayName, CDeviceFeatureParser.DeviceFeature.Part_Of_Ecosystem);
+				bool bIsCamEngine = text.ToLower().Contains("camengine");
+				if (!bPartOfEcosystem && !bIsCamEngine)
 				{
 					text = _strDeviceName.Replace("DorteRo", "").Trim();
 				}
@@ -661,8 +661,8 @@ namespace RECentral
 		{
 			try
 			{
-				string deviceInfo = CControllayer.Singleton.FeatureParser.GetDeviceInfo<string>(displayName, CDeviceFeatureParser.DeviceFeature.ProductDescription);
-				if (deviceInfo == "" || deviceInfo == null)
+				string strProductDescription = CControllayer.Singleton.FeatureParser.GetDeviceInfo<string>(displayName, CDeviceFeatureParser.DeviceFeature.ProductDescription);
+				if (strProductDescription == "" || strProductDescription == null)
 				{
 					if (defaultName.ToLower().Contains("camengine"))
 					{
@@ -671,8 +671,8 @@ namespace RECentral
 					defaultName = defaultName.Replace("DorteRo", "").Trim();
 					return defaultName;
 				}
-				deviceInfo = Singleton.CheckDeviceName(displayName, deviceInfo);
-				return deviceInfo;
+				strProductDescription = Singleton.CheckDeviceName(displayName, strProductDescription);
+				return strProductDescription;
 			}
 			catch (Exception)
 			{
