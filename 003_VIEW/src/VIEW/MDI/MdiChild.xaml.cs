@@ -1080,8 +1080,8 @@ namespace VIEW.MDI
                 {
                     MouseButtonEventArgs EArg = new MouseButtonEventArgs(e.MouseDevice, e.Timestamp, MouseButton.Left);
                     EArg.RoutedEvent = MouseLeftButtonDownEvent;
-                    MdiChild wndr = sender as MdiChild;
-                    wndr.RaiseEvent(EArg);
+                    MdiChild child = sender as MdiChild;
+                    child.RaiseEvent(EArg);
                 }
             }
             catch (Exception ex)
