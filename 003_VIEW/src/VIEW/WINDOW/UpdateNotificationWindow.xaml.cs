@@ -123,8 +123,8 @@ namespace VIEW.WINDOW
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            int a = (int)value;
-            return a += 1;
+            int nIndex = (int)value;
+            return nIndex += 1;
         }
 
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
