@@ -110,12 +110,12 @@ namespace VIEWMODELS.VIEWMODEL
 			}
 			set
 			{
-				var num = value - 28;
-				if (num < 0)
+				var dWidth = value - 28;
+				if (dWidth < 0)
 				{
-					num = 0.0;
+					dWidth = 0.0;
 				}
-				dDurationWidth = num;
+				dDurationWidth = dWidth;
 			}
 		}
 
