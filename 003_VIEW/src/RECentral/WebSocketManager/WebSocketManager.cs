@@ -354,7 +354,7 @@ namespace RECentral.WebSocketManager
                     String strRequestType = dttRus["request-type"].ToString();
                     CAVerDebug.Log("request type = {0}", strRequestType);
 
-                    if (predM_PAGE_ID.REC_CAPTURE_PAGE != CRecMain.Singleton.nPageMode)
+                    if (PAGE_ID.REC_CAPTURE_PAGE != CRecMain.Singleton.nPageMode)
                     {
                         throw new Exception("not in capture page!");
                     }

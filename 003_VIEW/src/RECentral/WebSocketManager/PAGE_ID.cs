@@ -3,7 +3,7 @@ namespace RECentral.WebSocketManager
     /// <summary>
     /// Page numbers as CRecMain.nPageMode holds them; the remote control works only on the capture page.
     /// </summary>
-    internal static class predM_PAGE_ID
+    internal static class PAGE_ID
     {
         public const int REC_CAPTURE_PAGE = (int)FeatureMode.Capture;
     }
