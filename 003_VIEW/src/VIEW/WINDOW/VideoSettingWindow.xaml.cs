@@ -175,7 +175,7 @@ namespace VIEW.WINDOW
             if (ViewModel == null)
                 return;
 
-            ViewModel.GetCodecInfo(sender);
+            ViewModel.ShowCodecInfo(sender);
         }
 
         object oLock = new object();

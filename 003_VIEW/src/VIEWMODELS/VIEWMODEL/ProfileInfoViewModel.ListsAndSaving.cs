@@ -255,7 +255,7 @@ namespace VIEWMODELS.VIEWMODEL
         }
 
         /// <summary>the codec button: what the encoder settings mean</summary>
-        public void GetCodecInfo(object sender)
+        public void ShowCodecInfo(object sender)
         {
             MessageWindow oMessage = new MessageWindow(MessageWindow.MessageType.INFO);
             oMessage.SetTitle(Application.Current.TryFindResource("LAB_CODEC") as string);
