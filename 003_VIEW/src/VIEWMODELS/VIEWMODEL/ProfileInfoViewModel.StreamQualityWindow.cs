@@ -20,9 +20,9 @@ namespace VIEWMODELS.VIEWMODEL
             {
                 #region ResolutionFps Part
                 strProfileName = userPro.strProfileName;
-                CREG_USER_PROFILE sq = CRegistryManager.Singleton.RegProfileInfo.GetQualityType(DeviceDisplayName, StreamProfileName);
+                CREG_USER_PROFILE oQualityProfile = CRegistryManager.Singleton.RegProfileInfo.GetQualityType(DeviceDisplayName, StreamProfileName);
 
-                STREAM_SUPPORT_PARAM param = new STREAM_SUPPORT_PARAM() { strDisplayName = DeviceDisplayName, eServiceName = sq.eStreamService, eReqLv = sq.eStreamQuality };
+                STREAM_SUPPORT_PARAM param = new STREAM_SUPPORT_PARAM() { strDisplayName = DeviceDisplayName, eServiceName = oQualityProfile.eStreamService, eReqLv = oQualityProfile.eStreamQuality };
                 object o_param = param;
                 CControllayer.Singleton.GetCommand(CTRL_CMD.STREAM_SUPPORT_FORMAT, ref o_param);
 
@@ -567,19 +567,19 @@ namespace VIEWMODELS.VIEWMODEL
 
             string newProfileStr = string.Empty;
             bool bDuplicated = false;
-            int num = 0;
+            int nSuffix = 0;
 
             while (true)
             {
                 bDuplicated = false;
 
-                if (num == 0)
+                if (nSuffix == 0)
                 {
                     newProfileStr = string.Format("{0}", "New Profile");
                 }
                 else
                 {
-                    newProfileStr = string.Format("{0} {1}", "New Profile", num);
+                    newProfileStr = string.Format("{0} {1}", "New Profile", nSuffix);
                 }
 
                 for (int j = 0; j < listProfile.Count; j++)
@@ -596,7 +596,7 @@ namespace VIEWMODELS.VIEWMODEL
                     break;
                 }
 
-                num++;
+                nSuffix++;
             }
 
 
@@ -608,7 +608,7 @@ namespace VIEWMODELS.VIEWMODEL
         public string GetLegalProfileName(string strProfileName)
         {
             bool bDuplicated = true;
-            int num = 0;
+            int nSuffix = 0;
 
             if (string.IsNullOrWhiteSpace(strProfileName))
             {
@@ -642,7 +642,7 @@ namespace VIEWMODELS.VIEWMODEL
 
                 if (bDuplicated == true)
                 {
-                    newProfileStr = strProfileName + " (" + (++num) + ")";
+                    newProfileStr = strProfileName + " (" + (++nSuffix) + ")";
                 }
 
             }
