@@ -1638,8 +1638,8 @@ namespace VIEW.WINDOW
                 CheckBoxExport.IsChecked = false;
                 return;
             }
-            bool flag = Convert.ToBoolean(CheckBoxExport.IsChecked);
-            if (flag)
+            bool bExport = Convert.ToBoolean(CheckBoxExport.IsChecked);
+            if (bExport)
 			{
 				if (GRAPH_INFO_STATE.GRAPH_INFO_PATH_FULL != this.ViewModel.GraphInfoState && !CRecMain.Singleton.ExportWithNoEnoughSpace(this.CheckBoxExport))
 				{
