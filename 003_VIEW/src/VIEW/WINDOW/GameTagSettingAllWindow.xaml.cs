@@ -261,15 +261,15 @@ namespace VIEW.WINDOW
                     {
                         int[] wight = new int[Taglist.Count];
                         string alltag = "";
-                        int num = 0;
+                        int nMatchCount = 0;
                         foreach (string tag in Taglist)
                         {
                             if (tag.Contains(this.tcxNewGameName.Text))
                             {
                                 if (tag != "")
                                 {
-                                    wight[num] = tag.IndexOf(this.tcxNewGameName.Text);
-                                    num++;
+                                    wight[nMatchCount] = tag.IndexOf(this.tcxNewGameName.Text);
+                                    nMatchCount++;
                                     alltag = alltag + tag + "|";
                                 }
                             }
