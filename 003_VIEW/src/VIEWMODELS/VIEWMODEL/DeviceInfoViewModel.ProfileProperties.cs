@@ -1000,13 +1000,13 @@ namespace VIEWMODELS.VIEWMODEL
                 IsStreamQualitySelf = false;
                 if (m_cbbxStreamQualityProfile != null && m_cbbxStreamQualityProfile.Tag != null)
                 {
-                    int num = -1;
-                    if (!int.TryParse(m_cbbxStreamQualityProfile.Tag.ToString(), out num))
+                    int nQualityProfileTag = -1;
+                    if (!int.TryParse(m_cbbxStreamQualityProfile.Tag.ToString(), out nQualityProfileTag))
                     {
                         IsStreamQualitySelf = false;
                     }
 
-                    if (num >= 3)
+                    if (nQualityProfileTag >= 3)
                     {
                         IsStreamQualitySelf = true;
                     }
