@@ -608,7 +608,7 @@ namespace VIEW.PAGE
 
         private void OnInstantHighlightExport(object sender, EventArgs e)
         {
-            var t1 = new Thread((o) =>
+            var threadExport = new Thread((o) =>
             {
 
                 DeviceInfoViewModel vmMainDevInfo = CRecMain.Singleton.DeviceManager.GetMainDevInfoViewModel();
@@ -667,8 +667,8 @@ namespace VIEW.PAGE
                                               
             });
 
-            t1.IsBackground = true;
-            t1.Start();
+            threadExport.IsBackground = true;
+            threadExport.Start();
         }
     }
 }
