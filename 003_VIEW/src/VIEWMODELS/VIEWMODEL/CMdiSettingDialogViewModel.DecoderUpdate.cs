@@ -229,8 +229,8 @@ namespace VIEWMODELS.VIEWMODEL
                             obcDecoder.Clear();
                             cbbxDecoder = null;
                             m_bInitDecoderList = true;
-                            var temp = Enum.GetValues(typeof(Controllayer.GraphManagerParam.AVER_VIDEO_FORMAT));
-                            foreach (var item in temp)
+                            var arrVideoFormats = Enum.GetValues(typeof(Controllayer.GraphManagerParam.AVER_VIDEO_FORMAT));
+                            foreach (var item in arrVideoFormats)
                             {
                                 if (Convert.ToBoolean(Convert.ToUInt32(item) & nSupportFormat))
                                 {
@@ -392,8 +392,8 @@ namespace VIEWMODELS.VIEWMODEL
                 obcDecoder.Clear();
                 cbbxDecoder = null;
                 m_bInitDecoderList = true;
-                var temp = Enum.GetValues(typeof(Controllayer.GraphManagerParam.AVER_VIDEO_FORMAT));
-                foreach (var item in temp)
+                var arrVideoFormats = Enum.GetValues(typeof(Controllayer.GraphManagerParam.AVER_VIDEO_FORMAT));
+                foreach (var item in arrVideoFormats)
                 {
                     if (Convert.ToBoolean(Convert.ToUInt32(item) & nSupportFormat))
                     {
