@@ -28,9 +28,9 @@ namespace VIEWMODELS.VIEWMODEL
                 info.strDisplayName = DeviceDisplayName;
                 info.bIsFullRangeFrameRate = true;
                 
-                object temp = info;
-                CControllayer.Singleton.GetCommand(CTRL_CMD.GET_SUPPORT_VALUES, ref temp);
-                info = (SUPPORT_PARAM)temp;
+                object objSupportParam = info;
+                CControllayer.Singleton.GetCommand(CTRL_CMD.GET_SUPPORT_VALUES, ref objSupportParam);
+                info = (SUPPORT_PARAM)objSupportParam;
 
                 #region 视频文件格式
                 bSel = false;
