@@ -721,8 +721,8 @@ namespace RECentral
 					{
                         try
                         {
-							var temp = m_MDIManager.MDIContainer.Children[i - 1].ViewModel;
-							temp.RemovePreviewFromPip();
+							var vmChild = m_MDIManager.MDIContainer.Children[i - 1].ViewModel;
+							vmChild.RemovePreviewFromPip();
 						}
 						catch { }
 					}
@@ -786,9 +786,9 @@ namespace RECentral
 			{
 				for (int i = 0; i < m_MDIManager.MDIContainer.Children.Count; i++)
 				{
-					var temp = m_MDIManager.MDIContainer.Children[i];
-					if (checkChild.DisplayName.Equals(temp.DeviceDisplayName) &&
-						checkChild.PIPType.Equals(temp.PIPType))
+					var child = m_MDIManager.MDIContainer.Children[i];
+					if (checkChild.DisplayName.Equals(child.DeviceDisplayName) &&
+						checkChild.PIPType.Equals(child.PIPType))
 					{
 						list.Add(i);
 					}
