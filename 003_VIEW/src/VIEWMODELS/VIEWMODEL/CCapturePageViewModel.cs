@@ -1354,8 +1354,8 @@ namespace VIEWMODELS.VIEWMODEL
                     {
                         if (vmDev.cbbxQuality != null && Convert.ToInt32(vmDev.cbbxQuality.Tag) < (int)Controllayer.REGISTRY.CONSTANCES.QUALITY_TYPE.STANDARD)
                         {
-                            string temp = inputInfo;
-                            string[] splitformat = temp.Split(new string[] { "@", "p", "i" }, StringSplitOptions.RemoveEmptyEntries);
+                            string strResolutionFps = inputInfo;
+                            string[] splitformat = strResolutionFps.Split(new string[] { "@", "p", "i" }, StringSplitOptions.RemoveEmptyEntries);
                             string resolution = splitformat[0];
                             int fps = Convert.ToInt32(Convert.ToDouble(splitformat[1]));
 
@@ -1370,8 +1370,8 @@ namespace VIEWMODELS.VIEWMODEL
 
                     if (bNotAccord)
                     {
-                        string temp = inputInfo;
-                        string[] splitformat = temp.Split(new string[] { "@", "p", "i" }, StringSplitOptions.RemoveEmptyEntries);
+                        string strResolutionFps = inputInfo;
+                        string[] splitformat = strResolutionFps.Split(new string[] { "@", "p", "i" }, StringSplitOptions.RemoveEmptyEntries);
                         string resolution = splitformat[0];
                         int fps = Convert.ToInt32(Convert.ToDouble(splitformat[1]));
 
