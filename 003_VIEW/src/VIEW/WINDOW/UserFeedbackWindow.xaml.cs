@@ -278,28 +278,28 @@ namespace VIEW.WINDOW
             byte[] bytesDescription = Encoding.UTF8.GetBytes(strDescription);
             List<string> SeveralPackage = new List<string>();
 
-            string temp = "";
+            string strPackage = "";
 
             for (int i = 0; i < strDescription.Length; i++)
             {
-                byte[] bytesTemp = Encoding.UTF8.GetBytes(temp);
-                if (bytesTemp.Length < 490)
+                byte[] bytesPackage = Encoding.UTF8.GetBytes(strPackage);
+                if (bytesPackage.Length < 490)
                 {
-                    temp += strDescription.Substring(i, 1);
+                    strPackage += strDescription.Substring(i, 1);
                 }
                 else
                 {
-                    bytesTemp = Encoding.UTF8.GetBytes(temp);
-                    SeveralPackage.Add(Encoding.UTF8.GetString(bytesTemp, 0, bytesTemp.Length));
+                    bytesPackage = Encoding.UTF8.GetBytes(strPackage);
+                    SeveralPackage.Add(Encoding.UTF8.GetString(bytesPackage, 0, bytesPackage.Length));
 
-                    temp = strDescription.Substring(i, 1);
+                    strPackage = strDescription.Substring(i, 1);
                 }
             }
 
-            if (!string.IsNullOrEmpty(temp))
+            if (!string.IsNullOrEmpty(strPackage))
             {
-                byte[] bytesTemp = Encoding.UTF8.GetBytes(temp);
-                SeveralPackage.Add(Encoding.UTF8.GetString(bytesTemp, 0, bytesTemp.Length));
+                byte[] bytesPackage = Encoding.UTF8.GetBytes(strPackage);
+                SeveralPackage.Add(Encoding.UTF8.GetString(bytesPackage, 0, bytesPackage.Length));
             }
 
             return SeveralPackage;
