@@ -1785,8 +1785,8 @@ namespace VIEWMODELS.VIEWMODEL
             this.YoutubeParam.strUserCulture = CRegistryManager.Singleton.RegSettingPage.GetCultureInfo().strCulture;
 
             this.YoutubeParam.objBroadcastInfo.SetTitle(regU2beInfo.Title);
-            string tmp = regU2beInfo.Description.Replace("\r", "\\r").Replace("\n", "\\n");
-            this.YoutubeParam.objBroadcastInfo.SetDescription(tmp);
+            string strEscapedDescription = regU2beInfo.Description.Replace("\r", "\\r").Replace("\n", "\\n");
+            this.YoutubeParam.objBroadcastInfo.SetDescription(strEscapedDescription);
             string privacy = ((YOUTUBE_PRIVACY_TYPE)regU2beInfo.Privacy).ToString();
             this.YoutubeParam.objBroadcastInfo.SetPrivacy(privacy.ToLower());
 
