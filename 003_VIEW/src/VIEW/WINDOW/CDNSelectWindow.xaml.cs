@@ -60,10 +60,10 @@ namespace VIEW.WINDOW
             AutoStreamVM.EncoderVM.strCurrentDeviceDisplayName = _strCurrentDeviceDisplayName;
             AutoStreamVM.EncoderVM.strProfileName = AutoStreamVM.EncoderVM.CheckName("Default Profile");
 
-            for (int a = 0; a < AutoStreamVM.ListVM.oStreamItemList.Count; a++)
+            for (int i = 0; i < AutoStreamVM.ListVM.oStreamItemList.Count; i++)
             {
-                AutoStreamVM.ListVM.oStreamItemList[a].bInitFinish = true;
-                AutoStreamVM.ListVM.oStreamItemList[a].OnMultiSelectChange = OnSelectChange;
+                AutoStreamVM.ListVM.oStreamItemList[i].bInitFinish = true;
+                AutoStreamVM.ListVM.oStreamItemList[i].OnMultiSelectChange = OnSelectChange;
             }
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
             this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
@@ -225,9 +225,9 @@ namespace VIEW.WINDOW
             {
                 AutoStreamVM.ListVM.oStreamItemList.Add(new MultiStreamItem() { StreamType = STREAM_SERVICE.UNKNOWN, strAccountID = "", bIsFirstItem = true, strProfileName = "" });
             }
-            for (int a = 0; a < AutoStreamVM.ListVM.oStreamItemList.Count; a++)
+            for (int i = 0; i < AutoStreamVM.ListVM.oStreamItemList.Count; i++)
             {
-                AutoStreamVM.ListVM.oStreamItemList[a].nIndex = a;
+                AutoStreamVM.ListVM.oStreamItemList[i].nIndex = i;
             }
         }
         bool CheckNewProfileIsEnable(MultiStreamItem oItem)
@@ -237,16 +237,16 @@ namespace VIEW.WINDOW
             {
                 return bIsEnable;
             }
-            for (int a = 0; a < AutoStreamVM.ListVM.oStreamItemList.Count; a++)
+            for (int i = 0; i < AutoStreamVM.ListVM.oStreamItemList.Count; i++)
             {
 
                 //DUAL
-                if (AutoStreamVM.ListVM.oStreamItemList[a].StreamType != STREAM_SERVICE.CDN_BILIBILI_FILE
-                    && AutoStreamVM.ListVM.oStreamItemList[a].StreamType != STREAM_SERVICE.CDN_LIVEONLINE_FILE
-                    && AutoStreamVM.ListVM.oStreamItemList[a].StreamType != STREAM_SERVICE.UNKNOWN
-                    && AutoStreamVM.ListVM.oStreamItemList[a].bIsSelected
-                    && AutoStreamVM.ListVM.oStreamItemList[a].strAccountID.Equals(oItem.strAccountID)
-                    && oItem.StreamType == AutoStreamVM.ListVM.oStreamItemList[a].StreamType
+                if (AutoStreamVM.ListVM.oStreamItemList[i].StreamType != STREAM_SERVICE.CDN_BILIBILI_FILE
+                    && AutoStreamVM.ListVM.oStreamItemList[i].StreamType != STREAM_SERVICE.CDN_LIVEONLINE_FILE
+                    && AutoStreamVM.ListVM.oStreamItemList[i].StreamType != STREAM_SERVICE.UNKNOWN
+                    && AutoStreamVM.ListVM.oStreamItemList[i].bIsSelected
+                    && AutoStreamVM.ListVM.oStreamItemList[i].strAccountID.Equals(oItem.strAccountID)
+                    && oItem.StreamType == AutoStreamVM.ListVM.oStreamItemList[i].StreamType
                     )
                 {
                     bIsEnable = false;
@@ -313,22 +313,22 @@ namespace VIEW.WINDOW
             bool bIsAnyChecked = false;
 
             //更新是否可用
-            for (int a = 0; a < AutoStreamVM.ListVM.oStreamItemList.Count; a++)
+            for (int i = 0; i < AutoStreamVM.ListVM.oStreamItemList.Count; i++)
             {
-                bIsAnyChecked = bIsAnyChecked || AutoStreamVM.ListVM.oStreamItemList[a].bIsSelected;
-                if (a == nIndex)
+                bIsAnyChecked = bIsAnyChecked || AutoStreamVM.ListVM.oStreamItemList[i].bIsSelected;
+                if (i == nIndex)
                 {
                     continue;
                 }
                 //DUAL
-                if (AutoStreamVM.ListVM.oStreamItemList[a].StreamType != STREAM_SERVICE.CDN_BILIBILI_FILE
-                    && AutoStreamVM.ListVM.oStreamItemList[a].StreamType != STREAM_SERVICE.CDN_LIVEONLINE_FILE
-                    && AutoStreamVM.ListVM.oStreamItemList[a].StreamType != STREAM_SERVICE.UNKNOWN
-                    && AutoStreamVM.ListVM.oStreamItemList[a].strAccountID.Equals(oSelectItem.strAccountID)
-                    && oSelectItem.StreamType == AutoStreamVM.ListVM.oStreamItemList[a].StreamType
+                if (AutoStreamVM.ListVM.oStreamItemList[i].StreamType != STREAM_SERVICE.CDN_BILIBILI_FILE
+                    && AutoStreamVM.ListVM.oStreamItemList[i].StreamType != STREAM_SERVICE.CDN_LIVEONLINE_FILE
+                    && AutoStreamVM.ListVM.oStreamItemList[i].StreamType != STREAM_SERVICE.UNKNOWN
+                    && AutoStreamVM.ListVM.oStreamItemList[i].strAccountID.Equals(oSelectItem.strAccountID)
+                    && oSelectItem.StreamType == AutoStreamVM.ListVM.oStreamItemList[i].StreamType
                     )
                 {
-                    AutoStreamVM.ListVM.oStreamItemList[a].bIsEnable = !bIsSelect;
+                    AutoStreamVM.ListVM.oStreamItemList[i].bIsEnable = !bIsSelect;
                 }
 
             }
