@@ -320,14 +320,14 @@ namespace VIEW.PAGE
                 viewModel.ColorSetting = new ColorAdjustmentViewModel(
                     new CColorSetting(viewModel.DeviceDisplayName));
             }
-            ColorSetting ceqdc = (ColorSetting)CControllayer.Singleton.FeatureParser.GetDeviceInfo<UInt32>(
+            ColorSetting eColorSetting = (ColorSetting)CControllayer.Singleton.FeatureParser.GetDeviceInfo<UInt32>(
                 viewModel.DeviceDisplayName, DeviceFeature.COLOR_SETTING);
 
             switch (viewModel.GetVideoInput())
             {
                 case GARVIDEX_PROFILE_VIDEO_INPUT.HDMI:
                     {
-                        switch ((ColorSetting.COLOR_RANGE | ColorSetting.CONTROL_COLOR) & ceqdc)
+                        switch ((ColorSetting.COLOR_RANGE | ColorSetting.CONTROL_COLOR) & eColorSetting)
                         {
                             case ColorSetting.COLOR_RANGE:
                                 viewModel.ColorSetting.bEnableColorRange = true;
@@ -351,7 +351,7 @@ namespace VIEW.PAGE
                     break;
                 case GARVIDEX_PROFILE_VIDEO_INPUT.COMPONENT:
                     {
-                        switch ((ColorSetting.COMP_COLOR_RANGE | ColorSetting.COMP_CONTROL_COLOR) & ceqdc)
+                        switch ((ColorSetting.COMP_COLOR_RANGE | ColorSetting.COMP_CONTROL_COLOR) & eColorSetting)
                         {
                             case ColorSetting.COMP_COLOR_RANGE:
                                 viewModel.ColorSetting.bEnableColorRange = true;
