@@ -536,8 +536,8 @@ namespace RECentral
                         case CTRL_CMD.CTRL_CMD_CAPTURE_IMAGE:
                             if (true == bRet)
                             {
-                                Controllayer.SNAPSHOT_PARAM qqq = (Controllayer.SNAPSHOT_PARAM)_objParam;
-                                SetGameTagbyFileName(qqq.strFileName, qqq.strTagName);
+                                Controllayer.SNAPSHOT_PARAM oSnapshotParam = (Controllayer.SNAPSHOT_PARAM)_objParam;
+                                SetGameTagbyFileName(oSnapshotParam.strFileName, oSnapshotParam.strTagName);
 
                                 Singleton.MgrAPEvent.PostEvent(AP_EVENT_ID.SNAPSHOT_FLASH, _objParam);
                             }
@@ -545,8 +545,8 @@ namespace RECentral
                         case CTRL_CMD.CTRL_CMD_RECORD:
                             if (true == bRet)
                             {
-                                Controllayer.RECORD_PARAM qqq = (Controllayer.RECORD_PARAM)_objParam;
-                                SetGameTagbyFileName(qqq.strFileName, qqq.strTagName);
+                                Controllayer.RECORD_PARAM oRecordParam = (Controllayer.RECORD_PARAM)_objParam;
+                                SetGameTagbyFileName(oRecordParam.strFileName, oRecordParam.strTagName);
                             }
                             else
                             {
