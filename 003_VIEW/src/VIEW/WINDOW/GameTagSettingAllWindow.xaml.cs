@@ -330,12 +330,12 @@ namespace VIEW.WINDOW
         private void ListBox_MouseDown(object sender, MouseButtonEventArgs e)
         {
             var lbxClickedItem = sender as HCListBoxEx;
-            ListBoxItem lbxClickedItemm = (ListBoxItem)(lbxClickedItem.SelectedItem);
-            if (this.HClist.SelectedItems.Count == 1 && lbxClickedItemm != null)
+            ListBoxItem oSelectedItem = (ListBoxItem)(lbxClickedItem.SelectedItem);
+            if (this.HClist.SelectedItems.Count == 1 && oSelectedItem != null)
             {
-                if (lbxClickedItemm.Content != this.tcxNewGameName.Text)
+                if (oSelectedItem.Content != this.tcxNewGameName.Text)
                 {
-                    this.tcxNewGameName.Text = lbxClickedItemm.Content.ToString();
+                    this.tcxNewGameName.Text = oSelectedItem.Content.ToString();
                 }
                 isUPDownbtnClick = false;
                 ShowTagList("HideList");
@@ -414,14 +414,14 @@ namespace VIEW.WINDOW
             else
             {
                 // 多餘字截除
-                string sss = tcxNewGameName.Text;
-                byte[] bytes = UTF8Encoding.UTF8.GetBytes(sss);
-                for (int i = sss.Length; bytes.Length > 128 || i <= 0; i--)
+                string strGameName = tcxNewGameName.Text;
+                byte[] bytes = UTF8Encoding.UTF8.GetBytes(strGameName);
+                for (int i = strGameName.Length; bytes.Length > 128 || i <= 0; i--)
                 {
-                    sss = sss.Remove(sss.Length - 1);     //多餘的字母刪掉
-                    bytes = UTF8Encoding.UTF8.GetBytes(sss);
+                    strGameName = strGameName.Remove(strGameName.Length - 1);     //多餘的字母刪掉
+                    bytes = UTF8Encoding.UTF8.GetBytes(strGameName);
                 }
-                tcxNewGameName.Text = sss;
+                tcxNewGameName.Text = strGameName;
                 tcxNewGameName.SelectionStart = tcxNewGameName.Text.Length;
                 tcxNewGameName.SelectionLength = 0;
                 // 訊息顯示
