@@ -84,7 +84,7 @@ namespace VIEWMODELS.VIEWMODEL
             }
         }
 
-        bool GetHDCPDDetection
+        bool GetHDCPDetection
         {
             get
             {
