@@ -642,9 +642,9 @@ namespace SHAREDSDK
                     m_dicUploadFiles[_Task].FileState = (SharedSDKParam.FILE_UPLOAD_STATE)_nState;
 
                     //手動啟/重啟/中止 檔案上傳視為不被忽略以讓第一上傳變為此任務
-                    if (1 == _nState ||
-                        2 == _nState ||
-                        4 == _nState)
+                    if ((int)SharedSDKParam.FILE_UPLOAD_STATE.PREPARE == _nState ||
+                        (int)SharedSDKParam.FILE_UPLOAD_STATE.UPLOADING == _nState ||
+                        (int)SharedSDKParam.FILE_UPLOAD_STATE.REMOVE == _nState)
                     {
                         m_dicUploadFiles[_Task].Ingore = false;
                     }
