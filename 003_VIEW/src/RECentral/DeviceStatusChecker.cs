@@ -59,6 +59,7 @@ namespace RECentral
                                 messageWindow.SetTitle(App.Current.TryFindResource("LAB_DEVICE_PROBLEM_TITLE") as string);
                                 messageWindow.SetMessageContent(errorAudioNameString + errorDeviceNameString, "");
                                 messageWindow.SetBtn(MessageWindow.ButtonNum.ONE, App.Current.TryFindResource("LAB_OK") as string, "", "");
+                                messageWindow.SetRegName("RemindMessage");
                                 messageWindow.SetCheckBox("DeviceProblemRemindMessage");
 
                                 MessageWindow.Button btnClicked = MessageWindow.Button.NONE;

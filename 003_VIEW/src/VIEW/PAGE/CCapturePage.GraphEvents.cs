@@ -145,7 +145,7 @@ namespace VIEW.PAGE
                                     msg.SetCheckBox("Ac3DecoderRemindMessage");
                                     msg.Owner = System.Windows.Application.Current.MainWindow;
                                     MessageWindow.Button result = msg.ShowDialogEx();
-                                    if (result != MessageWindow.Button.LEFT)
+                                    if (result == MessageWindow.Button.LEFT)
                                     {
                                         RegistryAdapter.Write("RemindMessage", "Ac3DecoderRemindMessage", false);
                                     }

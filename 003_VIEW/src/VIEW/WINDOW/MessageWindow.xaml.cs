@@ -539,6 +539,8 @@ namespace VIEW.WINDOW
         public Button ShowDialogEx()
         {
             this.ShowDialog();
+            if (cbNotify.IsChecked == true)
+                RECentral.REGISTRY.RegistryAdapter.Write(m_MsgWinVM.strMessageRemindName, m_MsgWinVM.strRegistryKey, true);
             return this.m_btnClick;
         }
 
