@@ -142,6 +142,7 @@ namespace Tests
             Assert.Equal("u1", fb.strUserID);
             Assert.Equal("tok1", fb.strAccessToken);
             Assert.Equal("Tonight", fb.strTitle);
+            Assert.Equal("fb", fb.strProfileName);
             Assert.Equal("720p60", fb.strStreamQualityProfile);
             Assert.Equal("1280x720", fb.strResolution);
             Assert.Equal(60, fb.nFPS);

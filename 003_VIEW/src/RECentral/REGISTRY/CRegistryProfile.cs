@@ -1156,8 +1156,7 @@ namespace RECentral.REGISTRY
             string strDevice = this.SimplifyDeviceName("@device:sw:{860BB310-5D01-11D0-BD3B-00A0C911CE86}\\{680D5FEE-EA3B-4D5C-A668-4180FCBB510A}");
 
             string strFullRegPath = string.Empty;
-            if (null == userPro) userPro = new CREG_USER_PROFILE(false);
-            userPro.strProfileName = _strProfileName;
+            if (null == userPro) userPro = new CREG_USER_PROFILE(false) { strProfileName = _strProfileName };
 
             strFullRegPath = string.Format("{0}\\{1}\\{2}\\{3}\\{4}\\{5}", s_path, strDevice, s_pathStream, _strStreamProfileName, "QualityProfile", _strProfileName);
 
