@@ -34,6 +34,7 @@ namespace VIEW.WINDOW
                                           STREAM_QUALITY _eQualityLevel, VideoSettingWindow.ProfileAction _Action)
         {
             InitializeComponent();
+            vm = new ProfileWindowViewModel { strDeviceDisplayName = _strDeviceDisplayName, strProfileName = oUserProfile.strProfileName, strQualityProfileName = oUserProfile.strStreamQualityProfile };
             this.DataContext = vm;
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
             this.Closed += (o, s) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
