@@ -83,7 +83,7 @@ namespace VIEW.PAGE
 			SetFilters();
 			var ret = MgrControllayer.CMgrControllayer.Singleton.GetCommand(MgrControllayer.MGR_CTRL_CMD.GET_DB_SEARCH_FILES, ref listDbFiles, strDirectory, strKeyword, strGameTag, strSubTag, searchOrder, bIncrease);
 
-			if (ret && (dynamic)listDbFiles != null && ((dynamic)listDbFiles).Count > 0)
+			if (ret && (dynamic)listDbFiles != null)
 			{
 				//避免Game List的設定，被Song List覆蓋
 				vmFileInfoCollections.FileInfoCollection.Clear();
