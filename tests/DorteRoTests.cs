@@ -98,6 +98,12 @@ namespace Tests
             Assert.Equal(4, m_db.GetFiles(root).Count);
             var sub = Assert.Single(m_db.GetSubDirectories(m_strFolder));
             Assert.Equal(root.DirectoryPath, sub.ParentPath);
+
+            // a folder's search finds what is in that folder, the library's search what is in all of them
+            File.WriteAllBytes(Path.Combine(m_strFolder, "sub", "lap.mp4"), new byte[5]);
+            m_db.RefreshDirectory(Path.Combine(m_strFolder, "sub"));
+            Assert.Equal(new[] { "lap.mp4" }, names(m_db.Search(sub, "")));
+            Assert.Contains(m_db.Search(root, ""), f => f.FileName == "lap.mp4");
         }
 
         [Fact]

@@ -39,6 +39,7 @@ namespace DorteRo
                 fileList = from f in dbfileSystemDb.DbFile
                            join d in dbfileSystemDb.DbDirectory on f.DirectoryIndex equals d.DirectoryIndex
                            where (f.FileName.Contains(strSearchingKey) || f.Header.Contains(strSearchingKey) || f.Description.Contains(strSearchingKey))
+                              && (directory == null || directory.DirectoryPath == "" || d.DirectoryPath == directory.DirectoryPath || d.DirectoryPath.StartsWith(directory.DirectoryPath + Path.DirectorySeparatorChar))
                            select f;
 
                 // Filter files by game tag
