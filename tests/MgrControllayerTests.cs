@@ -222,6 +222,22 @@ namespace Tests
             Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_DELETE_FILE, Path.Combine(m_strFolder, "b.txt")));
             m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref file, Path.Combine(m_strFolder, "b.txt"));
             Assert.Null(file);
+
+            // the page moves to another library folder before an upload of a file of this one ends: the file's own record is updated
+            string strOther = m_strFolder + "-other";
+            Directory.CreateDirectory(strOther);
+            File.WriteAllBytes(Path.Combine(strOther, "c.mp4"), new byte[10]);
+            m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref file, Path.Combine(m_strFolder, "a.mp4"));
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_CREATE_DATABASE, strOther));
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_AUTO_SYNC, strOther));
+            Assert.True(CDatabaseController.Singleton.Watcher.WaitSyncFinish(10000));
+            file.SharedPlatform = 2;
+            Assert.True(m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_UPDATE_DBFILE, file));
+            m_mgr.GetCommand(MGR_CTRL_CMD.GET_DB_FILE, ref file, Path.Combine(m_strFolder, "a.mp4"));
+            Assert.Equal(2, ((DbFile)file).SharedPlatform);
+            Assert.True(File.Exists(Path.Combine(strOther, "c.mp4")));
+            m_mgr.SetCommand(MGR_CTRL_CMD.SET_DB_REMOVE_DATABASE, strOther, false);
+            Directory.Delete(strOther, true);
         }
 
         [Fact]

@@ -273,9 +273,16 @@ namespace DorteRo.Database
             return database.Search(directory, strKeyword ?? "", strGameTag, strSubTag, order, bAscendant, 0, m_listFileFilters);
         }
 
+        /// <summary>Updates a file's record in the library database that holds it (a record of the same index, folder and
+        /// creation time; the default library first), else in the default one.</summary>
         public bool UpdateDbFile(DbFile file)
         {
-            DorviTecFileSystemDatabase database = DatabaseOf(null);
+            DorviTecFileSystemDatabase database;
+            lock (m_lockDatabases)
+            {
+                database = m_dicDatabases.Values.OrderBy(d => d != DatabaseOf(null)).FirstOrDefault(d => d.Search(null, "")?.Any(f =>
+                    f.FileIndex == file.FileIndex && f.DirectoryIndex == file.DirectoryIndex && f.FileCreatedTime == file.FileCreatedTime) == true) ?? DatabaseOf(null);
+            }
             return database != null && database.UpdateFileInfo(file);
         }
 
