@@ -277,11 +277,11 @@ namespace DorteRo.Database
         /// creation time; the default library first), else in the default one.</summary>
         public bool UpdateDbFile(DbFile file)
         {
-            DorviTecFileSystemDatabase database;
+            DorviTecFileSystemDatabase defaultDatabase = DatabaseOf(null), database;
             lock (m_lockDatabases)
             {
-                database = m_dicDatabases.Values.OrderBy(d => d != DatabaseOf(null)).FirstOrDefault(d => d.Search(null, "")?.Any(f =>
-                    f.FileIndex == file.FileIndex && f.DirectoryIndex == file.DirectoryIndex && f.FileCreatedTime == file.FileCreatedTime) == true) ?? DatabaseOf(null);
+                database = m_dicDatabases.Values.OrderBy(d => d != defaultDatabase).FirstOrDefault(d => d.Search(null, "")?.Any(f =>
+                    f.FileIndex == file.FileIndex && f.DirectoryIndex == file.DirectoryIndex && f.FileCreatedTime == file.FileCreatedTime) == true) ?? defaultDatabase;
             }
             return database != null && database.UpdateFileInfo(file);
         }
